@@ -1,0 +1,20 @@
+namespace SoltaRo.Properties
+{
+    using System.CodeDom.Compiler;
+    using System.Configuration;
+    using System.Runtime.CompilerServices;
+
+    [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0"), CompilerGenerated]
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static Settings defaultInstance = (Settings) ApplicationSettingsBase.Synchronized(new Settings());
+
+        public static Settings Default
+        {
+            get
+            {
+                return defaultInstance;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using FenroRen.ObjM.VM;
+using FenroRen.Template.Model;
+using System;
+
+namespace DorreVo.Model
+{
+    public class AlarmClearCondition : LinkageCondition
+    {
+        private int _AlarmSeq = -1;
+        public AlarmClearCondition()
+            : base("AlarmClearCondition")
+        {
+        }
+
+        public override bool CheckImp(MeteVM mete)
+        {
+            if (mete != null && mete.Model.MeteTemplate.MeteType == METETYPE.ALT1)
+            {
+                // The first mete seen for a new alarm serial number is only recorded and gives
+                // false. "END" counts only on a later call carrying that same serial.
+                if (_AlarmSeq != mete.Model.AlarmInfo.SerialNo)
+                {
+                    _AlarmSeq = mete.Model.AlarmInfo.SerialNo;
+                    return false;
+                }
+                return "END".Equals(mete.Model.Value);
+            }
+            return false;
+        }
+
+        public override void SetConditon(object obj)
+        {
+            // do nothing
+        }
+    }
+}

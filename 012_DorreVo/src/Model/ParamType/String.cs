@@ -1,0 +1,40 @@
+using GARNOVIA.Common;
+using System;
+
+namespace DorreVo.Model.ParamType
+{
+    /// <summary>
+    /// Inside this namespace this name hides System.String; write System.String where the built-in
+    /// type is meant.
+    /// </summary>
+    public class String : CanNotifyPropertyChanged, IToValue
+    {
+        public virtual Object value { get { return _value; } set { _value = value; Notify("value"); } }
+        private Object _value = null;
+
+        public string ToValue()
+        {
+            if (_value == null)
+                return null;
+            return _value.ToString();
+        }
+
+        public IToValue Clone()
+        {
+            // Creates the runtime type, so a subclass clones as itself and shares the same value
+            // reference.
+            var newObj = Activator.CreateInstance(this.GetType()) as String;
+            if (newObj != null)
+                newObj.value = this.value;
+            return newObj;
+        }
+
+        /// <summary>
+        /// Bypasses the setter, so bound views get no change notification.
+        /// </summary>
+        public void SetValueByDisplayValue(string displayName)
+        {
+            this._value = displayName;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using FenroRen.ObjM.Res;
+
+namespace JalneLix
+{
+	/// <summary>
+	/// Interaction logic for UserGroupInfoCtrl.xaml
+	/// </summary>
+	public partial class UserGroupInfoCtrl : System.Windows.Controls.UserControl
+	{
+		public UserGroupInfoCtrl()
+		{
+			InitializeComponent();
+		}
+	}
+}

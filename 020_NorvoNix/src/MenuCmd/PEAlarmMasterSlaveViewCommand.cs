@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Gui;
+using LanmeRix.Ctrl.AlarmMasterSlave;
+using SolteVan.Ctrl;
+using GarnoViaDomain.Interface;
+using TelsaFen.Common;
+
+namespace NorvoNix.MenuCmd
+{
+    /// <summary>
+    /// Menu command that opens the master/slave alarm view, registers voice commands to open and
+    /// close it, and gives its permission info.
+    /// </summary>
+    class PEAlarmMasterSlaveViewCommand : AbstractMenuCommand, ISpeechCommand, IPermissionControlInfo
+    {
+        #region 生成函数
+        /// <summary>
+        /// 生成函数
+        /// </summary>
+        public PEAlarmMasterSlaveViewCommand()
+        {
+            // The voice phrases are registered before activation so that the command has phrases
+            // when it becomes active.
+            AddCommand();
+            SpeechRecognition.ActivateCommand(this);
+        }
+        #endregion
+
+        #region 窗口操作
+        /// <summary>
+        /// 运行功能
+        /// </summary>
+        public override void Run()
+        {
+            // At most one master/slave view is kept; if one is open it is brought forward instead
+            // of opening a second.
+            foreach (IViewContent content in WorkbenchSingleton.Workbench.ViewContentCollection)
+            {
+                if (content is PEAlarmMasterSlaveViewContent)
+                {
+                    content.WorkbenchWindow.SelectWindow();
+                    return;
+                }
+            }
+
+            WorkbenchSingleton.Workbench.ShowView(new PEAlarmMasterSlaveViewContent());
+        }
+        #endregion
+
+        #region ISpeechCommand成员
+        /// <summary>
+        /// 语音指令实现
+        /// </summary>
+        /// <param name="action"></param>
+        /// <param name="text"></param>
+        /// <returns></returns>
+        public string Execute(CommandAction action, string text)
+        {
+            // The reply is the localized prefix followed by the spoken text.
+            string result = GarnoViaLanguageService.GetString("LNG_ForYou") + text;
+            if (action == CommandAction.Open)
+            {
+                this.Run();
+            }
+            else if (action == CommandAction.Close)
+            {
+                // An empty reply means no master/slave window was open to close.
+                if (!WorkbenchSingleton.CloseWindow(typeof(PEAlarmMasterSlaveViewContent)))
+                {
+                    result = string.Empty;
+                }
+            }
+            return result;
+        }
+
+        public void AddCommand()
+        {
+            // The open and close phrases share a target name and this type's full name, and differ
+            // only by the action, which Execute checks.
+            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey470"), //请打开
+                GarnoViaLanguageService.GetString("LNG_CustomKey471"),
+                GarnoViaLanguageService.GetString("LNG_MasterSlaveAlarm"),
+                this.GetType().FullName,
+                CommandAction.Open);
+
+            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey472"), //请关闭
+                GarnoViaLanguageService.GetString("LNG_CustomKey473"),
+                GarnoViaLanguageService.GetString("LNG_MasterSlaveAlarm"),
+                this.GetType().FullName,
+                CommandAction.Close);
+        }
+        #endregion
+
+
+        #region IPermissionControl Members
+
+        public string AssemblyDisplayName
+        {
+            get
+            {
+                return string.Format("告警管理({0})", this.AssemblyName);
+            }
+        }
+
+        public string AssemblyName
+        {
+            get
+            {
+                return "NorvoNix.dll";
+            }
+        }
+
+        public string ClassDisplayName
+        {
+            get
+            {
+                return string.Format("主从告警({0})", this.ClassName);
+            }
+        }
+
+        /// <summary>
+        /// The full type name is the permission key, so renaming or moving this class changes that
+        /// key.
+        /// </summary>
+        public string ClassName
+        {
+            get { return this.GetType().FullName; }
+        }
+
+        public List<string> UINames
+        {
+            get
+            {
+                // An empty list means no finer UI parts are under separate permission.
+                return new List<string>();
+            }
+        }
+
+        #endregion
+    }
+}
