@@ -92,7 +92,7 @@ namespace EasyBusiness
                 // previous value.
                 if (File.Exists(m_MapPath))
                 {
-                    pInfo.Message = GarnoViaLanguageService.GetString("LNG_CustomKey2439");
+                    pInfo.Message = IsFitLanguageService.GetString("LNG_CustomKey2439");
                     // The server path returned here replaces RealPath directly, without going
                     // through the RealPath setter, so MapPath stays pointed at the local file.
                     string serverPath = FilesManager.Instance.UploadFile(m_MapPath, uploadPath);
@@ -112,7 +112,7 @@ namespace EasyBusiness
         public bool Save(object obj, string type,string name)
         {
             ProgressInfo pi = new ProgressInfo();
-            pi.Message = GarnoViaLanguageService.GetString("LNG_CustomKey2439");
+            pi.Message = IsFitLanguageService.GetString("LNG_CustomKey2439");
             bool bResult = false;
             // bResult is read right after ProgressBox.Show returns, so the result is only correct
             // if the work lambda has finished by then.

@@ -486,7 +486,7 @@ namespace EasyBusiness
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Title = "选择地图";
             dlg.DefaultExt = ".png";
-            dlg.Filter = GarnoViaLanguageService.GetString("LNG_CustomKey2436");
+            dlg.Filter = IsFitLanguageService.GetString("LNG_CustomKey2436");
             if (dlg.ShowDialog() == true)
             {
                 string filePath = dlg.FileName;

@@ -33,7 +33,7 @@ namespace PelreTor
                 // Shows the build date, taken from the assembly file's last write time, as eight
                 // digits: year, month, day.
                 var version = File.GetLastWriteTime(this.GetType().Assembly.Location).ToString("yyyyMMdd");
-                tbkServerInfo.Text = string.Format(GarnoViaLanguageService.GetString("LNG_LoginSerInfo"), ParamManager.SERVER_IP, ParamManager.SERVER_PORT, version);
+                tbkServerInfo.Text = string.Format(IsFitLanguageService.GetString("LNG_LoginSerInfo"), ParamManager.SERVER_IP, ParamManager.SERVER_PORT, version);
             };
         }
 
@@ -71,7 +71,7 @@ namespace PelreTor
                     };
                     uiCtrl.Content = new TextBlock
                     {
-                        Text = string.Format(GarnoViaLanguageService.GetString("LNG_UserControlNotExist"), tagName),
+                        Text = string.Format(IsFitLanguageService.GetString("LNG_UserControlNotExist"), tagName),
                         FontSize = 40,
                         VerticalAlignment = VerticalAlignment.Center,
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
@@ -103,7 +103,7 @@ namespace PelreTor
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             // Only a No answer keeps the window open; any other result lets it close.
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_ExitConfigApp")) == System.Windows.MessageBoxResult.No)
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ExitConfigApp")) == System.Windows.MessageBoxResult.No)
             {
                 e.Cancel = true;
                 return;

@@ -30,7 +30,7 @@ namespace JalneLix
         /// <summary>
         /// A name equal to this hint text is rejected at save in the same way as an empty name.
         /// </summary>
-        private string permissionInputTipName =GarnoViaLanguageService.GetString("LNG_CustomKey2338");
+        private string permissionInputTipName =IsFitLanguageService.GetString("LNG_CustomKey2338");
       
         public Permissions()
         {
@@ -143,7 +143,7 @@ namespace JalneLix
             ObjPermission currentSelectedPermission = tvPermissions.SelectedItem as ObjPermission;
             if (currentSelectedPermission != null && (currentSelectedPermission.Permission.type == (int)EPermissionType.Button || currentSelectedPermission.Permission.type == (int)EPermissionType.Custom))
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2339"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2339"));
             }
             else
             {
@@ -173,10 +173,10 @@ namespace JalneLix
             ObjPermission currentSelectedPermission = tvPermissions.SelectedItem as ObjPermission;
             if (currentSelectedPermission == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2340"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2340"));
                 return;
             }
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_CustomKey2341")) == MessageBoxResult.Yes)
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey2341")) == MessageBoxResult.Yes)
             {
                 try
                 {
@@ -195,7 +195,7 @@ namespace JalneLix
                 }
                 catch(Exception err)
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2342"),err);
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2342"),err);
                 }
             }
         }
@@ -266,7 +266,7 @@ namespace JalneLix
 
         private void SavePermission()
         {
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_CustomKey2343")) == MessageBoxResult.Yes)
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey2343")) == MessageBoxResult.Yes)
             {
                 // The form's DataContext is a fresh object on add and a clone on edit. Both
                 // branches assume the tree selection has not changed since the form was filled.
@@ -316,7 +316,7 @@ namespace JalneLix
                     }
                     catch (Exception err)
                     {
-                        MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2344"), err);
+                        MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2344"), err);
                     }
                 }
                 else
@@ -462,7 +462,7 @@ namespace JalneLix
             {
                 if (string.IsNullOrEmpty(jsPermission.name.Trim()))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2345"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2345"));
                     txtPermissionName.Focus();
                     return false;
                 }
@@ -470,14 +470,14 @@ namespace JalneLix
                 // The input hint text counts as no name.
                 if (jsPermission.name.Trim() == permissionInputTipName)
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2346"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2346"));
                     txtPermissionName.Focus();
                     return false;
                 }
 
                 if (string.IsNullOrEmpty(jsPermission.code.Trim()))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2347"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2347"));
                     cmbPermissionCode.Focus();
                     return false;
                 }
@@ -488,14 +488,14 @@ namespace JalneLix
                 {
                     if (string.IsNullOrEmpty(jsPermission.dllName.Trim()))
                     {
-                        UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2348"));
+                        UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2348"));
                         cmbDllName.Focus();
                         return false;
                     }
 
                     if (string.IsNullOrEmpty(jsPermission.className.Trim()))
                     {
-                        UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2349"));
+                        UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2349"));
                         cmbDllName.Focus();
                         return false;
                     }
@@ -504,7 +504,7 @@ namespace JalneLix
                 // The duplicate check runs last, after the required fields are known to be filled.
                 if (IsPermissionNameRepeat(jsPermission))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2350"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2350"));
                     txtPermissionName.Focus();
                     return false;
                 }
@@ -670,7 +670,7 @@ namespace JalneLix
                     }
                     else
                     { 
-                        MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2351") + sendError.ErrMessage);
+                        MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2351") + sendError.ErrMessage);
                     }
                 }
             }

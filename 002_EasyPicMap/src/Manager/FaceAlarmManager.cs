@@ -209,11 +209,11 @@ namespace EasyPicMap.Manager
                     //抓拍人脸属性
                     fa.ByAgeGroup = ConvertByAgeGroup(m_struFaceMatchAlarm.struSnapInfo.byAgeGroup);
 
-                    fa.BySex = m_struFaceMatchAlarm.struSnapInfo.bySex == 1 ? TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Male") :
-                        m_struFaceMatchAlarm.struSnapInfo.bySex == 2 ? TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Female") : TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unknown");
+                    fa.BySex = m_struFaceMatchAlarm.struSnapInfo.bySex == 1 ? TelsaFen.Common.IsFitLanguageService.GetString("LNG_Male") :
+                        m_struFaceMatchAlarm.struSnapInfo.bySex == 2 ? TelsaFen.Common.IsFitLanguageService.GetString("LNG_Female") : TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unknown");
 
-                    fa.ByEyeClass = m_struFaceMatchAlarm.struSnapInfo.byGlasses == 1 ? TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Yes") :
-                        m_struFaceMatchAlarm.struSnapInfo.byGlasses == 2 ? TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_No") : TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unknown");
+                    fa.ByEyeClass = m_struFaceMatchAlarm.struSnapInfo.byGlasses == 1 ? TelsaFen.Common.IsFitLanguageService.GetString("LNG_Yes") :
+                        m_struFaceMatchAlarm.struSnapInfo.byGlasses == 2 ? TelsaFen.Common.IsFitLanguageService.GetString("LNG_No") : TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unknown");
                     string gichName = string.Empty;
                     string gItNum = string.Empty;
                     string gItType = string.Empty;
@@ -277,22 +277,22 @@ namespace EasyPicMap.Manager
             switch (typeid)
             {
                 case 0:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_identifyCard") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_identifyCard") + ")";
                     break;
                 case 1:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_PoliceOfficerCard") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_PoliceOfficerCard") + ")";
                     break;
                 case 2:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CertificateOfficer") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_CertificateOfficer") + ")";
                     break;
                 case 3:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Passport") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_Passport") + ")";
                     break;
                 case 4:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Others") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_Others") + ")";
                     break;
                 default:
-                    typeName = "(" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unknown") + ")";
+                    typeName = "(" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unknown") + ")";
                     break;
             }
             return typeName;
@@ -401,34 +401,34 @@ namespace EasyPicMap.Manager
             switch (ageGroup)
             {
                 case 1:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_INFANT");//婴幼儿
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_INFANT");//婴幼儿
                     break;
                 case 2:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_CHILD");//儿童
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_CHILD");//儿童
                     break;
                 case 3:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_YOUNGSTER");//少年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_YOUNGSTER");//少年
                     break;
                 case 4:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_ADOLESCENT");//青年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_ADOLESCENT");//青年
                     break;
                 case 5:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_YOUTH");//青壮年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_YOUTH");//青壮年
                     break;
                 case 6:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_PRIME");//壮年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_PRIME");//壮年
                     break;
                 case 7:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_MIDLIFE");//中年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_MIDLIFE");//中年
                     break;
                 case 8:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_MIDAGE");//中老年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_MIDAGE");//中老年
                     break;
                 case 9:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("ENUM_AGE_GROUP_OLD");//老年
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("ENUM_AGE_GROUP_OLD");//老年
                     break;
                 default:
-                    text = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unknown");//未知
+                    text = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unknown");//未知
                     break;
             }
             return text;

@@ -41,7 +41,7 @@ namespace EasyPicMap.MenuCmd
         public string Execute(CommandAction action, string text)
         {
             // The spoken reply is the localized prefix followed by the recognized text.
-            string ret = GarnoViaLanguageService.GetString("LNG_ForYou") + text;
+            string ret = IsFitLanguageService.GetString("LNG_ForYou") + text;
             if (action == CommandAction.Start)
             {
                 this.Run();
@@ -59,8 +59,8 @@ namespace EasyPicMap.MenuCmd
         }
         public void AddCommand()
         {
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_OpenLocalPic"), GarnoViaLanguageService.GetString("LNG_CustomKey1615"), GarnoViaLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Start);
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CloseLocalPic"), GarnoViaLanguageService.GetString("LNG_CustomKey1617"), GarnoViaLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Close);
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_OpenLocalPic"), IsFitLanguageService.GetString("LNG_CustomKey1615"), IsFitLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Start);
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CloseLocalPic"), IsFitLanguageService.GetString("LNG_CustomKey1617"), IsFitLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Close);
         }
         #region 权限配置
         /// <summary>

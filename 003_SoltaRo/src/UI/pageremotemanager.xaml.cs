@@ -77,7 +77,7 @@ namespace SoltaRo.UI
                 return;
             }
 
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_CustomKey675")) != MessageBoxResult.Yes)
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey675")) != MessageBoxResult.Yes)
                 return;
 
             List<KeyValue> listParam = new List<KeyValue>();
@@ -228,20 +228,20 @@ namespace SoltaRo.UI
                     case "host":
                         if (host == null || string.IsNullOrEmpty(host))
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey676");
+                            return IsFitLanguageService.GetString("LNG_CustomKey676");
                         }
                         break;
                     case "port":
                         if (port == null || string.IsNullOrEmpty(port))
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey677");
+                            return IsFitLanguageService.GetString("LNG_CustomKey677");
                         }
                         break;
                     case "user":
                         string strPattern = @"^[a-zA-Z0-9._%+-]+@(?!.*\.\..*)[a-zA-Z0-9.-]+\.[a-zA-Z]{2,4}$";
                         if (user == null || string.IsNullOrEmpty(user))
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey678");
+                            return IsFitLanguageService.GetString("LNG_CustomKey678");
                         }
                         else
                         {
@@ -249,7 +249,7 @@ namespace SoltaRo.UI
 
                             if (!Regex.IsMatch(strInput, strPattern))
                             {
-                                return GarnoViaLanguageService.GetString("LNG_CustomKey679");
+                                return IsFitLanguageService.GetString("LNG_CustomKey679");
                             }
                         }
                         break;

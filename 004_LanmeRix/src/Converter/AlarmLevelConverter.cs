@@ -34,27 +34,27 @@ namespace LanmeRix.Converter
             // value must not be null, since ToString is called on it directly.
             var strValue = value.ToString();
             // Default name set before the switch so unmatched values keep it.
-            var strAlarmLevel = GarnoViaLanguageService.GetString("LNG_OtherAlarms");
+            var strAlarmLevel = IsFitLanguageService.GetString("LNG_OtherAlarms");
             switch (strValue)
             {
                 case "1":
                     {
-                        strAlarmLevel = GarnoViaLanguageService.GetString("LNG_PrimaryAlarm");
+                        strAlarmLevel = IsFitLanguageService.GetString("LNG_PrimaryAlarm");
                         break;
                     }
                 case "2":
                     {
-                        strAlarmLevel = GarnoViaLanguageService.GetString("LNG_SecondLevelAlarm");
+                        strAlarmLevel = IsFitLanguageService.GetString("LNG_SecondLevelAlarm");
                         break;
                     }
                 case "3":
                     {
-                        strAlarmLevel = GarnoViaLanguageService.GetString("LNG_ThreeLevelAlarm");
+                        strAlarmLevel = IsFitLanguageService.GetString("LNG_ThreeLevelAlarm");
                         break;
                     }
                 case "4":
                     {
-                        strAlarmLevel = GarnoViaLanguageService.GetString("LNG_FourLevelAlarm");
+                        strAlarmLevel = IsFitLanguageService.GetString("LNG_FourLevelAlarm");
                         break;
                     }
                 default:

@@ -23,24 +23,24 @@ namespace LanmeRix.Converter
             // as level 1.
             if (para.Contains("1"))
             {
-                strAlarmInfo = GarnoViaLanguageService.GetString("LNG_PrimaryAlarm");
+                strAlarmInfo = IsFitLanguageService.GetString("LNG_PrimaryAlarm");
             }
             else if (para.Contains("2"))
             {
-                strAlarmInfo = GarnoViaLanguageService.GetString("LNG_SecondLevelAlarm");
+                strAlarmInfo = IsFitLanguageService.GetString("LNG_SecondLevelAlarm");
             }
             else if (para.Contains("3"))
             {
-                strAlarmInfo = GarnoViaLanguageService.GetString("LNG_ThreeLevelAlarm");
+                strAlarmInfo = IsFitLanguageService.GetString("LNG_ThreeLevelAlarm");
             }
             else if (para.Contains("4"))
             {
-                strAlarmInfo = GarnoViaLanguageService.GetString("LNG_FourLevelAlarm");
+                strAlarmInfo = IsFitLanguageService.GetString("LNG_FourLevelAlarm");
             }
             else
             {
                 // Anything with none of the digits 1 to 4, such as "0" or "5", shows as unknown.
-                strAlarmInfo = GarnoViaLanguageService.GetString("LNG_Unknown");
+                strAlarmInfo = IsFitLanguageService.GetString("LNG_Unknown");
             }
             return strAlarmInfo;
         }

@@ -98,23 +98,23 @@ namespace LanmeRix.Windows
                     collection = new ObservableCollection<ObjMonitored>();
                     ObjMonitored first = new ObjMonitored();
                     first.Id = "1";
-                    first.Name = GarnoViaLanguageService.GetString("LNG_PrimaryAlarm").ToString();
+                    first.Name = IsFitLanguageService.GetString("LNG_PrimaryAlarm").ToString();
                     collection.Add(first);
                     ObjMonitored second = new ObjMonitored();
                     second.Id = "2";
-                    second.Name = GarnoViaLanguageService.GetString("LNG_SecondLevelAlarm").ToString();
+                    second.Name = IsFitLanguageService.GetString("LNG_SecondLevelAlarm").ToString();
                     collection.Add(second);
                     ObjMonitored three = new ObjMonitored();
                     three.Id = "3";
-                    three.Name = GarnoViaLanguageService.GetString("LNG_ThreeLevelAlarm").ToString();
+                    three.Name = IsFitLanguageService.GetString("LNG_ThreeLevelAlarm").ToString();
                     collection.Add(three);
                     ObjMonitored four = new ObjMonitored();
                     four.Id = "4";
-                    four.Name = GarnoViaLanguageService.GetString("LNG_FourLevelAlarm").ToString();
+                    four.Name = IsFitLanguageService.GetString("LNG_FourLevelAlarm").ToString();
                     collection.Add(four);
                     ObjMonitored five = new ObjMonitored();
                     five.Id = "5";
-                    five.Name = GarnoViaLanguageService.GetString("LNG_FiveLevelAlarm").ToString();
+                    five.Name = IsFitLanguageService.GetString("LNG_FiveLevelAlarm").ToString();
                     collection.Add(five);
                     this.ItemsSource = collection;
                     break;
@@ -162,7 +162,7 @@ namespace LanmeRix.Windows
             // Shared guard: no branch below can run without a selected object.
             if (ob == null)
             {
-                MsgBox.Warning(GarnoViaLanguageService.GetString("LNG_ConditionNotSelected").ToString());//请选择过滤条件
+                MsgBox.Warning(IsFitLanguageService.GetString("LNG_ConditionNotSelected").ToString());//请选择过滤条件
                 return;
             }
             switch (filterRuleVM.Model.filterCondition)
@@ -174,7 +174,7 @@ namespace LanmeRix.Windows
                 case ALARM_FILTER_CONDITION.Area:
                     if (ob == null)
                     {
-                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_AreaNotSelected").ToString());//请选择报警区域
+                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AreaNotSelected").ToString());//请选择报警区域
                         return;
                     }
                     // Stores the nearest enclosing area; a device under a station under an area
@@ -182,7 +182,7 @@ namespace LanmeRix.Windows
                     String areaId = SearchArea(ob);
                     if (String.IsNullOrEmpty(areaId))
                     {
-                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_AreaNotSelected").ToString());//未选择报警区域
+                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AreaNotSelected").ToString());//未选择报警区域
                         return;
                     }
                     filterRuleVM.Model.objId = areaId;
@@ -199,7 +199,7 @@ namespace LanmeRix.Windows
                     }
                     else
                     {
-                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_DeviceNotSelected").ToString());//请选择设备
+                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_DeviceNotSelected").ToString());//请选择设备
                         return;
                     }
                     break;
@@ -212,7 +212,7 @@ namespace LanmeRix.Windows
                     }
                     else
                     {
-                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_MeteNotSelected").ToString());//请选择设备元素
+                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_MeteNotSelected").ToString());//请选择设备元素
                         return;
                     }
                     break;
@@ -226,7 +226,7 @@ namespace LanmeRix.Windows
                 {
                     if (jsAlarmFilterRuleVMruleVM.Model.name == filterRuleVM.Model.name)
                     {
-                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_NameAlreadyeExists").ToString());
+                        SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_NameAlreadyeExists").ToString());
                         return;
                     }
                 }

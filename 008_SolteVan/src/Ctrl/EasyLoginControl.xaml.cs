@@ -250,7 +250,7 @@ namespace SolteVan.Ctrl
                 {
                     this.btnLogin.Dispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
                     {
-                        this.tbkLoginText.Text = string.Format(GarnoViaLanguageService.GetString("LNG_LoginTime"), time);
+                        this.tbkLoginText.Text = string.Format(IsFitLanguageService.GetString("LNG_LoginTime"), time);
                     }));
                     time++;
                     Thread.Sleep(1000);
@@ -272,7 +272,7 @@ namespace SolteVan.Ctrl
                 }
                 catch (Exception ex)
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_LoginException"), ex);
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_LoginException"), ex);
                 }
 
             }));
@@ -302,7 +302,7 @@ namespace SolteVan.Ctrl
                     var msg = "";
                     if (reuslt < 1)
                     {
-                        msg = GarnoViaLanguageService.GetString("LNG_UserOrPasswordError");
+                        msg = IsFitLanguageService.GetString("LNG_UserOrPasswordError");
                     }
                     else
                     {
@@ -374,7 +374,7 @@ namespace SolteVan.Ctrl
             }
             catch (Exception ex)
             {
-                MsgBox.Error(GarnoViaLanguageService.GetString("LNG_SaveUserLoginException"), ex);
+                MsgBox.Error(IsFitLanguageService.GetString("LNG_SaveUserLoginException"), ex);
                 return false;
             }
         }
@@ -407,7 +407,7 @@ namespace SolteVan.Ctrl
             //检查用户名
             if (string.IsNullOrEmpty(txtUserName.Text))
             {
-                ShowMsg(txtUserName, GarnoViaLanguageService.GetString("LNG_InputUserName"));
+                ShowMsg(txtUserName, IsFitLanguageService.GetString("LNG_InputUserName"));
                 txtUserName.Focus();
                 return false;
             }
@@ -415,7 +415,7 @@ namespace SolteVan.Ctrl
             //检查密码
             if (string.IsNullOrEmpty(password.Password))
             {
-                ShowMsg(password, GarnoViaLanguageService.GetString("LNG_InputPassword"));
+                ShowMsg(password, IsFitLanguageService.GetString("LNG_InputPassword"));
                 password.Focus();
                 return false;
             }

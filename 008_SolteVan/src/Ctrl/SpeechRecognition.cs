@@ -80,18 +80,18 @@ namespace SolteVan.Ctrl
             {
                 try
                 {
-                    SpeechSetting.Setting.AddText(GarnoViaLanguageService.GetString("LNG_CustomKey169"));
+                    SpeechSetting.Setting.AddText(IsFitLanguageService.GetString("LNG_CustomKey169"));
                     speechRecognitionEngine.RecognizeAsyncStop();
                     // The disposed engine stays in the static field until the next Start replaces
                     // it.
                     speechRecognitionEngine.Dispose();
-                    SpeechSetting.Setting.AddText(GarnoViaLanguageService.GetString("LNG_CustomKey170"));
+                    SpeechSetting.Setting.AddText(IsFitLanguageService.GetString("LNG_CustomKey170"));
                     IsListening = false;
                 }
                 catch 
                 {
                     // A failure here leaves IsListening true, so a later Stop will try again.
-                    SpeechSetting.Setting.AddText(GarnoViaLanguageService.GetString("LNG_CustomKey171"));
+                    SpeechSetting.Setting.AddText(IsFitLanguageService.GetString("LNG_CustomKey171"));
                 }
             }
         }
@@ -120,7 +120,7 @@ namespace SolteVan.Ctrl
                 }
                 else
                 {
-                    SpeechSetting.Setting.AddText(string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey172"), classFullName));
+                    SpeechSetting.Setting.AddText(string.Format(IsFitLanguageService.GetString("LNG_CustomKey172"), classFullName));
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace SolteVan.Ctrl
                 txtCtrl.Dispatcher.BeginInvoke(new Action(() =>
                    {
                        ExecuteCommand(e);
-                       SpeechSetting.Setting.AddText(GarnoViaLanguageService.GetString("LNG_CustomKey173") + e.Result.Text);
+                       SpeechSetting.Setting.AddText(IsFitLanguageService.GetString("LNG_CustomKey173") + e.Result.Text);
                    }));
             }
         }
@@ -241,9 +241,9 @@ namespace SolteVan.Ctrl
             string inputText = text;//输入的全部文本                        
             // A lookup phrase is matched by its lookup prefix alone; the full text, with the
             // prefix removed, is passed on as the query argument.
-            if (inputText.StartsWith(GarnoViaLanguageService.GetString("LNG_Lookup")))//针对查询操作进行处理
+            if (inputText.StartsWith(IsFitLanguageService.GetString("LNG_Lookup")))//针对查询操作进行处理
             {
-                inputText = GarnoViaLanguageService.GetString("LNG_Lookup");
+                inputText = IsFitLanguageService.GetString("LNG_Lookup");
                 // Removes two characters, which assumes the lookup prefix is exactly two
                 // characters long.
                 text = text.Substring(2);//去掉查询两个字符
@@ -276,7 +276,7 @@ namespace SolteVan.Ctrl
                 {
                     if (IsTimeCanAction(command))
                     {
-                        SpeechSetting.Setting.AddText(string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey175"), text, command.ControlUI, command.ActionName));
+                        SpeechSetting.Setting.AddText(string.Format(IsFitLanguageService.GetString("LNG_CustomKey175"), text, command.ControlUI, command.ActionName));
                         // A command with no registered screen is logged but not run, and its
                         // ActionTime stays unchanged.
                         if (command.CommandExecute != null)
@@ -302,7 +302,7 @@ namespace SolteVan.Ctrl
                 }
                 else
                 {
-                    SpeechSetting.Setting.AddText(string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey176"), text, command.ControlUI, command.ActionName));
+                    SpeechSetting.Setting.AddText(string.Format(IsFitLanguageService.GetString("LNG_CustomKey176"), text, command.ControlUI, command.ActionName));
                 }
             }
         }
@@ -355,7 +355,7 @@ namespace SolteVan.Ctrl
                 StartMsg = string.Empty;
                 // The event log is cleared on each start, so it only shows the current session.
                 SpeechSetting.Setting.Clear();
-                SpeechSetting.Setting.AddText(GarnoViaLanguageService.GetString("LNG_CustomKey177"));
+                SpeechSetting.Setting.AddText(IsFitLanguageService.GetString("LNG_CustomKey177"));
                 //设置区域： 
                 Thread.CurrentThread.CurrentCulture = new CultureInfo(preferredCulture);
                 // The current culture is set first because LoadGrammar copies it into the grammar,
@@ -385,7 +385,7 @@ namespace SolteVan.Ctrl
             }
             catch (Exception ex)
             {
-                StartMsg = string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey178"), preferredCulture, ex.Message, Environment.NewLine);
+                StartMsg = string.Format(IsFitLanguageService.GetString("LNG_CustomKey178"), preferredCulture, ex.Message, Environment.NewLine);
                 SpeechSetting.Setting.IsCreateSuccess = false;
                 SpeechSetting.Setting.AddText(StartMsg);
             }
@@ -413,12 +413,12 @@ namespace SolteVan.Ctrl
             // none installed, indexing fails and the caller's catch reports it.
             if (speechRecognitionEngine == null)
             {
-                SpeechSetting.Setting.AddText(string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey179"), preferredCulture, 
+                SpeechSetting.Setting.AddText(string.Format(IsFitLanguageService.GetString("LNG_CustomKey179"), preferredCulture, 
                     SpeechRecognitionEngine.InstalledRecognizers()[0]));
                 speechRecognitionEngine = new SpeechRecognitionEngine(SpeechRecognitionEngine.InstalledRecognizers()[0]);
             }
             SpeechSetting.Setting.IsCreateSuccess = true;
-            SpeechSetting.Setting.AddText(string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey180"), speechRecognitionEngine.RecognizerInfo.Culture));
+            SpeechSetting.Setting.AddText(string.Format(IsFitLanguageService.GetString("LNG_CustomKey180"), speechRecognitionEngine.RecognizerInfo.Culture));
             return speechRecognitionEngine;
         }
 
@@ -436,7 +436,7 @@ namespace SolteVan.Ctrl
             {
                 // A lookup command gets one phrase per object name, for example lookup text
                 // followed by each name, since Choices accepts only whole phrases.
-                if (item.CommandText.Equals(GarnoViaLanguageService.GetString("LNG_Lookup")))
+                if (item.CommandText.Equals(IsFitLanguageService.GetString("LNG_Lookup")))
                 {                   
                     foreach (var objname in objNames)
                     {

@@ -57,11 +57,11 @@ namespace SolteVan.Ctrl
                 {
                     // The header label names the next action: after all are checked, it offers to
                     // close them.
-                    chkBox.Content = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Close");
+                    chkBox.Content = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Close");
                 }
                 else
                 {
-                    chkBox.Content = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Open");
+                    chkBox.Content = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Open");
                 }
                 gridCommands.UpdateLayout();
             }
@@ -69,7 +69,7 @@ namespace SolteVan.Ctrl
 
         private void btnStartSpeech_Click(object sender, RoutedEventArgs e)
         {
-            if (Windows.MsgBox.Question(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey205")) == MessageBoxResult.Yes)
+            if (Windows.MsgBox.Question(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey205")) == MessageBoxResult.Yes)
             {
                 SpeechRecognition.Stop();
                 // Start reloads the saved settings, so unsaved edits in this window are not used.
@@ -80,7 +80,7 @@ namespace SolteVan.Ctrl
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            if (Windows.MsgBox.Question(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey206")) == MessageBoxResult.Yes)
+            if (Windows.MsgBox.Question(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey206")) == MessageBoxResult.Yes)
             {
                 SpeechRecognition.Stop();
                 lstText.ItemsSource = SpeechSetting.Setting.SpeechEventTexts;
@@ -91,12 +91,12 @@ namespace SolteVan.Ctrl
         {
             SpeechSetting setting = this.DataContext as SpeechSetting;
             // The rate comes from the slider, whole steps from -10 to 10.
-            VoicePlay.VoiceRateTest((int)setting.SpeechRate, setting.PlayVoiceGender, TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey207"));
+            VoicePlay.VoiceRateTest((int)setting.SpeechRate, setting.PlayVoiceGender, TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey207"));
         }
 
         private void btnConfirm_Click(object sender, RoutedEventArgs e)
         {
-            if (Windows.MsgBox.Question(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey208")) == MessageBoxResult.Yes)
+            if (Windows.MsgBox.Question(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey208")) == MessageBoxResult.Yes)
             {
                 SpeechSetting setting = this.DataContext as SpeechSetting;
                 if (setting != null)
@@ -110,7 +110,7 @@ namespace SolteVan.Ctrl
                         SpeechRecognition.Start();
                     }
                     lstText.ItemsSource = SpeechSetting.Setting.SpeechEventTexts;
-                    Windows.MsgBox.Information(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey209"));
+                    Windows.MsgBox.Information(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey209"));
                     this.DialogResult = true;
                 }
             }            

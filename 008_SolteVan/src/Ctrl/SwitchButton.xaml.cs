@@ -51,7 +51,7 @@ namespace SolteVan.Ctrl
              "OpenStr",
              typeof(string),
              typeof(SwitchButton),
-             new PropertyMetadata(GarnoViaLanguageService.GetString("LNG_Open")));
+             new PropertyMetadata(IsFitLanguageService.GetString("LNG_Open")));
 
         /// <summary>
         /// Same rule as the open caption: resolved once at class load, not per instance.
@@ -60,6 +60,6 @@ namespace SolteVan.Ctrl
              "CloseStr",
              typeof(string),
              typeof(SwitchButton),
-             new PropertyMetadata(GarnoViaLanguageService.GetString("LNG_Close")));
+             new PropertyMetadata(IsFitLanguageService.GetString("LNG_Close")));
     }
 }

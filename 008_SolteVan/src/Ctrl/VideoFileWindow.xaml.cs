@@ -63,7 +63,7 @@ namespace SolteVan.Ctrl
                 catch(Exception ex )
                 {
                     /* 文件保存失败! */
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey256"),ex);
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey256"),ex);
                 }
             }
         }

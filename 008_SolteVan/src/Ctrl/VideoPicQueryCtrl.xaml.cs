@@ -215,7 +215,7 @@ namespace SolteVan.Ctrl
 
             if (lstImgs.Count == 0)
             {
-                Windows.MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey258"));
+                Windows.MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey258"));
                 return;
             }
 
@@ -230,7 +230,7 @@ namespace SolteVan.Ctrl
 
                 ProgressInfo pInfo = new ProgressInfo();
                 pInfo.TotalValue = lstImgs.Count;
-                pInfo.Message = GarnoViaLanguageService.GetString("LNG_CustomKey259");
+                pInfo.Message = IsFitLanguageService.GetString("LNG_CustomKey259");
                 //遍历选择的图片, 进度条显示
                 Windows.ProgressBox.Show(pInfo, (p) =>
                 {
@@ -241,7 +241,7 @@ namespace SolteVan.Ctrl
                         Thread.Sleep(200);
                         foreach (var image in lstImgs)
                         {
-                            p.Message = GarnoViaLanguageService.GetString("LNG_CustomKey260") + image.ImagePath;
+                            p.Message = IsFitLanguageService.GetString("LNG_CustomKey260") + image.ImagePath;
                             FileInfo fInfo = new FileInfo(image.ImagePath);
                             // Existing files with the same name in the target folder are
                             // overwritten.
@@ -255,7 +255,7 @@ namespace SolteVan.Ctrl
                     {
                         // The first failed copy stops the loop, and any files not yet copied are
                         // left out.
-                        Windows.MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey261"), ex);
+                        Windows.MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey261"), ex);
                     }
                 });
 
@@ -278,7 +278,7 @@ namespace SolteVan.Ctrl
             }
             if (lstImgs.Count == 0)
             {
-                Windows.MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey262"));
+                Windows.MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey262"));
                 return;
             }
 
@@ -286,7 +286,7 @@ namespace SolteVan.Ctrl
 
             ProgressInfo pInfo = new ProgressInfo();
             pInfo.TotalValue = lstImgs.Count;
-            pInfo.Message = GarnoViaLanguageService.GetString("LNG_CustomKey263");
+            pInfo.Message = IsFitLanguageService.GetString("LNG_CustomKey263");
 
             ProgressBox.Show(pInfo, (p) =>
             {
@@ -307,7 +307,7 @@ namespace SolteVan.Ctrl
 
                         Thread.Sleep(10);
 
-                        p.Message = GarnoViaLanguageService.GetString("LNG_CustomKey264") + image.ImagePath; 
+                        p.Message = IsFitLanguageService.GetString("LNG_CustomKey264") + image.ImagePath; 
                         FileInfo fInfo = new FileInfo(image.ImagePath);
                         fInfo.Delete();
                         p.IncreaseProgress(1);
@@ -315,7 +315,7 @@ namespace SolteVan.Ctrl
                 }
                 catch (Exception ex)
                 {
-                    Windows.MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey265"), ex);
+                    Windows.MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey265"), ex);
                 }
                 
             });
@@ -369,7 +369,7 @@ namespace SolteVan.Ctrl
                         // On failure the button must be re-enabled here, because the thumbnail
                         // loader that normally does it never starts.
                         SetPicInquiryEnabled();
-                        Windows.MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey266") + ex.Message);
+                        Windows.MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey266") + ex.Message);
                     }
 
                     // HideWaiting runs on the worker thread after the query either finishes or
@@ -495,7 +495,7 @@ namespace SolteVan.Ctrl
                 SetPicInquiryEnabled();
 
 
-                Windows.MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey267"));
+                Windows.MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey267"));
                 return;
             }
 
@@ -517,7 +517,7 @@ namespace SolteVan.Ctrl
                         lsPricture.ScrollIntoView(obsImgs[0]);
                     }
 
-                    tbkQueryInfo.Text = string.Format(GarnoViaLanguageService.GetString("LNG_CustomKey268"), lstImgs.Count);
+                    tbkQueryInfo.Text = string.Format(IsFitLanguageService.GetString("LNG_CustomKey268"), lstImgs.Count);
                     imgPreviewer.SetImageCount(obsImgs.Count);
                 }));
 

@@ -996,13 +996,13 @@ namespace SolteVan.Ctrl
             string status = "1";
             if (btn.Tag == null || btn.Tag.ToString() == "2")
             {
-                btn.ToolTip = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey226");
+                btn.ToolTip = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey226");
                 imgPlay.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/SolteVan;component/Imgs/gorun.png"));
             }
             else
             {
                 status = "2";
-                btn.ToolTip = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey224");
+                btn.ToolTip = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey224");
                 imgPlay.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/SolteVan;component/Imgs/pause.png"));
             }
             btn.Tag = status;

@@ -8,9 +8,9 @@ namespace SolteVan.Ctrl
     public class PlayVideoMsg
     {
         //图片加载中
-        public static string PlayMsg = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey230");
+        public static string PlayMsg = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey230");
         //当前录像文件在后台播放
-        public static string PlaybackMsg = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey240");
+        public static string PlaybackMsg = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey240");
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace SolteVan.Windows
                 }
                 catch (Exception ex)
                 {
-                    MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey279"), ex);
+                    MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey279"), ex);
                 }
             };
 
@@ -121,7 +121,7 @@ namespace SolteVan.Windows
                 {
                     MsgDialog dialog = new MsgDialog();
                     dialog.MsgBoxImage = MessageBoxImage.Asterisk;
-                    dialog.Message = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_CustomKey280");
+                    dialog.Message = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey280");
                     dialog.IsShowNotTips = true;
                     dialog.NotTipsClick += (s, a) =>
                     {

@@ -39,7 +39,7 @@ namespace SolteVan.Windows
             this.InitializeComponent();
             if (_mete == null)
             {
-                MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey290"));
+                MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey290"));
                 return;
             }
             mete = _mete;
@@ -117,7 +117,7 @@ namespace SolteVan.Windows
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
                         CheckDownLoadState = false;
-                        MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey291"));
+                        MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey291"));
                     }));
                 }
             }
@@ -209,31 +209,31 @@ namespace SolteVan.Windows
             // Years below 1000 are treated as an unset picker value.
             if (!begindatetimepicker.SelectTime.HasValue || begindatetimepicker.SelectTime.Value.Year < 1000)
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey292"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey292"));
                 return false;
             }
 
             if (!enddatetimepicker.SelectTime.HasValue || enddatetimepicker.SelectTime.Value.Year < 1000)
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey293"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey293"));
                 return false;
             }
             if (begindatetimepicker.SelectTime > enddatetimepicker.SelectTime)
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey294"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey294"));
                 return false;
             }
 
             if (string.IsNullOrEmpty(tbFileSavePath.Text))
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey295"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey295"));
                 return false;
             }
 
             // A download is refused until a query has returned at least one file.
             if (dgHistoryVideo.Items.Count == 0)
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey296"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey296"));
                 return false;
             }
             return true;
@@ -351,7 +351,7 @@ namespace SolteVan.Windows
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 CheckDownLoadState = false;
-                this.tbErrorInfo.Text = GarnoViaLanguageService.GetString("LNG_CustomKey298");
+                this.tbErrorInfo.Text = IsFitLanguageService.GetString("LNG_CustomKey298");
 
                 Task.Factory.StartNew(() => {
                     System.Threading.Thread.Sleep(5000);
@@ -404,7 +404,7 @@ namespace SolteVan.Windows
                     // Duration is shown with Hours, Minutes and Seconds only, so whole days are
                     // dropped. For example, 25h 3m shows as 1h 3m 0s.
                     TimeSpan tp = dtEnd - vfi.startTime;
-                    vfi.timeDuration =string.Format( GarnoViaLanguageService.GetString("LNG_CustomKey299"),tp.Hours, tp.Minutes, tp.Seconds );
+                    vfi.timeDuration =string.Format( IsFitLanguageService.GetString("LNG_CustomKey299"),tp.Hours, tp.Minutes, tp.Seconds );
                     vfi.fileLength = this.GetFileLength(vfi.fileName);
                     filelist.Add(vfi);
                 }

@@ -100,30 +100,30 @@ namespace PelreTor.Converter
         {
             if (value != null && (int)task_state.TASK_NONE == (int)value)
             {
-                return GarnoViaLanguageService.GetString("LNG_StartRun");
+                return IsFitLanguageService.GetString("LNG_StartRun");
             }
             else if (value != null && (int)task_state.TASK_RENEW == (int)value)
             {
                 // A renewed task is offered a fresh start, like a new one.
-                return GarnoViaLanguageService.GetString("LNG_StartRun");
+                return IsFitLanguageService.GetString("LNG_StartRun");
             }
             else if (value != null && (int)task_state.TASK_RUN == (int)value)
             {
-                return GarnoViaLanguageService.GetString("LNG_Stop");
+                return IsFitLanguageService.GetString("LNG_Stop");
             }
             else if (value != null && (int)task_state.TASK_PAUSE == (int)value)
             {
-                return GarnoViaLanguageService.GetString("LNG_Continue");
+                return IsFitLanguageService.GetString("LNG_Continue");
             }
             else if (value != null && (int)task_state.TASK_STOP == (int)value)
             {
                 // Stopped, like paused, offers to continue rather than restart.
-                return GarnoViaLanguageService.GetString("LNG_Continue");                 
+                return IsFitLanguageService.GetString("LNG_Continue");                 
             }
             else if (value != null && (int)task_state.TASK_FINISH == (int)value)
             {
                 // A finished task can be started again.
-                return GarnoViaLanguageService.GetString("LNG_StartRun");                 
+                return IsFitLanguageService.GetString("LNG_StartRun");                 
             }
             // Null or unknown states give an empty tooltip instead of a language key.
             return "";

@@ -148,7 +148,7 @@ namespace PelreTor.Ctrl
                     //重复检测
                     if (CheckVideoRepeat(stationVideoModel))
                     {
-                        UIExtend.TipsMain(GarnoViaLanguageService.GetString("LNG_VideoRepeatSelect"));
+                        UIExtend.TipsMain(IsFitLanguageService.GetString("LNG_VideoRepeatSelect"));
                         // Returning here leaves the row's ObjId, MeteId and RelateId unchanged,
                         // and SetVideoRelateChannel is not called.
                         return;

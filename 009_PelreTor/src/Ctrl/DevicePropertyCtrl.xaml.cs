@@ -291,22 +291,22 @@ namespace PelreTor.Ctrl
             ObjRelation objRelation = this.tvObj.SelectedItem as ObjRelation;
             if (objRelation == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_SelectDeviceDelete"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_SelectDeviceDelete"));
                 return;
             }
             // The default root area cannot be deleted. A device with the same id that is not an
             // area can still be deleted.
             if (objRelation.Monitored.Id == DeviceTreeHelper.DefaultRootAreaID && objRelation.Monitored.Template.IsArea)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_ParentAreaCannotDel"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_ParentAreaCannotDel"));
                 return;
             }
-            var strMessage = GarnoViaLanguageService.GetString("LNG_ConfirmDeleteDevice");
+            var strMessage = IsFitLanguageService.GetString("LNG_ConfirmDeleteDevice");
             // With children, the confirmation message also shows how many child relations there
             // are.
             if (objRelation.Children.Count > 0)
             {
-                strMessage = string.Format(GarnoViaLanguageService.GetString("LNG_SelectDeivceHaveChildren"), objRelation.Children.Count, strMessage);
+                strMessage = string.Format(IsFitLanguageService.GetString("LNG_SelectDeivceHaveChildren"), objRelation.Children.Count, strMessage);
             }
             if (MsgBox.Question(strMessage) != MessageBoxResult.Yes)
             {
@@ -315,8 +315,8 @@ namespace PelreTor.Ctrl
 
             ProgressInfo info = new ProgressInfo
             {
-                Title = GarnoViaLanguageService.GetString("LNG_DeleteDevice"),
-                Message = GarnoViaLanguageService.GetString("LNG_DeleteDeviceWaiting"),
+                Title = IsFitLanguageService.GetString("LNG_DeleteDevice"),
+                Message = IsFitLanguageService.GetString("LNG_DeleteDeviceWaiting"),
                 TotalValue = 0
             };
 
@@ -340,7 +340,7 @@ namespace PelreTor.Ctrl
                 {
                     this.Dispatcher.Invoke((Action)(() =>
                    {
-                       MsgBox.Error(GarnoViaLanguageService.GetString("LNG_DeleteDeviceFailed"), ex);
+                       MsgBox.Error(IsFitLanguageService.GetString("LNG_DeleteDeviceFailed"), ex);
                    }));
                 }
             });
@@ -351,7 +351,7 @@ namespace PelreTor.Ctrl
             ObjRelation objRelation = this.tvObj.SelectedItem as ObjRelation;
             if (objRelation == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_SelectSaveDevice"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_SelectSaveDevice"));
                 return;
             }
 
@@ -360,7 +360,7 @@ namespace PelreTor.Ctrl
             objRelation = ctrlDeviceConfigInfoNew.ObjRelation;
             if (objRelation == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_SelectSaveDevice"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_SelectSaveDevice"));
                 return;
             }
             // Validation runs before the confirmation prompt, so invalid input never asks the user
@@ -369,15 +369,15 @@ namespace PelreTor.Ctrl
             {
                 return;
             }
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_ConfirmSveDevice")) != MessageBoxResult.Yes)
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmSveDevice")) != MessageBoxResult.Yes)
             {
                 return;
             }
 
             ProgressInfo info = new ProgressInfo
             {
-                Title = GarnoViaLanguageService.GetString("LNG_SaveDevice"),
-                Message = GarnoViaLanguageService.GetString("LNG_SaveDeviceWaiting"),
+                Title = IsFitLanguageService.GetString("LNG_SaveDevice"),
+                Message = IsFitLanguageService.GetString("LNG_SaveDeviceWaiting"),
                 TotalValue = 0
             };
 
@@ -390,7 +390,7 @@ namespace PelreTor.Ctrl
                     {
                         this.Dispatcher.Invoke((Action)(() =>
                        {
-                           MsgBox.Error(GarnoViaLanguageService.GetString("LNG_SaveDeviceFailed") + sendError.ErrMessage);
+                           MsgBox.Error(IsFitLanguageService.GetString("LNG_SaveDeviceFailed") + sendError.ErrMessage);
                        }));
                         return;
                     }
@@ -399,7 +399,7 @@ namespace PelreTor.Ctrl
                 {
                     this.Dispatcher.Invoke((Action)(() =>
                    {
-                       MsgBox.Error(GarnoViaLanguageService.GetString("LNG_RefreshDeviceException"), ex);
+                       MsgBox.Error(IsFitLanguageService.GetString("LNG_RefreshDeviceException"), ex);
                    }));
                 }
             });
@@ -454,8 +454,8 @@ namespace PelreTor.Ctrl
             ConfigManager.Instance.CurrentRelation = null;
             ProgressInfo info = new ProgressInfo
             {
-                Title = GarnoViaLanguageService.GetString("LNG_RefreshDevice"),
-                Message = GarnoViaLanguageService.GetString("LNG_RefreshDeviceWait"),
+                Title = IsFitLanguageService.GetString("LNG_RefreshDevice"),
+                Message = IsFitLanguageService.GetString("LNG_RefreshDeviceWait"),
                 TotalValue = 0
             };
 
@@ -467,7 +467,7 @@ namespace PelreTor.Ctrl
                 }
                 catch (Exception ex)
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_RefreshDeviceException") + ex);
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_RefreshDeviceException") + ex);
                 }
             });
         }

@@ -40,7 +40,7 @@ namespace PelreTor.Ctrl
             {
                 if (string.IsNullOrEmpty(jsGatewayInfo.userName))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_UserNameCannotEmpty"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_UserNameCannotEmpty"));
                     this.txtUserName.Focus();
                     return false;
                 }
@@ -49,7 +49,7 @@ namespace PelreTor.Ctrl
                 }
                 if (string.IsNullOrEmpty(jsGatewayInfo.ip))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_IpAddressCannotEMpty"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_IpAddressCannotEMpty"));
                     this.txtIpAddress.Focus();
                     return false;
                 }
@@ -59,7 +59,7 @@ namespace PelreTor.Ctrl
                 // Port must be at least 1, so 0 or a negative value fails.
                 if (jsGatewayInfo.port < 1)
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_PortMustGreaterThan"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_PortMustGreaterThan"));
                     this.txtPort.Focus();
                     return false;
                 }
@@ -77,7 +77,7 @@ namespace PelreTor.Ctrl
             {
                 if (string.IsNullOrEmpty(jsGatewayInfo.userName))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_UserNameCannotEmpty"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_UserNameCannotEmpty"));
                     this.txtUserName.Focus();
                     return false;
                 }
@@ -86,7 +86,7 @@ namespace PelreTor.Ctrl
                 }
                 if (string.IsNullOrEmpty(jsGatewayInfo.ip))
                 {
-                    UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_IpAddressCannotEMpty"));
+                    UIExtend.Tips(IsFitLanguageService.GetString("LNG_IpAddressCannotEMpty"));
                     this.txtIpAddress.Focus();
                     return false;
                 }

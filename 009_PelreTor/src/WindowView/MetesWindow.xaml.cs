@@ -24,7 +24,7 @@ namespace PelreTor.WindowView
         {
             InitializeComponent();
             this.Title = string.Format(
-                GarnoViaLanguageService.GetString("LNG_UpdateDeviceMete"),
+                IsFitLanguageService.GetString("LNG_UpdateDeviceMete"),
                 objRelation.Monitored.Name);
             this.objRelation = objRelation;
             BindMonitoredMetes();
@@ -35,7 +35,7 @@ namespace PelreTor.WindowView
         {
             InitializeComponent();
             this.Title = string.Format(
-                GarnoViaLanguageService.GetString("LNG_TemplateMeteView"),
+                IsFitLanguageService.GetString("LNG_TemplateMeteView"),
                 objTemplate.Name);
             this.objTemplate = objTemplate;
             BindTemplateMetes();
@@ -165,7 +165,7 @@ namespace PelreTor.WindowView
                                 // read differently depending on the system locale.
                                 if (!decimal.TryParse(item.CfgValue, out r))
                                 {
-                                    msg = GarnoViaLanguageService.GetString("LNG_FloatType");
+                                    msg = IsFitLanguageService.GetString("LNG_FloatType");
                                     flag = false;
                                 }
                             }
@@ -174,7 +174,7 @@ namespace PelreTor.WindowView
                                 int r = 0;
                                 if (!int.TryParse(item.CfgValue, out r))
                                 {
-                                    msg = GarnoViaLanguageService.GetString("LNG_IntType");
+                                    msg = IsFitLanguageService.GetString("LNG_IntType");
                                     flag = false;
                                 }
                             }
@@ -186,7 +186,7 @@ namespace PelreTor.WindowView
                                 // reported.
                                 this.grdMetes.SelectedIndex = index;
                                 UIExtend.Tips(string.Format(
-                                    GarnoViaLanguageService.GetString("LNG_MeteDataFormatError"),
+                                    IsFitLanguageService.GetString("LNG_MeteDataFormatError"),
                                     item.Name, msg));
                                 return false;
                             }
@@ -262,7 +262,7 @@ namespace PelreTor.WindowView
             {
                 return;
             }
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_ConfirmUpdateDeviceConfigMete"))
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmUpdateDeviceConfigMete"))
                 == MessageBoxResult.Yes)
             {
                 // Copies the edited values onto the device's mete instances before saving, so a
@@ -277,7 +277,7 @@ namespace PelreTor.WindowView
                 }
                 catch (Exception ex)
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_UpdateDeviceCofigMeteError"), ex);
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_UpdateDeviceCofigMeteError"), ex);
                 }
             }
         }

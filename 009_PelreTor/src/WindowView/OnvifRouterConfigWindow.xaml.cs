@@ -79,10 +79,10 @@ namespace PelreTor.WindowView
             // is saved.
             if (ConfigVideoProfile1.serialId == ConfigVideoProfile2.serialId)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_ProfileRepeat"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_ProfileRepeat"));
                 return;
             }
-            if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_ConfirmSaveProfileConfig")) != MessageBoxResult.Yes) return;
+            if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmSaveProfileConfig")) != MessageBoxResult.Yes) return;
             // The clone keeps the old token so it can be restored in memory if the save fails.
             JsVideoOnvifRouter tempProfile1 = SerializableObject.Clone<JsVideoOnvifRouter>(ConfigVideoProfile1);
             ConfigVideoProfile1.videoProfileToken = "Profile_1";
@@ -91,7 +91,7 @@ namespace PelreTor.WindowView
             if (ObjCfgManager.Instance.SaveResourceInfo(ConfigVideoProfile1) == false)
             {
                 ConfigVideoProfile1.videoProfileToken = tempProfile1.videoProfileToken;
-                MsgBox.Error(GarnoViaLanguageService.GetString("LNG_SaveProfileconfigFailed"));
+                MsgBox.Error(IsFitLanguageService.GetString("LNG_SaveProfileconfigFailed"));
                 return;
             }
             JsVideoOnvifRouter tempProfile2 = SerializableObject.Clone<JsVideoOnvifRouter>(ConfigVideoProfile2);
@@ -99,7 +99,7 @@ namespace PelreTor.WindowView
             if (ObjCfgManager.Instance.SaveResourceInfo(ConfigVideoProfile2) == false)
             {
                 ConfigVideoProfile2.videoProfileToken = tempProfile2.videoProfileToken;
-                MsgBox.Error(GarnoViaLanguageService.GetString("LNG_SaveProfileconfigFailed"));
+                MsgBox.Error(IsFitLanguageService.GetString("LNG_SaveProfileconfigFailed"));
                 return;
             }
             // DialogResult is set only after both saves succeed, which also closes the dialog.

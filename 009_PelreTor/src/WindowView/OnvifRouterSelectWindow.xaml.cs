@@ -61,7 +61,7 @@ namespace PelreTor.WindowView
 
             if (selected == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_SelectConfigProfile"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_SelectConfigProfile"));
                 return;
             }
 

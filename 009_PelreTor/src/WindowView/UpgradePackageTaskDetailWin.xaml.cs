@@ -37,10 +37,10 @@ namespace PelreTor.WindowView
         {
             #region 版本检查类型
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_UpgradeLowVersionDevice"), "1");
-            dic.Add(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_UpgradeDiffVersionDevice"), "2");
-            dic.Add(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_UpgradeAllDevice"), "3");
-            dic.Add(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_UpgradeSpecifyVersionDevice"), "4");
+            dic.Add(TelsaFen.Common.IsFitLanguageService.GetString("LNG_UpgradeLowVersionDevice"), "1");
+            dic.Add(TelsaFen.Common.IsFitLanguageService.GetString("LNG_UpgradeDiffVersionDevice"), "2");
+            dic.Add(TelsaFen.Common.IsFitLanguageService.GetString("LNG_UpgradeAllDevice"), "3");
+            dic.Add(TelsaFen.Common.IsFitLanguageService.GetString("LNG_UpgradeSpecifyVersionDevice"), "4");
             comboxVersionCheckType.ItemsSource = dic;
             comboxVersionCheckType.SelectedIndex = 0; 
             #endregion
@@ -58,9 +58,9 @@ namespace PelreTor.WindowView
             #region 区域
             if (FenroRen.Cache.DataSourceCache.Areas != null && FenroRen.Cache.DataSourceCache.Areas.Count > 0)
             {
-                if (FenroRen.Cache.DataSourceCache.Areas[0].Name != TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_All"))
+                if (FenroRen.Cache.DataSourceCache.Areas[0].Name != TelsaFen.Common.IsFitLanguageService.GetString("LNG_All"))
                 {
-                    FenroRen.Cache.DataSourceCache.Areas.Insert(0, new FenroRen.Cache.DataTreeItem(null, "-1", TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_All"), null, FenroRen.Cache.DataTreeType.Area));
+                    FenroRen.Cache.DataSourceCache.Areas.Insert(0, new FenroRen.Cache.DataTreeItem(null, "-1", TelsaFen.Common.IsFitLanguageService.GetString("LNG_All"), null, FenroRen.Cache.DataTreeType.Area));
                 }
                 comboxTaskArea.SelectedValue = "-1";
             }
@@ -88,7 +88,7 @@ namespace PelreTor.WindowView
             string taskName = txtTaskName.Text.Trim();
             if ("" == taskName)
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_InputTaskName"));
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_InputTaskName"));
                 return;
             }
             ServerTaskModel serverTask = new ServerTaskModel();
@@ -156,7 +156,7 @@ namespace PelreTor.WindowView
             #region 	objid
             if (null == comboxTaskArea.SelectedValue || comboxTaskArea.SelectedValue =="-1")
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_SelectAreaOrDevice"));
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_SelectAreaOrDevice"));
                 return;
             }
             TaskInfoList.Add(new TaskInfoJsonModel()
@@ -175,7 +175,7 @@ namespace PelreTor.WindowView
             int interval = 5;
             if (!int.TryParse(txbInterval.Text, out interval))
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_InputTimeInterval"));
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_InputTimeInterval"));
                 return;
             }
 
@@ -190,7 +190,7 @@ namespace PelreTor.WindowView
             int concurrent = 200;
             if (!int.TryParse(txbConCurrent.Text, out concurrent))
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_InputParallelNumber"));
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_InputParallelNumber"));
                 return;
             }
             TaskInfoList.Add(new TaskInfoJsonModel()
@@ -205,7 +205,7 @@ namespace PelreTor.WindowView
             int timeout = 600;
             if (!int.TryParse(txbTimeOut.Text, out timeout))
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_InputTimeout"));
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_InputTimeout"));
                 return;
             }
 
@@ -225,12 +225,12 @@ namespace PelreTor.WindowView
             RequestResult result = FenroRen.ObjM.Manager.ServerTasksManage.Instance.AddServerTask(serverTask);
             if (null == result.Error)
             {
-                SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_AddSuccess"));
+                SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AddSuccess"));
                 this.Close();
             }
             else
             {
-                MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Addfialed") +
+                MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_Addfialed") +
                      result.Error.ErrCode + ")" + result.Error.ErrMessage);
             }
 

@@ -54,7 +54,7 @@ namespace PelreTor.WindowView
                 // Whitespace-only names are rejected, but a valid name is sent untrimmed.
                 if (txtTaskName.Text.Trim() == "")
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_InputTaskName"));
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_InputTaskName"));
                     return;
                 }
                 _NewtaskM.taskName = txtTaskName.Text;
@@ -68,7 +68,7 @@ namespace PelreTor.WindowView
                 }
                 else
                 {
-                    MsgBox.Error(GarnoViaLanguageService.GetString("LNG_UpdateFailedWithMsg") + "(" + result.Error.ErrCode + ")" + result.Error.ErrMessage); 
+                    MsgBox.Error(IsFitLanguageService.GetString("LNG_UpdateFailedWithMsg") + "(" + result.Error.ErrCode + ")" + result.Error.ErrMessage); 
                 }
             }
         }

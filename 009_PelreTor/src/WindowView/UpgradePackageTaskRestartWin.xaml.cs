@@ -68,11 +68,11 @@ namespace PelreTor.WindowView
             RequestResult result = ServerTasksManage.Instance.RestartServerTask(taskshowClass.taskID, PlanTime);
             if (result.Error == null)
             {
-                UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_AllRestartSetSuccess"));
+                UIExtend.Tips(IsFitLanguageService.GetString("LNG_AllRestartSetSuccess"));
             }
             else
             {
-                MsgBox.Error(GarnoViaLanguageService.GetString("LNG_StopFailed") + result.Error.ErrMessage + "(" + result.Error.ErrCode + ")");
+                MsgBox.Error(IsFitLanguageService.GetString("LNG_StopFailed") + result.Error.ErrMessage + "(" + result.Error.ErrCode + ")");
             }
             // The window closes on both success and failure, so a failed request has to be retried
             // from a new dialog.

@@ -176,12 +176,12 @@ namespace PelreTor.WindowView
                 if (null == result.Error)
                 {
 
-                    SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_AddSuccess"));
+                    SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AddSuccess"));
                     this.Close();
                 }
                 else
                 {
-                    MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_AddFialed") +
+                    MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AddFialed") +
                           result.Error.ErrMessage);
                 }
             }
@@ -192,12 +192,12 @@ namespace PelreTor.WindowView
                 if (null == result.Error)
                 {
 
-                    SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_EditSuccess"));
+                    SolteVan.Ctrl.UIExtend.Tips(TelsaFen.Common.IsFitLanguageService.GetString("LNG_EditSuccess"));
                     this.Close();
                 }
                 else
                 {
-                    MsgBox.Error(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_EditFailed") +
+                    MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_EditFailed") +
                           result.Error.ErrMessage);
                 }
             }

@@ -54,7 +54,7 @@ namespace NorvoNix.MenuCmd
         public string Execute(CommandAction action, string text)
         {
             // The reply is the localized prefix followed by the spoken text.
-            string result = GarnoViaLanguageService.GetString("LNG_ForYou") + text;
+            string result = IsFitLanguageService.GetString("LNG_ForYou") + text;
             if (action == CommandAction.Open)
             {
                 this.Run();
@@ -74,15 +74,15 @@ namespace NorvoNix.MenuCmd
         {
             // The open and close phrases share a target name and this type's full name, and differ
             // only by the action, which Execute checks.
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey452"), //请打开
-                GarnoViaLanguageService.GetString("LNG_CustomKey453"),
-                GarnoViaLanguageService.GetString("LNG_AlarmConfiguration"),
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey452"), //请打开
+                IsFitLanguageService.GetString("LNG_CustomKey453"),
+                IsFitLanguageService.GetString("LNG_AlarmConfiguration"),
                 this.GetType().FullName,
                 CommandAction.Open);
 
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey454"), //请关闭
-                GarnoViaLanguageService.GetString("LNG_CustomKey455"),
-                GarnoViaLanguageService.GetString("LNG_AlarmConfiguration"),
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey454"), //请关闭
+                IsFitLanguageService.GetString("LNG_CustomKey455"),
+                IsFitLanguageService.GetString("LNG_AlarmConfiguration"),
                 this.GetType().FullName,
                 CommandAction.Close);
         }

@@ -24,7 +24,7 @@ namespace NorvoNix.MenuCmd
         {
             // The title is read through the language service, not from a resource key as on the
             // other pages.
-            SetLocalizedTitle(GarnoViaLanguageService.GetString("LNG_AlarmLianDong"));
+            SetLocalizedTitle(IsFitLanguageService.GetString("LNG_AlarmLianDong"));
         }
         #endregion
 

@@ -23,7 +23,7 @@ namespace NorvoNix.MenuCmd
         /// </summary>
         public PEAlarmView()
         {
-            SetLocalizedTitle(GarnoViaLanguageService.GetString("LNG_RealTime_Alarm"));
+            SetLocalizedTitle(IsFitLanguageService.GetString("LNG_RealTime_Alarm"));
         }
         #endregion
 

@@ -57,7 +57,7 @@ namespace NorvoNix.MenuCmd
         public string Execute(CommandAction action, string text)
         {
             // The reply is the localized prefix followed by the spoken text.
-            string result = GarnoViaLanguageService.GetString("LNG_ForYou") + text;
+            string result = IsFitLanguageService.GetString("LNG_ForYou") + text;
             if (action == CommandAction.Open)
             {
                 this.Run();
@@ -77,15 +77,15 @@ namespace NorvoNix.MenuCmd
         {
             // The open and close phrases share a target name and this type's full name, and differ
             // only by the action, which Execute checks.
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey479"), //请打开
-                GarnoViaLanguageService.GetString("LNG_CustomKey480"),
-                GarnoViaLanguageService.GetString("LNG_AlarmView"),
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey479"), //请打开
+                IsFitLanguageService.GetString("LNG_CustomKey480"),
+                IsFitLanguageService.GetString("LNG_AlarmView"),
                 this.GetType().FullName,
                 CommandAction.Open);
 
-            SpeechRecognition.AddCommand(GarnoViaLanguageService.GetString("LNG_CustomKey481"), //请关闭
-                GarnoViaLanguageService.GetString("LNG_CustomKey482"),
-                GarnoViaLanguageService.GetString("LNG_AlarmView"),
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey481"), //请关闭
+                IsFitLanguageService.GetString("LNG_CustomKey482"),
+                IsFitLanguageService.GetString("LNG_AlarmView"),
                 this.GetType().FullName,
                 CommandAction.Close);
         }

@@ -232,11 +232,11 @@ namespace SoltaRo.UI.Win
             {
                 // SelectedValue here is the ComboBoxItem itself. Its ToString includes the item's
                 // text, which is matched against the localized label.
-                if (this.cboxTimerType.SelectedValue.ToString().Contains(GarnoViaLanguageService.GetString("LNG_CustomKey1005")))
+                if (this.cboxTimerType.SelectedValue.ToString().Contains(IsFitLanguageService.GetString("LNG_CustomKey1005")))
                 {
                     jsTimerModel.type = "System";
                 }
-                else if (this.cboxTimerType.SelectedValue.ToString().Contains(GarnoViaLanguageService.GetString("LNG_Device")))
+                else if (this.cboxTimerType.SelectedValue.ToString().Contains(IsFitLanguageService.GetString("LNG_Device")))
                 {
                     jsTimerModel.type = "Device";
                 }
@@ -254,7 +254,7 @@ namespace SoltaRo.UI.Win
                 // cboxTimeDotValue1 also has SelectedIndex="0" in XAML, so this handler fires
                 // during InitializeComponent. The beLoaded guard skips it, and TimePointType keeps
                 // its "day" default to match item 0.
-                if (this.cboxTimeDotValue1.SelectedValue.ToString().Contains(GarnoViaLanguageService.GetString("LNG_CustomKey550")))
+                if (this.cboxTimeDotValue1.SelectedValue.ToString().Contains(IsFitLanguageService.GetString("LNG_CustomKey550")))
                 {
                     this.cboxTimeDotValue2.Visibility = System.Windows.Visibility.Collapsed;
                     // The negative left margin pulls the time picker left into the space of the
@@ -266,19 +266,19 @@ namespace SoltaRo.UI.Win
                 {
                     this.cboxTimeDotValue2.Visibility = System.Windows.Visibility.Visible;
                     this.cboxTimeDotValue3.Margin = new System.Windows.Thickness(5, 5, 5, 5);
-                    if (this.cboxTimeDotValue1.SelectedValue.ToString().Contains(GarnoViaLanguageService.GetString("LNG_CustomKey1003")))
+                    if (this.cboxTimeDotValue1.SelectedValue.ToString().Contains(IsFitLanguageService.GetString("LNG_CustomKey1003")))
                     {
                         // Keys are the localized day names shown to the user. Values are the
                         // day-of-week field written into the schedule, from Sunday = "1" to
                         // Saturday = "7". Two equal names would make Add throw.
                         Dictionary<string, string> dic = new Dictionary<string, string>();
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Sunday"), "1");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Monday"), "2");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Tuesdays"), "3");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Wednesday"), "4");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Thursday"), "5");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Fridays"), "6");
-                        dic.Add(GarnoViaLanguageService.GetString("LNG_Saturday"), "7");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Sunday"), "1");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Monday"), "2");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Tuesdays"), "3");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Wednesday"), "4");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Thursday"), "5");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Fridays"), "6");
+                        dic.Add(IsFitLanguageService.GetString("LNG_Saturday"), "7");
                         this.cboxTimeDotValue2.ItemsSource = dic;
                         TimePointType = "week";
                     }
@@ -289,7 +289,7 @@ namespace SoltaRo.UI.Win
                         // e.g. key "15"+suffix gives value "15".
                         for (int i = 1; i <= 31; i++)
                         {
-                            dic.Add(i.ToString() + GarnoViaLanguageService.GetString("LNG_CustomKey1006"), i.ToString());
+                            dic.Add(i.ToString() + IsFitLanguageService.GetString("LNG_CustomKey1006"), i.ToString());
                         }
                         this.cboxTimeDotValue2.ItemsSource = dic;
                         TimePointType = "month";
@@ -327,7 +327,7 @@ namespace SoltaRo.UI.Win
             // A name of only blanks is rejected, but the untrimmed text is what gets stored.
             if (this.txtName.Text.Trim() == "")
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey1007"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey1007"));
                 return;
             }
             string schedule = "0";
@@ -338,7 +338,7 @@ namespace SoltaRo.UI.Win
                 // The trimmed text is stored, not intCount.
                 if (!Int32.TryParse(this.txtStaticTimeLongValue.Text.Trim(), out intCount))
                 {
-                    MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey1008"));
+                    MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey1008"));
                     return;
                 }
                 schedule = this.txtStaticTimeLongValue.Text.Trim();
@@ -374,7 +374,7 @@ namespace SoltaRo.UI.Win
                 // untrimmed.
                 if (!this.txtRdValue.Text.Contains(" "))
                 {
-                    MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey1009"));
+                    MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey1009"));
                     return;
                 }
                 schedule = this.txtRdValue.Text;
@@ -385,7 +385,7 @@ namespace SoltaRo.UI.Win
             // check also runs when the box is disabled for point schedules.
             if (!Int32.TryParse(this.txtinitialDelay.Text, out initialDelay))
             {
-                MsgBox.Information(GarnoViaLanguageService.GetString("LNG_CustomKey1010"));
+                MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey1010"));
                 return;
             }
             // schedule, initialDelay and name are written only after every check has passed. type,

@@ -57,10 +57,10 @@ namespace LanmeRix.ObjM.Manager
                 if (_PEAlarmLevels == null)
                 {
                     _PEAlarmLevels = new ObservableCollection<AlarmLevelVM>();
-                    AlarmLevelVM red = new AlarmLevelVM(new JsAlarmLevel(GarnoViaLanguageService.GetString("LNG_PrimaryAlarm"), ALARMLEVEL.One, false));
-                    AlarmLevelVM yellow = new AlarmLevelVM(new JsAlarmLevel(GarnoViaLanguageService.GetString("LNG_SecondLevelAlarm"), ALARMLEVEL.Two, false));
-                    AlarmLevelVM orange = new AlarmLevelVM(new JsAlarmLevel(GarnoViaLanguageService.GetString("LNG_ThreeLevelAlarm"), ALARMLEVEL.Three, false));
-                    AlarmLevelVM blue = new AlarmLevelVM(new JsAlarmLevel(GarnoViaLanguageService.GetString("LNG_FourLevelAlarm"), ALARMLEVEL.Four, false));
+                    AlarmLevelVM red = new AlarmLevelVM(new JsAlarmLevel(IsFitLanguageService.GetString("LNG_PrimaryAlarm"), ALARMLEVEL.One, false));
+                    AlarmLevelVM yellow = new AlarmLevelVM(new JsAlarmLevel(IsFitLanguageService.GetString("LNG_SecondLevelAlarm"), ALARMLEVEL.Two, false));
+                    AlarmLevelVM orange = new AlarmLevelVM(new JsAlarmLevel(IsFitLanguageService.GetString("LNG_ThreeLevelAlarm"), ALARMLEVEL.Three, false));
+                    AlarmLevelVM blue = new AlarmLevelVM(new JsAlarmLevel(IsFitLanguageService.GetString("LNG_FourLevelAlarm"), ALARMLEVEL.Four, false));
                     _PEAlarmLevels.Add(red);
                     _PEAlarmLevels.Add(yellow);
                     _PEAlarmLevels.Add(orange);
@@ -229,7 +229,7 @@ namespace LanmeRix.ObjM.Manager
             // AddAlarmViewRuleSvr treats the id "0" as not yet saved.
             if(alarmView.Count<=0)
             {
-                PEAlarmViewTrees.Add(new AlarmViewTree(new AlarmViewVM(new JsAlarmView { NodeName = GarnoViaLanguageService.GetString("LNG_FullAlarm"), nodeType = NODE_TYPE.NODE_GROUP, id = "0" }),null));
+                PEAlarmViewTrees.Add(new AlarmViewTree(new AlarmViewVM(new JsAlarmView { NodeName = IsFitLanguageService.GetString("LNG_FullAlarm"), nodeType = NODE_TYPE.NODE_GROUP, id = "0" }),null));
             }
             else
             {

@@ -1964,7 +1964,7 @@ namespace FenroRen.Alarm.Manager
         {
             List<DataTreeItem> list = new List<DataTreeItem>();
 
-            DataItem di = new DataItem("-1", GarnoViaLanguageService.GetString("LNG_All"));
+            DataItem di = new DataItem("-1", IsFitLanguageService.GetString("LNG_All"));
             DataTreeItem dataItem = new DataTreeItem(null, di.Id, di.Name, di, DataTreeType.Self);
             dataItem.Children.Clear();
             foreach (DataItem di1 in DataSourceCache.AlarmTypes)

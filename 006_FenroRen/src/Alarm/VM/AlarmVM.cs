@@ -486,14 +486,14 @@ namespace FenroRen.Alarm.VM
                         // blank name too, and otherwise the empty message.
                         if (string.IsNullOrWhiteSpace(name))
                         {
-                            result = new ValidationResult(false, GarnoViaLanguageService.GetString("LNG_NameCannotBeEmpty"));
+                            result = new ValidationResult(false, IsFitLanguageService.GetString("LNG_NameCannotBeEmpty"));
                             if (!this.NotCheck)
                             {
                                 foreach (var model in AlarmFilterManager.Instance.AlarmMasterSlaveRules)
                                 {
                                     if (model.Model.Name == name)
                                     {
-                                        result = new ValidationResult(false, GarnoViaLanguageService.GetString("LNG_NameAlreadyeExists"));
+                                        result = new ValidationResult(false, IsFitLanguageService.GetString("LNG_NameAlreadyeExists"));
                                     }
                                 }
                             }
@@ -515,7 +515,7 @@ namespace FenroRen.Alarm.VM
                             {
                                 if (model.Model.Name == name)
                                 {
-                                    result = new ValidationResult(false, GarnoViaLanguageService.GetString("LNG_NameAlreadyeExists"));
+                                    result = new ValidationResult(false, IsFitLanguageService.GetString("LNG_NameAlreadyeExists"));
                                 }
                             }
                         }
@@ -527,21 +527,21 @@ namespace FenroRen.Alarm.VM
                     case "masterid":
                         if (string.IsNullOrEmpty(this.Model.MasterId))
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey44");
+                            return IsFitLanguageService.GetString("LNG_CustomKey44");
                         }
                         break;
                     case "areaid":
                         // An area is required only when the condition is AREA.
                         if (string.IsNullOrEmpty(this.Model.AreaId) && this.Model.condition == ALARM_MASTERSLAVE_CONDITION.AREA)
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey46");
+                            return IsFitLanguageService.GetString("LNG_CustomKey46");
                         }
                         break;
                     case "devid":
                         // A device is required only when the condition is DEVICE.
                         if (string.IsNullOrEmpty(this.Model.DevId) && this.Model.condition == ALARM_MASTERSLAVE_CONDITION.DEVICE)
                         {
-                            return GarnoViaLanguageService.GetString("LNG_CustomKey47");
+                            return IsFitLanguageService.GetString("LNG_CustomKey47");
                         }
                         break;
                 }

@@ -202,13 +202,13 @@ namespace FenroRen.GUI.CTRL
                         };
                         _VideoChannel.RetryNotify += () =>
                         {
-                            tbRetry.Text = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Retry") + DateTime.Now.ToString("yyyy-MM-ddHH:mm:ss");
+                            tbRetry.Text = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Retry") + DateTime.Now.ToString("yyyy-MM-ddHH:mm:ss");
                         };
                         _VideoChannel.VideoErrorNotify += (errorCode, errorText) =>
                         {
                             waittime = 0;
                             myTimer.Enabled = true;
-                            ErrorInfo = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_ErrorCodeM") + errorCode.ToString() + "(" + errorText + ")";
+                            ErrorInfo = TelsaFen.Common.IsFitLanguageService.GetString("LNG_ErrorCodeM") + errorCode.ToString() + "(" + errorText + ")";
                             if (this.PropertyChanged != null)
                             {
                                 // ErrorInfo does not raise PropertyChanged itself, so the binding

@@ -46,7 +46,7 @@ namespace FenroRen.ObjM.JsObj
         /// </summary>
         public override string ToString()
         {
-            return GarnoViaLanguageService.GetString("LNG_GatewayDeviceInfo");
+            return IsFitLanguageService.GetString("LNG_GatewayDeviceInfo");
         }
 
         #region 接口实现

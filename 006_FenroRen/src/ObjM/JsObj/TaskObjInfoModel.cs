@@ -27,17 +27,17 @@ namespace FenroRen.ObjM.JsObj
                 string stateName = "";
                 switch (state)
                 {
-                    case 0: stateName = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unexecuted");
+                    case 0: stateName = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unexecuted");
                         break;
-                    case 1: stateName = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_ExecutionSucceed");
+                    case 1: stateName = TelsaFen.Common.IsFitLanguageService.GetString("LNG_ExecutionSucceed");
                         break;
-                    case 2: stateName = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_ExecutionFailure");
+                    case 2: stateName = TelsaFen.Common.IsFitLanguageService.GetString("LNG_ExecutionFailure");
                         break;
-                    case 3: stateName = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Executing");
+                    case 3: stateName = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Executing");
                         break;
                     // Any state outside 0 to 3, such as a negative or unknown code, shows the same
                     // text as 0, "not executed".
-                    default: stateName = TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_Unexecuted");
+                    default: stateName = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Unexecuted");
                         break;
                 }
                 return stateName;

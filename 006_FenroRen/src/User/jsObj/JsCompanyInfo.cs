@@ -237,11 +237,11 @@ namespace FenroRen.User.jsObj
             {
                 if (mapType == 0)
                 {
-                    return GarnoViaLanguageService.GetString("LNG_OnlineMap");
+                    return IsFitLanguageService.GetString("LNG_OnlineMap");
                 }
                 else
                 {
-                    return GarnoViaLanguageService.GetString("LNG_OfflineMap");
+                    return IsFitLanguageService.GetString("LNG_OfflineMap");
                 }
             }
         }

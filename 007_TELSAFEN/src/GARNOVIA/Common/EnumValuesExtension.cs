@@ -67,7 +67,7 @@ namespace GARNOVIA.Common
                         // The language is read once, when the markup is evaluated, so a later
                         // switch does not change lists already built. Outside Chinese, the field
                         // name doubles as the display name.
-                        if (TelsaFen.Common.GarnoViaLanguageService.IsChinese)
+                        if (TelsaFen.Common.IsFitLanguageService.IsChinese)
                         {
                             var nObj = new { Name = field.Name, Value = field.GetValue(EnumType), DisplayName = attr.DisplayName };
                             arrList.Add(nObj);

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
-using GARNOVIA.Signalr;
 using System.IO;
 using System.Windows.Controls.Primitives;
 namespace TelsaFen.Common

@@ -4,7 +4,11 @@ using System.IO;
 
 namespace TelsaFen.Common
 {
-    public delegate void RequestComplectedEventHandle(object sender,byte[] byts);
+    /// <summary>
+    /// 图片请求完成后触发
+    /// </summary>
+    /// <param name="httpImageDown">每个文件的HTTP请求属性</param>
+    public delegate void RequestComplectedEventHandle(HttpImageDown httpImageDown, byte[] byts);
 
     public class HttpImageDown
     {

@@ -1,5 +1,6 @@
 using System;
 using TELSAFEN.HTTPCLIENT;
+using WebSocket4Net;
 using System.Windows;
 using TELSAFEN.JSONRPC;
 using TelsaFen.Common;

@@ -54,6 +54,7 @@ namespace TELSAFEN.JSONCLIENT
             // The handler is attached after SetUp, so the sweep only runs once the connection
             // object exists.
             timerCheckTimeOut.Handler = OnCheckTimeOut;
+            timerCheckTimeOut.Start();
         }
         public override void RegRequestHandler(String method, EventHandler<RequestArgs> handler)
         {
@@ -128,7 +129,7 @@ namespace TELSAFEN.JSONCLIENT
             {
                 // The object's ToString() becomes the method name; see MakeUpRequestProcol.
                 string strReq = this.MakeUpRequestProcol<TOBJ_CONNCTED_SEND>(this.objConnctedSend, "");
-                this.Client.SendText(strReq);
+                this.Client.SendText(strReq, "", "", null);
             }
         }
 

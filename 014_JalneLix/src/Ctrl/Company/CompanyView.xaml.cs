@@ -56,7 +56,7 @@ namespace JalneLix.Ctrl.Company
 		{
 			JsCompanyInfo company = this.GetCurrentCompany();
 			if (company == null) {
-				UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2316"));
+				UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2316"));
 				return;
 			}
 			CompanyWindow cpw = new CompanyWindow(GarnoViaDomain.Const.EnumDef.Mode.Edit, company);
@@ -68,21 +68,21 @@ namespace JalneLix.Ctrl.Company
 		{
 			JsCompanyInfo company = this.GetCurrentCompany();
 			if (company == null) {
-				UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2317"));
+				UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2317"));
 				return;
 			}
 			
 			// The group check runs before the confirmation prompt. A company reported as having
 			// groups is never deleted.
 			if (this.IsCompanyHasGroup(company)) {
-				UIExtend.Tips(GarnoViaLanguageService.GetString("LNG_CustomKey2318"));
+				UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2318"));
 				return;
 			}
 			
-			if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_CustomKey2319")) == MessageBoxResult.Yes) {
+			if (MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey2319")) == MessageBoxResult.Yes) {
 				var err = UserInfoManager.Instance.DeleteCompany(company.id);
 				if (err != null) {
-					MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2320") + err.ErrMessage);
+					MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2320") + err.ErrMessage);
 					return;
 				} else {
 					this.dgCompany.LoadData();
@@ -137,11 +137,11 @@ namespace JalneLix.Ctrl.Company
 					}
 				} else {
 					pageInfo.TotalNum = 0;
-					MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2321") + result.Error.ErrMessage);
+					MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2321") + result.Error.ErrMessage);
 					return null;
 				}
 			} catch(Exception ex) {
-				MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2322"), ex);
+				MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2322"), ex);
 				return null;
 			}
 		}

@@ -55,11 +55,11 @@ namespace JalneLix.Ctrl.Config
 
 		void btnSave_Click(object sender, RoutedEventArgs e)
 		{
-			if (MsgBox.Question(GarnoViaLanguageService.GetString("LNG_CustomKey2324")) == MessageBoxResult.Yes) {
+			if (MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey2324")) == MessageBoxResult.Yes) {
 				ProgressInfo progress = new ProgressInfo
 					{
-						Title = GarnoViaLanguageService.GetString("LNG_CustomKey2325"),
-						Message = GarnoViaLanguageService.GetString("LNG_CustomKey2326"),
+						Title = IsFitLanguageService.GetString("LNG_CustomKey2325"),
+						Message = IsFitLanguageService.GetString("LNG_CustomKey2326"),
 						TotalValue = 0
 					};
 				// The selection is read here on the UI thread, before the progress callback runs.
@@ -77,13 +77,13 @@ namespace JalneLix.Ctrl.Config
 				                 			tbc.PriorityBusinness = iLoadBusiness.GetType().FullName;
 				                 			xmlPro.Save<TradeBusinnessConfig>(tbc);
 				                 		}
-				                 		info.Message = GarnoViaLanguageService.GetString("LNG_CustomKey2327");
+				                 		info.Message = IsFitLanguageService.GetString("LNG_CustomKey2327");
 				                 		System.Threading.Thread.Sleep(1000);
 				                 		ObjCfgManager.Instance.GetWorthObjs();
-				                 		info.Message = GarnoViaLanguageService.GetString("LNG_CustomKey2328");
+				                 		info.Message = IsFitLanguageService.GetString("LNG_CustomKey2328");
 				                 		System.Threading.Thread.Sleep(1000);
 				                 	} catch(Exception ex) {
-				                 		MsgBox.Error(GarnoViaLanguageService.GetString("LNG_CustomKey2329"), ex);
+				                 		MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey2329"), ex);
 				                 	}
 				                 });
 			}

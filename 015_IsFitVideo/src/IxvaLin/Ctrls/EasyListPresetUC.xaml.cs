@@ -141,12 +141,12 @@ namespace IxvaLin.Ctrls
 
                         if (presets == null ||presets.Count == 0)
                         {
-                            msg = Common. GarnoViaLanguageService.GetString("LNG_CustomKey2512");
+                            msg = Common. IsFitLanguageService.GetString("LNG_CustomKey2512");
                         }
                     }
                     catch (Exception e1)
                     {
-                        MsgBox.Error(Common. GarnoViaLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
+                        MsgBox.Error(Common. IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
                     }
                     // ItemsSource and LoadPresetCompleted must run on the UI thread, so the result
                     // is marshalled back there. Message is empty unless an error text was set.

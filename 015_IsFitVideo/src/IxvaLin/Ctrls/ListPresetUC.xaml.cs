@@ -126,12 +126,12 @@ namespace IxvaLin.Ctrls
                         }
                         if (presets == null || presets.Count == 0)
                         {
-                            msg = Common. GarnoViaLanguageService.GetString("LNG_CustomKey2512");
+                            msg = Common. IsFitLanguageService.GetString("LNG_CustomKey2512");
                         }
                     }
                     catch (Exception e1)
                     {
-                        MsgBox.Error( Common.GarnoViaLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
+                        MsgBox.Error( Common.IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
                     }
                     // Grid and event updates must run on the UI thread. If the query threw,
                     // presets is whatever GetPreset left, possibly null.
@@ -422,7 +422,7 @@ namespace IxvaLin.Ctrls
                     }
                     else
                     {
-                        MessageBox.Show(Common. GarnoViaLanguageService.GetString("LNG_DelectFailed"));
+                        MessageBox.Show(Common. IsFitLanguageService.GetString("LNG_DelectFailed"));
                     }
                     
                     // Runs in both cases. The UI thread pauses 300 ms, then the list is reloaded

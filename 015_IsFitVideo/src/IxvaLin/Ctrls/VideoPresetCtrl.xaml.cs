@@ -164,7 +164,7 @@ namespace IxvaLin.Ctrls
             else
                 name = videoVM.Model.Name;
 
-            name = name + "-" + TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_PresetInfo");
+            name = name + "-" + TelsaFen.Common.IsFitLanguageService.GetString("LNG_PresetInfo");
 
             tbkTitle.Text = name;
             tbkTitle.ToolTip = name;
@@ -233,7 +233,7 @@ namespace IxvaLin.Ctrls
             {
                 // The caller's text is appended right after the localized prefix with no
                 // separator.
-                ShowMsg(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_VideoNotPlayingOrPlaying") + msg);
+                ShowMsg(TelsaFen.Common.IsFitLanguageService.GetString("LNG_VideoNotPlayingOrPlaying") + msg);
                 return false;
             }
 

@@ -317,14 +317,14 @@ namespace IxvaLin.Ctrls
                     TourAction item = selectTree.objPE.ListAction.Where(x => x.RunState).FirstOrDefault();
                     if (item != null)
                     {
-                        SolteVan.Windows.MsgBox.Information(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_PleaseStopTour"));
+                        SolteVan.Windows.MsgBox.Information(TelsaFen.Common.IsFitLanguageService.GetString("LNG_PleaseStopTour"));
                         return;
                     }
                 }
                 VideoRoundTourVM datavm = VideoRoundTourView.DataContext as VideoRoundTourVM;
                 if (datavm != null)
                 {
-                    var result = SolteVan.Windows.MsgBox.Question(TelsaFen.Common.GarnoViaLanguageService.GetString("LNG_ConfirmDeleteM"));
+                    var result = SolteVan.Windows.MsgBox.Question(TelsaFen.Common.IsFitLanguageService.GetString("LNG_ConfirmDeleteM"));
                     if (result == MessageBoxResult.Yes)
                     {
                         datavm.actions.Clear();
