@@ -207,13 +207,12 @@ namespace FenroRen
                         break;
                     //光圈放大缩小
                     case EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL:
-                        // The aperture cases send isStop false, unlike every other case here.
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL,
-                            SpeedValue, SpeedValue, false);
+                            SpeedValue, SpeedValue, true);
                         break;
                     case EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL:
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL,
-                            SpeedValue, SpeedValue, false);
+                            SpeedValue, SpeedValue, true);
                         break;
 
                     case EM_EXTPTZ_ControlType.RESETZERO:
@@ -318,15 +317,13 @@ namespace FenroRen
                         break;
 
                     case ControlType.Plus:
-                        // Plus sends a focus command but stores the aperture type, so the release
-                        // handler stops a different command than the one started here.
-                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.FOCUS_ADD_CONTROL,
+                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL,
                             SpeedValue, SpeedValue, false);
                         temp = EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL;
                         break;
 
                     case ControlType.Minus:
-                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.FOCUS_DEC_CONTROL,
+                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL,
                              SpeedValue, SpeedValue, false);
                         temp = EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL;
                         break;
