@@ -1,0 +1,389 @@
+// Stands in for the monitoring server (which commands gateways, FSUs and cameras, so is not rebuilt):
+// JSON records in memory per resource path, served over REST the way FenroRen's ManagerRemote calls it,
+// and alarm pushes over WebSocket (WebSocketHub).
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace PEServer
+{
+    /// <summary>
+    /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port+1/.
+    /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces,
+    /// DELETE removes; every call needs Basic credentials of a user record (password = MD5).
+    /// </summary>
+    public class MonitoringServer
+    {
+        private const string Alarms = "alarm";
+        private const string Users = "user";
+        private const string Permissions = "permission";
+        private const string RelatePermissions = "usergroup/relatepermission";
+
+        private readonly Dictionary<string, List<JObject>> store = new Dictionary<string, List<JObject>>();
+        private readonly Dictionary<string, string> idKeys = new Dictionary<string, string>();
+        private readonly List<JObject> alarmLog = new List<JObject>();
+        private int alarmSeq;
+        private HttpListener listener;
+        private WebSocketHub hub;
+
+        public string WebSocketUrl { get; private set; }
+
+        public void Start(int port, string seedPath)
+        {
+            if (seedPath != null)
+            {
+                JObject seed = JObject.Parse(File.ReadAllText(seedPath));
+                foreach (JProperty p in ((JObject)seed["ids"]).Properties())
+                {
+                    idKeys[p.Name.ToLowerInvariant()] = (string)p.Value;
+                }
+                foreach (JProperty p in ((JObject)seed["data"]).Properties())
+                {
+                    store[p.Name.ToLowerInvariant()] = p.Value.Children<JObject>().ToList();
+                }
+            }
+            listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            hub = new WebSocketHub(port + 1, Login);
+            WebSocketUrl = "ws://127.0.0.1:" + (port + 1) + "/";
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+            hub.Stop();
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try
+                {
+                    ctx = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(s => Answer(ctx));
+            }
+        }
+
+        private void Answer(HttpListenerContext ctx)
+        {
+            JToken id = null;
+            try
+            {
+                string text = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                JToken request = text.Trim().Length == 0 ? null : JToken.Parse(text);
+                // JSON-RPC envelope (the client's): the record is in params
+                JToken body = request is JObject && request["jsonrpc"] != null ? request["params"] : request;
+                id = request is JObject ? request["id"] : null;
+                string auth = ctx.Request.Headers["Authorization"];
+                if (auth == null || !auth.StartsWith("Basic ") || !Authorized(Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6)))))
+                {
+                    ctx.Response.AddHeader("WWW-Authenticate", "Basic realm=\"PEServer\"");
+                    throw new Refusal(401, "wrong user name or password");
+                }
+                string path = string.Join("/", Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).ToLowerInvariant()
+                    .Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
+                JToken result;
+                lock (store)
+                {
+                    result = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body);
+                }
+                Reply(ctx, 200, new JObject { ["jsonrpc"] = "2.0", ["id"] = id, ["result"] = result });
+            }
+            catch (Exception e)
+            {
+                Refusal r = e as Refusal;
+                Reply(ctx, r == null ? 400 : r.Status, new JObject
+                {
+                    ["jsonrpc"] = "2.0", ["id"] = id,
+                    ["error"] = new JObject { ["code"] = r == null ? -32600 : r.Status, ["message"] = e.Message }
+                });
+            }
+        }
+
+        private static void Reply(HttpListenerContext ctx, int status, JObject answer)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.ContentLength64 = bytes.Length;
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        }
+
+        private JToken Handle(string verb, string path, NameValueCollection query, JToken body)
+        {
+            JObject wrap = body as JObject;
+            if (wrap != null && wrap.Count == 2 && wrap.Property("obj") != null && wrap.Property("userName") != null)
+            {
+                body = wrap["obj"];   // ManagerRemote.JsResourceEdit {obj, userName}
+            }
+            else if (wrap != null && wrap.Count == 1 && wrap.First.First is JArray)
+            {
+                body = wrap.First.First;   // a list in a one-member wrapper ({permissionRelates: [...]})
+            }
+            int cut = path.LastIndexOf('/');
+            string parent = cut < 0 ? "" : path.Substring(0, cut), last = path.Substring(cut + 1);
+            string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            switch (verb + " " + path)
+            {
+                case "GET alarm":   // AlarmManager.GetAlarms: the alarms not closed, after curSeq
+                    int cur = Int(query["curSeq"]);
+                    List<JObject> page = Records(Alarms).Where(a => (string)a.SelectToken("State.currentState") != "closed" && Int(a["seq"]) > cur)
+                        .OrderBy(a => Int(a["seq"])).Take(query["maxCount"] == null ? int.MaxValue : Int(query["maxCount"])).ToList();
+                    return new JObject
+                    {
+                        ["curSeq"] = page.Count == 0 ? cur : Int(page.Last()["seq"]), ["sessionId"] = Int(query["sessionId"]), ["alarms"] = new JArray(page)
+                    };
+                case "GET alarm/history":   // AlarmManager.QueryHisAlarm: JsonHisAlarmQuery
+                    return new JArray(Records(Alarms).Where(a => Same(query["devid"], a["DeviceId"]) && Same(query["meteid"], a["Id"])
+                        && string.CompareOrdinal((string)a["AlarmTime"] ?? "", query["starttime"] ?? "") >= 0
+                        && (query["endtime"] == null || string.CompareOrdinal((string)a["AlarmTime"] ?? "", query["endtime"]) <= 0)));
+                case "GET alarm/sync":   // AlarmManager.GetAlarmBySerialNo: the pushes from..to
+                    return new JArray(alarmLog.Where(a => Int(a["seq"]) >= Int(query["from"]) && Int(a["seq"]) <= Int(query["to"])));
+                case "POST alarm":   // an alarm raised (AlarmFlag BEGIN) or cleared (END, same SerialNo)
+                    JObject alarm = Find(Alarms, (string)body["SerialNo"]);
+                    alarm = alarm == null ? (JObject)body : Merged(alarm, (JObject)body);
+                    alarm["AlarmFlag"] = (string)alarm["AlarmFlag"] ?? "BEGIN";
+                    string time = (string)alarm["AlarmFlag"] == "END" ? "ClearTime" : "AlarmTime";
+                    alarm[time] = (string)alarm[time] ?? now;
+                    Add(Alarms, alarm);
+                    return Push(alarm);
+                case "PUT alarm/confirm":   // AlarmManager.AlarmHandler: State confirmed or closed
+                    JObject known = Find(Alarms, (string)body["SerialNo"]) ?? throw new Refusal(404, "no alarm " + body["SerialNo"]);
+                    known = Merged(known, new JObject { ["State"] = body["State"] });
+                    known["State"]["handleTimeStr"] = (string)known["State"]["handleTimeStr"] ?? now;
+                    Add(Alarms, known);
+                    Push(known);
+                    return "success";
+                case "POST objs/state":   // ObjCfgManager.OnStateChanged: JsStateNotify {obj, state}
+                    hub.Push("stateNotify", body);
+                    return "success";
+                case "PUT usergroup/relatepermission":   // UserGroupManager.SaveRelatePermission: the groups' new lists
+                    List<string> groups = body.Select(r => (string)r["userGroupId"]).ToList();
+                    Records(RelatePermissions).RemoveAll(r => groups.Contains((string)r["userGroupId"]));
+                    Records(RelatePermissions).AddRange(body.Children<JObject>());
+                    return "success";
+            }
+            if (verb == "GET" && parent == "usergroup/permissions")   // UserGroupManager.GetGroupRelatePermissions
+            {
+                return GroupPermissions(last, query["SystemCode"]);
+            }
+            if (verb == "GET" && parent == "user/permissions")   // UserInfoManager.GetUerPermissions
+            {
+                JObject user = Find(Users, last) ?? throw new Refusal(404, "no user " + last);
+                return GroupPermissions((string)user["groupId"], query["SystemCode"]);
+            }
+            if (verb == "GET" && parent == Permissions && Find(parent, last) == null)   // PermissionManager: SystemCode or "all"
+            {
+                return new JArray(Records(Permissions).Where(p => last == "all" || last.Equals((string)p["systemCode"], StringComparison.OrdinalIgnoreCase)));
+            }
+            return Rest(verb, path, parent, last, query, body);
+        }
+
+        private JToken Rest(string verb, string path, string parent, string last, NameValueCollection query, JToken body)
+        {
+            JObject record = body as JObject;
+            switch (verb)
+            {
+                case "GET":
+                    if (store.ContainsKey(path))
+                    {
+                        return new JArray(store[path].Where(r => query.AllKeys.All(k => k == null || Same(query[k], r.GetValue(k, StringComparison.OrdinalIgnoreCase)))));
+                    }
+                    return Find(parent, last) ?? throw new Refusal(404, "no resource " + path);
+                case "POST":
+                    if (body is JArray)
+                    {
+                        return new JArray(body.Children<JObject>().Select(r => Add(path, r)));
+                    }
+                    if (record == null)
+                    {
+                        throw new Refusal(400, "no record to add");
+                    }
+                    if (!store.ContainsKey(path) && (store.ContainsKey(parent) || last.Equals(Id(parent, record), StringComparison.OrdinalIgnoreCase)))
+                    {
+                        SetId(parent, record, last);
+                        Add(parent, record);
+                        return record;   // ManagerRemote.UpdateResourceInfoToSvr: the record
+                    }
+                    return Add(path, record);   // the new id (PermissionManager.AddPermission)
+                case "PUT":
+                    if (body is JArray)
+                    {
+                        store[path] = body.Children<JObject>().ToList();
+                    }
+                    else if (record != null && store.ContainsKey(path) && Id(path, record) != null)
+                    {
+                        Add(path, record);
+                    }
+                    else if (record != null)
+                    {
+                        SetId(parent, record, last);
+                        Add(parent, record);
+                    }
+                    else
+                    {
+                        throw new Refusal(400, "no record to put");
+                    }
+                    return "success";
+                case "DELETE":
+                    if (Records(parent).RemoveAll(r => last.Equals(Id(parent, r), StringComparison.OrdinalIgnoreCase)) == 0)
+                    {
+                        throw new Refusal(404, "no resource " + path);
+                    }
+                    return "success";
+            }
+            throw new Refusal(405, verb + " not served");
+        }
+
+        /// <summary>
+        /// Stores the record under its id (replacing one with the same id); a missing id becomes the
+        /// largest numeric id + 1. Returns the id.
+        /// </summary>
+        private JToken Add(string path, JObject record)
+        {
+            List<JObject> list = Records(path);
+            string id = Id(path, record);
+            if (string.IsNullOrEmpty(id) || id == "0")
+            {
+                int next = list.Select(r => Int(Id(path, r))).DefaultIfEmpty(0).Max() + 1;
+                bool text = list.Any(r => r.SelectToken(IdKey(path, r))?.Type == JTokenType.String);
+                SetId(path, record, text ? (JToken)next.ToString() : next);
+                id = next.ToString();
+            }
+            list.RemoveAll(r => id.Equals(Id(path, r), StringComparison.OrdinalIgnoreCase));
+            list.Add(record);
+            return record.SelectToken(IdKey(path, record));
+        }
+
+        private JToken Push(JObject alarm)
+        {
+            alarm["seq"] = ++alarmSeq;
+            alarmLog.Add((JObject)alarm.DeepClone());
+            hub.Push("alarmNotify", alarm);   // AlarmManager.OnAlarmNotify: a JsAlarm
+            return alarm;
+        }
+
+        private JArray GroupPermissions(string groupId, string systemCode)
+        {
+            return new JArray(Records(RelatePermissions).Where(r => (string)r["userGroupId"] == groupId
+                && (systemCode == null || Same(systemCode, Find(Permissions, (string)r["permissionId"])?["systemCode"]))));
+        }
+
+        private bool Authorized(string userColonPassword)
+        {
+            int colon = userColonPassword.IndexOf(':');
+            return colon > 0 && Records(Users).Any(u => (string)u["userName"] == userColonPassword.Substring(0, colon)
+                && userColonPassword.Substring(colon + 1).Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The WebSocket's first request (UserManager's user info: userName, paswd as typed): the user
+        /// record without its password, or null.
+        /// </summary>
+        private JToken Login(JToken info)
+        {
+            string name = (string)info?["userName"], paswd = (string)info?["paswd"] ?? "";
+            string md5 = string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(paswd)).Select(b => b.ToString("x2")));
+            lock (store)
+            {
+                JObject user = Records(Users).FirstOrDefault(u => (string)u["userName"] == name && md5.Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+                JObject answer = (JObject)user?.DeepClone();
+                answer?.Remove("password");
+                return answer;
+            }
+        }
+
+        private List<JObject> Records(string path)
+        {
+            List<JObject> list;
+            if (!store.TryGetValue(path, out list))
+            {
+                store[path] = list = new List<JObject>();
+            }
+            return list;
+        }
+
+        private JObject Find(string path, string id)
+        {
+            List<JObject> list;
+            return id == null || !store.TryGetValue(path, out list) ? null
+                : list.FirstOrDefault(r => id.Equals(Id(path, r), StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The id member of a path's records: from the seed's "ids" (longest matching path prefix), else
+        /// ObjInstanceId (IJsResouce) when the record has it, else "id".
+        /// </summary>
+        private string IdKey(string path, JObject record)
+        {
+            string prefix = idKeys.Keys.Where(k => path == k || path.StartsWith(k + "/")).OrderByDescending(k => k.Length).FirstOrDefault();
+            return prefix != null ? idKeys[prefix] : record.Property("ObjInstanceId") != null ? "ObjInstanceId" : "id";
+        }
+
+        private string Id(string path, JObject record)
+        {
+            JToken id = record.SelectToken(IdKey(path, record));
+            return id == null || id.Type == JTokenType.Null ? null : id.ToString();
+        }
+
+        private void SetId(string path, JObject record, JToken id)
+        {
+            string[] names = IdKey(path, record).Split('.');
+            JObject at = record;
+            foreach (string name in names.Take(names.Length - 1))
+            {
+                at = (JObject)(at[name] as JObject ?? (at[name] = new JObject()));
+            }
+            if (at[names.Last()] == null || at[names.Last()].Type == JTokenType.Null || at[names.Last()].ToString() == "0" || at[names.Last()].ToString() == "")
+            {
+                at[names.Last()] = id;
+            }
+        }
+
+        private static JObject Merged(JObject old, JObject changes)
+        {
+            JObject merged = (JObject)old.DeepClone();
+            merged.Merge(changes);
+            return merged;
+        }
+
+        private static bool Same(string wanted, JToken value)
+        {
+            return wanted == null || value == null || wanted.Equals(value.ToString(), StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static int Int(object value)
+        {
+            int n;
+            return value != null && int.TryParse(value.ToString(), out n) ? n : 0;
+        }
+
+        private class Refusal : Exception
+        {
+            public Refusal(int status, string message) : base(message)
+            {
+                Status = status;
+            }
+
+            public int Status { get; private set; }
+        }
+    }
+}
