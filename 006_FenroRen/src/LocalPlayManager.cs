@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using TelsaFen.BaseDataModel.VideoServerDataModel;
 using System.Collections.Generic;
 using TelsaFen.Common;
 using System.Windows;
@@ -486,7 +485,7 @@ namespace FenroRen
                 Marshal.StructureToPtr(PlaySliderPosValue, solPA, true);
 
                 UInt32 nOutSize = (UInt32)nSize;
-                int ret = LocalSdk.PlayBackControl(hPlay, (UInt32)DEVICE_RECORD_CONTROLCODE.DEVICE_RECORD_POS, IntPtr.Zero, 0, solPA, ref nOutSize);
+                int ret = LocalSdk.PlayBackControl(hPlay, (UInt32)DEVICE_RECORD_CONTROLCODE.kRCC_PLAYTIME, IntPtr.Zero, 0, solPA, ref nOutSize);
                 // This control code treats a non-zero return as success, while seek and the other
                 // control codes treat 0 as success.
                 if (ret != 0)
@@ -523,7 +522,7 @@ namespace FenroRen
                 Marshal.StructureToPtr(Seek, solPA, true);
 
                 UInt32 nSize = 0;
-                int ret = LocalSdk.PlayBackControl(hPlay, (UInt32)DEVICE_RECORD_CONTROLCODE.DEVICE_RECORD_SEEK, solPA, Seek.dwSize, IntPtr.Zero, ref nSize);
+                int ret = LocalSdk.PlayBackControl(hPlay, (UInt32)DEVICE_RECORD_CONTROLCODE.kRCC_SEEK, solPA, Seek.dwSize, IntPtr.Zero, ref nSize);
                 Marshal.FreeHGlobal(solPA);
                 if (ret == 0)
                     result = true;

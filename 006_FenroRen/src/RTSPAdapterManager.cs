@@ -1,5 +1,4 @@
 using System;
-using TelsaFen.BaseDataModel.VideoServerDataModel;
 using System.Collections.Generic;
 using TelsaFen.Common;
 using System.Windows;

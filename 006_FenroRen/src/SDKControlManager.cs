@@ -4,7 +4,6 @@ using FenroRen.CFG;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.JsObj;
 using TelsaFen.Common;
-using FenroRen.ObjM.Localize.VM;
 
 namespace FenroRen
 {

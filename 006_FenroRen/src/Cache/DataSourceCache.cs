@@ -2,7 +2,6 @@ using FenroRen.ManagerBase;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
-using FenroRen.Report.WorkReport;
 using FenroRen.Template.Extend;
 using FenroRen.Template.Manager;
 using FenroRen.Template.Model;

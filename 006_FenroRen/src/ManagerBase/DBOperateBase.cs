@@ -4,8 +4,6 @@ using System.Linq;
 using FenroRen.Template.Model;
 using System.Collections.ObjectModel;
 using GARNOVIA.Common;
-using FenroRen.Template.Model.RightManagement;
-using TelsaFen.BaseDataModel.Template.Model;
 
 namespace FenroRen.ManagerBase
 {

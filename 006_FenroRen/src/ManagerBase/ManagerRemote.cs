@@ -4,7 +4,6 @@ using FenroRen.User.Mananager;
 using TelsaFen.Common;
 using GARNOVIA.Common;
 using TELSAFEN.JSONCLIENT;
-using TELSAFEN.JSONPRTL;
 using TELSAFEN.JSONRPC;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -284,7 +283,7 @@ namespace FenroRen.ManagerBase
             }
         }
 
-        public TRESULT GetProtocol<TSEND, TRESULT>(string AdditionUri, TSEND objSend, string addr = null, Action<TRESULT> successCallback = null, Action<TELSAFEN.JSONRPC.SendError> errorCallback = null)
+        public TRESULT GetProtocol<TSEND, TRESULT>(string AdditionUri, TSEND objSend = default(TSEND), string addr = null, Action<TRESULT> successCallback = null, Action<TELSAFEN.JSONRPC.SendError> errorCallback = null)
         {
             const string INFO_TYPE = "GET";
 

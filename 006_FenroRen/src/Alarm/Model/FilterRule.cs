@@ -1,7 +1,5 @@
-using FenroRen.Alarm;
 using FenroRen.Alarm.Impl;
 using FenroRen.Alarm.JsObj;
-using FenroRen.Model;
 
 namespace FenroRen.Alarm.Model
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using FenroRen.Extern;
 using FenroRen.Alarm.Model;
 using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.VM;

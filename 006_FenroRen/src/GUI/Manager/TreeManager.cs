@@ -1,9 +1,7 @@
 using GARNOVIA.Common;
 using FenroRen.ObjM;
 using FenroRen.ObjM.VM;
-using FenroRen.GUI.ViewService;
 using FenroRen.ObjM.Model;
-using GarnoViaDomain.PassAreGuard;
 using System.Windows;
 using FenroRen.Template.VM;
 

@@ -2410,7 +2410,7 @@ namespace FenroRen.ObjM.Manager
 
         public JsVideoRelation UpdateCameraRelation(JsVideoRelation videoRelation)
         {
-            return UpdateResourceInfoToSvr(videoRelation);
+            return UpdateResourceInfoToSvr<JsVideoRelation>(videoRelation);
         }
 
         /// <summary>

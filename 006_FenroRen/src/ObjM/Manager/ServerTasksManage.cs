@@ -2,9 +2,7 @@ using TELSAFEN.JSONRPC;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.JsObj;
 using TelsaFen.Common;
-using IsFitDomain.Manager;
 using IsFitDomain.SysMsg;
-using NetSDKCS;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TELSAFEN.JSONRPC;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.JsObj;
-using TELSAFEN.SwitchCgi.JsonSerialize;
 namespace FenroRen.ObjM.Manager
 {
     /// <summary>

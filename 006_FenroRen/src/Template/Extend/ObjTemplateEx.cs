@@ -1,6 +1,6 @@
 using FenroRen.Template.Manager;
 using FenroRen.Template.Model;
-using GarnoViaDomain.Config;
+using IsFitDomain.Config;
 
 namespace FenroRen.Template.Extend
 {

@@ -3,7 +3,7 @@ using FenroRen.Template.Extend;
 using FenroRen.Template.JsObj;
 using FenroRen.Template.Model;
 using FenroRen.Template.VM;
-using GarnoViaDomain.Config;
+using IsFitDomain.Config;
 using Newtonsoft.Json;
 using System.Text;
 using GARNOVIA.Common;

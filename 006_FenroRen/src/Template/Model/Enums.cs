@@ -10,7 +10,8 @@ namespace FenroRen.Template.Model
         [EnumDisplayName("整型")]
         INT_TYPE = 2,
         [EnumDisplayName("字符串")]
-        STRING_TYPE = 3
+        STRING_TYPE = 3,
+        BIT_TYPE = 4
     }
 
     public enum FunctionType
@@ -80,6 +81,7 @@ namespace FenroRen.Template.Model
     /// </summary>
     public enum TEMPLATETYPE
     {
+        ENUNKNOWN = -1,
         AREA = 0,
         GATEWAY = 2,
         SERVER = 3,

@@ -1,12 +1,8 @@
 using FenroRen.ObjM.JsObj;
-using FenroRen.ObjM.Localize.VM;
 using FenroRen.ObjM.Manager;
 using FenroRen.User;
 using FenroRen.User.jsObj;
-using FenroRen.User.JsonObj;
 using FenroRen.User.Mananager;
-using FenroRen.User.Model;
-using FenroRen.User.VM;
 using TelsaFen.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

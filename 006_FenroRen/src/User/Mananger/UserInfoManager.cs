@@ -1,7 +1,6 @@
 using TELSAFEN.JSONRPC;
 using FenroRen.ManagerBase;
 using FenroRen.User.jsObj;
-using FenroRen.User.ProtocolObject;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -14,8 +13,6 @@ using System;
 using FenroRen.User.Mananager;
 using IsFitDomain.Common;
 using System.Collections.ObjectModel;
-using FenroRen.Client;
-using IsFitVideoServerAPI.Data.Object.Sqlite;
 namespace FenroRen.User.Mananger
 {
     /// <summary>

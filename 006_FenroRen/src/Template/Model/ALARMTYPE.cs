@@ -1,0 +1,10 @@
+namespace FenroRen.Template.Model
+{
+    /// <summary>
+    /// 测点告警类型
+    /// </summary>
+    public enum ALARMTYPE
+    {
+        HIGH = 0
+    }
+}

@@ -1,0 +1,24 @@
+namespace FenroRen.User.jsObj
+{
+    /// <summary>
+    /// 权限：type 1 模块，2 菜单（className 为界面类），控件权限经 pid 挂在菜单下，code 为控件名或标签
+    /// </summary>
+    public class JsPermission
+    {
+        public int permissionId { get; set; }
+
+        public int pid { get; set; }
+
+        public int type { get; set; }
+
+        public string code { get; set; }
+
+        public string name { get; set; }
+
+        public string className { get; set; }
+
+        public string dllName { get; set; }
+
+        public string comment { get; set; }
+    }
+}
