@@ -102,12 +102,12 @@ namespace FenroRen.Cache
         }
 
         /// <summary>
-        /// 子对象是否进入这种树：区域、站点作为容器进入除 Area 外的对象树，Area 只收区域
+        /// 子对象是否进入这种树（按模板类别，同 DataSourceCache.FindFirstArea）：区域、站点作为容器
+        /// 进入除 Area 外的对象树，Area 只收区域
         /// </summary>
         private static bool Belongs(ObjTemplate template, ObjMonitoredVM objVM, DataTreeType dataTreeType)
         {
-            bool isArea = template.IsArea() || template.IsCountry() || template.IsProvince()
-                || template.IsCity() || template.IsDistrict()
+            bool isArea = template.IsCountry() || template.IsProvince() || template.IsCity() || template.IsDistrict()
                 || string.Equals(template.Catalog, "AREA", StringComparison.OrdinalIgnoreCase);
             switch (dataTreeType)
             {

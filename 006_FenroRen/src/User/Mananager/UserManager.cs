@@ -139,6 +139,13 @@ namespace FenroRen.User.Mananager
             string ip = null,int port = 0, bool bForceObjs = false, bool noObjsCanLogin = false, bool isNeedWebsocket = true)
         {
            SetLoginProcess(TelsaFen.Common.IsFitLanguageService.GetString("LNG_Login"), 0, eventProcess);
+            if (ip != null)
+            {
+                CFG.ParamManager.SERVER_IP = ip;
+                CFG.ParamManager.SERVER_PORT = port.ToString();
+            }
+            SERVER_IP = CFG.ParamManager.SERVER_IP;
+            SERVER_PORT = CFG.ParamManager.SERVER_PORT;
            
            jsObj.JSUserInfo info = UserLogin(userNameSet, pswdSet);
             SetLoginProcess(TelsaFen.Common.IsFitLanguageService.GetString("LNG_Authentication"), 0.1, eventProcess);
@@ -162,6 +169,17 @@ namespace FenroRen.User.Mananager
                 SetLoginProcess(TelsaFen.Common.IsFitLanguageService.GetString("LNG_GetDevices"), 0.8, eventProcess);
                 ObjCfgManager.Instance.devLoginRetry();
 
+                if (isNeedWebsocket)
+                {
+                    DisConnectWebSocket();
+                    WebsocketUrl = CFG.ParamManager.WEBSOCKET_ADDR;
+                    _WebSocket = new JSonWebScoketClient<jsObj.JSUserInfo>(WebsocketUrl, new jsObj.JSUserInfo { action = "login", userName = UserName, paswd = Pswd, userId = UserId, userData = UserData }, BeforeWebReconnect);
+                    _WebSocket.Client.Disconnected += Client_Disconnected;
+                    RegNotify("alarm", AlarmManager.Instance.OnAlarmNotify);
+                    RegNotify("alarmfilter", AlarmManager.Instance.OnAlarmfilterNotify);
+                    RegNotify("stateChanged", ObjCfgManager.Instance.OnStateChanged);
+                    _WebSocket.Begin(OnWebSocketErr);
+                }
                 SetLoginProcess(TelsaFen.Common.IsFitLanguageService.GetString("LNG_LoginComplete"), 1, eventProcess);
                 IsLoginSucc = true;
                 return 1;
