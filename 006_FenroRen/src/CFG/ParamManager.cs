@@ -66,5 +66,6 @@ namespace FenroRen.CFG
         public const string ALARMCFG_DEVICE_RESOURCE = "alarmcfg/device/";
         public const string PERMISSION_RESOURCE = "Permission/";
         public const string USERGROUP_RESOURCE = "UserGroup/";
+        public const string FILE_RESOURCE = "files/";
     }
 }
