@@ -1,24 +1,28 @@
 // Stands in for the monitoring server (which commands gateways, FSUs and cameras, so is not rebuilt):
 // JSON records in memory per resource path, served over REST the way FenroRen's ManagerRemote calls it,
-// and alarm pushes over WebSocket (WebSocketHub).
+// and the push channel (WebSocketHub) at /websocket on the same port. Mono's HttpListener cannot accept
+// WebSockets, so one TcpListener reads the plain HTTP/1.1 requests itself.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace PEServer
 {
     /// <summary>
-    /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port+1/.
+    /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port/websocket.
     /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces,
-    /// DELETE removes; every call needs Basic credentials of a user record (password = MD5).
+    /// DELETE removes; every call needs Basic credentials of a user record (password = MD5), asked for
+    /// with a 401 challenge. Repeated slashes in a path count as one.
     /// </summary>
     public class MonitoringServer
     {
@@ -26,15 +30,14 @@ namespace PEServer
         private const string Users = "user";
         private const string Permissions = "permission";
         private const string RelatePermissions = "usergroup/relatepermission";
+        private const string MeteValues = "metes/values";
 
         private readonly Dictionary<string, List<JObject>> store = new Dictionary<string, List<JObject>>();
         private readonly Dictionary<string, string> idKeys = new Dictionary<string, string>();
         private readonly List<JObject> alarmLog = new List<JObject>();
         private int alarmSeq;
-        private HttpListener listener;
+        private TcpListener listener;
         private WebSocketHub hub;
-
-        public string WebSocketUrl { get; private set; }
 
         public void Start(int port, string seedPath)
         {
@@ -50,66 +53,103 @@ namespace PEServer
                     store[p.Name.ToLowerInvariant()] = p.Value.Children<JObject>().ToList();
                 }
             }
-            listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            hub = new WebSocketHub(Login);
+            listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
-            hub = new WebSocketHub(port + 1, Login);
-            WebSocketUrl = "ws://127.0.0.1:" + (port + 1) + "/";
-            new Thread(Serve) { IsBackground = true }.Start();
+            new Thread(Accept) { IsBackground = true }.Start();
         }
 
         public void Stop()
         {
-            listener.Close();
+            listener.Stop();
             hub.Stop();
         }
 
-        private void Serve()
+        private void Accept()
         {
-            while (listener.IsListening)
+            while (true)
             {
-                HttpListenerContext ctx;
+                TcpClient client;
                 try
                 {
-                    ctx = listener.GetContext();
+                    client = listener.AcceptTcpClient();
                 }
                 catch (Exception)
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(s => Answer(ctx));
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }
 
-        private void Answer(HttpListenerContext ctx)
+        /// <summary>
+        /// One request per connection (the answer says Connection: close); an Upgrade request to
+        /// /websocket becomes a push channel and keeps the connection.
+        /// </summary>
+        private void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    NetworkStream s = client.GetStream();
+                    string[] lines = WebSocketHub.ReadHead(s)?.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    if (lines == null || lines.Length == 0)
+                    {
+                        return;
+                    }
+                    string[] first = lines[0].Split(' ');
+                    Dictionary<string, string> headers = new Dictionary<string, string>();
+                    foreach (string[] h in lines.Skip(1).Select(l => l.Split(new[] { ':' }, 2)).Where(h => h.Length == 2))
+                    {
+                        headers[h[0].Trim().ToLowerInvariant()] = h[1].Trim();
+                    }
+                    string[] target = first[1].Split(new[] { '?' }, 2);
+                    string path = string.Join("/", Uri.UnescapeDataString(target[0]).ToLowerInvariant().Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
+                    if (headers.ContainsKey("upgrade") && path == "websocket")
+                    {
+                        hub.Serve(s, headers["sec-websocket-key"]);
+                        return;
+                    }
+                    if (headers.ContainsKey("expect"))
+                    {
+                        Write(s, "HTTP/1.1 100 Continue\r\n\r\n", new byte[0]);
+                    }
+                    string length;
+                    byte[] body = headers.TryGetValue("content-length", out length) ? WebSocketHub.Read(s, int.Parse(length)) : new byte[0];
+                    headers.TryGetValue("authorization", out string auth);
+                    Answer(s, first[0], path, HttpUtility.ParseQueryString(target.Length > 1 ? target[1] : ""), auth, Encoding.UTF8.GetString(body ?? new byte[0]));
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        private void Answer(Stream s, string verb, string path, NameValueCollection query, string auth, string text)
         {
             JToken id = null;
             try
             {
-                string text = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 JToken request = text.Trim().Length == 0 ? null : JToken.Parse(text);
                 // JSON-RPC envelope (the client's): the record is in params
                 JToken body = request is JObject && request["jsonrpc"] != null ? request["params"] : request;
                 id = request is JObject ? request["id"] : null;
-                string auth = ctx.Request.Headers["Authorization"];
                 if (auth == null || !auth.StartsWith("Basic ") || !Authorized(Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6)))))
                 {
-                    ctx.Response.AddHeader("WWW-Authenticate", "Basic realm=\"PEServer\"");
                     throw new Refusal(401, "wrong user name or password");
                 }
-                string path = string.Join("/", Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).ToLowerInvariant()
-                    .Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
                 JToken result;
                 lock (store)
                 {
-                    result = Handle(ctx.Request.HttpMethod, path, ctx.Request.QueryString, body);
+                    result = Handle(verb, path, query, body);
                 }
-                Reply(ctx, 200, new JObject { ["jsonrpc"] = "2.0", ["id"] = id, ["result"] = result });
+                Reply(s, 200, new JObject { ["jsonrpc"] = "2.0", ["id"] = id, ["result"] = result });
             }
             catch (Exception e)
             {
                 Refusal r = e as Refusal;
-                Reply(ctx, r == null ? 400 : r.Status, new JObject
+                Reply(s, r == null ? 400 : r.Status, new JObject
                 {
                     ["jsonrpc"] = "2.0", ["id"] = id,
                     ["error"] = new JObject { ["code"] = r == null ? -32600 : r.Status, ["message"] = e.Message }
@@ -117,14 +157,18 @@ namespace PEServer
             }
         }
 
-        private static void Reply(HttpListenerContext ctx, int status, JObject answer)
+        private static void Reply(Stream s, int status, JObject answer)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
-            ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
-            ctx.Response.ContentLength64 = bytes.Length;
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
+            Write(s, "HTTP/1.1 " + status + (status == 200 ? " OK" : " Refused") + "\r\n"
+                + (status == 401 ? "WWW-Authenticate: Basic realm=\"PEServer\"\r\n" : "")
+                + "Content-Type: application/json; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n", bytes);
+        }
+
+        private static void Write(Stream s, string head, byte[] body)
+        {
+            byte[] bytes = Encoding.ASCII.GetBytes(head).Concat(body).ToArray();
+            s.Write(bytes, 0, bytes.Length);
         }
 
         private JToken Handle(string verb, string path, NameValueCollection query, JToken body)
@@ -163,6 +207,7 @@ namespace PEServer
                     alarm["AlarmFlag"] = (string)alarm["AlarmFlag"] ?? "BEGIN";
                     string time = (string)alarm["AlarmFlag"] == "END" ? "ClearTime" : "AlarmTime";
                     alarm[time] = (string)alarm[time] ?? now;
+                    alarm["State"] = alarm["State"] as JObject ?? new JObject { ["currentState"] = "alarm" };
                     Add(Alarms, alarm);
                     return Push(alarm);
                 case "PUT alarm/confirm":   // AlarmManager.AlarmHandler: State confirmed or closed
@@ -173,7 +218,7 @@ namespace PEServer
                     Push(known);
                     return "success";
                 case "POST objs/state":   // ObjCfgManager.OnStateChanged: JsStateNotify {obj, state}
-                    hub.Push("stateNotify", body);
+                    hub.Push("stateChanged", body);
                     return "success";
                 case "PUT usergroup/relatepermission":   // UserGroupManager.SaveRelatePermission: the groups' new lists
                     List<string> groups = body.Select(r => (string)r["userGroupId"]).ToList();
@@ -194,7 +239,19 @@ namespace PEServer
             {
                 return new JArray(Records(Permissions).Where(p => last == "all" || last.Equals((string)p["systemCode"], StringComparison.OrdinalIgnoreCase)));
             }
-            return Rest(verb, path, parent, last, query, body);
+            if (verb == "GET" && parent.StartsWith(MeteValues + "/direct/"))   // ObjCfgManager.RefreshDataFromSvr: one point, or all of the object's (0)
+            {
+                string objId = parent.Substring(MeteValues.Length + 8);
+                List<JObject> values = Records(MeteValues).Where(v => (string)v["objId"] == objId).ToList();
+                return last == "0" ? new JObject { ["objId"] = Int(objId), ["meteValues"] = new JArray(values) }
+                    : values.FirstOrDefault(v => (string)v["meteId"] == last) ?? throw new Refusal(404, "no point " + path);
+            }
+            JToken answer = Rest(verb, path, parent, last, query, body);
+            if (verb != "GET" && path.StartsWith("resource/userparam"))   // UserManager.SetPublicParam: AlarmManager.OnAlarmfilterNotify reloads the filters
+            {
+                hub.Push("alarmfilter", body);
+            }
+            return answer;
         }
 
         private JToken Rest(string verb, string path, string parent, string last, NameValueCollection query, JToken body)
@@ -277,14 +334,14 @@ namespace PEServer
         {
             alarm["seq"] = ++alarmSeq;
             alarmLog.Add((JObject)alarm.DeepClone());
-            hub.Push("alarmNotify", alarm);   // AlarmManager.OnAlarmNotify: a JsAlarm
+            hub.Push("alarm", alarm);   // AlarmManager.OnAlarmNotify: a JsAlarm
             return alarm;
         }
 
         private JArray GroupPermissions(string groupId, string systemCode)
         {
             return new JArray(Records(RelatePermissions).Where(r => (string)r["userGroupId"] == groupId
-                && (systemCode == null || Same(systemCode, Find(Permissions, (string)r["permissionId"])?["systemCode"]))));
+                && (string.IsNullOrEmpty(systemCode) || Same(systemCode, Find(Permissions, (string)r["permissionId"])?["systemCode"]))));
         }
 
         private bool Authorized(string userColonPassword)
@@ -295,8 +352,8 @@ namespace PEServer
         }
 
         /// <summary>
-        /// The WebSocket's first request (UserManager's user info: userName, paswd as typed): the user
-        /// record without its password, or null.
+        /// The WebSocket's login request (UserManager.LoginEx's JSUserInfo: userName, paswd as typed):
+        /// the user record without its password, or null.
         /// </summary>
         private JToken Login(JToken info)
         {

@@ -19,7 +19,7 @@ namespace PEServer
             string seed = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json");
             MonitoringServer server = new MonitoringServer();
             server.Start(port, seed);
-            Console.WriteLine("REST http://127.0.0.1:{0}/  WebSocket {1}", port, server.WebSocketUrl);
+            Console.WriteLine("REST http://127.0.0.1:{0}/  WebSocket ws://127.0.0.1:{0}/websocket", port);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

@@ -1,43 +1,34 @@
 // Stands in for the monitoring server (which commands gateways, FSUs and cameras, so is not rebuilt):
-// its WebSocket side, RFC 6455 handshake and text frames over a TcpListener (Mono's HttpListener has
-// no WebSocket accept), pushing JSON-RPC notifications to the logged-in clients.
+// its push channel, RFC 6455 handshake and text frames on a connection that MonitoringServer hands
+// over, pushing JSON-RPC notifications to the connected clients.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace PEServer
 {
     /// <summary>
-    /// A client's first JSON-RPC request (JSonWebScoketClient sends it on connect) carries the user;
-    /// the answer is the user record, or error 401. Only logged-in clients get the pushes.
+    /// A client gets the pushes from its connect on; its login request (JSonWebScoketClient sends it
+    /// on connect) is answered with the user record, or with error 401 and the connection closed.
     /// </summary>
     internal class WebSocketHub
     {
         private const string Rfc6455Guid = "258EAFA5-E914-47DA-95CA-C5AB0DC85B11";
-        private readonly TcpListener listener;
         private readonly Func<JToken, JToken> login;
         private readonly List<Stream> clients = new List<Stream>();
 
-        public WebSocketHub(int port, Func<JToken, JToken> login)
+        public WebSocketHub(Func<JToken, JToken> login)
         {
             this.login = login;
-            listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
         }
 
         public void Stop()
         {
-            listener.Stop();
             lock (clients)
             {
                 clients.ForEach(s => s.Close());
@@ -64,46 +55,21 @@ namespace PEServer
             }
         }
 
-        private void Accept()
+        /// <summary>
+        /// Answers the Upgrade request whose headers have been read, then reads frames until the
+        /// client closes.
+        /// </summary>
+        public void Serve(Stream s, string key)
         {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = listener.AcceptTcpClient();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
-            }
-        }
-
-        private void Serve(TcpClient client)
-        {
-            Stream s = client.GetStream();
             try
             {
-                StringBuilder head = new StringBuilder();
-                while (!head.ToString().EndsWith("\r\n\r\n"))
-                {
-                    int b = s.ReadByte();
-                    if (b < 0)
-                    {
-                        return;
-                    }
-                    head.Append((char)b);
-                }
-                Match key = Regex.Match(head.ToString(), @"Sec-WebSocket-Key:\s*(\S+)", RegexOptions.IgnoreCase);
-                if (!key.Success)
-                {
-                    return;
-                }
-                string accept = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.ASCII.GetBytes(key.Groups[1].Value + Rfc6455Guid)));
+                string accept = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.ASCII.GetBytes(key + Rfc6455Guid)));
                 byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: " + accept + "\r\n\r\n");
                 s.Write(answer, 0, answer.Length);
+                lock (clients)
+                {
+                    clients.Add(s);
+                }
                 int opcode;
                 byte[] payload;
                 while ((payload = ReadFrame(s, out opcode)) != null && opcode != 8)
@@ -112,9 +78,9 @@ namespace PEServer
                     {
                         Send(s, 10, payload);
                     }
-                    else if (opcode == 1)
+                    else if (opcode == 1 && !OnText(s, Encoding.UTF8.GetString(payload)))
                     {
-                        OnText(s, Encoding.UTF8.GetString(payload));
+                        break;
                     }
                 }
                 Send(s, 8, new byte[0]);
@@ -128,16 +94,36 @@ namespace PEServer
                 {
                     clients.Remove(s);
                 }
-                client.Close();
             }
         }
 
-        private void OnText(Stream s, string text)
+        /// <summary>
+        /// The head of an HTTP request, up to its blank line (null when the connection ends first).
+        /// </summary>
+        public static string ReadHead(Stream s)
+        {
+            StringBuilder head = new StringBuilder();
+            while (!head.ToString().EndsWith("\r\n\r\n"))
+            {
+                int b = s.ReadByte();
+                if (b < 0)
+                {
+                    return null;
+                }
+                head.Append((char)b);
+            }
+            return head.ToString();
+        }
+
+        /// <summary>
+        /// False when a login was refused.
+        /// </summary>
+        private bool OnText(Stream s, string text)
         {
             JObject request = JObject.Parse(text);
-            if (request["id"] == null || request["id"].Type == JTokenType.Null || request["method"] == null)
+            if ((string)request["method"] != "login" || request["id"] == null || request["id"].Type == JTokenType.Null)
             {
-                return;
+                return true;
             }
             JToken user = login(request["params"]);
             JObject answer = new JObject { ["jsonrpc"] = "2.0", ["id"] = request["id"] };
@@ -150,13 +136,7 @@ namespace PEServer
                 answer["error"] = new JObject { ["code"] = 401, ["message"] = "wrong user name or password" };
             }
             Send(s, 1, Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)));
-            lock (clients)
-            {
-                if (user != null && !clients.Contains(s))
-                {
-                    clients.Add(s);
-                }
-            }
+            return user != null;
         }
 
         private static byte[] ReadFrame(Stream s, out int opcode)
@@ -183,7 +163,7 @@ namespace PEServer
             return payload;
         }
 
-        private static byte[] Read(Stream s, int count)
+        public static byte[] Read(Stream s, int count)
         {
             byte[] buf = new byte[count];
             for (int got = 0, n; got < count; got += n)

@@ -39,6 +39,8 @@ namespace FenroRen.User.jsObj
     /// </summary>
     public class JsRelatePermission
     {
+        public int userGroupId { get; set; }
+
         public int permissionId { get; set; }
     }
 
