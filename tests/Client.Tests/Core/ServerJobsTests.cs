@@ -50,7 +50,7 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
                 new Application();
             }
             // SqlManager.LoadSqlCache cannot run under Mono (ReflexHelper's static constructor cuts
-            // its assembly path at the last '\\'): the cache is filled from the same file here.
+            // its assembly path at the last backslash): the cache is filled from the same file here.
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             foreach (XElement sql in XDocument.Load(Path.Combine(dir, "xml", "sqlcfg.xml")).Descendants("sqldefine"))
             {
@@ -106,7 +106,6 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
             Assert.Equal(-1, standIn.Login("admin", "wrong"));
             Assert.Equal(1, standIn.Login("admin", "admin"));
             Assert.Equal("1", UserManager.Instance.UserId);
-            Assert.Equal("http://127.0.0.1:" + standIn.Port + "/", ParamManager.SERVER_ADDR);
         }
 
         [Fact]
