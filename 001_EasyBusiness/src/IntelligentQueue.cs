@@ -28,7 +28,7 @@ namespace EasyBusiness
         /// </summary>
         static IntelligentQueue()
         {
-            xmlProcess = new XMLProcess(SolteVan.Helper.IsFitXmlPath.UserXmlFilePath);
+            xmlProcess = new XMLProcess(SolteVan.Helper.GarnoViaXmlPath.UserXmlFilePath);
             inspectTypeXmlFilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "xml\\InspectType.xml");
             // Seeds the four default inspection types with ids 1 to 4 only when the type file is
             // absent, so an existing file is never overwritten here.

@@ -8,7 +8,7 @@ using TelsaFen.Common;
 using TelsaFen.Common.ClientCache;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;

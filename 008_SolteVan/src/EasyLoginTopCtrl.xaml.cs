@@ -14,8 +14,8 @@ using TelsaFen.Interface;
 using TelsaFen.Win32;
 using SolteVan.Helper;
 using SolteVan.Windows;
-using GarnoViaDomain.EasyEntityList;
-using GarnoViaDomain.Models;
+using IsFitDomain.EasyEntityList;
+using IsFitDomain.Models;
 
 namespace SolteVan
 {

@@ -16,7 +16,7 @@ namespace PelreTor
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : GarnoViaWindow
+    public partial class MainWindow : IsFitWindow
     {
         public MainWindow()
         {

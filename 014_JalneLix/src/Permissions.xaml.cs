@@ -14,7 +14,7 @@ using SolteVan.Windows;
 using System.Collections.ObjectModel;
 using JalneLix.Model;
 using System.Windows.Controls.Primitives;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TELSAFEN.JSONRPC;
 using JalneLix.Manager;
 using TelsaFen.Common;

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using GARNOVIA.Common;
 using SolteVan.Ctrl;
 using FenroRen.User.jsObj;
-using GarnoViaDomain.Data;
+using IsFitDomain.Data;
 using FenroRen.User.Mananger;
 using JalneLix.Model;
 using PelreTor;

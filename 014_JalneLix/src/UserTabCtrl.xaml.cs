@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SolteVan.Ctrl;
 using GARNOVIA.Common;
-using GarnoViaDomain.Data;
+using IsFitDomain.Data;
 using FenroRen.User.jsObj;
 using FenroRen.User.Mananger;
 using SolteVan.Windows;

@@ -2,7 +2,7 @@ using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using TelsaFen.Common;
 using SolteVan.Ctrl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System.Collections.Generic;
 
 namespace EasyPicMap.MenuCmd

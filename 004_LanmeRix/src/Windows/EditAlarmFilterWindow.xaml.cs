@@ -23,7 +23,7 @@ namespace LanmeRix.Windows
     /// <summary>
     /// EditAlarmFilterWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class EditAlarmFilterWindow : GarnoViaWindow
+    public partial class EditAlarmFilterWindow : IsFitWindow
     {
 
         #region        <---   getter/setter  --->

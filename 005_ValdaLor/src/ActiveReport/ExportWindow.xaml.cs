@@ -25,7 +25,7 @@ namespace ValdaLor.ActiveReport
     /// <summary>
     /// 报表导出窗体
     /// </summary>
-    public partial class ExportWindow : GarnoViaWindow
+    public partial class ExportWindow : IsFitWindow
     {
         /// <summary>
         /// Backs the spinner: the loading image's RotateTransform binds to this by name, and the

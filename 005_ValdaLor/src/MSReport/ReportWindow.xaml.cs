@@ -14,7 +14,7 @@ namespace ValdaLor.MSReport
     /// <summary>
     /// ReportWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class ReportWindow : GarnoViaWindow
+    public partial class ReportWindow : IsFitWindow
     {
         private MsReportSource reportSourceParams;
         private ReportWindow()

@@ -1,5 +1,5 @@
 using TelsaFen.Common;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

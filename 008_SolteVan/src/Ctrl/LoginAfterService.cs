@@ -89,7 +89,7 @@ namespace SolteVan.Ctrl
             }
             try
             {
-                XMLProcess xml = new XMLProcess(IsFitXmlPath.ConfigXmlFilePath);
+                XMLProcess xml = new XMLProcess(GarnoViaXmlPath.ConfigXmlFilePath);
                 xml.Save(info);
                 SystemConfigs.Config = info;
             }

@@ -116,7 +116,7 @@ namespace SolteVan.Ctrl
             if (null != DataSource && !string.IsNullOrEmpty(this.DisplayMemberPath))
             {
                 // Reset first so a red border from an earlier miss clears once matches return.
-                this.BorderBrush = new SolidColorBrush(SolteVan.Helper.IsFitAppSkin.NormalBorderColor);
+                this.BorderBrush = new SolidColorBrush(SolteVan.Helper.GarnoViaAppSkin.NormalBorderColor);
                 if (!string.IsNullOrEmpty(text))
                 {
                     IList newItems = new System.Collections.ArrayList();

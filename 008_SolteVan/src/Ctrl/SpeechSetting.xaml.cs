@@ -145,7 +145,7 @@ namespace SolteVan.Ctrl
 
         public static void Save(SpeechSetting speechSetting)
         {
-            XMLProcess xmlPocess = new XMLProcess(IsFitXmlPath.UserXmlFilePath);
+            XMLProcess xmlPocess = new XMLProcess(GarnoViaXmlPath.UserXmlFilePath);
 
             // The shared instance is reloaded only when both the settings and the command words
             // were saved.
@@ -162,7 +162,7 @@ namespace SolteVan.Ctrl
         {
             try
             {
-                XMLProcess xmlPocess = new XMLProcess(IsFitXmlPath.UserXmlFilePath);
+                XMLProcess xmlPocess = new XMLProcess(GarnoViaXmlPath.UserXmlFilePath);
 
                 List<SpeechSetting> lstSettins = xmlPocess.Read<SpeechSetting>();
 

@@ -9,7 +9,7 @@ namespace SolteVan.Ctrl
     /// <summary>
     /// SpeedControlWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class SpeedControlWindow : GarnoViaWindow
+    public partial class SpeedControlWindow : IsFitWindow
     {
         public SpeedControlWindow()
         {

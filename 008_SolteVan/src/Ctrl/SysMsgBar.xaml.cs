@@ -491,7 +491,7 @@ namespace SolteVan.Ctrl
                         , UserManager.Instance.SERVER_PORT
                         , UserManager.Instance.UserName
                         , Environment.NewLine);
-                    this.tbkStateMsg.Foreground = IsFitAppSkin.ForegroundBrush;
+                    this.tbkStateMsg.Foreground = GarnoViaAppSkin.ForegroundBrush;
                 }
                 else
                 {

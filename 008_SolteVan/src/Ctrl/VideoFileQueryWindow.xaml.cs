@@ -7,7 +7,7 @@ namespace SolteVan.Ctrl
     /// <summary>
     /// VideoFileQueryWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class VideoFileQueryWindow : GarnoViaWindow
+    public partial class VideoFileQueryWindow : IsFitWindow
     {
         public VideoFileQueryWindow(ObjMonitoredVM objVM)
         {

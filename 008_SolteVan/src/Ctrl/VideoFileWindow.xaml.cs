@@ -11,7 +11,7 @@ namespace SolteVan.Ctrl
     /// <summary>
     /// VideoFileWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class VideoFileWindow : GarnoViaWindow
+    public partial class VideoFileWindow : IsFitWindow
     {
         private string strVideoPath;
         public VideoFileWindow(string strPath)

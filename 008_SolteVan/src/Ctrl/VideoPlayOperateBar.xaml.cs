@@ -7,9 +7,9 @@ namespace SolteVan.Ctrl
     using TelsaFen.Common;
     using TelsaFen.Extension;
     using TelsaFen.Thread;
-    using GarnoViaDomain.DomainInterface;
-    using GarnoViaDomain.DomainInterface.Factory;
-    using GarnoViaDomain.Model;
+    using IsFitDomain.DomainInterface;
+    using IsFitDomain.DomainInterface.Factory;
+    using IsFitDomain.Model;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -44,7 +44,7 @@ namespace SolteVan.Ctrl
         /// </summary>
         static WebImage()
         {
-            TelsaFen.Common.XMLProcess xmlProcess = new XMLProcess(SolteVan.Helper.IsFitXmlPath.ConfigXmlFilePath);
+            TelsaFen.Common.XMLProcess xmlProcess = new XMLProcess(SolteVan.Helper.GarnoViaXmlPath.ConfigXmlFilePath);
             var configList = xmlProcess.Read<InsideIpConfig>();
             if (configList != null && configList.Count > 0)
             {

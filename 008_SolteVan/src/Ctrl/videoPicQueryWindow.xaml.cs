@@ -8,7 +8,7 @@ namespace SolteVan.Ctrl
     /// <summary>
     /// VideoPicQueryWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class VideoPicQueryWindow : GarnoViaWindow
+    public partial class VideoPicQueryWindow : IsFitWindow
     {
         public VideoPicQueryWindow(ObjMonitoredVM objVM)
         {

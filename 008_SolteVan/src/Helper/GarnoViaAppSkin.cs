@@ -198,8 +198,8 @@ namespace SolteVan.Helper {
                     if ( item.Source.ToString().Contains( appStyleName ) ) {
                         appStyldic.MergedDictionaries[i] = ctrlStydic;
                     }
-                    else if ( item.Source.ToString().Contains( GarnoViaAppLang.LangResourceDirs ) ) {
-                        ResourceDictionary langDefault = GarnoViaAppLang.GetDefaultResource();
+                    else if ( item.Source.ToString().Contains( IsFitAppLang.LangResourceDirs ) ) {
+                        ResourceDictionary langDefault = IsFitAppLang.GetDefaultResource();
                         if ( langDefault != null ) {
                             appStyldic.MergedDictionaries[i] = langDefault;
                         }
@@ -218,7 +218,7 @@ namespace SolteVan.Helper {
                                 for ( int j = 0; j < item.MergedDictionaries.Count; j++ ) {
                                     ResourceDictionary citem = item.MergedDictionaries[j];
                                     if ( citem.Source.ToString().Contains( appStyleName )
-                                        || citem.Source.ToString().Contains( GarnoViaAppLang.LangResourceDirs ) ) {
+                                        || citem.Source.ToString().Contains( IsFitAppLang.LangResourceDirs ) ) {
                                         // RemoveAt inside the forward loop shifts the next entry
                                         // down to index j, which is then skipped.
                                         item.MergedDictionaries.RemoveAt( j );

@@ -47,7 +47,7 @@ namespace SolteVan.Helper
             langResources.Add("english", "en-us");
             langResources.Add("chinese", "zh-cn");
 
-            XMLProcess process = new XMLProcess(IsFitXmlPath.UserXmlFilePath);
+            XMLProcess process = new XMLProcess(GarnoViaXmlPath.UserXmlFilePath);
             List<AppLang> userList = process.Read<AppLang>();
             string res = string.Empty;
             // When the user file has no entry, the language defaults to "Chinese". Lookups are
@@ -141,7 +141,7 @@ namespace SolteVan.Helper
         /// </summary>
         private static void SaveLang(string langName)
         {
-            XMLProcess process = new XMLProcess(IsFitXmlPath.UserXmlFilePath);
+            XMLProcess process = new XMLProcess(GarnoViaXmlPath.UserXmlFilePath);
 
             AppLang model = new AppLang();
             model.Lang = langName;

@@ -1,6 +1,6 @@
 using TelsaFen.Common;
 using SolteVan.Ctrl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ namespace SolteVan.Windows
     /// <summary>
     /// CustomSelectWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class CustomSelectWindow : GarnoViaWindow
+    public partial class CustomSelectWindow : IsFitWindow
     {
         private List<object> selectItems = new List<object>();
         public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register("DataSource", typeof(IEnumerable), typeof(CustomSelectWindow), new FrameworkPropertyMetadata(null, null));

@@ -30,7 +30,7 @@ namespace SolteVan.Windows
             // Checking the current skin raises the Checked handler; this flag makes that first
             // event skip applying the skin again.
             bInit = true;
-            switch (IsFitAppSkin.SkinName)
+            switch (GarnoViaAppSkin.SkinName)
             {
                 case SkinName.Black:
                     this.rbBlack.IsChecked = true;
@@ -100,7 +100,7 @@ namespace SolteVan.Windows
                 {
                     string skin = rbSkin.Tag.ToString();
                     if (lstSkins.Contains(skin))
-                        IsFitAppSkin.ApplySkin(skin);
+                        GarnoViaAppSkin.ApplySkin(skin);
                     else
                         MsgBox.Information(string.Format(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey278"), skin));
                 }

@@ -18,7 +18,7 @@ using System.Windows.Input;
 
 namespace SolteVan.Windows
 {
-    public partial class VideoFileSaveWindow : GarnoViaWindow
+    public partial class VideoFileSaveWindow : IsFitWindow
     {
         private VMObjBase<MeteInstance> mete;
         private VideoFileDownload vfd;

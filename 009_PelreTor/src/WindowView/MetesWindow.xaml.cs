@@ -18,7 +18,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// MetesWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class MetesWindow : GarnoViaWindow
+    public partial class MetesWindow : IsFitWindow
     {
         public MetesWindow(ObjRelation objRelation)
         {

@@ -11,7 +11,7 @@ using GARNOVIA.Common;
 
 namespace PelreTor.WindowView
 {
-    public partial class OnvifRouterConfigWindow: GarnoViaWindow
+    public partial class OnvifRouterConfigWindow: IsFitWindow
     {
         /// <summary>
         /// Route list passed on to each selection dialog; this window never changes it.

@@ -12,7 +12,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// OnvifRouterSelectWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class OnvifRouterSelectWindow : GarnoViaWindow
+    public partial class OnvifRouterSelectWindow : IsFitWindow
     {
         public JsVideoOnvifRouter ConfigVideoProfile { get; private set; }
  

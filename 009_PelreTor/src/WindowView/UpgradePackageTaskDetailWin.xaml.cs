@@ -20,7 +20,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// UpgradePackageTaskDetailWin.xaml 的交互逻辑
     /// </summary>
-    public partial class UpgradePackageTaskDetailWin : GarnoViaWindow
+    public partial class UpgradePackageTaskDetailWin : IsFitWindow
     {
 
         private bool exp = false;

@@ -16,7 +16,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// UpgradePackageTaskEditWin.xaml 的交互逻辑
     /// </summary>
-    public partial class UpgradePackageTaskEditWin : GarnoViaWindow
+    public partial class UpgradePackageTaskEditWin : IsFitWindow
     {
         /// <summary>
         /// A null task turns both the load and confirm handlers into no-ops.

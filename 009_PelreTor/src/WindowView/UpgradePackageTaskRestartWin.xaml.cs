@@ -16,7 +16,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// UpgradePackageTaskRestartWin.xaml 的交互逻辑
     /// </summary>
-    public partial class UpgradePackageTaskRestartWin : GarnoViaWindow
+    public partial class UpgradePackageTaskRestartWin : IsFitWindow
     {
         /// <summary>
         /// The task to restart; its taskName and taskID are read without a null check.

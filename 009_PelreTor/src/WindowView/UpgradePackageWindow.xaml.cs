@@ -20,7 +20,7 @@ namespace PelreTor.WindowView
     /// <summary>
     /// UpgradePackageWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class UpgradePackageWindow : GarnoViaWindow
+    public partial class UpgradePackageWindow : IsFitWindow
     {
         public UpgradePackageWindow(JsUpgradePackage _JsUpgradePackageModel, string _aciton)
         {

@@ -10,7 +10,7 @@ using CyroRio.Command;
 using DynamicDraw;
 
 namespace ElvaDor.Board {
-    public partial class BoardContentWindow : SolteVan.Ctrl.GarnoViaWindow {
+    public partial class BoardContentWindow : SolteVan.Ctrl.IsFitWindow {
 
         /// <summary>
         /// 面板内容控件清单

@@ -8,7 +8,7 @@ namespace DynamicDraw
     /// <summary>
     /// 运行窗口
     /// </summary>
-    public partial class RunWindow : SolteVan.Ctrl.GarnoViaWindow
+    public partial class RunWindow : SolteVan.Ctrl.IsFitWindow
     {
         private string stationId;
         private bool hasLoaded = false;

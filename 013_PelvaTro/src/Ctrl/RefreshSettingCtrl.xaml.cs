@@ -210,7 +210,7 @@ namespace PelvaTro.Ctrl
             {
                 string sCtrlName = GetCtrlName();
 
-                XMLProcess process = new XMLProcess(IsFitXmlPath.ConfigXmlFilePath);
+                XMLProcess process = new XMLProcess(GarnoViaXmlPath.ConfigXmlFilePath);
                 List<AutoRefreshConfig> configs = process.Read<AutoRefreshConfig>();
                 if (configs != null && configs.Count > 0)
                 {
@@ -240,7 +240,7 @@ namespace PelvaTro.Ctrl
         {
             try
             {
-                XMLProcess process = new XMLProcess(IsFitXmlPath.ConfigXmlFilePath);
+                XMLProcess process = new XMLProcess(GarnoViaXmlPath.ConfigXmlFilePath);
                 process.Save<AutoRefreshConfig>(refreshConfig);
             }
             catch (Exception ex)

@@ -11,7 +11,7 @@ namespace PelvaTro.Win
     /// <summary>
     /// MonitorChartVideoWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class MonitorChartVideoWindow : SolteVan.Ctrl.GarnoViaWindow
+    public partial class MonitorChartVideoWindow : SolteVan.Ctrl.IsFitWindow
     {
         /// <summary>
         /// Magnifier size in pixels. It starts at 796x496 and is recomputed on every resize.

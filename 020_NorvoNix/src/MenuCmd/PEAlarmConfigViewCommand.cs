@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using SolteVan.Ctrl;
 using TelsaFen.Common;
 

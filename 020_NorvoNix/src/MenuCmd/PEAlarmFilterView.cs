@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using NorvoNix.UI;
 using SolteVan.Ctrl;
 using System.Windows.Controls;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TelsaFen.Common;
 
 namespace NorvoNix.MenuCmd

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SolteVan.Ctrl;
 using System.Windows.Controls;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TelsaFen.Common;
 using NorvoNix.UI;
 

@@ -3,7 +3,7 @@ using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using LanmeRix.Ctrl.AlarmMasterSlave;
 using SolteVan.Ctrl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TelsaFen.Common;
 
 namespace NorvoNix.MenuCmd

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using LanmeRix.Ctrl.AlarmView;
 using SolteVan.Ctrl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TelsaFen.Common;
 
 namespace NorvoNix.MenuCmd

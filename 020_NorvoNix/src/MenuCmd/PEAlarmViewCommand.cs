@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using SolteVan.Ctrl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using TelsaFen.Common;
 
 namespace NorvoNix.MenuCmd

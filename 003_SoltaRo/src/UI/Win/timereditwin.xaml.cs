@@ -10,8 +10,8 @@ using SWM = System.Windows.Media;
 
 using FenroRen;
 using FenroRen.CFG;
-using GarnoViaDomain;
-using GarnoViaDomain.Common;
+using IsFitDomain;
+using IsFitDomain.Common;
 using TelsaFen.Device;
 using TelsaFen;
 using TelsaFen.Common;
@@ -27,7 +27,7 @@ namespace SoltaRo.UI.Win
     /// 定时任务 编辑
     /// </summary>
     [DesignTimeVisible(false)]
-    public partial class TimerEditWin : GarnoViaWindow
+    public partial class TimerEditWin : IsFitWindow
     {
         /// <summary>
         /// 窗口是否已经加载

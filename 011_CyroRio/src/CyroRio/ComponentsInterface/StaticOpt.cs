@@ -8,7 +8,7 @@ namespace CyroRio.ComponentsInterface
     /// Options edited for a static text label. Setters that call DataChanged notify bound views;
     /// StaticText and ToolTip do not.
     /// </summary>
-    public class StaticOpt : GarnoViaDomain.Interface.BindingOpt
+    public class StaticOpt : IsFitDomain.Interface.BindingOpt
     {
         double _FontSize = 13;
         /// <summary>

@@ -28,7 +28,7 @@ using DynamicDraw;
 using DynamicDraw.ComponentsInterface;
 using DynamicDraw.Shaper;
 using DynamicDraw.UserCtl;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using FenroRen.ObjM.Manager;
 
 namespace CyroRio.Ctrls

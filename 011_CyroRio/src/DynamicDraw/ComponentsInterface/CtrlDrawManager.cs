@@ -1,6 +1,6 @@
 using TelsaFen.Common;
-using GarnoViaDomain.Attribute;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Attribute;
+using IsFitDomain.Interface;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

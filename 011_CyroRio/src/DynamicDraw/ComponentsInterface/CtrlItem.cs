@@ -2,7 +2,7 @@ using System.Reflection;
 using System.Windows.Media;
 using System.Windows;
 using System.Xml.Serialization;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System.Xml.Linq;
 
 namespace DynamicDraw.ComponentsInterface

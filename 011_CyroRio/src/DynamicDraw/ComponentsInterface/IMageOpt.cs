@@ -1,6 +1,6 @@
 using CyroRio.Common;
 using CyroRio.ComponentsInterface;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System.ComponentModel;
 using System.IO;
 using System.Windows;

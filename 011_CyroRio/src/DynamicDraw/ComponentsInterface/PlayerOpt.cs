@@ -1,5 +1,5 @@
 using CyroRio.ComponentsInterface;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System;
 using System.ComponentModel;
 using System.Windows;

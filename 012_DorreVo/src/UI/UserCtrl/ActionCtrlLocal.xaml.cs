@@ -472,7 +472,7 @@ namespace DorreVo.UI.UserCtrl
     /// <summary>
     /// ActionSelectedWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class ActionSelectedWindow : SolteVan.Ctrl.GarnoViaWindow
+    public partial class ActionSelectedWindow : SolteVan.Ctrl.IsFitWindow
     {
         /// <summary>
         /// 初始化

@@ -9,7 +9,7 @@ using FenroRen.User.Mananger;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using JalneLix.Windows.Company;
-using GarnoViaDomain.Const;
+using IsFitDomain.Const;
 using TelsaFen.Common;
 using JalneLix.Common;
 
@@ -46,7 +46,7 @@ namespace JalneLix.Ctrl.Company
 		
 		void btnAdd_Click(object sender, RoutedEventArgs e)
 		{
-			CompanyWindow cpw = new CompanyWindow(GarnoViaDomain.Const.EnumDef.Mode.Add, null);
+			CompanyWindow cpw = new CompanyWindow(IsFitDomain.Const.EnumDef.Mode.Add, null);
 			if (cpw.ShowDialogExt(true) == true) {
 				this.dgCompany.LoadData();
 			}
@@ -59,7 +59,7 @@ namespace JalneLix.Ctrl.Company
 				UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2316"));
 				return;
 			}
-			CompanyWindow cpw = new CompanyWindow(GarnoViaDomain.Const.EnumDef.Mode.Edit, company);
+			CompanyWindow cpw = new CompanyWindow(IsFitDomain.Const.EnumDef.Mode.Edit, company);
 			// The dialog result is not used, so the grid keeps its current rows after an edit.
 			cpw.ShowDialogExt(true);
 		}
@@ -128,7 +128,7 @@ namespace JalneLix.Ctrl.Company
 				var result = UserInfoManager.Instance.QueryCompanies(
 					(JsCompanyCondition)pageInfo.QueryCondition);
 				if (result.Error == null) {
-					var page = (result.Result as GarnoViaDomain.Common.PageQueryResult<JsCompanyInfo>);
+					var page = (result.Result as IsFitDomain.Common.PageQueryResult<JsCompanyInfo>);
 					if (page != null) {
 						pageInfo.TotalNum = page.maxCount;
 						return page.data;

@@ -1,5 +1,5 @@
 using DynamicDraw;
-using GarnoViaDomain.Interface;
+using IsFitDomain.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,10 +11,10 @@ using System.IO;
 using System.Windows.Media;
 using System.Reflection;
 using System.Security;
-using GarnoViaDomain;
+using IsFitDomain;
 using System.Text.RegularExpressions;
 using TelsaFen.Common;
-using GarnoViaDomain.Ctrls.Controls;
+using IsFitDomain.Ctrls.Controls;
 
 namespace CyroRio.Diagrams.Ctrls.Htmls
 {
