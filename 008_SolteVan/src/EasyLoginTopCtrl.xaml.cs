@@ -6,16 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using FenroRen.Company.Manager;
-using FenroRen.DTO;
 using TelsaFen.Common;
 using TelsaFen.Files;
-using TelsaFen.Interface;
-using TelsaFen.Win32;
 using SolteVan.Helper;
 using SolteVan.Windows;
-using IsFitDomain.EasyEntityList;
-using IsFitDomain.Models;
 
 namespace SolteVan
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using EasyCommon;
 
 namespace SolteVan.Ctrl
 {

@@ -20,7 +20,6 @@ using SolteVan.Helper;
 using ICSharpCode.Core;
 using ICSharpCode.Core.Presentation;
 using System.Windows.Media.Animation;
-using SolteVan.Controls;
 
 namespace SolteVan.Ctrl
 {

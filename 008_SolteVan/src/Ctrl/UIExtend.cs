@@ -8,7 +8,6 @@ using System.Windows.Input;
 using TelsaFen.Thread;
 using System.Windows.Threading;
 using SolteVan.Windows;
-using TelsaFen.DataModel;
 
 namespace SolteVan.Ctrl
 {

@@ -10,11 +10,9 @@ using TelsaFen.Common;
 using FenroRen;
 using GARNOVIA.Common;
 using TelsaFen.Animation;
-using FenroRen.Task;
 using FenroRen.ObjM.VM;
 using FenroRen.ObjM.Manager;
 using System.Windows.Threading;
-using FenroRen.UM;
 
 namespace SolteVan.Ctrl
 {

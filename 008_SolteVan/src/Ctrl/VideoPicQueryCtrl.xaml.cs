@@ -13,7 +13,6 @@ using GARNOVIA.Common;
 using TelsaFen;
 using TelsaFen.Common;
 using System.Collections.ObjectModel;
-using GARNOVIA.Common.Log;
 using System.Threading;
 using System.ComponentModel;
 using SolteVan.Helper;

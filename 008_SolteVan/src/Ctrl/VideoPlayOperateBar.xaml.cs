@@ -5,10 +5,7 @@ namespace SolteVan.Ctrl
     using FenroRen.ObjM.VM;
     using TelsaFen.Animation;
     using TelsaFen.Common;
-    using TelsaFen.Extension;
     using TelsaFen.Thread;
-    using IsFitDomain.DomainInterface;
-    using IsFitDomain.DomainInterface.Factory;
     using IsFitDomain.Model;
     using System;
     using System.Collections.Generic;
@@ -16,21 +13,6 @@ namespace SolteVan.Ctrl
     using System.Windows;
     using System.Windows.Controls;
 
-    /// <summary>
-    /// 操作条状态
-    /// </summary>
-    public enum PlayModel
-    {
-        /// <summary>
-        /// 预览状态
-        /// </summary>
-        Playing,
-
-        /// <summary>
-        /// 回放状态
-        /// </summary>
-        Playback
-    }
     /// <summary>
     /// 按钮状态
     /// </summary>

@@ -1,7 +1,4 @@
-using FenroRen.Interface;
-using FenroRen.Unity;
 using TelsaFen.Common;
-using TelsaFen.Units;
 using SolteVan.Helper;
 using IsFitDomain.Interface;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Speech.Synthesis;
-using SpeechSetting;
+using static SolteVan.Ctrl.SpeechSetting;
 using System.Threading;
 
 namespace SolteVan.Ctrl

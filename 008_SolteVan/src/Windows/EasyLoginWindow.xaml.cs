@@ -1,4 +1,3 @@
-using EasyCommon.Log;
 using TelsaFen.Animation;
 using SolteVan.Ctrl;
 using SolteVan.Helper;

@@ -6,7 +6,6 @@ using TelsaFen.Common;
 using SolteVan.Ctrl;
 using SolteVan.Helper;
 using GARNOVIA.Common;
-using GARNOVIA.Common.Log;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -8,16 +8,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using FenroRen.Alarm.JsObj;
-using FenroRen.History;
 using FenroRen.ObjM;
-using FenroRen.ObjM.Entity;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using FenroRen.Service;
 using TelsaFen.Animation;
 using TelsaFen.Common;
-using TelsaFen.DBUnit;
-using TelsaFen.Log;
 using SolteVan.Windows;
 using Visifire.Charts;
 
