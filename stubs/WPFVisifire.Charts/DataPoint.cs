@@ -1,5 +1,5 @@
 // Stand-in for the chart library's DataPoint (namespace Visifire.Charts): an element of a series
-// with its fill colour; DataContext and mouse events come from FrameworkElement.
+// with its fill colour and its X/Y values; DataContext and mouse events come from FrameworkElement.
 using System.Windows;
 using System.Windows.Media;
 
@@ -10,6 +10,12 @@ namespace Visifire.Charts
         public static readonly DependencyProperty ColorProperty = DependencyProperty.Register(
             "Color", typeof(Brush), typeof(DataPoint), new PropertyMetadata(null));
 
+        public static readonly DependencyProperty XValueProperty = DependencyProperty.Register(
+            "XValue", typeof(object), typeof(DataPoint), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty YValueProperty = DependencyProperty.Register(
+            "YValue", typeof(double), typeof(DataPoint), new PropertyMetadata(0d));
+
         /// <summary>
         /// 数据点填充色
         /// </summary>
@@ -17,6 +23,24 @@ namespace Visifire.Charts
         {
             get { return (Brush)GetValue(ColorProperty); }
             set { SetValue(ColorProperty, value); }
+        }
+
+        /// <summary>
+        /// X 值
+        /// </summary>
+        public object XValue
+        {
+            get { return GetValue(XValueProperty); }
+            set { SetValue(XValueProperty, value); }
+        }
+
+        /// <summary>
+        /// Y 值
+        /// </summary>
+        public double YValue
+        {
+            get { return (double)GetValue(YValueProperty); }
+            set { SetValue(YValueProperty, value); }
         }
     }
 }

@@ -31,7 +31,7 @@ namespace SolteVan.Ctrl.VideoChart
         public event EventHandler OnCtrlClosed;
        
 
-        List<DataMdel.CtrlMdel.HistoryChartDataModel> lstHistoryChartModel;
+        List<HistoryChartDataModel> lstHistoryChartModel;
 
         DispatcherTimer timer;
 
@@ -56,14 +56,14 @@ namespace SolteVan.Ctrl.VideoChart
         /// Only the object id, measurement id and title are kept from each chart model. A null
         /// DataChannel or ObjSource throws here.
         /// </summary>
-        public PlayHistoryCtrl(List<DataMdel.CtrlMdel.MultiChartModel> lstChartModel)
+        public PlayHistoryCtrl(List<MultiChartModel> lstChartModel)
             : this()
         {
-            lstHistoryChartModel = new List<DataMdel.CtrlMdel.HistoryChartDataModel>();
+            lstHistoryChartModel = new List<HistoryChartDataModel>();
 
-            foreach (DataMdel.CtrlMdel.MultiChartModel item in lstChartModel)
+            foreach (MultiChartModel item in lstChartModel)
             {
-                var itemModel = new DataMdel.CtrlMdel.HistoryChartDataModel()
+                var itemModel = new HistoryChartDataModel()
                 {
                     ObjId = item.DataChannel.ObjSource.Id,
                     MeteId = item.DataChannel.MeteId,
@@ -166,7 +166,7 @@ namespace SolteVan.Ctrl.VideoChart
                     PlayHistoryCtrl ctrl = new PlayHistoryCtrl();
                     ctrl.CanMaximize = false;
 
-                    List<DataMdel.CtrlMdel.HistoryChartDataModel> lstCTrls = new List<DataMdel.CtrlMdel.HistoryChartDataModel>();
+                    List<HistoryChartDataModel> lstCTrls = new List<HistoryChartDataModel>();
                     foreach (var item in this.lstHistoryChartModel)
                     {
                         lstCTrls.Add(item.Clone());
@@ -250,7 +250,7 @@ namespace SolteVan.Ctrl.VideoChart
                     }
                     bTime = bTime.AddDays(1);
 
-                    List<DataMdel.CtrlMdel.DataRange> lstRange = historyChartDatas.GetDataRange();
+                    List<DataRange> lstRange = historyChartDatas.GetDataRange();
 
                     // Timeline controls belong to the UI thread, so the no-data ranges are pushed
                     // through the dispatcher after each day's queries.
