@@ -120,7 +120,7 @@ namespace SolteVan.Ctrl
                 password.Password = defualtPassword;
             }
             // 记住密码
-            if (UserQueue.RememberLogin.IsRemember == 1)
+            if (UserQueueCopy.RememberLogin.IsRemember == 1)
             {
                 chkRememberPassword.IsChecked = true;
             }
@@ -229,7 +229,7 @@ namespace SolteVan.Ctrl
         }
         private void SettingVisible(bool bVisible)
         {
-            UserQueue.SettingVisible(bVisible);
+            UserQueueCopy.SettingVisible(bVisible);
         }
         private bool OpenUserPopup(Button btn, Popup ppp)
         {
@@ -275,7 +275,7 @@ namespace SolteVan.Ctrl
             {
                 return;
             }
-            UserQueue.CancelLogin();
+            UserQueueCopy.CancelLogin();
             SysMsgBar.Instance.BeforeLogin();
             isCancel = false;
             isLogin = true;
@@ -294,7 +294,7 @@ namespace SolteVan.Ctrl
                 }
             });
             taskLogin1.Start();
-            LoginWindow window = VisualDependency.FindVisualParent<Window>(this) as LoginWindow;
+            EasyLoginWindow window = VisualDependency.FindVisualParent<Window>(this) as EasyLoginWindow;
             if (null == window)
             {
                 return;
@@ -313,7 +313,7 @@ namespace SolteVan.Ctrl
             });
             taskLogin.Start();
         }
-        private void OnTaskLogin(ref bool isRunning, LoginWindow window)
+        private void OnTaskLogin(ref bool isRunning, EasyLoginWindow window)
         {
             int ret = -1;
             if (window.LoginType == LoginType.SystemLogin)
@@ -406,7 +406,7 @@ namespace SolteVan.Ctrl
                 {
                     rem.IsRemember = 1;
                 }
-                UserQueue.SaveUser(userInfo, rem);
+                UserQueueCopy.SaveUser(userInfo, rem);
                 return true;
             }
             catch (Exception ex)
@@ -464,7 +464,7 @@ namespace SolteVan.Ctrl
         private void BindLoginUserInfo()
         {
             spUserListPanel.Children.Clear();
-            foreach (LoginUserInfo user in UserQueue.Users)
+            foreach (LoginUserInfo user in UserQueueCopy.Users)
             {
                 if (!string.IsNullOrEmpty(user.IpAddress))
                 {
@@ -475,7 +475,7 @@ namespace SolteVan.Ctrl
             }
             txtIpAddress.Text = PropertyService.Get<string>("LoginIpAddress", "");
             txtPort.Text = PropertyService.Get<string>("LoginPort", "");
-            if (UserQueue.Users.Count == 0 || (UserQueue.Users.Count > 0 && string.IsNullOrEmpty(UserQueue.Users[0].UserName)))
+            if (UserQueueCopy.Users.Count == 0 || (UserQueueCopy.Users.Count > 0 && string.IsNullOrEmpty(UserQueueCopy.Users[0].UserName)))
             {
                 tbkSettingText.Text = IsFitLanguageService.GetString("LNG_SettingDown");
             }

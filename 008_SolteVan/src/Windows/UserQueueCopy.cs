@@ -5,6 +5,7 @@ using ICSharpCode.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace SolteVan.Windows
@@ -186,6 +187,20 @@ namespace SolteVan.Windows
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// 显示或隐藏当前登录控件的服务器地址、端口输入
+        /// </summary>
+        public static void SettingVisible(bool visible)
+        {
+            LoginControl loginCtrl = currentCtrl as LoginControl;
+            if (loginCtrl != null)
+            {
+                Visibility visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+                loginCtrl.tbkIpAddress.Visibility = visibility;
+                loginCtrl.tbkPort.Visibility = visibility;
+            }
         }
 
         public static void CancelLogin()
