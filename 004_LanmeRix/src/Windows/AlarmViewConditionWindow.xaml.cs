@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using EasyCommon;
+using TelsaFen.Common;
 using SolteVan.Windows;
 using System.Resources;
 using LanmeRix.ObjM.VM;
@@ -304,7 +304,7 @@ namespace LanmeRix.Windows
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The combo box lists the custom names of the TREETYPE values.
-            AreaCombo.ItemsSource = (List<Object>)ReflexHelperEx.GetEnumCustomNames(typeof(TREETYPE));
+            AreaCombo.ItemsSource = (List<Object>)ReflexHelper.GetEnumCustomNames(typeof(TREETYPE));
             if (_Mode == UPDATE_MODE.UPDATE)
             {
                 // In update mode the group/view choice cannot be changed.

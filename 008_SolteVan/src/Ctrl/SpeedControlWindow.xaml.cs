@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using TelsaFen.Common;
 
 namespace SolteVan.Ctrl
 {
@@ -13,8 +14,8 @@ namespace SolteVan.Ctrl
         public SpeedControlWindow()
         {
             InitializeComponent();
-            cmbLanguage.ItemsSource = ReflexHelperEx.GetEnumCustomNames(typeof(SpeechLanguage));
-            cmbPlayVoice.ItemsSource = ReflexHelperEx.GetEnumCustomNames(typeof(PlayVoiceGender));
+            cmbLanguage.ItemsSource = ReflexHelper.GetEnumCustomNames(typeof(SpeechLanguage));
+            cmbPlayVoice.ItemsSource = ReflexHelper.GetEnumCustomNames(typeof(PlayVoiceGender));
             //加载语音信息
             SpeechSetting setting = TelsaFen.Common.SerializableObject.Clone<SpeechSetting>(SpeechSetting.Setting);
             // Sorting only changes the order shown and saved, not how commands are matched.

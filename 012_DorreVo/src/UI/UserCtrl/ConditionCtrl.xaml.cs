@@ -187,7 +187,7 @@ namespace DorreVo.UI.UserCtrl
 
         private void OnStackLoaded(object sender, RoutedEventArgs e)
         {
-            this.AreaCombobox.ItemsSource = ReflexHelperEx.GetEnumCustomNames(typeof(OBJ_TARGET_TYPE));
+            this.AreaCombobox.ItemsSource = ReflexHelper.GetEnumCustomNames(typeof(OBJ_TARGET_TYPE));
         }
 
         /// <summary>
