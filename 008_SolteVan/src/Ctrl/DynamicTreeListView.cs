@@ -692,7 +692,7 @@ namespace SolteVan.Ctrl
             }
         }
         /// <summary>
-        /// For IsExpanded, this returns the container's IsSelected value. Every other request, and
+        /// For IsSelected, this returns the container's IsSelected value. Every other request, and
         /// a node with no cached container, returns true.
         /// </summary>
         private bool TreeNodeOperate(DynamicTreeNodeBase.TreeNodeOperater treeNodeOperater)
@@ -709,7 +709,7 @@ namespace SolteVan.Ctrl
             {
                 this.SeletedRow(treeNodeOperater.TreeNode);
             }
-            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.Expand)
+            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.Expanded)
             {
                 if (treeNodeOperater.Param != null)
                 {
@@ -723,7 +723,7 @@ namespace SolteVan.Ctrl
                     }
                 }
             }
-            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.IsExpanded)
+            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.IsSelected)
             {
                 if (ItemExpandCache.ContainsKey(treeNodeOperater.TreeNode))
                 {

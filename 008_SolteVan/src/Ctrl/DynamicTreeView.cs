@@ -1000,11 +1000,11 @@ namespace SolteVan.Ctrl
             {
                 this.SelectedNode(treeNodeOperater.TreeNode);
             }
-            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.SetExpand)
+            else if (treeNodeOperater.Type == DynamicTreeNodeBase.TreeNodeOperateType.Expanded)
             {
                 if (treeNodeOperater.Param != null)
                 {
-                    // Param must be a boxed bool for SetExpand. Null means nothing is done.
+                    // Param must be a boxed bool for Expanded. Null means nothing is done.
                     if ((bool)treeNodeOperater.Param)
                     {
                         this.ExpandNode(treeNodeOperater.TreeNode);

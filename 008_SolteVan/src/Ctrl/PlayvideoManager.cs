@@ -68,7 +68,7 @@ namespace SolteVan.Ctrl
                 bool EasyWtrylink = false;
                 if (Dllcustom.IsLink(objid) == false)
                 {
-                    EasyWtrylink = Dllcustom.TryLink(objid, Dllcustom.PATTERN.TCP_RELAY);
+                    EasyWtrylink = Dllcustom.TryLink(objid, Dllcustom.PATTERN.RELAY_LINK);
                     LogHelper.Info(this, "EasyWtrylinkok:" + EasyWtrylink + ",DeviceId:" + objid + ",Channel:" + channel);
                 }
                 // The result only says whether the link exists 500 ms after the attempt. The
@@ -83,7 +83,7 @@ namespace SolteVan.Ctrl
                         int i = 0;
                         if (Dllcustom.IsLink(objid) == false)
                         {
-                            Dllcustom.TryLink(objid, Dllcustom.PATTERN.TCP_RELAY);
+                            Dllcustom.TryLink(objid, Dllcustom.PATTERN.RELAY_LINK);
                         }
                         // Polls up to 60 times at 500 ms, about 30 s in all. It stops early only
                         // after calling OpenStream. If the stream is already open, it keeps

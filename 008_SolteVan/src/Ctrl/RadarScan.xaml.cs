@@ -122,7 +122,7 @@ namespace SolteVan.Ctrl
                 FormattedText text = new FormattedText(
                     (i * DeltaAngle) + "",
                     System.Globalization.CultureInfo.InvariantCulture,
-                    FlowDirection.LeftToRight,
+                    System.Windows.FlowDirection.LeftToRight,
                     new Typeface("Verdana"),
                     13,
                     this.Foreground);

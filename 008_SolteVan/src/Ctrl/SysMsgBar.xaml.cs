@@ -72,8 +72,8 @@ namespace SolteVan.Ctrl
         }
         void SystemMsg_InsertSystemMsg(object sender, SystemMsgEventArgs args)
         {
-            // Every message type other than SystemMsg is treated as a server connection change.
-            if (args.MsgType == SystemMsgType.SystemMsg)
+            // Every message type other than Message is treated as a server connection change.
+            if (args.MsgType == SystemMsgType.Message)
             {
                 this.OnSystemMsgComing(args);
             }
@@ -395,7 +395,7 @@ namespace SolteVan.Ctrl
             {
                 imgState.Source = new BitmapImage(new Uri("pack://application:,,,/SolteVan;component/Imgs/Error.png"));
             }
-            else if (args.MsgLevel == MsgLevel.Warning)
+            else if (args.MsgLevel == MsgLevel.Waring)
             {
                 imgState.Source = new BitmapImage(new Uri("pack://application:,,,/SolteVan;component/Imgs/Warning_32.png"));
             }
@@ -518,7 +518,7 @@ namespace SolteVan.Ctrl
 
         private void btnTest_Click(object sender, RoutedEventArgs e)
         {
-            SystemMsgEventArgs args = new SystemMsgEventArgs((MsgLevel)this.msgLevel, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff") + TelsaFen.Common.IsFitLanguageService.GetString("LNG_DisconnectionAlarm"));
+            SystemMsgEventArgs args = new SystemMsgEventArgs { MsgType = SystemMsgType.Message, MsgLevel = (MsgLevel)this.msgLevel, Msg = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff") + TelsaFen.Common.IsFitLanguageService.GetString("LNG_DisconnectionAlarm") };
             this.OnSystemMsgComing(args);
             this.msgLevel++;
             if (this.msgLevel > 3)

@@ -388,7 +388,7 @@ namespace SolteVan.Ctrl
             // left
             while (tempPosition > 0)
             {
-                FormattedText text = new FormattedText(lefMidTime.ToString("HH:mm"), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Verdana"), 10, Brushes.White);
+                FormattedText text = new FormattedText(lefMidTime.ToString("HH:mm"), System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface("Verdana"), 10, Brushes.White);
                 _dc.DrawText(text, new Point(tempPosition - text.Width / 2, this.RenderSize.Height - lineH - text.Height-2));
                 _dc.DrawLine(new System.Windows.Media.Pen(_lineBrush, 1), new Point(tempPosition, this.RenderSize.Height), new Point(tempPosition, this.RenderSize.Height - lineH));
                 tempPosition -= (int)timeInterValEm * 60 * perSecWidth;
@@ -401,7 +401,7 @@ namespace SolteVan.Ctrl
             // right
             while(tempPosition <= this.RenderSize.Width)
             {
-                FormattedText text = new FormattedText(lefMidTime.ToString("HH:mm"), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Verdana"), 10, Brushes.White);
+                FormattedText text = new FormattedText(lefMidTime.ToString("HH:mm"), System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface("Verdana"), 10, Brushes.White);
                 _dc.DrawText(text, new Point(tempPosition - text.Width / 2, this.RenderSize.Height - lineH - text.Height-2));
                 _dc.DrawLine(new System.Windows.Media.Pen(_lineBrush, 1), new Point(tempPosition, this.RenderSize.Height), new Point(tempPosition, this.RenderSize.Height - lineH));
                 tempPosition += (int)timeInterValEm * 60 * perSecWidth;
@@ -411,7 +411,7 @@ namespace SolteVan.Ctrl
 
         private void DrawMidText(System.Windows.Media.DrawingContext _dc)
         {
-            FormattedText m_String = new FormattedText(MidTime.ToString("yyyy-MM-dd HH:mm:ss"), System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Verdana"), 11, hintBrush);
+            FormattedText m_String = new FormattedText(MidTime.ToString("yyyy-MM-dd HH:mm:ss"), System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface("Verdana"), 11, hintBrush);
             _dc.DrawLine(new System.Windows.Media.Pen(_lineBrush, 1), new Point(0, this.RenderSize.Height), new Point(this.RenderSize.Width, this.RenderSize.Height));
             // The orange centre line marks MidTime.
             _dc.DrawLine(new System.Windows.Media.Pen(hintBrush, 1), new Point(this.RenderSize.Width / 2, this.RenderSize.Height), new Point(this.RenderSize.Width / 2, 0));

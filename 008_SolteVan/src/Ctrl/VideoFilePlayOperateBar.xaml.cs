@@ -184,11 +184,11 @@ namespace SolteVan.Ctrl
         /// </summary>
         public void SetSpeed(DEVICE_RECORD_CONTROLCODE speed)
         {
-            if (speed == DEVICE_RECORD_CONTROLCODE.SLOW)
+            if (speed == DEVICE_RECORD_CONTROLCODE.kRCC_SLOW)
             {
                 PlaySpeed = PlaySpeed / 2.0;
             }
-            if (speed == DEVICE_RECORD_CONTROLCODE.FAST)
+            if (speed == DEVICE_RECORD_CONTROLCODE.kRCC_FAST)
             {
                 PlaySpeed = PlaySpeed * 2.0;
             }

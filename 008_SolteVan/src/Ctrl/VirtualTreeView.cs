@@ -239,7 +239,7 @@ namespace SolteVan.Ctrl
                 var parentNode = GetByUniqueId(treeNode.NodeParentID);
                 if (parentNode != null)
                 {
-                    parentNode.NodeChildren.Add(treeNode);
+                    ((System.Collections.IList)parentNode.NodeChildren).Add(treeNode);
                 }
                 treeData.AddNode(parentNode, treeNode);
             }
@@ -255,7 +255,7 @@ namespace SolteVan.Ctrl
                 var parentNode = GetByUniqueId(treeNode.NodeParentID);
                 if (parentNode != null)
                 {
-                    parentNode.NodeChildren.Remove(treeNode);
+                    ((System.Collections.IList)parentNode.NodeChildren).Remove(treeNode);
                 }
                 treeData.RemoveNode(parentNode, treeNode);
             }

@@ -250,7 +250,7 @@ namespace SolteVan.Ctrl
             IsFitDomain.Interface.VirtualTreeNodeBase treeNodeBase = this.DataContext as IsFitDomain.Interface.VirtualTreeNodeBase;
             // This is the reverse of IsLoadExpanded: with a limit of 2, a node at Level 2 or
             // deeper is unchecked and collapsed.
-            if (treeNodeBase != null && this.ExpanderLevel != ExpanderLevel.None
+            if (treeNodeBase != null && this.ExpanderLevel != ExpanderLevel.All
                 && (treeNodeBase.Level + 1) > (short)this.ExpanderLevel)
             {
                 ToggleBtn.IsChecked = false;
@@ -266,8 +266,8 @@ namespace SolteVan.Ctrl
         private bool IsLoadExpanded(IsFitDomain.Interface.VirtualTreeNodeBase treeNode)
         {
             // A node at Level L opens on load when L + 1 is at most the limit. With a limit of 2,
-            // Level 0 and Level 1 open and Level 2 does not. None opens every depth.
-            if (this.ExpanderLevel == ExpanderLevel.None
+            // Level 0 and Level 1 open and Level 2 does not. All opens every depth.
+            if (this.ExpanderLevel == ExpanderLevel.All
                 || (treeNode.Level + 1) <= (short)this.ExpanderLevel)
             {
                 return true;

@@ -122,7 +122,7 @@ namespace SolteVan.Windows
         {
             if (treeNode.HasChildren)
             {
-                foreach (var childNode in treeNode.NodeChildren)
+                foreach (VirtualTreeNodeBase childNode in treeNode.NodeChildren)
                 {
                     // Every descendant gets the same value, and the scan starts at the clicked
                     // node's index rather than at the child's index.

@@ -86,6 +86,34 @@ namespace FenroRen.ObjM.Model
         private int checkNoProgressCount = 0;
         bool SendComplate = false;
         /// <summary>
+        /// 下载测点 begin~end 的录像到文件：向服务器取录像地址，由解码器回放并存文件，每秒通知一次进度；
+        /// 解码器无法创建或启动时返回 false
+        /// </summary>
+        public bool Download(string fileName, DateTime beginTime, DateTime endTime, VMObjBase<MeteInstance> mete)
+        {
+            try
+            {
+                this.BeginTime = beginTime;
+                this.EndTime = endTime;
+                SendComplate = false;
+                object value = null;
+                mete.TryGetPropertyByName("Value", out value);
+                _RTSP_NO_TIME = value == null ? null : value.ToString();
+                string url = GetUrl(beginTime.ToString("yyyyMMdd'T'HHmmss'Z'"), endTime.ToString("yyyyMMdd'T'HHmmss'Z'"), mete);
+                netmedia = (NetMediaDecodeLib.NetMediaDecode)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4D412688-5A72-45C0-83C8-4D78C7C1B189")));
+                netmedia.Init();
+                netmedia.StartPlayback(url, null);
+                netmedia.StartSaveFile(fileName, 1);
+                _TimerForPlayTime = new System.Threading.Timer(Tick, null, 1000, 1000);
+            }
+            catch (Exception exp)
+            {
+                TelsaFen.Common.LogHelper.Exception(exp);
+                return false;
+            }
+            return true;
+        }
+        /// <summary>
         /// Returns false instead of throwing when disposing the timer or stopping the decoder
         /// fails; the exception is only logged.
         /// </summary>
