@@ -543,9 +543,8 @@ namespace TelsaFen.Common
         private static void LoadAssemblyFile(string filterName = "isfit")
         {
             string filePath = Assembly.GetExecutingAssembly().Location;
-            // Location is a full path, so cutting at the last backslash leaves the containing
-            // folder.
-            filePath = filePath.Substring(0, filePath.LastIndexOf('\\'));
+            // Location is a full path, so its directory part is the containing folder.
+            filePath = System.IO.Path.GetDirectoryName(filePath);
             System.IO.DirectoryInfo folder = new System.IO.DirectoryInfo(filePath);
             var FileList = folder.GetFiles("*.dll");
             foreach (var file in FileList)
