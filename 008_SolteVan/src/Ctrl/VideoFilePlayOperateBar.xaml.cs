@@ -10,11 +10,9 @@ using TelsaFen.Common;
 using FenroRen;
 using GARNOVIA.Common;
 using TelsaFen.Animation;
-using FenroRen.Task;
 using FenroRen.ObjM.VM;
 using FenroRen.ObjM.Manager;
 using System.Windows.Threading;
-using FenroRen.UM;
 
 namespace SolteVan.Ctrl
 {
@@ -186,11 +184,11 @@ namespace SolteVan.Ctrl
         /// </summary>
         public void SetSpeed(DEVICE_RECORD_CONTROLCODE speed)
         {
-            if (speed == DEVICE_RECORD_CONTROLCODE.SLOW)
+            if (speed == DEVICE_RECORD_CONTROLCODE.kRCC_SLOW)
             {
                 PlaySpeed = PlaySpeed / 2.0;
             }
-            if (speed == DEVICE_RECORD_CONTROLCODE.FAST)
+            if (speed == DEVICE_RECORD_CONTROLCODE.kRCC_FAST)
             {
                 PlaySpeed = PlaySpeed * 2.0;
             }

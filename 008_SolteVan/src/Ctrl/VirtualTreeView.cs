@@ -1,7 +1,4 @@
-using FenroRen.Interface;
-using FenroRen.Unity;
 using TelsaFen.Common;
-using TelsaFen.Units;
 using SolteVan.Helper;
 using IsFitDomain.Interface;
 using System;
@@ -242,7 +239,7 @@ namespace SolteVan.Ctrl
                 var parentNode = GetByUniqueId(treeNode.NodeParentID);
                 if (parentNode != null)
                 {
-                    parentNode.NodeChildren.Add(treeNode);
+                    ((System.Collections.IList)parentNode.NodeChildren).Add(treeNode);
                 }
                 treeData.AddNode(parentNode, treeNode);
             }
@@ -258,7 +255,7 @@ namespace SolteVan.Ctrl
                 var parentNode = GetByUniqueId(treeNode.NodeParentID);
                 if (parentNode != null)
                 {
-                    parentNode.NodeChildren.Remove(treeNode);
+                    ((System.Collections.IList)parentNode.NodeChildren).Remove(treeNode);
                 }
                 treeData.RemoveNode(parentNode, treeNode);
             }

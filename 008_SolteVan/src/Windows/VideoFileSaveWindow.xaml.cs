@@ -6,7 +6,6 @@ using TelsaFen.Common;
 using SolteVan.Ctrl;
 using SolteVan.Helper;
 using GARNOVIA.Common;
-using GARNOVIA.Common.Log;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -18,7 +17,7 @@ using System.Windows.Input;
 
 namespace SolteVan.Windows
 {
-    public partial class VideoFileSaveWindow : GarnoViaWindow
+    public partial class VideoFileSaveWindow : IsFitWindow
     {
         private VMObjBase<MeteInstance> mete;
         private VideoFileDownload vfd;
