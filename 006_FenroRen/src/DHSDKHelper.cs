@@ -207,12 +207,13 @@ namespace FenroRen
                         break;
                     //光圈放大缩小
                     case EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL:
+                        // The aperture cases send isStop false, unlike every other case here.
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL,
-                            SpeedValue, SpeedValue, true);
+                            SpeedValue, SpeedValue, false);
                         break;
                     case EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL:
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL,
-                            SpeedValue, SpeedValue, true);
+                            SpeedValue, SpeedValue, false);
                         break;
 
                     case EM_EXTPTZ_ControlType.RESETZERO:
@@ -317,15 +318,15 @@ namespace FenroRen
                         break;
 
                     case ControlType.Plus:
-                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL,
+                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.FOCUS_ADD_CONTROL,
                             SpeedValue, SpeedValue, false);
-                        temp = EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL;
+                        temp = EM_EXTPTZ_ControlType.FOCUS_ADD_CONTROL;
                         break;
 
                     case ControlType.Minus:
-                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL,
+                        PTZControl(inputDevice, EM_EXTPTZ_ControlType.FOCUS_DEC_CONTROL,
                              SpeedValue, SpeedValue, false);
-                        temp = EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL;
+                        temp = EM_EXTPTZ_ControlType.FOCUS_DEC_CONTROL;
                         break;
 
                     case ControlType.Reset:
