@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using System.ComponentModel;
 using System.Resources;
 using System.Windows.Media;
-using GrapeCity.ActiveReports.Extensibility.VisualElements;
 using GrapeCity.ActiveReports.Data;
 using ValdaLor.Helper;
 
