@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports
 {
-    public class SectionReport : Component
+    public class SectionReport : Component, ISupportInitialize
     {
         private volatile bool stopped;
 
@@ -125,6 +125,18 @@ namespace GrapeCity.ActiveReports
         public void Stop()
         {
             stopped = true;
+        }
+
+        /// <summary>
+        /// The designer code brackets its settings with BeginInit/EndInit; the stand-in applies
+        /// each setting at once, so there is nothing to defer.
+        /// </summary>
+        void ISupportInitialize.BeginInit()
+        {
+        }
+
+        void ISupportInitialize.EndInit()
+        {
         }
 
         public void LoadLayout(string fileName)

@@ -75,6 +75,7 @@ namespace ValdaLor.ActiveReport
         /// </summary>
         public BaseActiveReport()
         {
+            InitializeComponent();
             this.DataInitialize += BaseActiveReport_DataInitialize;
             this.FetchData += BaseActiveReport_FetchData;
             this.PageStart += BaseActiveReport_PageStart;
