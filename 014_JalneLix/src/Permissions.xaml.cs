@@ -15,6 +15,7 @@ using System.Collections.ObjectModel;
 using JalneLix.Model;
 using System.Windows.Controls.Primitives;
 using IsFitDomain.Interface;
+using IsFitDomain.Const;
 using TELSAFEN.JSONRPC;
 using JalneLix.Manager;
 using TelsaFen.Common;
@@ -131,6 +132,14 @@ namespace JalneLix
         private void LoadData()
         {
             this.cmbPermissionType.ItemsSource = PermissionTypeItem.PermissionTypes;
+            List<JsPermission> lstPermissions = null;
+            SendError sendError = PermissionManager.Instance.LoadPermissions(ref lstPermissions);
+            if (sendError != null)
+            {
+                MsgBox.Error(sendError);
+            }
+            this.obsPermissions = ObjPermission.CreatePermissionTree(lstPermissions);
+            this.tvPermissions.ItemsSource = this.obsPermissions;
         }
         #endregion
         /// <summary>
@@ -141,7 +150,7 @@ namespace JalneLix
             // A new permission goes one level below the selected node. Button and Custom nodes are
             // leaves and cannot take children.
             ObjPermission currentSelectedPermission = tvPermissions.SelectedItem as ObjPermission;
-            if (currentSelectedPermission != null && (currentSelectedPermission.Permission.type == (int)EPermissionType.Button || currentSelectedPermission.Permission.type == (int)EPermissionType.Custom))
+            if (currentSelectedPermission != null && (currentSelectedPermission.Permission.type == (int)EnumDef.PermissionType.Button || currentSelectedPermission.Permission.type == (int)EnumDef.PermissionType.Other))
             {
                 UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2339"));
             }
@@ -152,11 +161,11 @@ namespace JalneLix
                 {
                     // With nothing selected, a Root entry is created with pid 0, meaning it has no
                     // parent.
-                    jsPermission = new JsPermission { type = (int)EPermissionType.Root, pid = 0 };
+                    jsPermission = new JsPermission { type = (int)EnumDef.PermissionType.Platform, pid = 0 };
                 }
                 else
                 {
-                    // The child's type is the parent's type plus one, so the EPermissionType
+                    // The child's type is the parent's type plus one, so the PermissionType
                     // values must follow the tree levels in order. permissionId stays 0, which
                     // marks this as an add when it is saved.
                     jsPermission = new JsPermission { type = currentSelectedPermission.Permission.type + 1, pid = currentSelectedPermission.Permission.permissionId };
@@ -354,14 +363,14 @@ namespace JalneLix
             this.grdPermissionDetail.DataContext = null;
             // The type is fixed by the node's position in the tree, so it is never edited here.
             this.cmbPermissionType.IsEnabled = false;
-            if (jsPermission.type == (int)EPermissionType.Root || jsPermission.type == (int)EPermissionType.Module || jsPermission.type == (int)EPermissionType.Button || jsPermission.type == (int)EPermissionType.Custom)
+            if (jsPermission.type == (int)EnumDef.PermissionType.Platform || jsPermission.type == (int)EnumDef.PermissionType.Module || jsPermission.type == (int)EnumDef.PermissionType.Button || jsPermission.type == (int)EnumDef.PermissionType.Other)
             {
                 this.cmbClassName.Visibility = Visibility.Collapsed;
                 this.cmbDllName.Visibility = Visibility.Collapsed;
                 this.tbkDLLName.Visibility = Visibility.Collapsed;
                 this.tbkClassName.Visibility = Visibility.Collapsed;
             }
-            else if (jsPermission.type == (int)EPermissionType.Menu)
+            else if (jsPermission.type == (int)EnumDef.PermissionType.Menu)
             {
                 this.cmbClassName.Visibility = Visibility.Visible;
                 this.cmbDllName.Visibility = Visibility.Visible;
@@ -369,15 +378,15 @@ namespace JalneLix
                 this.tbkClassName.Visibility = Visibility.Visible;
             }
 
-            if (jsPermission.type == (int)EPermissionType.Root || jsPermission.type == (int)EPermissionType.Module)
+            if (jsPermission.type == (int)EnumDef.PermissionType.Platform || jsPermission.type == (int)EnumDef.PermissionType.Module)
             {
                 this.cmbPermissionCode.ItemsSource = SystemMenuManager.ModuleItems;
             }
-            else if (jsPermission.type == (int)EPermissionType.Menu)
+            else if (jsPermission.type == (int)EnumDef.PermissionType.Menu)
             {
                 this.cmbPermissionCode.ItemsSource = SystemMenuManager.MenuItems;
             }
-            else if (jsPermission.type == (int)EPermissionType.Button)
+            else if (jsPermission.type == (int)EnumDef.PermissionType.Button)
             {
                 // Button codes come from the UI names of the parent menu's class. The list is
                 // empty if the parent, its assembly or its class cannot be found.
@@ -484,7 +493,7 @@ namespace JalneLix
 
                 // Only Menu entries need an assembly and a class, because only they show those
                 // fields.
-                if (jsPermission.type == (int)EPermissionType.Menu)
+                if (jsPermission.type == (int)EnumDef.PermissionType.Menu)
                 {
                     if (string.IsNullOrEmpty(jsPermission.dllName.Trim()))
                     {
@@ -576,7 +585,7 @@ namespace JalneLix
             if (this.moveOriginalPermission == null && e.LeftButton == MouseButtonState.Pressed)
             {
                 ObjPermission objPermission = this.GetTreeItemPermission(e.OriginalSource);
-                if (objPermission != null && objPermission.Permission.type == (int)EPermissionType.Menu)
+                if (objPermission != null && objPermission.Permission.type == (int)EnumDef.PermissionType.Menu)
                 {
                     this.moveOriginalPermission = objPermission;
                 }
@@ -590,7 +599,7 @@ namespace JalneLix
                 ObjPermission objPermission = GetTreeItemPermission(e.OriginalSource);
                 if (objPermission != null)
                 {
-                    if (objPermission.Permission.type == (int)EPermissionType.Module)
+                    if (objPermission.Permission.type == (int)EnumDef.PermissionType.Module)
                     {
                         // SizeAll shows that a Module node is a valid drop target. Any other node
                         // shows Wait.
@@ -613,7 +622,7 @@ namespace JalneLix
                 ObjPermission objPermission = this.GetTreeItemPermission(e.OriginalSource);
                 // A drop is only acted on over a Module node. The drag state is reset whatever the
                 // target.
-                if (objPermission != null && objPermission.Permission.type == (int)EPermissionType.Module)
+                if (objPermission != null && objPermission.Permission.type == (int)EnumDef.PermissionType.Module)
                 {
                     CopyMenuToModule(this.moveOriginalPermission, objPermission);
                 }

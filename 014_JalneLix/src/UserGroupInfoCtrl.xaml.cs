@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using FenroRen.ObjM.Res;
 
 namespace JalneLix
 {

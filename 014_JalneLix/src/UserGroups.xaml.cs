@@ -205,7 +205,7 @@ namespace JalneLix
         /// </summary>
         private void AddUserGroup()
         {
-            UserGroupWindow frmUserGroup = new UserGroupWindow(EnumDef.Mode.ADD);
+            UserGroupWindow frmUserGroup = new UserGroupWindow(EnumDef.Mode.Add);
             bool? isResult = frmUserGroup.ShowDialogExt(true);
 
             // ShowDialogExt returns a nullable result; the grid reloads only on an explicit true,
@@ -224,7 +224,7 @@ namespace JalneLix
             JsUserGroup jsobj = grdUserGroup.SelectedItem as JsUserGroup;
             if (jsobj != null)
             {
-                var frmGroup = new UserGroupWindow(EnumDef.Mode.EDIT);
+                var frmGroup = new UserGroupWindow(EnumDef.Mode.Edit);
                 frmGroup.ShowDialogExt(true);
             }
         }

@@ -3,10 +3,8 @@ using System.Windows.Controls;
 using GARNOVIA.Common;
 using SolteVan.Ctrl;
 using FenroRen.User.jsObj;
-using IsFitDomain.Data;
 using FenroRen.User.Mananger;
 using JalneLix.Model;
-using PelreTor;
 using SolteVan.Windows;
 using TelsaFen.Common;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SolteVan.Ctrl;
 using GARNOVIA.Common;
-using IsFitDomain.Data;
 using FenroRen.User.jsObj;
 using FenroRen.User.Mananger;
 using SolteVan.Windows;

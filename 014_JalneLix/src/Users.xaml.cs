@@ -133,7 +133,7 @@ namespace JalneLix
 
         private void AddUser()
         {
-            var wnd = new UserWindow(EnumDef.Mode.New);
+            var wnd = new UserWindow(EnumDef.Mode.Add);
             var result = wnd.ShowDialogExt();
             // A null dialog result counts as cancelled, so the grid reloads only on true.
             if(result??false)

@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using SolteVan.Ctrl;
 using IsFitDomain.Const;
 using TelsaFen.Common;
-using JalneLix.Common;
 using SolteVan.Windows;
 using GARNOVIA.Common;
 
@@ -48,7 +47,7 @@ namespace JalneLix.Windows
                 this.Title = IsFitLanguageService.GetString("LNG_CustomKey2501");//添加用户组
                 userGroup = new JsUserGroup { groupName = string.Empty };
             }
-            else if (mode == EnumDef.Mode.Update)
+            else if (mode == EnumDef.Mode.Edit)
             {
                 this.Title = IsFitLanguageService.GetString("LNG_CustomKey2502");;//修改用户组
                 // Edits go to a clone, so cancelling leaves
@@ -130,7 +129,7 @@ namespace JalneLix.Windows
                     userGroup.groupType = (int)EnumDef.GroupType.NormalUser;
                     err = UserGroupManager.Instance.AddGroup(userGroup);
                 }
-                else if (mode == EnumDef.Mode.Update)//修改
+                else if (mode == EnumDef.Mode.Edit)//修改
                 {
                     err = UserGroupManager.Instance.EditGroup(userGroup);
                 }

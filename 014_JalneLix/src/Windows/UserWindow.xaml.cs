@@ -2,16 +2,14 @@ using FenroRen.Cache;
 using FenroRen.User.jsObj;
 using SolteVan.Ctrl;
 using TelsaFen.Common;
-using PelreTor.Windows;
 using IsFitDomain.Const;
-using JalneLix.Common;
 using FenroRen.User.Mananger;
+using FenroRen.User.Mananager;
 using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using SolteVan.Windows;
-using TelsaFen.Utility.Data;
 using GARNOVIA.Common;
 
 namespace JalneLix.Windows
@@ -49,7 +47,7 @@ namespace JalneLix.Windows
                 this.Title = IsFitLanguageService.GetString("LNG_CustomKey2486");//添加用户
                 userInfo = new JsUserInfomation { userName = string.Empty };
             }
-            else if (mode == EnumDef.Mode.Update)
+            else if (mode == EnumDef.Mode.Edit)
             {
                 this.Title = IsFitLanguageService.GetString("LNG_CustomKey2489");
                 // Edits work on a clone; CurrentUserInfo changes only after EditUser succeeds.
@@ -101,7 +99,7 @@ namespace JalneLix.Windows
                         UserInfoManager.Instance.AddUserSaveUserDevRela(userInfo.groupId.ToString(), userInfo.userId.ToString());
                     }
                 }
-                else if (mode == EnumDef.Mode.Update)//修改
+                else if (mode == EnumDef.Mode.Edit)//修改
                 {
                     if (userInfo != null)
                     {

@@ -21,5 +21,14 @@ namespace IsFitDomain.Const
         {
             Platform, Module, Menu, Button, Other  //Platform:平台  Module:模块  Menu:区域  Button:按钮  Other:其它
         }
+
+        /// <summary>
+        /// 用户组类型：1 超级管理员，2 管理员，其它为普通用户
+        /// </summary>
+        public enum GroupType
+        {
+            SuperAdmin = 1,
+            NormalUser = 3,
+        }
     }
 }

@@ -117,9 +117,17 @@ namespace ICSharpCode.Core
         }
 
         /// <summary>
+        /// The paths that the add-in files have (without the leading '/'), in the order first read.
+        /// </summary>
+        public static IEnumerable<string> Paths
+        {
+            get { return paths.Keys; }
+        }
+
+        /// <summary>
         /// The items registered at path, in file order (none when no file has the path).
         /// </summary>
-        internal static IList<AddInItem> GetItems(string path)
+        public static IList<AddInItem> GetItems(string path)
         {
             List<AddInItem> items;
             if (paths.TryGetValue(NormalizePath(path), out items))
@@ -138,7 +146,7 @@ namespace ICSharpCode.Core
     /// <summary>
     /// One Item element of an add-in file.
     /// </summary>
-    internal sealed class AddInItem
+    public sealed class AddInItem
     {
         private readonly Assembly assembly;
 
@@ -150,17 +158,35 @@ namespace ICSharpCode.Core
             this.assembly = assembly;
         }
 
-        internal string Id { get; private set; }
+        public string Id { get; private set; }
 
-        internal string Label { get; private set; }
+        public string Label { get; private set; }
 
-        internal string ClassName { get; private set; }
+        public string ClassName { get; private set; }
 
         /// <summary>
         /// A new instance of the item's class.
         /// </summary>
-        internal object CreateObject()
+        public object CreateObject()
         {
+            Type type = this.FindType();
+            if (type == null)
+            {
+                throw new TypeLoadException("Add-in class not found: " + this.ClassName);
+            }
+            return Activator.CreateInstance(type, true);
+        }
+
+        /// <summary>
+        /// The item's class, looked up in the add-in's assembly, then in every loaded assembly (null
+        /// when not found or the item has no class).
+        /// </summary>
+        public Type FindType()
+        {
+            if (string.IsNullOrEmpty(this.ClassName))
+            {
+                return null;
+            }
             Type type = this.assembly != null ? this.assembly.GetType(this.ClassName, false) : null;
             if (type == null)
             {
@@ -173,11 +199,7 @@ namespace ICSharpCode.Core
                     }
                 }
             }
-            if (type == null)
-            {
-                throw new TypeLoadException("Add-in class not found: " + this.ClassName);
-            }
-            return Activator.CreateInstance(type, true);
+            return type;
         }
     }
 }

@@ -5,14 +5,14 @@ using System.Text;
 
 namespace ICSharpCode.Core
 {
-    internal static class StringParser
+    public static class StringParser
     {
         private const string ResourcePrefix = "${res:";
 
         /// <summary>
         /// text with each "${res:Key}" replaced by the resource string Key.
         /// </summary>
-        internal static string Parse(string text)
+        public static string Parse(string text)
         {
             if (string.IsNullOrEmpty(text))
             {

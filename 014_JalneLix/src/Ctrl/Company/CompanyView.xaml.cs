@@ -11,7 +11,6 @@ using SolteVan.Windows;
 using JalneLix.Windows.Company;
 using IsFitDomain.Const;
 using TelsaFen.Common;
-using JalneLix.Common;
 
 namespace JalneLix.Ctrl.Company
 {

@@ -7,7 +7,6 @@ using IsFitDomain.Interface;
 using IsFitDomain.Const;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Extend;
-using JalneLix.Common;
 using FenroRen.User.Mananger;
 
 namespace JalneLix.Ctrl.Config

@@ -11,10 +11,8 @@ using System.Windows.Controls;
 using System.Threading;
 using TelsaFen.Common;
 using TELSAFEN.JSONRPC;
-using SolteVan.Common;
 using FenroRen.Files;
 using FenroRen.User.Mananger;
-using GARNOVIA.Common.custom;
 using IsFitDomain.Common;
 using IsFitDomain.Const;
 
