@@ -182,8 +182,8 @@ namespace JalneLix.Windows
                 cmbUserGroup.Focus();
                 return false;
             }
-            // groupId is never set from the combo here, so it must already hold an id of 1 or
-            // more.
+            // groupId follows the combo's selected node (bound in the XAML); it must be an id of 1
+            // or more.
             if (userInfo.groupId < 1)
             {
                 UIExtend.Tips(IsFitLanguageService.GetString("LNG_CustomKey2495"));

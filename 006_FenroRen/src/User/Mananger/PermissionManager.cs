@@ -59,6 +59,7 @@ namespace FenroRen.User.Mananger
                 if (sysPermissions == null)
                 {
                     TelsaFen.Common.LogHelper.Info(this, " LoadPermissions(ref sysPermissions);" + DateTime.Now.ToString("yyyyMMddHHmmss"));
+                    LoadPermissions(ref sysPermissions);
                     if (this.sysPermissions != null)
                     {
                         this.sysPermissions.ForEach((item) =>
