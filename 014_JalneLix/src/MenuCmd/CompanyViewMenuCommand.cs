@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Controls;
 using JalneLix.Ctrl.Company;
 
 namespace JalneLix
@@ -19,7 +18,7 @@ namespace JalneLix
             get { return new List<string> { "btnAdd", "btnEdit", "btnDelete", "btnSearch" }; }
         }
 
-        protected override Control CreateControl()
+        protected override object CreateControl()
         {
             return new CompanyView();
         }

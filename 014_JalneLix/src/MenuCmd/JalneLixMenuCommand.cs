@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Controls;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using IsFitDomain.Interface;
@@ -56,7 +55,7 @@ namespace JalneLix
         /// <summary>
         /// 视图中显示的界面
         /// </summary>
-        protected abstract Control CreateControl();
+        protected abstract object CreateControl();
     }
 
     /// <summary>
@@ -64,9 +63,9 @@ namespace JalneLix
     /// </summary>
     public class JalneLixViewContent : AbstractViewContent
     {
-        private readonly Control control;
+        private readonly object control;
 
-        public JalneLixViewContent(System.Type commandType, string title, Control control)
+        public JalneLixViewContent(System.Type commandType, string title, object control)
         {
             this.CommandType = commandType;
             this.control = control;

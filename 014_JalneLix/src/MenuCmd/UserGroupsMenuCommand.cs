@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Controls;
 
 namespace JalneLix
 {
@@ -19,7 +18,7 @@ namespace JalneLix
             get { return new List<string> { "btnF1", "btnF2", "btnF3", "btnF5", "btnF6" }; }
         }
 
-        protected override Control CreateControl()
+        protected override object CreateControl()
         {
             return new UserGroups();
         }
