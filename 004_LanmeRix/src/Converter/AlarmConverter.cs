@@ -52,7 +52,7 @@ namespace LanmeRix.Converter
                         // non-device node's subtree is still pruned first.
                         FilterDeviceRoot(roots[i].Children);
                     }
-                    if (roots[i].Model.Template.Type != TEMPLATETYPE.DEVICE)
+                    if (roots[i].Model.Template.Type != TEMPLATETYPE.SMART_DEV)
                     {
                         roots.RemoveAt(i);
                     }
@@ -85,7 +85,7 @@ namespace LanmeRix.Converter
             {
                 // In the device tree only device template nodes are shown; stations and other
                 // parents are collapsed.
-                if (item.Model.Template.Type != TEMPLATETYPE.DEVICE)
+                if (item.Model.Template.Type != TEMPLATETYPE.SMART_DEV)
                 {
                     return Visibility.Collapsed;
                 }

@@ -1,5 +1,4 @@
 using LanmeRix.ObjM.VM;
-using LanmeRix.ViewM;
 using FenroRen.ObjM.Model;
 using TelsaFen.Common;
 using System;

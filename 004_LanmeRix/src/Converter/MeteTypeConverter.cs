@@ -30,25 +30,25 @@ namespace LanmeRix.Converter
                 {
                     case "Alarm":
                         {
-                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.Alarm).ToList();
+                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.ALARM).ToList();
                         }
                         break;
 
                     case "Ctrl":
                         {
-                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.Control).ToList();
+                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.CTRL).ToList();
                         }
                         break;
 
                     case "Pick":
                         {
-                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.Collect).ToList();
+                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.PICK).ToList();
                         }
                         break;
 
                     case "Cfg":
                         {
-                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.Cfg).ToList();
+                            items = values.Where(item => item.Model.MeteTemplate.MeteType == METETYPE.CFG).ToList();
                         }
                         break;
 
@@ -56,7 +56,7 @@ namespace LanmeRix.Converter
                     // point can also appear under one of the other kinds.
                     case "Video":
                         {
-                            items = values.Where(item => item.Model.MeteTemplate.TransType == TRANSTYPE.Video).ToList();
+                            items = values.Where(item => item.Model.MeteTemplate.TransType == TRANSTYPE.STREAM).ToList();
                         }
                         break;
                     default:

@@ -22,7 +22,7 @@ namespace LanmeRix.Converter
             if (item != null)
             {
                 // Every state other than OnLine, including unknown ones, shows the offline icon.
-                if (item.ObjM.Model.ObjState == OBJSTATE.OnLine)
+                if (item.ObjM.Model.ObjState == OBJSTATE.ONLINE)
                 {
                     return new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/SolteVan;component/Imgs/device_online.png", UriKind.Absolute));
                 }

@@ -1,6 +1,5 @@
 using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.VM;
-using FenroRen.Options.Manager;
 using SolteVan.Ctrl;
 using System.Collections.Generic;
 using System.Windows;

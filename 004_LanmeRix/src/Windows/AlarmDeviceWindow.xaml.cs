@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using FenroRen.Options.Manager;
 using SolteVan.Ctrl;
 using FenroRen.Alarm.VM;
 using FenroRen.Alarm.JsObj;

@@ -10,6 +10,7 @@ using LanmeRix.ObjM.Manager;
 using LanmeRix.ObjM.Model;
 using LanmeRix.ObjM.JsObj;
 using FenroRen.ObjM.VM;
+using FenroRen.Template.Extend;
 using SolteVan.Ctrl;
 using FenroRen.Cache;
 using System.ComponentModel;
@@ -139,7 +140,7 @@ namespace LanmeRix.Windows
             if( obj.IsChecked)
             {
                ObjMonitoredVM station = obj.ObjSource as ObjMonitoredVM;
-               if (station.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.Station)
+               if (station.Model.Template.IsStation())
                {
                  dictStation.Add(int.Parse(obj.Id), obj.Id);
                }
@@ -161,7 +162,7 @@ namespace LanmeRix.Windows
             if ( obj.IsChecked)
             {
                 ObjMonitoredVM station = obj.ObjSource as ObjMonitoredVM;
-                if (station.Model.Template.Type != FenroRen.Template.Model.TEMPLATETYPE.Station)
+                if (!station.Model.Template.IsStation())
                 {
                     dictDevice.Add(int.Parse(obj.Id), obj.Id);
                 }
@@ -180,7 +181,7 @@ namespace LanmeRix.Windows
         {
             if (obj.Model.IsChecked)
             {
-                if (obj.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.Station)
+                if (obj.Model.Template.IsStation())
                 {
                 }
             }

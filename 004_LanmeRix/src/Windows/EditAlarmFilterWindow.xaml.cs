@@ -91,7 +91,7 @@ namespace LanmeRix.Windows
 
             switch (filterRuleVM.Model.filterCondition)
             {
-                case ALARM_FILTER_CONDITION.Level:
+                case ALARM_FILTER_CONDITION.LEVEL:
                     // Level entries are plain ObjMonitored items with ids "1" to "5", not
                     // DataTreeItem, so OK_Click reads them differently.
                     ObservableCollection<ObjMonitored> collection = null;
@@ -118,13 +118,13 @@ namespace LanmeRix.Windows
                     collection.Add(five);
                     this.ItemsSource = collection;
                     break;
-                case ALARM_FILTER_CONDITION.Area:
+                case ALARM_FILTER_CONDITION.AREA:
                     this.ItemsSource = DataSourceCache.Stations;
                     break;
-                case ALARM_FILTER_CONDITION.Device:
+                case ALARM_FILTER_CONDITION.DEVICE:
                 // Device and element rules share the device list; the element itself is chosen in
                 // meteCombobox.
-                case ALARM_FILTER_CONDITION.Mete:
+                case ALARM_FILTER_CONDITION.METE:
                     this.ItemsSource = DataSourceCache.Devices;
                     break;
                 // Other condition kinds leave the previous list in place.
@@ -154,7 +154,7 @@ namespace LanmeRix.Windows
             }
             // Level items are not wrapped in DataTreeItem, so the raw selected item replaces the
             // tree lookup.
-            if (filterRuleVM.Model.filterCondition == ALARM_FILTER_CONDITION.Level)
+            if (filterRuleVM.Model.filterCondition == ALARM_FILTER_CONDITION.LEVEL)
             {
                 ob = AreaConditionCombobox_id.SelectedItem as ObjMonitored;
             }
@@ -167,11 +167,11 @@ namespace LanmeRix.Windows
             }
             switch (filterRuleVM.Model.filterCondition)
             {
-                case ALARM_FILTER_CONDITION.Level:
+                case ALARM_FILTER_CONDITION.LEVEL:
                     // The level is taken from objId, not from the selected item.
                     filterRuleVM.Model.level = filterRuleVM.Model.objId; ;
                     break;
-                case ALARM_FILTER_CONDITION.Area:
+                case ALARM_FILTER_CONDITION.AREA:
                     if (ob == null)
                     {
                         SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_AreaNotSelected").ToString());//请选择报警区域
@@ -188,11 +188,9 @@ namespace LanmeRix.Windows
                     filterRuleVM.Model.objId = areaId;
 
                     break;
-                case ALARM_FILTER_CONDITION.Device:
-                    // Only logic, virtual and NVREALTIMEPLAY templates count as devices; anything
-                    // else is rejected.
-                    if (ob.Template.Type == TEMPLATETYPE.LOGICDEVICE || ob.Template.Type == TEMPLATETYPE.VIRTUALDEVICE
-                     || ob.Template.Type == TEMPLATETYPE.NVREALTIMEPLAY)
+                case ALARM_FILTER_CONDITION.DEVICE:
+                    // Only smart-device templates count as devices; anything else is rejected.
+                    if (ob.Template.Type == TEMPLATETYPE.SMART_DEV)
                     {
 
                         filterRuleVM.Model.objId = ob.Id;
@@ -203,7 +201,7 @@ namespace LanmeRix.Windows
                         return;
                     }
                     break;
-                case ALARM_FILTER_CONDITION.Mete:
+                case ALARM_FILTER_CONDITION.METE:
                     filterRuleVM.Model.objId = ob.Id;
                     VMObjBase<MeteInstance> meteData = meteCombobox.SelectedItem as VMObjBase<MeteInstance>;
                     if (meteData != null)
@@ -256,7 +254,7 @@ namespace LanmeRix.Windows
         private void AreaConditionCombobox_id_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             // Level has no tree item or elements, so only the level is synced.
-            if (filterRuleVM.Model.filterCondition == ALARM_FILTER_CONDITION.Level)
+            if (filterRuleVM.Model.filterCondition == ALARM_FILTER_CONDITION.LEVEL)
             {
                 filterRuleVM.Model.level = filterRuleVM.Model.objId;
                 return;

@@ -10,7 +10,6 @@ using SolteVan.Windows;
 
 using TelsaFen.Common;
 
-using IsFitDomain.Models;
 
 using FenroRen.Template.Model;
 using FenroRen.Template.Manager;
@@ -130,13 +129,12 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
                 this.objMasterSlave.Model.MasterId = (this.cbMaster.SelectedItem as Mete).Id;
             }
 
-            // Only the DEVICE condition needs a device. The device must be selected and must not
-            // come from a SYSTEM template.
+            // Only the DEVICE condition needs a device, and the device must be selected.
             if (this.objMasterSlave.Model.condition == ALARM_MASTERSLAVE_CONDITION.DEVICE)
             {
                 DataTreeItem objSlaveSelected = this.cbSelectDevice.SelectedItem as DataTreeItem;
 
-                if (objSlaveSelected == null || ((ObjMonitoredVM)objSlaveSelected.ObjSource).Model.Template.Type == TEMPLATETYPE.SYSTEM)
+                if (objSlaveSelected == null)
                 {
                     MsgBox.Error(IsFitLanguageService.GetString("LNG_PleaseDeviceFilter"));
                     return;
@@ -207,7 +205,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
 
         private void cbMasterTemplate_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Only YC-type measurement points from all of the template's properties can be chosen
+            // Only collected (PICK) measurement points from all of the template's properties can be chosen
             // as master. A template with no properties gives an empty list, and no template clears
             // the list.
             ObjTemplate objTemp = this.cbMasterTemplate.SelectedItem as ObjTemplate;
@@ -222,7 +220,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
                         {
                             foreach (Mete meta in item.Metes)
                             {
-                                if (meta.MeteType == METETYPE.YC)
+                                if (meta.MeteType == METETYPE.PICK)
                                 {
                                     ltMete.Add(meta);
                                 }

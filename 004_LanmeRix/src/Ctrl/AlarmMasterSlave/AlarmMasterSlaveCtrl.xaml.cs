@@ -95,7 +95,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
       if (selectRule != null)
       {
         // The row's state changes before the manager is asked to run the rule.
-        selectRule.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.AlarmMasterSlaveRunning);
+        selectRule.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.BEGIN);
         AlarmFilterManager.Instance.RunMasterSlave(selectRule.Model);
       }
     }
@@ -105,7 +105,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
       JsAlarmMasterSlaveRuleVM selectRule = this.ListAlarmMasterSlaveFilter.SelectedItem as JsAlarmMasterSlaveRuleVM;
       if (selectRule != null)
       {
-        selectRule.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.AlarmMasterSlaveStoped);
+        selectRule.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.STOP);
         AlarmFilterManager.Instance.StopMasterSlave(selectRule.Model);
       }
     }

@@ -10,8 +10,6 @@ using GARNOVIA.Common;
 using LanmeRix.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
-using FenroRen.Common;
-using LanmeRix.ObjM.Cache;
 using LanmeRix.ObjM.Model;
 using LanmeRix.ObjM;
 using LanmeRix.Windows;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using FenroRen.ObjM.VM;
-using FenroRen.Dict.Manager;
 
 using LanmeRix.ObjM.VM;
 

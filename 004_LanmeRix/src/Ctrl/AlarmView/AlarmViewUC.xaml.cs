@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Microsoft.Win32;
-using EasyCommon;
 using LanmeRix.ObjM.JsObj;
 using LanmeRix.ObjM.Manager;
 using LanmeRix.Windows;

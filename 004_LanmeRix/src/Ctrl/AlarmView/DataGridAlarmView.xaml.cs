@@ -17,9 +17,7 @@ using SolteVan.Ctrl;
 using FenroRen.ObjM.VM;
 using FenroRen.ObjM.Manager;
 using FenroRen.Alarm.Extend;
-using FenroRen.Authority.Windows;
 using FenroRen.Alarm;
-using FenroRen.System.Extend;
 using FenroRen.Alarm.JsObj;
 using LanmeRix.Windows;
 

@@ -1,5 +1,4 @@
 using FenroRen.ObjM.Extend;
-using TelsaFen.IF;
 using System.Collections.Generic;
 using System.ComponentModel;
 

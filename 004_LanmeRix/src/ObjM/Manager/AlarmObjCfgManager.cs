@@ -1,10 +1,9 @@
-using GARNOVIA.Common.DB;
 using LanmeRix.ObjM.Model;
 using LanmeRix.ObjM.VM;
 using FenroRen.ObjM;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
-using SolteVan.Ctrl.AbsTree;
+using FenroRen.Template.Extend;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -262,7 +261,7 @@ namespace LanmeRix.ObjM.Manager
                     foreach (FenroRen.ObjM.VM.ObjMonitoredVM item in ObjCfgManager.Instance.ObjWorthViews)
                     {
                         // Roots are station-type objects that have no parent object.
-                        if (item.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.站房
+                        if (item.Model.Template.IsStation()
                             && item.Model.Parent == null)
                         {
                             ObjMonitoredStationTree objStation = new ObjMonitoredStationTree(item);
@@ -288,7 +287,7 @@ namespace LanmeRix.ObjM.Manager
             {
                 foreach (ObjMonitoredVM item in objStation.objVM.Children)
                 {
-                    if (item.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.站房)
+                    if (item.Model.Template.IsStation())
                     {
                         ObjMonitoredStationTree objItem = new ObjMonitoredStationTree(item);
                         objStation.Children.Add(objItem);

@@ -169,7 +169,7 @@ namespace LanmeRix.ObjM.Manager
              // The time is the local time at delivery, not a time reported by the device.
              alarmViewBin.AlarmTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
              // Every local device alarm is given level Two, whatever alarmType is.
-             alarmViewBin.AlarmLevel = LanmeRix.ObjM.JsObj.ALARMLEVEL.Two;
+             alarmViewBin.AlarmLevel = (int)LanmeRix.ObjM.JsObj.ALARMLEVEL.Two;
 
                 //无条件推送
                 if (NotifyAlarmToInterFace != null)

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using FenroRen.Alarm.Manager;
 using LanmeRix.ObjM.Manager;
 using LanmeRix.Ctrl.AlarmView;
-using FenroRen.Alarm.model;
 using GARNOVIA.Common;
 using LanmeRix.ObjM.Model;
 using System.Windows;
