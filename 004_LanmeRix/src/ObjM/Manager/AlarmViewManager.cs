@@ -323,7 +323,7 @@ namespace LanmeRix.ObjM.Manager
                         // The new view's ParentId is the current node if that node is an
                         // alarm-view group. Otherwise it is the nearest group ancestor, or it
                         // stays unchanged when there is none.
-                        if (pp.nodeType== NODE_TYPE.NODE_ALARMVIEWCROUP)
+                        if (pp.nodeType== NODE_TYPE.node_branch)
                         {
                             aViewVM.Model.ParentId = pp.AVPEVM.Model.id;
                         }
@@ -422,14 +422,14 @@ namespace LanmeRix.ObjM.Manager
         }
 
         /// <summary>
-        /// Walks up the Parent chain and returns the nearest ancestor of type NODE_ALARMVIEWCROUP.
+        /// Walks up the Parent chain and returns the nearest ancestor of type node_branch.
         /// The node itself is never returned. Returns null when no ancestor qualifies.
         /// </summary>
         private AlarmViewTree GetGroup(AlarmViewTree node)
         {
             if (node != null && node.Parent != null )
             {
-                if (node.Parent.nodeType == NODE_TYPE.NODE_ALARMVIEWCROUP)
+                if (node.Parent.nodeType == NODE_TYPE.node_branch)
                 {
                     return node.Parent;
                 }
