@@ -16,10 +16,13 @@ namespace SolteVan.Ctrl
             new PropertyMetadata(null, (d, e) => ((ComboBoxTree)d).OnItemsSourceChanged()));
 
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register("SelectedItem", typeof(object), typeof(ComboBoxTree),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxTree)d).OnSelectedItemChanged()));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxTree)d).OnSelectedItemChanged(e.OldValue)));
 
         public static readonly DependencyProperty SelectedValueProperty = DependencyProperty.Register("SelectedValue", typeof(object), typeof(ComboBoxTree),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxTree)d).OnSelectedValueChanged()));
+
+        public static readonly RoutedEvent SelectedItemChangedEvent = EventManager.RegisterRoutedEvent("SelectedItemChanged", RoutingStrategy.Bubble,
+            typeof(RoutedPropertyChangedEventHandler<object>), typeof(ComboBoxTree));
 
         private readonly TextBlock text = new TextBlock();
         private readonly TreeView tree = new TreeView();
@@ -73,6 +76,15 @@ namespace SolteVan.Ctrl
         }
 
         /// <summary>
+        /// 选中节点改变
+        /// </summary>
+        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged
+        {
+            add { AddHandler(SelectedItemChangedEvent, value); }
+            remove { RemoveHandler(SelectedItemChangedEvent, value); }
+        }
+
+        /// <summary>
         /// 选中节点的 Id；设置时选中 Id 相同（按文本比较）的节点
         /// </summary>
         public object SelectedValue
@@ -88,9 +100,10 @@ namespace SolteVan.Ctrl
             this.SelectedItem = FindItem(this.ItemsSource, this.SelectedValue);
         }
 
-        private void OnSelectedItemChanged()
+        private void OnSelectedItemChanged(object oldItem)
         {
             object item = this.SelectedItem;
+            RaiseEvent(new RoutedPropertyChangedEventArgs<object>(oldItem, item, SelectedItemChangedEvent));
             this.text.Text = item == null ? string.Empty : item.ToString();
             DataTreeItem treeItem = item as DataTreeItem;
             if (treeItem != null && !Equals(ValueText(this.SelectedValue), treeItem.Id))
