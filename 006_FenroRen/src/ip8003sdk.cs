@@ -26,6 +26,8 @@ namespace FenroRen
         Plus = 0x23,            // 焦点前调
         Minus = 0x24,     // 焦点后调
         IrisAuto = 0x25,     // 自动调节光圈
+        IrisOpen = 0x26,     // 光圈扩大
+        IrisClose = 0x27,    // 光圈缩小
     }
 
     /// <summary>

@@ -72,55 +72,55 @@ namespace SolteVan.Ctrl
         /// <param name="state"></param>
         private void ControlVideoDirection(ControlType controlType, int speed, int state)
         {
-            // Control types that have no case here fall through to PTZ_STOP.
-            DEVICE_PTZCOMMAND ctrlType = DEVICE_PTZCOMMAND.PTZ_STOP;
+            // A stop is the same command sent with state 1; control types that have no case here
+            // send nothing.
+            DEVICE_PTZCOMMAND ctrlType;
             switch (controlType)
             {
-                case ControlType.UpLeft:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANTILTLEFTUP;
+                case ControlType.LeftUp:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_UP_LEFT;
                     break;
-                case ControlType.UpRight:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANTILTRIGHTUP;
+                case ControlType.RightUp:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_UP_RIGHT;
                     break;
-                case ControlType.DownLeft:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANTILTLEFTDOWN;
+                case ControlType.leftdown:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_DOWN_LEFT;
                     break;
-                case ControlType.DownRight:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANTILTRIGHTDOWN;
+                case ControlType.RightDown:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_DOWN_RIGHT;
                     break;
                 case ControlType.Up:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_TILTUP;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_TILT_UP;
                     break;
                 case ControlType.Down:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_TILTDOWN;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_TILT_DOWN;
                     break;
                 case ControlType.Left:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANLEFT;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PAN_LEFT;
                     break;
                 case ControlType.Right:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PANRIGHT;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_PAN_RIGHT;
                     break;
-                case ControlType.ZoomOut:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_ZOOMOUT;
+                case ControlType.Small:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_ZOOM_OUT;
                     break;
-                case ControlType.ZoomIn:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_ZOOMIN;
+                case ControlType.Big:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_ZOOM_IN;
                     break;
-                case ControlType.FocusOut:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_FOCUSOUT;
+                case ControlType.Far:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_FOCUS_FAR;
                     break;
-                case ControlType.FocusIn:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_FOCUSIN;
+                case ControlType.Near:
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_FOCUS_NEAR;
                     break;
                 case ControlType.IrisOpen:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_IRISOPEN;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_IRIS_OPEN;
                     break;
                 case ControlType.IrisClose:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_IRISCLOSE;
+                    ctrlType = DEVICE_PTZCOMMAND.PTZ_IRIS_CLOSE;
                     break;
-                case ControlType.Stop:
-                    ctrlType = DEVICE_PTZCOMMAND.PTZ_STOP;
-                    break;
+                default:
+                    return;
             }
 
             var objMonitored = playctrl.videoObj;
