@@ -7,33 +7,44 @@ using System.Windows.Data;
 namespace SolteVan.Ctrl
 {
     /// <summary>
-    /// 下拉树：按钮显示选中的节点，点开后在弹出框中以树列出 ItemsSource 的节点（子节点取 Children），
-    /// 选中一个节点即收起
+    /// 下拉树：按钮显示选中节点的名称，下拉框是 ItemsSource 的树（节点的 Children 为子节点）
     /// </summary>
-    public class ComboBoxTree : ContentControl
+    public class ComboBoxTree : UserControl
     {
-        private readonly ToggleButton button = new ToggleButton();
-        private readonly Popup popup = new Popup();
-        private readonly TreeView tree = new TreeView();
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ComboBoxTree),
+            new PropertyMetadata(null, ItemsSourcePropertyChanged));
+
+        public static readonly RoutedEvent SelectedItemChangedEvent =
+            EventManager.RegisterRoutedEvent("SelectedItemChanged", RoutingStrategy.Bubble,
+            typeof(RoutedPropertyChangedEventHandler<object>), typeof(ComboBoxTree));
+
+        private readonly ToggleButton button;
+        private readonly TreeView tree;
 
         public ComboBoxTree()
         {
-            FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
-            text.SetBinding(TextBlock.TextProperty, new Binding());
             HierarchicalDataTemplate template = new HierarchicalDataTemplate();
             template.ItemsSource = new Binding("Children");
+            FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
+            text.SetBinding(TextBlock.TextProperty, new Binding("Name"));
             template.VisualTree = text;
+
+            tree = new TreeView();
             tree.ItemTemplate = template;
-            tree.MinHeight = 100;
-            tree.MaxHeight = 300;
             tree.SelectedItemChanged += Tree_SelectedItemChanged;
 
+            button = new ToggleButton();
             button.HorizontalContentAlignment = HorizontalAlignment.Left;
-            popup.Child = tree;
+            button.SetBinding(ContentControl.ContentProperty, new Binding("SelectedItem.Name") { Source = tree });
+
+            Popup popup = new Popup();
             popup.PlacementTarget = button;
             popup.StaysOpen = false;
-            popup.SetBinding(FrameworkElement.MinWidthProperty, new Binding("ActualWidth") { Source = button });
+            popup.MaxHeight = 300;
+            popup.SetBinding(Popup.MinWidthProperty, new Binding("ActualWidth") { Source = button });
             popup.SetBinding(Popup.IsOpenProperty, new Binding("IsChecked") { Source = button, Mode = BindingMode.TwoWay });
+            popup.Child = new Border { BorderThickness = new Thickness(1), BorderBrush = SystemColors.ActiveBorderBrush, Child = tree };
 
             Grid grid = new Grid();
             grid.Children.Add(button);
@@ -46,8 +57,8 @@ namespace SolteVan.Ctrl
         /// </summary>
         public IEnumerable ItemsSource
         {
-            get { return tree.ItemsSource; }
-            set { tree.ItemsSource = value; }
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
         }
 
         /// <summary>
@@ -59,18 +70,24 @@ namespace SolteVan.Ctrl
         }
 
         /// <summary>
-        /// 选中的节点改变
+        /// 选中节点改变
         /// </summary>
-        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged;
+        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged
+        {
+            add { AddHandler(SelectedItemChangedEvent, value); }
+            remove { RemoveHandler(SelectedItemChangedEvent, value); }
+        }
 
         private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            button.Content = e.NewValue;
+            e.Handled = true;
             button.IsChecked = false;
-            if (SelectedItemChanged != null)
-            {
-                SelectedItemChanged(this, e);
-            }
+            RaiseEvent(new RoutedPropertyChangedEventArgs<object>(e.OldValue, e.NewValue, SelectedItemChangedEvent));
+        }
+
+        private static void ItemsSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ComboBoxTree)d).tree.ItemsSource = (IEnumerable)e.NewValue;
         }
     }
 }

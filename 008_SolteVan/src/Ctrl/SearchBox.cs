@@ -1,32 +1,57 @@
 using System;
 using System.Collections;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
 namespace SolteVan.Ctrl
 {
     /// <summary>
-    /// 搜索框：输入编码或名称后回车，由 SearchHanlder 查出匹配项列在下拉中；
-    /// 只有一项时直接确认，否则在下拉中选一项确认（SelectItem，ConfirmSelected）
+    /// 搜索框：输入文字由 SearchHanlder 查找，结果在下拉列表中；点选或回车确认一项后触发 ConfirmSelected
     /// </summary>
-    public class SearchBox : ComboBox
+    public class SearchBox : UserControl
     {
+        private readonly TextBox textBox;
+        private readonly ListBox resultList;
+        private readonly Popup popup;
+
         public SearchBox()
         {
-            this.IsEditable = true;
-            this.IsTextSearchEnabled = false;
-            this.StaysOpenOnEdit = true;
-            this.PreviewKeyDown += SearchBox_PreviewKeyDown;
-            this.DropDownClosed += SearchBox_DropDownClosed;
+            textBox = new TextBox();
+            textBox.TextChanged += TextBox_TextChanged;
+
+            resultList = new ListBox();
+            resultList.DisplayMemberPath = "Name";
+            resultList.MouseLeftButtonUp += (sender, e) => Confirm();
+            resultList.KeyDown += (sender, e) =>
+            {
+                if (e.Key == Key.Enter)
+                {
+                    Confirm();
+                }
+            };
+
+            popup = new Popup();
+            popup.PlacementTarget = textBox;
+            popup.StaysOpen = false;
+            popup.MaxHeight = 300;
+            popup.Child = resultList;
+            popup.SetBinding(Popup.MinWidthProperty, new System.Windows.Data.Binding("ActualWidth") { Source = textBox });
+
+            Grid grid = new Grid();
+            grid.Children.Add(textBox);
+            grid.Children.Add(popup);
+            this.Content = grid;
         }
 
         /// <summary>
-        /// 按输入文字查找匹配项
+        /// 按输入文字查找，返回候选项
         /// </summary>
         public Func<string, IList> SearchHanlder { get; set; }
 
         /// <summary>
-        /// 确认选中的项
+        /// 确认的项
         /// </summary>
         public object SelectItem { get; private set; }
 
@@ -35,43 +60,21 @@ namespace SolteVan.Ctrl
         /// </summary>
         public event EventHandler ConfirmSelected;
 
-        private void SearchBox_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (e.Key != Key.Return || this.SearchHanlder == null)
+            IList items = SearchHanlder == null ? null : SearchHanlder(textBox.Text);
+            resultList.ItemsSource = items;
+            popup.IsOpen = items != null && items.Count > 0;
+        }
+
+        private void Confirm()
+        {
+            if (resultList.SelectedItem == null)
             {
                 return;
             }
-            e.Handled = true;
-            if (this.IsDropDownOpen && this.SelectedItem != null)
-            {
-                this.IsDropDownOpen = false;
-                return;
-            }
-            string text = this.Text;
-            IList items = this.SearchHanlder(text);
-            this.ItemsSource = items;
-            this.Text = text;
-            if (items != null && items.Count == 1)
-            {
-                Confirm(items[0]);
-            }
-            else
-            {
-                this.IsDropDownOpen = items != null && items.Count > 1;
-            }
-        }
-
-        private void SearchBox_DropDownClosed(object sender, EventArgs e)
-        {
-            if (this.SelectedItem != null && this.SelectedItem != this.SelectItem)
-            {
-                Confirm(this.SelectedItem);
-            }
-        }
-
-        private void Confirm(object item)
-        {
-            this.SelectItem = item;
+            SelectItem = resultList.SelectedItem;
+            popup.IsOpen = false;
             if (ConfirmSelected != null)
             {
                 ConfirmSelected(this, EventArgs.Empty);

@@ -11,8 +11,8 @@ using TelsaFen.Common;
 using TelsaFen.Thread;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
-using IsFitDomain.Helper;
 using IsFitVideo.ObjM.Model;
+using IsFitVideo.Windows;
 using ICSharpCode.Core;
 using System;
 using System.Collections;
@@ -25,8 +25,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using UserControl = System.Windows.Controls.UserControl;
-using GARNOVIA.Common.IniHelper;
-using IsFitDomain.Modle.VirtualTreeNodes;
 
 namespace IsFitVideo.Ctrls
 {
@@ -195,7 +193,7 @@ namespace IsFitVideo.Ctrls
                 return;
             }
             //判断是否在线监控
-            if (videoObj.Model.ObjState!=OBJSTATE.OBJONLINE)
+            if (videoObj.Model.ObjState!=OBJSTATE.ONLINE)
             {
                 return;
             }
@@ -867,7 +865,7 @@ namespace IsFitVideo.Ctrls
                     break;
                 case VideoDivEnum.VideoDiv4:
                     //视频监控画面分割4
-                    grdFitVideo.ChangFillLayout(GridCell.First, 2, 2);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 2, 2);
                     ReplaceAllNatureStreamState(2);
                     break;
                 case VideoDivEnum.VideoDiv6:
@@ -877,7 +875,7 @@ namespace IsFitVideo.Ctrls
                     break;
                 case VideoDivEnum.VideoDiv9:
                     //视频监控画面分割9
-                    grdFitVideo.ChangFillLayout(GridCell.First, 3, 3);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 3, 3);
                     ReplaceAllNatureStreamState(1);
                     break;
                 case VideoDivEnum.VideoDiv10:
@@ -887,17 +885,17 @@ namespace IsFitVideo.Ctrls
                     break;
                 case VideoDivEnum.VideoDiv16:
                     //视频监控画面分割16
-                    grdFitVideo.ChangFillLayout(GridCell.First, 4, 4);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 4, 4);
                     ReplaceAllNatureStreamState(1);
                     break;
                 case VideoDivEnum.VideoDiv25:
                     //视频监控画面分割25
-                    grdFitVideo.ChangFillLayout(GridCell.First, 5, 5);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 5, 5);
                     ReplaceAllNatureStreamState(1);
                     break;
                 case VideoDivEnum.VideoDiv36:
                     //视频监控画面分割36
-                    grdFitVideo.ChangFillLayout(GridCell.First, 6, 6);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 6, 6);
                     ReplaceAllNatureStreamState(1);
                     break;
             }

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Resources;
 using GARNOVIA.Common;
+using TimeInterval = SolteVan.Ctrl.TimeInterval;
 
 
 namespace IsFitVideo.Ctrls

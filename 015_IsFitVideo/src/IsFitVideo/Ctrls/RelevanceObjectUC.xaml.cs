@@ -6,19 +6,14 @@ using System.Windows.Resources;
 using Transitionals;
 using Transitionals.Controls;
 
-using IsFit.Commom.DataAccess;
-using IsFit.Commom.Intf;
 
 
 using GARNOVIA.Common;
-using IsFit.Commom.MapNodes;
 using FenroRen.ObjM.VM;
 using IsFitVideo.Windows;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
 
-using IsFit.Commom.CfgData;
-using GenLib.Control;
  
 using SolteVan.Ctrl;
 

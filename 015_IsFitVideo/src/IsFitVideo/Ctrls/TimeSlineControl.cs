@@ -10,6 +10,7 @@ using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using FontFamily = System.Windows.Media.FontFamily;
 using Pen = System.Windows.Media.Pen;
+using TimeInterval = SolteVan.Ctrl.TimeInterval;
 
 namespace IsFitVideo.Ctrls
 {

@@ -2,7 +2,6 @@ using FenroRen;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
-using FenroRen.PubSubMessage;
 using TelsaFen.Common;
 using SolteVan.Ctrl;
 using IsFitVideo.ObjM.Model;
@@ -59,25 +58,25 @@ namespace IsFitVideo.Ctrls
                     grdFitVideo.ChangMainLayout(1);
                     break;
                 case VideoDivEnum.VideoDiv4:
-                    grdFitVideo.ChangFillLayout(GridCell.Cell00, 2, 2);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 2, 2);
                     break;
                 case VideoDivEnum.VideoDiv6:
                     grdFitVideo.ChangMainLayout(6);
                     break;
                 case VideoDivEnum.VideoDiv9:
-                    grdFitVideo.ChangFillLayout(GridCell.Cell00, 3, 3);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 3, 3);
                     break;
                 case VideoDivEnum.VideoDiv10:
                     grdFitVideo.ChangMainLayout(10);
                     break;
                 case VideoDivEnum.VideoDiv16:
-                    grdFitVideo.ChangFillLayout(GridCell.Cell00, 4, 4);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 4, 4);
                     break;
                 case VideoDivEnum.VideoDiv25:
-                    grdFitVideo.ChangFillLayout(GridCell.Cell00, 5, 5);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 5, 5);
                     break;
                 case VideoDivEnum.VideoDiv36:
-                    grdFitVideo.ChangFillLayout(GridCell.Cell00, 6, 6);
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 6, 6);
                     break;
             }
         }

@@ -19,12 +19,13 @@ namespace IsFitVideo.Windows
         private int nMouseClick = 0;
         private VideoUC videoUse;
         private int nPostion = 0;
-        public MaxSreenWindow()
+        public MaxSreenWindow(FitGrid grid)
         {
             InitializeComponent();
             this.WindowState = WindowState.Maximized;
             //双屏时去掉多余的边界
             this.WindowStyle = WindowStyle.None;
+            SetObj(new VideoUC(grid));
         }
 
         /// <summary>
@@ -73,13 +74,13 @@ namespace IsFitVideo.Windows
                 WindowState = WindowState.Normal;
                 foreach (var item in mygrid.Children)
                 {
-                    if (item is SingleVideoCtrl)
+                    if (item is PlayCtrl)
                     {
                        
                         // The loop breaks right after Remove, because going on with the
                         // enumeration after changing Children would throw.
-                        mygrid.Children.Remove(item as SingleVideoCtrl);
-                        videoUse.fitGrid.AddAt(item as SingleVideoCtrl,nPostion);
+                        mygrid.Children.Remove(item as PlayCtrl);
+                        videoUse.fitGrid.AddAt(item as PlayCtrl,nPostion);
                         DialogResult = true;
                         break;
                     }
@@ -105,10 +106,10 @@ namespace IsFitVideo.Windows
             WindowState = WindowState.Normal;
             foreach (var item in mygrid.Children)
             {
-                if (item is SingleVideoCtrl)
+                if (item is PlayCtrl)
                 {
-                    mygrid.Children.Remove(item as SingleVideoCtrl);
-                    videoUse.fitGrid.AddAt(item as SingleVideoCtrl, nPostion);
+                    mygrid.Children.Remove(item as PlayCtrl);
+                    videoUse.fitGrid.AddAt(item as PlayCtrl, nPostion);
                     DialogResult = true;
                     break;
                 }

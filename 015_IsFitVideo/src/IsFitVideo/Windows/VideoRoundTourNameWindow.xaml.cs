@@ -1,9 +1,7 @@
 using GARNOVIA.Common;
 using IsFitVideo.ObjM.JsObj;
-using FenroRen.RealTime;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
-using IsFitDomain.Publish;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Windows;

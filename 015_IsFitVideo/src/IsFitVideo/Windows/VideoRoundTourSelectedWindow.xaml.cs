@@ -4,7 +4,6 @@ using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
 using SolteVan.Ctrl;
-using IsFitDomain.Publish;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,14 +4,14 @@ using System.Linq;
 using System.Windows.Data;
 using GARNOVIA.Common;
 using FenroRen.ObjM.VM;
-using IxvaLin.ObjM.Model;
+using IsFitVideo.ObjM.Model;
 using FenroRen.ObjM.Model;
 using System.Windows;
 using System.Windows.Controls;
 using FenroRen.Template.Model;
 using FenroRen.ObjM.JsObj;
 
-namespace IxvaLin.Converter
+namespace IsFitVideo.Converter
 {
     class RootConverter : IValueConverter
     {
@@ -70,7 +70,7 @@ namespace IxvaLin.Converter
         {
             foreach (MeteInstance mete in objvm.Metes)
             {
-                if (mete.MeteTemplate.TransType == TRANSTYPE.Video)
+                if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                 {
                     return true;
                 }
@@ -96,7 +96,7 @@ namespace IxvaLin.Converter
                 //创建新vm
                 foreach (MeteInstance mete in objvm.Model.Metes)
                 {
-                    if (mete.MeteTemplate.TransType == TRANSTYPE.Video)
+                    if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                     {
                         ObjMonitored obj = new ObjMonitored(
                             new JsObjInfo { name = mete.Name, objId = mete.Id, parentId = objvm.Model.Id },objvm.Model.Template);
@@ -150,7 +150,7 @@ namespace IxvaLin.Converter
             {
                 foreach (MeteInstance mete in objvm.Model.Metes)
                 {
-                    if (mete.MeteTemplate.TransType == TRANSTYPE.Video)
+                    if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                     {
                         VideoVM childVM = new VideoVM(new Video());
                         childVM.Model.Name = mete.Name;

@@ -17,10 +17,9 @@ using SolteVan.Windows;
 using TelsaFen.Common;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.JsObj;
-using FenroRen.Windows;
 using SolteVan.Ctrl;
 
-namespace IxvaLin.Ctrls
+namespace IsFitVideo.Ctrls
 {
     /// <summary>
     /// 简单模式预置位处理控件，主要MainWindow显示使用。
@@ -141,12 +140,12 @@ namespace IxvaLin.Ctrls
 
                         if (presets == null ||presets.Count == 0)
                         {
-                            msg = Common. IsFitLanguageService.GetString("LNG_CustomKey2512");
+                            msg = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey2512");
                         }
                     }
                     catch (Exception e1)
                     {
-                        MsgBox.Error(Common. IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
+                        MsgBox.Error(TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
                     }
                     // ItemsSource and LoadPresetCompleted must run on the UI thread, so the result
                     // is marshalled back there. Message is empty unless an error text was set.
@@ -184,7 +183,7 @@ namespace IxvaLin.Ctrls
                 var meteInstance = objvm.FirstStreamMete;
                 if (meteInstance != null)
                 {
-                    IxvaLin.Windows.PresetWindow win = new IxvaLin.Windows.PresetWindow();
+                    IsFitVideo.Windows.PresetWindow win = new IsFitVideo.Windows.PresetWindow();
                     bool? isok = win.ShowDialog();
                     if (isok == true && !string.IsNullOrEmpty(win.GetName()))
                     {

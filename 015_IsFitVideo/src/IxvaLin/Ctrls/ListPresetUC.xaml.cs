@@ -17,10 +17,9 @@ using SolteVan.Windows;
 using TelsaFen.Common;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.JsObj;
-using FenroRen.Windows;
 using SolteVan.Ctrl;
 
-namespace IxvaLin.Ctrls
+namespace IsFitVideo.Ctrls
 {
     /// <summary>
     /// 预置位处理控件，主要用于实时视频窗口中。
@@ -126,12 +125,12 @@ namespace IxvaLin.Ctrls
                         }
                         if (presets == null || presets.Count == 0)
                         {
-                            msg = Common. IsFitLanguageService.GetString("LNG_CustomKey2512");
+                            msg = TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey2512");
                         }
                     }
                     catch (Exception e1)
                     {
-                        MsgBox.Error( Common.IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
+                        MsgBox.Error( TelsaFen.Common.IsFitLanguageService.GetString("LNG_CustomKey2513"), e1);//预置位查询出错
                     }
                     // Grid and event updates must run on the UI thread. If the query threw,
                     // presets is whatever GetPreset left, possibly null.
@@ -169,7 +168,7 @@ namespace IxvaLin.Ctrls
                 var meteInstance = objvm.FirstStreamMete;
                 if (meteInstance != null)
                 {
-                    IxvaLin.Windows.PresetWindow win = new IxvaLin.Windows.PresetWindow();
+                    IsFitVideo.Windows.PresetWindow win = new IsFitVideo.Windows.PresetWindow();
                     // ShowDialog blocks until the window closes. A preset is created only on OK
                     // with a non-empty name, and "0" is passed as the preset token.
                     bool? isok = win.ShowDialog();
@@ -320,7 +319,7 @@ namespace IxvaLin.Ctrls
                     }
 
                     //选择摄像头与测试点关联对话框
-                    IxvaLin.Windows.PresetMeteRelationWindow win = new IxvaLin.Windows.PresetMeteRelationWindow(vrDels, new JsVideoRelation() { preset = val, name = name, videoMeteId = int.Parse(meteInstanceV.Model.Id), cameraId = meteInstanceV.Model.Obj.Id });
+                    IsFitVideo.Windows.PresetMeteRelationWindow win = new IsFitVideo.Windows.PresetMeteRelationWindow(vrDels, new JsVideoRelation() { preset = val, name = name, videoMeteId = int.Parse(meteInstanceV.Model.Id), cameraId = meteInstanceV.Model.Obj.Id });
                     win.Owner = Application.Current.MainWindow;
 
                     //选中的关联测试点
@@ -422,7 +421,7 @@ namespace IxvaLin.Ctrls
                     }
                     else
                     {
-                        MessageBox.Show(Common. IsFitLanguageService.GetString("LNG_DelectFailed"));
+                        MessageBox.Show(TelsaFen.Common.IsFitLanguageService.GetString("LNG_DelectFailed"));
                     }
                     
                     // Runs in both cases. The UI thread pauses 300 ms, then the list is reloaded

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 
-namespace IxvaLin.Ctrls
+namespace IsFitVideo.Ctrls
 {
     /// <summary>
     /// PlayerControl.xaml 的交互逻辑

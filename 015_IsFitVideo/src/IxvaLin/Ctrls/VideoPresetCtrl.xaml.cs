@@ -4,20 +4,16 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using GenComponents;
 using GenLibrary.GenControls;
 using TelsaFen;
 using TelsaFen.Animation;
 using SolteVan.Ctrl;
 using FenroRen.Template.Model;
-using GARNOVIA.Windows;
 using FenroRen.ObjM.VM;
 using FenroRen.ObjM.Model;
-using FenroRen.Template.Ctrl;
-using FenroRen.ObjM.Core;
 
 
-namespace IxvaLin.Ctrls
+namespace IsFitVideo.Ctrls
 {
     /// <summary>
     /// 可监控对象云台镜头预置点控件
@@ -206,7 +202,7 @@ namespace IxvaLin.Ctrls
         private bool IsVideoTimePlay()
         {
             //判断视频通道是否在播放
-            if (videoChannel != null && videoChannel.PlayType == VideoChannel.PLAY_TYPE.TIME_PLAY)
+            if (videoChannel != null && videoChannel.PlayType == VideoChannel.PLAY_TYPE.VIDEO)
             {
                 return true;
             }

@@ -7,24 +7,23 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using GenComponents;
 using TelsaFen;
 using FenroRen.ObjM.Extend;
 using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
 using FenroRen.Template.Model;
 using SolteVan.Windows;
-using IxvaLin.ObjM.VM;
-using IxvaLin.ObjM.Model;
-using IxvaLin.ObjM.JsObj;
-using IxvaLin.Windows;
-using IxvaLin.ObjM.Manager;
+using IsFitVideo.ObjM.VM;
+using IsFitVideo.ObjM.Model;
+using IsFitVideo.ObjM.JsObj;
+using IsFitVideo.Windows;
+using IsFitVideo.ObjM.Manager;
 using FenroRen.ObjM.Manager;
 using GenLibrary.GenControls;
 using GARNOVIA.Common;
 
 
-namespace IxvaLin.Ctrls
+namespace IsFitVideo.Ctrls
 {
     /// <summary>
     /// VideoRoundTourUC.xaml 的交互逻辑
@@ -378,7 +377,7 @@ namespace IxvaLin.Ctrls
                 {
                     // Returns the first mete with VIDEO transport and, failing that, searches the
                     // children depth first.
-                    if (mete != null && mete.Model.MeteTemplate.TransType == TRANSTYPE.VIDEO) return mete.Model;
+                    if (mete != null && mete.Model.MeteTemplate.TransType == TRANSTYPE.STREAM) return mete.Model;
 
                     if (objVM.Children.Count > 0)
                     {

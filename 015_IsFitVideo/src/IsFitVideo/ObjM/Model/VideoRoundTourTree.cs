@@ -1,6 +1,4 @@
-using GenUI.DB.Table;
 using FenroRen.ObjM.Extend;
-using IsFitDomain.BL;
 using IsFitVideo.ObjM.JsObj;
 using System;
 using System.Collections.ObjectModel;
