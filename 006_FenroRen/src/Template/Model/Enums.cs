@@ -11,7 +11,11 @@ namespace FenroRen.Template.Model
         INT_TYPE = 2,
         [EnumDisplayName("字符串")]
         STRING_TYPE = 3,
-        BIT_TYPE = 4
+        BIT_TYPE = 4,
+        /// <summary>
+        /// 其他类型，配置值不可编辑（009 测点窗口）
+        /// </summary>
+        OTHER = 5
     }
 
     public enum FunctionType
@@ -89,6 +93,10 @@ namespace FenroRen.Template.Model
         SERSOR = 4,
         MODULE = 6,
         ORGANIZATION = 5,
+        /// <summary>
+        /// IT 办公设备（009 设备基本信息）
+        /// </summary>
+        IT_Office = 7,
     }
 
     public enum TRANSTYPE

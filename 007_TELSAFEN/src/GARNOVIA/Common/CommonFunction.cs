@@ -9,7 +9,7 @@ namespace GARNOVIA.Common
     /// <summary>
     /// 公共辅助函数
     /// </summary>
-    public static class CommonFunction
+    public static partial class CommonFunction
     {
         /// <summary>
         /// 依次加入集合（ObservableCollection 没有 AddRange）
