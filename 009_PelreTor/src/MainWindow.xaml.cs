@@ -9,6 +9,7 @@ using System.IO;
 using System.Reflection;
 using PelreTor.Ctrl;
 using SolteVan.Windows;
+using SolteVan.Ctrl;
 using TelsaFen.Common;
 
 namespace PelreTor

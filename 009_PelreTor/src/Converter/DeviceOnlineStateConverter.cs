@@ -26,7 +26,7 @@ namespace PelreTor.Converter
                         return 1;
                     }
                     else
-                        if (!monitored.Template.IsArea && online == OBJSTATE.OBJ_STATE_ONLINED)
+                        if (!monitored.Template.IsArea && online == OBJSTATE.ONLINE)
                         {
                             return 1;
                         }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using IsFitDomain;
 using System.Windows.Controls;
-using IsFitDomain.DataModel;
 using TelsaFen.Common;
 using PelreTor.Model;
 using PelreTor.Model.JsObjEx;

@@ -2,7 +2,6 @@ using FenroRen.ObjM;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Model;
 using FenroRen.Template.Model;
-using TelsaFen.Language;
 using PelreTor.Manager;
 using PelreTor.Model;
 using System;
@@ -251,7 +250,7 @@ namespace PelreTor.Ctrl
                     {
                         // Only metes whose template is of the Stream transport type count as
                         // channels.
-                        if (mete.MeteTemplate.TransType == TRANSTYPE.Stream)
+                        if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                         {
                             channelCount++;     
                         }

@@ -1,11 +1,8 @@
 using TelsaFen.Common;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
-using PelreTor.MainView;
 using PelreTor.Manager;
 using PelreTor.Model;
-using PelreTor.TreeBind;
-using IsFitDomain.Equipment;
 using IsFitDomain.Interface;
 using System;
 using System.Collections;
@@ -17,7 +14,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using XmlConfig = TelsaFen.Config.XmlFileConfig;
 
 namespace PelreTor.Ctrl
 {

@@ -9,7 +9,6 @@ using PelreTor.Model;
 using PelreTor.TempSelect;
 using PelreTor.WindowView;
 using IsFitDomain.Interface;
-using IsFitDomain.ViewModel;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using System;
@@ -183,7 +182,7 @@ namespace PelreTor.Ctrl
         /// <summary>
         /// Defaults to Level1 when no value is set.
         /// </summary>
-        public static readonly DependencyProperty ExpanderLevelProperty = DependencyProperty.Register("ExpanderLevel", typeof(ExpanderLevel), typeof(DevicePropertyCtrl), new FrameworkPropertyMetadata(ExpanderLevel.Level1));
+        public static readonly DependencyProperty ExpanderLevelProperty = DependencyProperty.Register("ExpanderLevel", typeof(ExpanderLevel), typeof(DevicePropertyCtrl), new FrameworkPropertyMetadata(ExpanderLevel.First));
 
         public ExpanderLevel ExpanderLevel
         {

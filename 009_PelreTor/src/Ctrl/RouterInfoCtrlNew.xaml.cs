@@ -1,4 +1,3 @@
-using FenroRen.MainConfig;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.Model;
 using FenroRen.Template.Model;

@@ -452,7 +452,7 @@ namespace PelreTor.Ctrl
             {
                 // The callback is expected once per saved relation, advancing the bar by one step
                 // each time up to recordCnt.
-                JSONRPC.SendError err = ConfigManager.Instance.SaveStorageRelation(
+                TELSAFEN.JSONRPC.SendError err = ConfigManager.Instance.SaveStorageRelation(
                     objRelation, (value) =>
                     {
                         //进度条
@@ -690,7 +690,7 @@ namespace PelreTor.Ctrl
                         {
                             if (objRelation.HasChildren)
                             {
-                                getObjs(objRelation.NodeChildren);
+                                getObjs((IList<ObjRelation>)objRelation.NodeChildren);
                             }
                         }
                     }
@@ -863,7 +863,7 @@ namespace PelreTor.Ctrl
                     foreach (MeteInstance changer in objVM.Model.Metes)
                     {
                         // Only FLOW metes become stream rows.
-                        if (changer.MeteTemplate.TransType == TRANSTYPE.FLOW)
+                        if (changer.MeteTemplate.TransType == TRANSTYPE.STREAM)
                         {
                             VideoStorageRelationModel videoStorage = new VideoStorageRelationModel()
                             {

@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using TelsaFen.Common;
 using ICSharpCode.Core;
 using PelreTor.Model.JsObjEx;
-using FenroRen.Business;
 using IsFitDomain.Interface;
 
 namespace PelreTor.Manager

@@ -9,8 +9,6 @@ using FenroRen.User.Mananger;
 using FenroRen.ObjM.JsObj;
 using FenroRen.Template.Model;
 using FenroRen.ObjM.Manager;
-using FenroRen.Security;
-using FenroRen.Staff.Model;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using PelreTor.Ctrl;
@@ -18,7 +16,6 @@ using PelreTor.Ctrl;
 using PelreTor.Manager;
 using PelreTor.Model;
 using PelreTor.Model.JsObjEx;
-using DiscoverDevice;
 using System.Collections.Concurrent;
 using TELSAFEN.JSONRPC;
 

@@ -53,7 +53,7 @@ namespace PelreTor.WindowView
             List<MeteRef> _metes = ConfigManager.Instance.GetMonitoredMetes(this.objRelation).OrderBy(
                 item => item.PropertyId).ThenBy(item => item.Id).ToList<MeteRef>();
             //获取配置值
-            List<JsObj.MeteValue> cfgMetes = CfgMete.GetCfgValue(this.objRelation.Monitored);
+            List<FenroRen.ObjM.JsObj.MeteValue> cfgMetes = CfgMete.GetCfgValue(this.objRelation.Monitored);
             // When no configuration values come back, each row keeps whatever CfgValue it already
             // had.
             if (cfgMetes != null)
@@ -63,7 +63,7 @@ namespace PelreTor.WindowView
                     // Clears the value first so a mete with no saved configuration shows empty; if
                     // several entries share an id, the last one wins.
                     item.CfgValue = string.Empty;
-                    foreach (JsObj.MeteValue cfg in cfgMetes)
+                    foreach (FenroRen.ObjM.JsObj.MeteValue cfg in cfgMetes)
                     {
                         if (item.Id.Equals(cfg.meteId))
                         {
@@ -100,7 +100,7 @@ namespace PelreTor.WindowView
                 // otherwise nothing here is editable.
                 foreach (MeteInstance item in this.objRelation.Monitored.Metes)
                 {
-                    if (item.MeteTemplate.MeteType == METETYPE.CONFIG)
+                    if (item.MeteTemplate.MeteType == METETYPE.CFG)
                     {
                         cfg = true;
                         break;
@@ -125,7 +125,7 @@ namespace PelreTor.WindowView
             MeteRef mete = this.grdMetes.SelectedItem as MeteRef;
             // Editing is enabled only for CONFIG metes of a known data type; OTHER types stay
             // read-only.
-            if (mete != null && mete.MeteType == METETYPE.CONFIG
+            if (mete != null && mete.MeteType == METETYPE.CFG
                     && mete.DataType != DATATYPE.OTHER)
             {
                 this.spMeteCfg.IsEnabled = true;
@@ -150,7 +150,7 @@ namespace PelreTor.WindowView
                 int index = 0;
                 foreach (MeteRef item in _metes)
                 {
-                    if (item.MeteType == METETYPE.CONFIG)
+                    if (item.MeteType == METETYPE.CFG)
                     {
                         // An empty value is never checked, and only FLOAT and INT types are
                         // parsed; any other data type passes unchecked.
@@ -158,7 +158,7 @@ namespace PelreTor.WindowView
                         {
                             bool flag = true;
                             string msg = string.Empty;
-                            if (item.DataType == DATATYPE.FLOAT)
+                            if (item.DataType == DATATYPE.FLOAT_TYPE)
                             {
                                 decimal r = 0;
                                 // Parsing uses the current culture, so "1,5" may be rejected or
@@ -169,7 +169,7 @@ namespace PelreTor.WindowView
                                     flag = false;
                                 }
                             }
-                            else if (item.DataType == DATATYPE.INT)
+                            else if (item.DataType == DATATYPE.INT_TYPE)
                             {
                                 int r = 0;
                                 if (!int.TryParse(item.CfgValue, out r))
@@ -205,7 +205,7 @@ namespace PelreTor.WindowView
             {
                 foreach (MeteRef item in _metes)
                 {
-                    if (item.MeteType == METETYPE.CONFIG)
+                    if (item.MeteType == METETYPE.CFG)
                     {
                         foreach (MeteInstance mete in this.objRelation.Monitored.Metes)
                         {

@@ -142,7 +142,7 @@ namespace PelreTor.WindowView
                     config.Id = "WJA_NVR";
                     config.Name = "MSIP_IPC";
                     config.SdkConnectType = "4100";
-                    config.Type = TEMPLATETYPE.DOMECAMERA;
+                    config.Type = TEMPLATETYPE.GATEWAY;
                 }
 
                 DeviceExtend2.DeviceTemplate = config;
@@ -211,7 +211,7 @@ namespace PelreTor.WindowView
                                 // Id is changed. The channel loop below replaces templateinfo, so
                                 // a later device starts from the last channel template.
                                 templateinfo.Id = editmodle.StrType;
-                                templateinfo.Type = TEMPLATETYPE.DOMECAMERA;
+                                templateinfo.Type = TEMPLATETYPE.GATEWAY;
 
                                 createDevObjRela = new ObjRelation(templateinfo,
                                                                   ConfigManager.Instance.CurrentViewName,
@@ -246,7 +246,7 @@ namespace PelreTor.WindowView
                                         var subobjRela = new ObjRelation(templateinfo = new ObjTemplate()
                                         {
                                             Id = "NVRCHANNEL",
-                                            Type = TEMPLATETYPE.NVRCHANNEL,
+                                            Type = TEMPLATETYPE.MODULE,
                                             Catalog = "CHANNEL"
                                         },
                                                 ConfigManager.Instance.CurrentViewName,

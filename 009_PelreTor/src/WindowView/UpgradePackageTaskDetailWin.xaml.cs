@@ -8,7 +8,6 @@ using System.Windows.Controls.Primitives;
 
 using TELSAFEN.JSONRPC;
 using FenroRen.ObjM.JsObj;
-using FenroRen.ObjM.Interface;
 using TelsaFen.Common;
 using FenroRen;
 using SolteVan.Windows;

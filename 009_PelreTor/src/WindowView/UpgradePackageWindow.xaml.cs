@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using System.Windows.Controls.Primitives;
-using FenroRen.ObjM.Interface;
 
 using FenroRen;
 namespace PelreTor.WindowView
