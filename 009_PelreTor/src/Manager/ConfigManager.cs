@@ -374,8 +374,8 @@ namespace PelreTor.Manager
                 "@name", option.MonitoredName,
                 "@templateId", option.TemplateId,
                 "@parentId", Convert.ToInt64(objRelation.ParentId),
-                "@manufacturerId", monitored.ManuFacturerId,
-                "@businessId", monitored.BusinessId,
+                "@manufacturerId", option.ManufacturerId,
+                "@businessId", option.BusinessId,
                 "@objType", monitored.obj_type);
             if (newId <= 0)
             {
@@ -412,8 +412,8 @@ namespace PelreTor.Manager
                     objId = objRelation.Id,
                     name = option.MonitoredName,
                     obj_type = monitored.obj_type,
-                    manufacturerId = monitored.ManuFacturerId,
-                    businessId = monitored.BusinessId,
+                    manufacturerId = option.ManufacturerId,
+                    businessId = option.BusinessId,
                     parentId = objRelation.ParentId,
                     templateId = option.TemplateId
                 }
