@@ -19,7 +19,7 @@ namespace DorreVo.Model
         /// </summary>
         public override bool CheckImp(MeteVM mete)
         {
-            if (mete != null && mete.Model.MeteTemplate.MeteType==METETYPE.ALT1)
+            if (mete != null && mete.Model.MeteTemplate.MeteType==METETYPE.ALARM)
             {
                 return "BEGIN".Equals(mete.Model.Value);
             }

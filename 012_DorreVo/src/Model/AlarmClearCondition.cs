@@ -14,7 +14,7 @@ namespace DorreVo.Model
 
         public override bool CheckImp(MeteVM mete)
         {
-            if (mete != null && mete.Model.MeteTemplate.MeteType == METETYPE.ALT1)
+            if (mete != null && mete.Model.MeteTemplate.MeteType == METETYPE.ALARM)
             {
                 // The first mete seen for a new alarm serial number is only recorded and gives
                 // false. "END" counts only on a later call carrying that same serial.

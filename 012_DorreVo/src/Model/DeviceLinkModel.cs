@@ -10,7 +10,7 @@ namespace DorreVo.Model
     /// Binds a device to a linkage rule and holds the commands run for it. DeviceId, LinkageRuleId
     /// and LinkageState raise PropertyChanged; pid and Cmds do not.
     /// </summary>
-    public class DeviceLinkModel : INotifyPropertyChanged, FenroRen.ObjM.VM.IDeviceLinkage
+    public class DeviceLinkModel : INotifyPropertyChanged, IDeviceLinkage
     {
         #region Property
         public event PropertyChangedEventHandler PropertyChanged;

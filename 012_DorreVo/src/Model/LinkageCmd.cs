@@ -1,14 +1,11 @@
-using EasyCommon.ExtendMethod;
 using FenroRen;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.VM;
-using FenroRen.ObjM.VM.Action;
 using DorreVo.jsObj;
 using ICSharpCode.Core;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EasyCommon;
 
 namespace DorreVo.Model
 {

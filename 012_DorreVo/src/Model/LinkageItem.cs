@@ -1,3 +1,4 @@
+using FenroRen;
 using FenroRen.ObjM.VM;
 using DorreVo.Model.ParamType;
 using System;

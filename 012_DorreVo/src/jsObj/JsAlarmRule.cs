@@ -2,6 +2,7 @@ namespace DorreVo.jsObj
 {
     using FenroRen.ObjM.JsObj;
     using TelsaFen.Common;
+    using Common = TelsaFen.Common;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using System.Collections.Generic;

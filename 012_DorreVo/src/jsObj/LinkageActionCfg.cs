@@ -1,18 +1,14 @@
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.VM;
 using TelsaFen.Common;
-using IsFitDomain.Common.JsObj;
-using DorreVo.Define;
 using DorreVo.Model;
 using DorreVo.Model.ParamType;
-using DorreVo.Model.ParamType.multi;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using PropertyJson = IsFitDomain.Common.JsObj.PropertyJson;
 
 namespace DorreVo.jsObj
 {

@@ -931,6 +931,5 @@ public interface IDeviceLinkage
     /// 判断是否符合联动条件
     /// </summary>
     /// <param name="devVM"></param>
-    /// <returns></returns>
-    bool Check(FenroRen.ObjM.VM.ObjMonitoredVM devVM);
+    void Check(FenroRen.ObjM.VM.ObjMonitoredVM devVM);
 }

@@ -172,7 +172,7 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
         /// </summary>
         private FenroRen.ObjM.Model.ObjMonitored findParent(FenroRen.ObjM.Model.ObjMonitored mete)
         {
-            if (mete.Parent != null && mete.Parent.Template.Type == TEMPLATETYPE.Area)
+            if (mete.Parent != null && mete.Parent.Template.Type == TEMPLATETYPE.AREA)
             {
                 return mete.Parent;
             }
@@ -193,7 +193,7 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
             {
                 // Uses the first video channel of each object in the area. Objects with no video
                 // channel are skipped.
-                string meteId = objM.MetesView.Where(cc => cc.Model.MeteTemplate.TransType == TRANSTYPE.Video).Select(cc => cc.Model.Id).FirstOrDefault();
+                string meteId = objM.MetesView.Where(cc => cc.Model.MeteTemplate.TransType == TRANSTYPE.STREAM).Select(cc => cc.Model.Id).FirstOrDefault();
                 if (meteId != null)
                 {
                     PlayVideoByParam(objM.Model.Id, meteId);

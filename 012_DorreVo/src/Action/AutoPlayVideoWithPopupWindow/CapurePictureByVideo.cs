@@ -161,12 +161,12 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
         {
             if (objM != null && objM.Parent != null)
             {
-                SystemMsg.ShowMsg(MsgLevel.Tip, string.Format(IsFitLanguageService.GetString("LNG_CustomKey364"), objM.Parent.Name, objM.Name));
+                SystemMsg.ShowMsg(MsgLevel.Info, string.Format(IsFitLanguageService.GetString("LNG_CustomKey364"), objM.Parent.Name, objM.Name));
 
             }
             else
             {
-                SystemMsg.ShowMsg(MsgLevel.Tip, IsFitLanguageService.GetString("LNG_CustomKey365") + objM.Name);
+                SystemMsg.ShowMsg(MsgLevel.Info, IsFitLanguageService.GetString("LNG_CustomKey365") + objM.Name);
             }
         }
 
@@ -208,7 +208,7 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
         /// </summary>
         private FenroRen.ObjM.Model.ObjMonitored findParent(FenroRen.ObjM.Model.ObjMonitored mete)
         {
-            if (mete.Parent != null && mete.Parent.Template.Type == TEMPLATETYPE.Area)
+            if (mete.Parent != null && mete.Parent.Template.Type == TEMPLATETYPE.AREA)
             {
                 return mete.Parent;
             }
@@ -229,7 +229,7 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
             {
                 // Takes the first video channel of each object in the area. Objects with none are
                 // skipped.
-                string meteId = objM.MetesView.Where(cc => cc.Model.MeteTemplate.TransType == TRANSTYPE.Video).Select(cc => cc.Model.Id).FirstOrDefault();
+                string meteId = objM.MetesView.Where(cc => cc.Model.MeteTemplate.TransType == TRANSTYPE.STREAM).Select(cc => cc.Model.Id).FirstOrDefault();
                 if (meteId != null)
                 {
                     // Each capture blocks the UI thread for about one second, so N cameras take

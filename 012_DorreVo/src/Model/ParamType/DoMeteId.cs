@@ -13,7 +13,7 @@ namespace DorreVo.Model.ParamType
     {
         LightObjId _Obj;
         /// <summary>
-        /// Subscribes to the chosen light object's changes so the DOT list follows its selection.
+        /// Subscribes to the chosen light object's changes so the control-point list follows its selection.
         /// </summary>
         public void SetObj(LightObjId objId)
         {
@@ -37,9 +37,9 @@ namespace DorreVo.Model.ParamType
                 var ov = _Obj.value as ObjMonitoredVM;
                 if (ov != null)
                 {
-                    // Offers the DOT-type mete templates of the chosen ObjMonitoredVM. It returns
+                    // Offers the control (CTRL) mete templates of the chosen ObjMonitoredVM. It returns
                     // null when nothing is chosen or the choice is not an ObjMonitoredVM.
-                    return ov.MetesView.Where(x => x.Model.MeteTemplate.MeteType == FenroRen.Template.Model.METETYPE.DOT).Select(x => x.Model.MeteTemplate);
+                    return ov.MetesView.Where(x => x.Model.MeteTemplate.MeteType == FenroRen.Template.Model.METETYPE.CTRL).Select(x => x.Model.MeteTemplate);
                 }
                 return null;
             }

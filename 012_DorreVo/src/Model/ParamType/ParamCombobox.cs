@@ -55,7 +55,7 @@ namespace DorreVo.Model.ParamType
         /// Stored form: IHasIdName gives Id, KeyValue gives its value field, anything else gives
         /// ToString, and null stays null. ToValue applies the same mapping to the current value.
         /// </summary>
-        public virtual String DisplayValue(object value)
+        public virtual string DisplayValue(object value)
         {
             if (value != null)
             {
@@ -73,7 +73,7 @@ namespace DorreVo.Model.ParamType
             }
             return null;
         }
-        public virtual String ToValue()
+        public virtual string ToValue()
         {
             if (value != null)
             {
@@ -116,9 +116,9 @@ namespace DorreVo.Model.ParamType
         /// Blank input clears value. Otherwise the first item whose DisplayValue matches exactly is
         /// chosen, and no match leaves value unchanged.
         /// </summary>
-        public void SetValueByDisplayValue(String displayValue)
+        public void SetValueByDisplayValue(string displayValue)
         {
-            if (String.IsNullOrWhiteSpace(displayValue))
+            if (string.IsNullOrWhiteSpace(displayValue))
             {
                 this.value = null;
             }

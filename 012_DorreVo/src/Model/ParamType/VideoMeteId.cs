@@ -7,7 +7,7 @@ using System.Linq;
 namespace DorreVo.Model.ParamType
 {
     /// <summary>
-    /// Picklist of the PTZ meter templates on the object chosen in a linked VideoObjId; it lists
+    /// Picklist of the video (stream) meter templates on the object chosen in a linked VideoObjId; it lists
     /// nothing until SetObj is given one.
     /// </summary>
     public class VideoMeteId : ParamCombobox
@@ -34,14 +34,14 @@ namespace DorreVo.Model.ParamType
                 {
                     var obj = _Obj.value as ObjMonitoredVM;
                     if (obj != null)
-                        return obj.MetesView.Where(x => ((Mete)x.Model.MeteTemplate).TransType == TRANSTYPE.PTZ).Select(x => x.Model.MeteTemplate);
+                        return obj.MetesView.Where(x => ((Mete)x.Model.MeteTemplate).TransType == TRANSTYPE.STREAM).Select(x => x.Model.MeteTemplate);
                 }
                 return null;
             }
         }
 
         /// <summary>
-        /// Any property change on the linked object resets the selection to the first PTZ meter, or
+        /// Any property change on the linked object resets the selection to the first video (stream) meter, or
         /// to null when there is none.
         /// </summary>
         public void OnObjChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -9,7 +9,7 @@ using System.Linq;
 namespace DorreVo.Model.ParamType
 {
     /// <summary>
-    /// Preset picklist tied to a chosen object and a PTZ meter; a change to either reruns the
+    /// Preset picklist tied to a chosen object and a video (stream) meter; a change to either reruns the
     /// preset lookup in OnObjChanged.
     /// </summary>
     public class VideoObjPresetID : ParamCombobox
@@ -39,7 +39,7 @@ namespace DorreVo.Model.ParamType
         }
 
         /// <summary>
-        /// Offers the object's PTZ meter templates, the same set VideoMeteId lists.
+        /// Offers the object's video (stream) meter templates, the same set VideoMeteId lists.
         /// </summary>
         public override IEnumerable<object> ItemsSource
         {
@@ -51,7 +51,7 @@ namespace DorreVo.Model.ParamType
                 {
                     var obj = _Obj.value as ObjMonitoredVM;
                     if (obj != null)
-                        return obj.MetesView.Where(x => ((Mete)x.Model.MeteTemplate).TransType == TRANSTYPE.PTZ).Select(x => x.Model.MeteTemplate);
+                        return obj.MetesView.Where(x => ((Mete)x.Model.MeteTemplate).TransType == TRANSTYPE.STREAM).Select(x => x.Model.MeteTemplate);
                 }
                 return null;
             }

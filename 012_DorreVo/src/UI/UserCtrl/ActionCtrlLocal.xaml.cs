@@ -1,7 +1,5 @@
-using TelsaFen.UsefulTools;
 using SolteVan.Ctrl;
 using DorreVo.jsObj;
-using DorreVo.JSFrame;
 using DorreVo.Manager;
 using DorreVo.Model;
 using DorreVo.Model.ParamType;

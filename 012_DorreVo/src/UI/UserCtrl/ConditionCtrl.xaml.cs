@@ -1,4 +1,3 @@
-using EasyCommon;
 using FenroRen.Cache;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Model;
@@ -68,14 +67,14 @@ namespace DorreVo.UI.UserCtrl
                         case OBJ_TARGET_TYPE.TO_ALL:
                             return null;
                         case OBJ_TARGET_TYPE.TO_ALL_BY_CATALOG:
-                            // The filter reads as (cc.Type == ALARMPOINT) == IsArea, so area mode
-                            // keeps alarm-point templates and device mode keeps all others;
+                            // The filter reads as (cc.Type == AREA) == IsArea, so area mode
+                            // keeps area templates and device mode keeps all others;
                             // catalogs are de-duplicated.
-                            return TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.ALARMPOINT == IsArea && !string.IsNullOrEmpty(cc.Catalog)).Select(cc => cc.Catalog).Distinct();
+                            return TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == IsArea && !string.IsNullOrEmpty(cc.Catalog)).Select(cc => cc.Catalog).Distinct();
                         case OBJ_TARGET_TYPE.TO_ALL_BY_TEMPLATE:
                             // Same type test as the catalog case, but whole template objects are
                             // returned and only those with a non-empty name.
-                            var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.ALARMPOINT == IsArea && !string.IsNullOrEmpty(cc.Name));
+                            var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == IsArea && !string.IsNullOrEmpty(cc.Name));
                             return rt;
                         case OBJ_TARGET_TYPE.TO_ID:
                             // The Tag "area" switches the id choice from the device tree to the
@@ -246,12 +245,12 @@ namespace DorreVo.UI.UserCtrl
                     case OBJ_TARGET_TYPE.TO_ALL:
                         return null;
                     case OBJ_TARGET_TYPE.TO_ALL_BY_CATALOG:
-                        return TemplatesManager.Instance.Items.Where(cc => cc.Type == FenroRen.Template.Model.TEMPLATETYPE.ALARMPOINT == isArea && !string.IsNullOrEmpty(cc.Catalog)).Select(cc => cc.Catalog).Distinct();
+                        return TemplatesManager.Instance.Items.Where(cc => cc.Type == FenroRen.Template.Model.TEMPLATETYPE.AREA == isArea && !string.IsNullOrEmpty(cc.Catalog)).Select(cc => cc.Catalog).Distinct();
                     case OBJ_TARGET_TYPE.TO_ALL_BY_TEMPLATE:
-                        var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.ALARMPOINT == isArea && !string.IsNullOrEmpty(cc.Name));
+                        var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == isArea && !string.IsNullOrEmpty(cc.Name));
                         return rt;
                     case OBJ_TARGET_TYPE.TO_ID:
-                        return ObjCfgManager.Instance.ObjWorthViews.Where(cc => cc.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.ALARMPOINT == isArea);
+                        return ObjCfgManager.Instance.ObjWorthViews.Where(cc => cc.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.AREA == isArea);
                 }
             }
 

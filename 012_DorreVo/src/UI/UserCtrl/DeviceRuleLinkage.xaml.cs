@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using DorreVo.UI.AutoLinkage;
 using DorreVo.VM;
 using DorreVo.Manager;
 using GARNOVIA.Common;

@@ -1,8 +1,6 @@
 using DorreVo.Manager;
 using DorreVo.VM;
 using GARNOVIA.Common;
-using EasyCommon;
-using TelsaFen.DBObjects;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -144,7 +142,7 @@ namespace DorreVo.UI.UserCtrl
                                 {
                                     return;
                                 }
-                                Dispatcher.Invoke(new Action(() =>
+                                Dispatcher.Invoke(new System.Action(() =>
                                 {
                                     // Null entries are skipped. Each rule's alarm types and
                                     // actions are copied into new lists, so the bindings do not

@@ -1,11 +1,7 @@
-using FenroRen.Cache.Service;
 using FenroRen.ObjM.VM;
-using SolteVan.Commands;
 using SolteVan.Ctrl;
-using SolteVan.Models;
 using SolteVan.Windows;
 using DorreVo.jsObj;
-using ISFitMgs;
 using System.ComponentModel;
 using FenroRen.Cache;
 

@@ -15,7 +15,6 @@ using DorreVo.VM;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using SolteVan.Ctrl;
-using DorreVo.Assist;
 
 using FenroRen.Alarm.Manager;
 
@@ -195,7 +194,7 @@ namespace DorreVo.UI.UserCtrl
                 if (result != "-1")
                 {
                     var lstDeviceLinkModel = LinkageManager.Instance.GetDeviceLinkModelsCmdByLinkageRuleId(result);
-                    this.Dispatcher.Invoke(new Action(delegate()
+                    this.Dispatcher.Invoke(new System.Action(delegate()
                     {
                         RefleshRuleData(allrules);
                         LinkageManager.Instance.RefleshDeviceLinkages(lstDeviceLinkModel);
