@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
 using FenroRen.Cache;
+using FenroRen.ObjM.JsObj;
 using GARNOVIA.Common;
 using DorreVo.jsObj;
+using Newtonsoft.Json;
 
 namespace DorreVo.VM
 {
@@ -37,7 +40,18 @@ namespace DorreVo.VM
         /// <summary>
         /// 触发联动的告警类型（告警类型树中勾选的节点，Id 为告警编号）
         /// </summary>
+        [JsonIgnore]
         public List<DataTreeItem> ConditionAlarmTypes { get; set; }
+
+        /// <summary>
+        /// 保存的形式：告警类型的名称和编号
+        /// </summary>
+        [JsonProperty("ConditionAlarmTypes")]
+        private List<KeyValue> StoredAlarmTypes
+        {
+            get { return ConditionAlarmTypes?.Select(x => new KeyValue(x.Name, x.Id)).ToList(); }
+            set { ConditionAlarmTypes = value?.Select(x => new DataTreeItem(null, x.value, x.name, null, DataTreeType.Custom)).ToList(); }
+        }
 
         /// <summary>
         /// 动作列表，IsChecked 的动作被执行

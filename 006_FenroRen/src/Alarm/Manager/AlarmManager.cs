@@ -1053,8 +1053,8 @@ namespace FenroRen.Alarm.Manager
         /// <param name="alarmInstance"></param>
         private void SaveToView(MeteVM mete, JsAlarm alarm, AlarmVM alarmInstance,bool bInit=false)
         {
-            mete.AlarmInfo = alarmInstance;
             mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
+            mete.AlarmInfo = alarmInstance;
             AddAlarm(alarmInstance, bInit);
         }
 

@@ -1,0 +1,247 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Client.Tests.Core;
+using DorreVo.jsObj;
+using DorreVo.Manager;
+using DorreVo.Model;
+using DorreVo.Model.ParamType;
+using DorreVo.VM;
+using FenroRen.Alarm.JsObj;
+using FenroRen.Alarm.Manager;
+using FenroRen.Alarm.VM;
+using FenroRen.Cache;
+using FenroRen.CFG;
+using FenroRen.ManagerBase;
+using FenroRen.ObjM.JsObj;
+using FenroRen.ObjM.Manager;
+using FenroRen.ObjM.Model;
+using FenroRen.ObjM.VM;
+using FenroRen.Template.Model;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Client.Tests.Linkage
+{
+    /// <summary>
+    /// 012's alarm linkage: the client-run linkages LinkageManager starts from the server's list
+    /// (AlarmManager hands them each measuring point's alarm change), the device linkage rules, the
+    /// server's action list, combined conditions and action parameters. The shipped actions play
+    /// sounds, speak (System.Speech) or open video windows, which Mono cannot run: the rules here
+    /// name a recording action registered with LinkageCmdManager the way LinkageManager.Init
+    /// registers them.
+    /// </summary>
+    public class LinkageTests : IClassFixture<StandIn>
+    {
+        private const string LinkageList = "/ruleEngine/linkagelist";
+
+        private readonly StandIn standIn;
+
+        public LinkageTests(StandIn standIn)
+        {
+            this.standIn = standIn;
+        }
+
+        private class RecordCmd : LinkageCmd
+        {
+            public readonly List<string> Seen = new List<string>();
+
+            public RecordCmd(string name)
+            {
+                Name = name;
+                LinkageCmdManager.Instance.Register(this);
+            }
+
+            public override bool Execute(MeteVM mete)
+            {
+                lock (Seen)
+                {
+                    Seen.Add(mete.ObjVM.Id + "/" + mete.Model.Id);
+                }
+                return true;
+            }
+
+            public override bool Execute(ObjMonitoredVM objvm)
+            {
+                lock (Seen)
+                {
+                    Seen.Add(objvm.Id);
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// A device with alarm points, in the object cache where AlarmManager looks alarms up.
+        /// </summary>
+        private static ObjMonitoredVM Device(string id, params string[] meteIds)
+        {
+            ObjMonitored model = new ObjMonitored
+            {
+                Id = id,
+                Name = "dev" + id,
+                Template = new ObjTemplate { Id = "LNK", Catalog = "DEVICE", Type = TEMPLATETYPE.SERSOR },
+                Metes = new List<MeteInstance>(),
+                Children = new List<ObjMonitored>()
+            };
+            foreach (string meteId in meteIds)
+            {
+                model.Metes.Add(new MeteInstance(new MeteRef("point" + meteId, meteId, METETYPE.ALARM, 1, "a" + meteId), null, model));
+            }
+            ObjMonitoredVM vm = new ObjMonitoredVM(model);
+            ObjCfgManager.Instance.ObjWorthCache[id] = vm;
+            return vm;
+        }
+
+        private static JsSampleAlarmLinkage Linkage(string id, string action, int meteId, ALARM_CONDITION condition, LINKAGE_POS pos = LINKAGE_POS.CLIENT)
+        {
+            JsAlarmRule rule = new JsAlarmRule { meteCondition = condition, pos = pos };
+            rule.alarmTarget.id = meteId;
+            rule.actions.Add(new JsAction { name = action });
+            return new JsSampleAlarmLinkage { id = id, name = "linkage " + id, rule = JsonConvert.SerializeObject(rule) };
+        }
+
+        private static bool Fired(RecordCmd cmd, string what)
+        {
+            return SpinWait.SpinUntil(() => { lock (cmd.Seen) { return cmd.Seen.Contains(what); } }, 10000);
+        }
+
+        [Fact]
+        public void AlarmPostedToTheServerRunsTheClientLinkage()
+        {
+            RecordCmd record = new RecordCmd("RecordBegin");
+            Device("901", "11");
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("1", "RecordBegin", 11, ALARM_CONDITION.BEGIN));
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("2", "RecordBegin", 11, ALARM_CONDITION.BEGIN, LINKAGE_POS.SERVER));
+
+            LinkageManager.Instance.RefreshServerLinkages();
+            Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "1");
+            Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "2");
+
+            // A login's GetAlarms restarts the order of the pushes (they are numbered per server);
+            // it needs WPF's Dispatcher.Invoke(Action), which Mono lacks, so its reset is done here.
+            typeof(AlarmManager).GetField("OldAlarm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AlarmManager.Instance, null);
+            AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
+            Assert.True(Fired(record, "901/11"));
+            Assert.Single(record.Seen);
+        }
+
+        [Fact]
+        public void LinkageOnOneDeviceRunsOnlyForItsPoint()
+        {
+            RecordCmd record = new RecordCmd("RecordOnDevice");
+            ObjMonitoredVM device = Device("902", "21", "22");
+            Device("903", "21");
+            JsSampleAlarmLinkage linkage = Linkage("3", "RecordOnDevice", 21, ALARM_CONDITION.BEGIN);
+            linkage.target.objTarget.type = OBJ_TARGET_TYPE.TO_ID;
+            linkage.target.objTarget.id = 902;
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, linkage);
+            LinkageManager.Instance.RefreshServerLinkages();
+
+            // the alarm handed over the way AlarmManager's push handler does
+            foreach (string at in new[] { "902/22", "903/21", "902/21" })
+            {
+                ObjMonitoredVM obj = ObjCfgManager.Instance.FindWorthObj(at.Split('/')[0]);
+                MeteVM mete = (MeteVM)obj.FindLogicMete(at.Split('/')[1]);
+                JsAlarm alarm = new JsAlarm { SerialNo = at.GetHashCode(), DeviceId = obj.Id, AlarmFlag = "BEGIN", State = new JsAlarmState { currentState = "alarm" } };
+                mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
+                mete.AlarmInfo = new AlarmVM(alarm, obj, mete);
+            }
+            Assert.Equal(new[] { "902/21" }, record.Seen);
+        }
+
+        [Fact]
+        public void DeviceRuleRunsItsActionsForTheChosenAlarmTypes()
+        {
+            RecordCmd record = new RecordCmd("RecordDevice");
+            ObjMonitoredVM camera = Device("904");
+            LinkageRuleVM rule = new LinkageRuleVM
+            {
+                RuleName = "camera tamper",
+                ConditionAlarmTypes = new List<DataTreeItem> { new DataTreeItem(null, "7", "tamper", null, DataTreeType.Custom) },
+                CfgActionRules = new List<JsAction> { new JsAction { name = "RecordDevice", IsChecked = true } }
+            };
+            string ruleId = LinkageManager.Instance.AddRuleNew(rule);
+            Assert.NotEqual("-1", ruleId);
+            Assert.Contains(LinkageManager.Instance.GetAllRules(), r => r.RuleId == ruleId && r.RuleName == "camera tamper");
+            SqliteOper.Instance.Fun().RunCmd("insert into device_link (DeviceId, LinkageRuleId, LinkageState) values ('904', '" + ruleId + "', 1)");
+
+            LinkageManager.Instance.RefleshDeviceLinkages(LinkageManager.Instance.GetDeviceLinkModelsCmdByLinkageRuleId(ruleId));
+            camera.AlarmInfo = new AlarmVM(new JsAlarm { Id = 3, DeviceId = "904" }, camera);
+            camera.AlarmInfo = new AlarmVM(new JsAlarm { Id = 7, DeviceId = "904" }, camera);
+            Assert.Equal(new[] { "904" }, record.Seen);
+
+            Assert.True(LinkageManager.Instance.DelRuleByid(ruleId));
+            Assert.DoesNotContain(LinkageManager.Instance.ClientRules, r => r.RuleId == ruleId);
+            SqliteOper.Instance.Fun().RunCmd("delete from device_link where DeviceId = '904'");
+        }
+
+        [Fact]
+        public void ServerActionsAreListedWithTheirGroup()
+        {
+            JsClassification group = new JsClassification { classification = "lights", actions = new List<JsAction> { new JsAction { name = "LightOn" } } };
+            ObjCfgManager.Instance.AddProtocol<JsClassification, JsClassification>("/ruleEngine/actionlist", group);
+            LinkageCmdManager.Instance.GetActionFromSvr();
+            JsAction action = Assert.Single(LinkageCmdManager.Instance.CmdForServer);
+            Assert.Equal("lights", action.classification);
+            Assert.False(LinkageCmdManager.Instance.ExecuteCmd(null, "NoSuchAction", null, null));
+        }
+
+        private class Fixed : LinkageCondition
+        {
+            private readonly bool result;
+
+            public Fixed(string name, bool result) : base(name)
+            {
+                this.result = result;
+            }
+
+            public override bool CheckImp(MeteVM mete)
+            {
+                return result;
+            }
+
+            public override void SetConditon(object obj)
+            {
+            }
+        }
+
+        [Fact]
+        public void CombinedConditionComputesItsExpression()
+        {
+            ComponetCondition both = new ComponetCondition { logicExpression = "$a$ && ($b$ || !$a$)" };
+            both.AddCondition(new Fixed("a", true));
+            both.AddCondition(new Fixed("b", true));
+            Assert.True(both.CheckImp(null));
+
+            both.logicExpression = "!$a$";
+            Assert.False(both.CheckImp(null));
+            both.logicExpression = "$a$ &&";
+            Assert.False(both.CheckImp(null));
+            both.AddCondition(new Fixed("c", false));
+            both.logicExpression = "$a$ || $c$";
+            Assert.False(both.CheckImp(null));
+        }
+
+        [Fact]
+        public void ActionParametersTakeTheirStoredValues()
+        {
+            JsAction action = new JsAction
+            {
+                name = "LocalSoundAlert",
+                childParams = new List<JsParam> { new JsParam { name = "file", type = "FilePath", isMust = true } },
+                paramList = new List<KeyValue>()
+            };
+            action.UpdateParamsCfg();
+            Assert.IsType<FilePath>(action.childParams[0].value);
+            Assert.NotNull(action.GetParamErrorInfo());
+
+            action.paramList.Add(new KeyValue("file", "alarm.wav"));
+            action.UpdateParamsCfg();
+            Assert.Null(action.GetParamErrorInfo());
+            action.UpdateParams();
+            Assert.Equal("alarm.wav", Assert.Single(action.paramList).value);
+        }
+    }
+}
