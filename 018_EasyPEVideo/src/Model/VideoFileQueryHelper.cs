@@ -6,7 +6,6 @@ using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
 using SolteVan.Windows;
-using ISFIT.Business.Internal;
 using GARNOVIA.Common;
 using TelsaFen.Common;
 

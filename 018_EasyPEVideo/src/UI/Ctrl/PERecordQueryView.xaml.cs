@@ -7,7 +7,6 @@ using TelsaFen;
 using TelsaFen.Animation;
 using TelsaFen.Common;
 using TelsaFen.Thread;
-using TelsaFen.Utils;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using IsFitDomain.Interface;
@@ -88,7 +87,7 @@ namespace EasyPEVideo.UI.Ctrl
         {
             // The grid starts at 2x2 while videoDiv still says Div1. Only ChangVideoLayout keeps
             // the two in step.
-            grdFitVideo.ChangFillLayout(GridCell.Custom, 2, 2);
+            grdFitVideo.ChangFillLayout(GridCell.Fill, 2, 2);
             calendarCtl.SelectedDate = DateTime.Now.Date;
         }
         // 录像回看start
@@ -118,7 +117,7 @@ namespace EasyPEVideo.UI.Ctrl
             {
                 // Any stream-media channel on this object or on any descendant counts as video.
                 // The search is depth-first and stops at the first match.
-                if (mete.MeteTemplate.TransType == FenroRen.Template.Model.TRANSTYPE.StreamMedia)
+                if (mete.MeteTemplate.TransType == FenroRen.Template.Model.TRANSTYPE.STREAM)
                 {
                     return true;
                 }
@@ -383,49 +382,49 @@ namespace EasyPEVideo.UI.Ctrl
             int count = this.videoPlayers.Count + 1;
             if (grdFitVideo.Children.Count >= count) return;    // 不需要增加窗体显示时直接返回
 
-            VideoDivEnum layoutType = VideoDivEnum.Div1;
+            VideoDivEnum layoutType = VideoDivEnum.VideoDiv1;
             if (count <= 1)
             {
-                layoutType = VideoDivEnum.Div1;
+                layoutType = VideoDivEnum.VideoDiv1;
             }
             else if (count > 1 && count <= 4)
             {
-                layoutType = VideoDivEnum.Div4;
+                layoutType = VideoDivEnum.VideoDiv4;
             }
             else if (count > 4 && count <= 6)
             {
-                layoutType = VideoDivEnum.Div6;
+                layoutType = VideoDivEnum.VideoDiv6;
             }
             else if (count > 6 && count <= 9)
             {
-                layoutType = VideoDivEnum.Div9;
+                layoutType = VideoDivEnum.VideoDiv9;
             }
             else if (count > 9 && count <= 10)
             {
-                layoutType = VideoDivEnum.Div10;
+                layoutType = VideoDivEnum.VideoDiv10;
             }
             else if (count > 10 && count <= 16)
             {
-                layoutType = VideoDivEnum.Div16;
+                layoutType = VideoDivEnum.VideoDiv16;
             }
             else if (count > 16 && count <= 25)
             {
-                layoutType = VideoDivEnum.Div25;
+                layoutType = VideoDivEnum.VideoDiv25;
             }
             else if (count > 25 && count <= 36)
             {
-                layoutType = VideoDivEnum.Div36;
+                layoutType = VideoDivEnum.VideoDiv36;
             }
             else
             {
-                layoutType = VideoDivEnum.Div36;
+                layoutType = VideoDivEnum.VideoDiv36;
             }
 
             ChangVideoLayout(layoutType);
 
         }
 
-        private VideoDivEnum videoDiv = VideoDivEnum.Div1;
+        private VideoDivEnum videoDiv = VideoDivEnum.VideoDiv1;
 
         /// <summary>
         /// Records the requested layout even when it is not applied, so this.videoDiv can hold a
@@ -438,29 +437,29 @@ namespace EasyPEVideo.UI.Ctrl
             if ((int)layoutType > 16) return;
             switch (layoutType)
             {
-                case VideoDivEnum.Div1:
+                case VideoDivEnum.VideoDiv1:
                     grdFitVideo.ChangMainLayout(1);
                     break;
-                case VideoDivEnum.Div4:
-                    grdFitVideo.ChangFillLayout(GridCell.Custom, 2, 2);
+                case VideoDivEnum.VideoDiv4:
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 2, 2);
                     break;
-                case VideoDivEnum.Div6:
+                case VideoDivEnum.VideoDiv6:
                     grdFitVideo.ChangMainLayout(6);
                     break;
-                case VideoDivEnum.Div9:
-                    grdFitVideo.ChangFillLayout(GridCell.Custom, 3, 3);
+                case VideoDivEnum.VideoDiv9:
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 3, 3);
                     break;
-                case VideoDivEnum.Div10:
+                case VideoDivEnum.VideoDiv10:
                     grdFitVideo.ChangMainLayout(10);
                     break;
-                case VideoDivEnum.Div16:
-                    grdFitVideo.ChangFillLayout(GridCell.Custom, 4, 4);
+                case VideoDivEnum.VideoDiv16:
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 4, 4);
                     break;
-                case VideoDivEnum.Div25:
-                    grdFitVideo.ChangFillLayout(GridCell.Custom, 5, 5);
+                case VideoDivEnum.VideoDiv25:
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 5, 5);
                     break;
-                case VideoDivEnum.Div36:
-                    grdFitVideo.ChangFillLayout(GridCell.Custom, 6, 6);
+                case VideoDivEnum.VideoDiv36:
+                    grdFitVideo.ChangFillLayout(GridCell.Fill, 6, 6);
                     break;
             }
 
