@@ -39,12 +39,12 @@ namespace SoltaRo.MenuCmd
             // The reply is the localized prefix followed by the recognized text. Close returns an
             // empty string when no configuration window was closed.
             string str = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Invoke)
+            if (action == CommandAction.Open)
             {
                 this.Run();
                 return str;
             }
-            // Actions other than Invoke and Close return the reply unchanged and do nothing else.
+            // Actions other than Open and Close return the reply unchanged and do nothing else.
             if ((action == CommandAction.Close) && !WorkbenchSingleton.CloseWindow(typeof(PEConfigViewContent)))
             {
                 str = string.Empty;
@@ -56,7 +56,7 @@ namespace SoltaRo.MenuCmd
         {
             // The open and close phrases are both registered under this type's full name and
             // differ only in wording and action.
-            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey621"), IsFitLanguageService.GetString("LNG_CustomKey622"), IsFitLanguageService.GetString("LNG_CustomKey612"), base.GetType().FullName, CommandAction.Invoke);
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey621"), IsFitLanguageService.GetString("LNG_CustomKey622"), IsFitLanguageService.GetString("LNG_CustomKey612"), base.GetType().FullName, CommandAction.Open);
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey623"), IsFitLanguageService.GetString("LNG_CustomKey624"), IsFitLanguageService.GetString("LNG_CustomKey612"), base.GetType().FullName, CommandAction.Close);
         }
 

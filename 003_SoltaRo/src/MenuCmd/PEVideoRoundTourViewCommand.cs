@@ -39,12 +39,12 @@ namespace SoltaRo.MenuCmd
             // The reply is the localized prefix plus the recognized text. Close yields an empty
             // string when no patrol window was closed.
             string str = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Invoke)
+            if (action == CommandAction.Open)
             {
                 this.Run();
                 return str;
             }
-            // Actions other than Invoke and Close fall through with the reply unchanged.
+            // Actions other than Open and Close fall through with the reply unchanged.
             if ((action == CommandAction.Close) && !WorkbenchSingleton.CloseWindow(typeof(PEVideoRoundTourViewContent)))
             {
                 str = string.Empty;
@@ -56,7 +56,7 @@ namespace SoltaRo.MenuCmd
         {
             // Open and close phrases are registered under this type's full name and differ only in
             // wording and action.
-            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey639"), IsFitLanguageService.GetString("LNG_CustomKey640"), IsFitLanguageService.GetString("LNG_VideoTour"), base.GetType().FullName, CommandAction.Invoke);
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey639"), IsFitLanguageService.GetString("LNG_CustomKey640"), IsFitLanguageService.GetString("LNG_VideoTour"), base.GetType().FullName, CommandAction.Open);
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey641"), IsFitLanguageService.GetString("LNG_CustomKey642"), IsFitLanguageService.GetString("LNG_VideoTour"), base.GetType().FullName, CommandAction.Close);
         }
 

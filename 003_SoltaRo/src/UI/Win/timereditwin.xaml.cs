@@ -12,7 +12,6 @@ using FenroRen;
 using FenroRen.CFG;
 using IsFitDomain;
 using IsFitDomain.Common;
-using TelsaFen.Device;
 using TelsaFen;
 using TelsaFen.Common;
 using SolteVan.Ctrl;
