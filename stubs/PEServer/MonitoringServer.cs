@@ -20,8 +20,8 @@ namespace PEServer
 {
     /// <summary>
     /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port/websocket.
-    /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces,
-    /// DELETE removes; every call needs Basic credentials of a user record (password = MD5), asked for
+    /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces
+    /// (a single value PUT is kept as the path's setting, which GET then returns), DELETE removes; every call needs Basic credentials of a user record (password = MD5), asked for
     /// with a 401 challenge. Repeated slashes in a path count as one.
     /// </summary>
     public class MonitoringServer
@@ -34,6 +34,7 @@ namespace PEServer
 
         private readonly Dictionary<string, List<JObject>> store = new Dictionary<string, List<JObject>>();
         private readonly Dictionary<string, string> idKeys = new Dictionary<string, string>();
+        private readonly Dictionary<string, JValue> settings = new Dictionary<string, JValue>();
         private readonly List<JObject> alarmLog = new List<JObject>();
         private int alarmSeq;
         private TcpListener listener;
@@ -260,6 +261,10 @@ namespace PEServer
             switch (verb)
             {
                 case "GET":
+                    if (settings.ContainsKey(path))
+                    {
+                        return settings[path];
+                    }
                     if (store.ContainsKey(path))
                     {
                         return new JArray(store[path].Where(r => query.AllKeys.All(k => k == null || Same(query[k], r.GetValue(k, StringComparison.OrdinalIgnoreCase)))));
@@ -294,6 +299,10 @@ namespace PEServer
                     {
                         SetId(parent, record, last);
                         Add(parent, record);
+                    }
+                    else if (body is JValue && body.Type != JTokenType.Null)
+                    {
+                        settings[path] = (JValue)body;   // a single setting (the scan period of systemcfg/scan/priod)
                     }
                     else
                     {
