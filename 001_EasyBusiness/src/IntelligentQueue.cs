@@ -5,12 +5,9 @@ using FenroRen.ManagerBase;
 using System.IO;
 using EasyBusiness;
 using System.Windows;
-using SolteVan.Commands;
 using System.Windows.Threading;
 using ICSharpCode.Core;
-using FenroRen.PresetManager;
 using SolteVan.Helper;
-using TelsaFen.Common.LogProcess;
 
 
 namespace EasyBusiness

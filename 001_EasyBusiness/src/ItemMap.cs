@@ -1,11 +1,9 @@
-using EasyCommon;
 using ICSharpCode.Core.Presentation;
 using FenroRen.Cache;
 using FenroRen.Files;
 using FenroRen.User.jsObj;
 using FenroRen.User.Mananager;
 using TelsaFen.Common;
-using TelsaFen.Common.ClientCache;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using IsFitDomain.Interface;

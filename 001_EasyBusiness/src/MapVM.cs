@@ -13,14 +13,15 @@ using System.Windows.Threading;
 using System.Collections;
 
 using Path = System.IO.Path;
+using ICommand = System.Windows.Input.ICommand;
 
 using Microsoft.Win32;
 using SolteVan.Ctrl;
 using SolteVan.Windows;
 using FenroRen.User.Mananager;
 using FenroRen.User.Mananger;
-using EasyCommon;
-using TelsaFen.Common.ClientCache;
+using IsFitDomain.Common;
+using static TelsaFen.Common.ClientCache;
 using TelsaFen.Common;
 
 
@@ -28,7 +29,6 @@ using Point = System.Windows.Point;
 using Image = System.Windows.Controls.Image;
 using UserControl = System.Windows.Controls.UserControl;
 using Form = System.Windows.Forms.Application;
-using FenroRen.Constant;
 
 namespace EasyBusiness
 {

@@ -1,6 +1,5 @@
 namespace EasyBusiness {
     using TelsaFen.Common;
-    using IsFitDomain.Model.Video;
 
     /// <summary>
     /// 错误等级

@@ -128,6 +128,10 @@ namespace EasyBusiness
                 }
             }
 
+            videoPlayer = new PlayCtrl();
+            videoPlayer.videoObj = videoObj;
+            videoPlayer.VideoClosed += new EventHandler(VideoPlayer_VideoClosed);
+            videoPlayer.play(long.Parse(videoObj.Id), videoObj.Model.channel, streamType);
             VideoPanel.Children.Add(videoPlayer);
 
         }

@@ -268,7 +268,7 @@ namespace EasyBusiness
         /// </summary>
         public string inspectscene { get; set; }
         [JsonIgnore]
-        public InspectScene inscene { get; set; }
+        public InspectionScene inscene { get; set; }
         /// <summary>
         ///巡检计划时间
         /// </summary>

@@ -3,7 +3,6 @@ using FenroRen.ManagerBase;
 using TELSAFEN.JSONRPC;
 using FenroRen;
 using System.Collections.ObjectModel;
-using FenroRen.MissionManager;
 namespace EasyBusiness
 {
     /// <summary>

@@ -1,5 +1,4 @@
 namespace EasyBusiness {
-    using IsFitDomain.Model.Video;
 
     /// <summary>
     /// 巡视路线状态

@@ -61,7 +61,20 @@ namespace IsFitDomain.Common
             _canExecute = canExecute;
         }
 
+        /// <summary>
+        /// 不用参数的命令
+        /// </summary>
+        public RelayCommand(Action execute) : this(parameter => execute()) { }
+
 
         #endregion
+    }
+
+    /// <summary>
+    /// 参数为 T 的命令
+    /// </summary>
+    public class RelayCommand<T> : RelayCommand
+    {
+        public RelayCommand(Action<T> execute) : base(parameter => execute((T)parameter)) { }
     }
 }
