@@ -246,6 +246,10 @@ namespace PEServer
                 return last == "0" ? new JObject { ["objId"] = Int(objId), ["meteValues"] = new JArray(values) }
                     : values.FirstOrDefault(v => (string)v["meteId"] == last) ?? throw new Refusal(404, "no point " + path);
             }
+            if (path.StartsWith("scene/") || path.StartsWith("inspection/"))
+            {
+                return ScenesAndRoutes(verb, path, parent, last, body as JObject);
+            }
             JToken answer = Rest(verb, path, parent, last, query, body);
             if (verb != "GET" && path.StartsWith("resource/userparam"))   // UserManager.SetPublicParam: AlarmManager.OnAlarmfilterNotify reloads the filters
             {
@@ -308,6 +312,34 @@ namespace PEServer
                     return "success";
             }
             throw new Refusal(405, verb + " not served");
+        }
+
+        /// <summary>
+        /// EasyBusiness's scenes, scene types and patrol routes (SceneCmd, RouteCmd): a POST answers the
+        /// new ids as a list, PUT and DELETE answer "Success"; GET scene/scenecfg/{areaid} and
+        /// scene/scenetype/{type} list the records with that member, any other GET lists its path (or the
+        /// path above it: inspection/route/basicinfo).
+        /// </summary>
+        private JToken ScenesAndRoutes(string verb, string path, string parent, string last, JObject record)
+        {
+            switch (verb)
+            {
+                case "POST":
+                    return new JArray(Add(path, record ?? throw new Refusal(400, "no record to add")));
+                case "PUT":
+                    SetId(parent, record ?? throw new Refusal(400, "no record to put"), last);
+                    Add(parent, record);
+                    return "Success";
+                case "DELETE":
+                    Rest(verb, path, parent, last, null, null);
+                    return "Success";
+            }
+            string member = parent == "scene/scenecfg" ? "areaid" : parent == "scene/scenetype" ? "type" : null;
+            if (member != null)
+            {
+                return new JArray(Records(parent).Where(r => last.Equals((string)r[member])));
+            }
+            return new JArray(Records(store.ContainsKey(path) ? path : parent));
         }
 
         /// <summary>
