@@ -71,7 +71,7 @@ namespace Client.Tests.Shared
         /// reader takes the backslash as a separator while file writes keep it in the name, so
         /// both names are made to point at one file.
         /// </summary>
-        private static void LinkUserFileOnUnix()
+        internal static void LinkUserFileOnUnix()
         {
             if (System.IO.Path.DirectorySeparatorChar == '\\')
             {
