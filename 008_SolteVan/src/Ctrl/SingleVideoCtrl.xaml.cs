@@ -107,6 +107,14 @@ namespace SolteVan.Ctrl
             this.videoScreen.IsCtrlMode = state;
         }
 
+        /// <summary>
+        /// 迷你样式：小窗口中不做云台控制
+        /// </summary>
+        public void SetMiniStyle()
+        {
+            this.SetCtrlMode(false);
+        }
+
         #region 控制逻辑
         /// <summary>
         /// 视频唯一标识

@@ -96,7 +96,7 @@ namespace ElvaDor.Board
             List<FenroRen.Alarm.VM.AlarmVM> list = new List<FenroRen.Alarm.VM.AlarmVM>();
             if (this.MeteInstance != null)
             {
-                FenroRen.ObjM.VM.ObjMonitoredVM objMonitoredVm = ObjCfgManager.Instance.FindObj(this.MeteInstance.Model.Obj.Id);
+                FenroRen.ObjM.VM.ObjMonitoredVM objMonitoredVm = ObjCfgManager.Instance.FindWorthObj(this.MeteInstance.Model.Obj.Id);
                 if (objMonitoredVm != null)
                 {
                     list = objMonitoredVm.GetAllAlarms();

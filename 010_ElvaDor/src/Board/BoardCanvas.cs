@@ -18,7 +18,6 @@ using System.ComponentModel;
 using ElvaDor.ConstDef;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Model;
-using FenroRen.Template.Helper;
 using ElvaDor.Model;
 using SolteVan.Windows;
 using FenroRen.Template.Extend;
@@ -26,7 +25,6 @@ using TelsaFen.Common;
 using FenroRen.Template.Model;
 using IsFitDomain.Interface;
 using ElvaDor.Board.Ctrls;
-using SolteVan.Common;
 using System.Windows.Interop;
 
 namespace ElvaDor.Board
@@ -267,7 +265,7 @@ namespace ElvaDor.Board
 
         public void SetCurrentStationId(String objId)
         {
-            var objNodeVM = ObjCfgManager.Instance.FindObj(objId);
+            var objNodeVM = ObjCfgManager.Instance.FindWorthObj(objId);
             if (objNodeVM != null)
             {
                 // Reset to "0" only when the object is found. Only ancestors are searched, not the

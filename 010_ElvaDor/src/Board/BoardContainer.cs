@@ -207,7 +207,7 @@ namespace ElvaDor.Board
             {
                 return false;
             }
-            DesignerHelper.SaveDesignerToServer<DesignerCanvas>(currentObjVm.Template.Id, (DesignerCanvas)this.boardCanvas);
+            DesignerHelper.SaveDesignerToServer(currentObjVm.Template.Id, (DesignerCanvas)this.boardCanvas);
             return true;
         }
 

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using CyroRio.Common;
 using TelsaFen.Common;
-using CyroRio.ConfigEntity;
-using CyroRio.Command;
 using DynamicDraw;
 
 namespace ElvaDor.Board {
@@ -58,7 +56,7 @@ namespace ElvaDor.Board {
                     //模拟量 开关量
                     if (motInstObj != null) {
                         //模拟视频
-                        if (motInstObj.Model.MeteTemplate.TransType == FenroRen.Template.Model.TRANSTYPE.VIDEO) {
+                        if (motInstObj.Model.MeteTemplate.TransType == FenroRen.Template.Model.TRANSTYPE.STREAM) {
                             // A video value offers only the video content, matched by its display
                             // name.
                             if (bct.CtrlName == "视频") {

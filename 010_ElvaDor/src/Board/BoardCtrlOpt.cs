@@ -11,7 +11,7 @@ namespace ElvaDor.Board {
     /// BoardOpt
     /// </summary>
     [DisplayName("量图形面板")]
-    public class BoardCtrlOpt : Ctrls.MeteBaseOpt {
+    public class BoardCtrlOpt : ElvaDor.Ctrls.MeteBaseOpt {
 
         private Color _Foreground = Colors.White;
         [Category("外观")]

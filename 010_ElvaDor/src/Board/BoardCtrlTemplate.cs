@@ -33,7 +33,7 @@ namespace ElvaDor.Board {
         /// </summary>
         public CyroRio.ComponentsInterface.CtrlTemplateType CtrlTemplateType {
             get {
-                return CyroRio.ComponentsInterface.CtrlTemplateType.Text;
+                return CyroRio.ComponentsInterface.CtrlTemplateType.ExtendTemplate;
             }
         }
 

@@ -28,7 +28,7 @@ namespace ElvaDor.Board
         {
             get
             {
-                return CtrlTemplateType.Panel;
+                return CtrlTemplateType.ExtendTemplate;
             }
         }
 

@@ -34,7 +34,7 @@ namespace ElvaDor.Ctrls
         {
             get
             {
-                return CtrlTemplateType.设备;
+                return CtrlTemplateType.ExtendTemplate;
             }
         }
         #endregion
@@ -63,7 +63,7 @@ namespace ElvaDor.Ctrls
                 // never replaced by the stored path text.
                 if (opt.PathData != null && ctrl.PathData == null)
                 {
-                    ctrl.PathData = FlowLineCtrlHelper.ConvertPathGeometry(opt.PathData);
+                    ctrl.PathData = SolteVan.Ctrl.FlowLineHelper.ConvertPathGeometry(opt.PathData);
                 }
                 ctrl.StrokeThickness = opt.PathSize;
                 // The colour is wrapped in a new brush on each call, so later edits only show up

@@ -39,7 +39,7 @@ namespace ElvaDor.Ctrls
         {
             get
             {
-                return CtrlTemplateType.设备;
+                return CtrlTemplateType.ExtendTemplate;
             }
         }
         #endregion

@@ -5,7 +5,6 @@ using ElvaDor.Ctrls;
 using FenroRen.ObjM.Manager;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
-using GARNOVIA.Common.Resource;
 
 namespace ElvaDor.ObjMUI
 {
@@ -56,7 +55,7 @@ namespace ElvaDor.ObjMUI
             {
                 if (opMete.Obj == null && !string.IsNullOrWhiteSpace(opMete.DevId))
                 {
-                    opMete.Obj = ObjCfgManager.Instance.FindObj(opMete.DevId);
+                    opMete.Obj = ObjCfgManager.Instance.FindWorthObj(opMete.DevId);
                 }
                 if (opMete.Obj != null)
                 {

@@ -104,7 +104,7 @@ namespace ElvaDor.ObjMUI
                     // blank or only whitespace is skipped here.
                     if (opt.Obj == null && !string.IsNullOrWhiteSpace(opt.DevId))
                     {
-                        opt.Obj = ObjCfgManager.Instance.FindObj(opt.DevId);
+                        opt.Obj = ObjCfgManager.Instance.FindWorthObj(opt.DevId);
                     }
                     if (opt.Obj != null)
                     {

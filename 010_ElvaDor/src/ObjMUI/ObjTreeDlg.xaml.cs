@@ -21,7 +21,7 @@ namespace ElvaDor.ObjMUI
             InitializeComponent();
 
             // The tree lists the object views held by ObjCfgManager.
-            tvObjs.ItemsSource = ObjCfgManager.Instance.ObjViews;
+            tvObjs.ItemsSource = ObjCfgManager.Instance.ObjWorthViews;
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace ElvaDor.Board.Ctrls {
             }
         }
         public override FenroRen.Template.Model.METETYPE MeteType {
-            get { return FenroRen.Template.Model.METETYPE.AM; }
+            get { return FenroRen.Template.Model.METETYPE.ALARM; }
         }
         public override string CtrlName {
             get { return "告警量"; }

@@ -26,7 +26,7 @@ namespace ElvaDor.Board.Ctrls
         {
             get
             {
-                return METETYPE.电流;
+                return METETYPE.PICK;
             }
         }
 

@@ -25,7 +25,7 @@ namespace ElvaDor.Board.Ctrls {
             this.Loaded += new RoutedEventHandler(CfgMeteBoard_Loaded);
         }
         public override FenroRen.Template.Model.METETYPE MeteType {
-            get { return FenroRen.Template.Model.METETYPE.CM; }
+            get { return FenroRen.Template.Model.METETYPE.CFG; }
         }
 
         public override string CtrlName {

@@ -51,7 +51,7 @@ namespace ElvaDor.Board.Ctrls
 
             if (this.MeteInstance != null)
             {
-                if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.ENUM)
+                if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.ENUM_TYPE)
                 {//枚举型数据
                     txtCtrlValue.Visibility = Visibility.Collapsed;
                     tbkValueRangeTips.Visibility = Visibility.Collapsed;
@@ -74,8 +74,8 @@ namespace ElvaDor.Board.Ctrls
                     // another set to the panel.
                     CreateEnumValues(lstEnums);
                 }
-                else if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.FLOAT
-                    || ((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.INT)
+                else if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.FLOAT_TYPE
+                    || ((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.INT_TYPE)
                 {//数值型数据
                     wpEnums.Visibility = Visibility.Collapsed;
                     txtCtrlValue.Visibility = Visibility.Visible;
@@ -134,7 +134,7 @@ namespace ElvaDor.Board.Ctrls
         #region override
         public override FenroRen.Template.Model.METETYPE MeteType
         {
-            get { return FenroRen.Template.Model.METETYPE.CONTROL; }
+            get { return FenroRen.Template.Model.METETYPE.CTRL; }
         }
 
         /// <summary>
@@ -234,12 +234,12 @@ namespace ElvaDor.Board.Ctrls
         private string GetCtrlValue()
         {
             string ctrlValue = string.Empty;
-            if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.ENUM)
+            if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.ENUM_TYPE)
             {//选择的是枚举
                 ctrlValue = GetEnumValue();
             }
-            else if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.FLOAT
-                || ((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.INT)
+            else if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.FLOAT_TYPE
+                || ((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.INT_TYPE)
             {//输入的数值型的值
                 double val = 0;
                 if (double.TryParse(txtCtrlValue.Text.Trim(), out val))

@@ -23,7 +23,7 @@ namespace ElvaDor.Board.Ctrls
         /// </summary>
         public override METETYPE MeteType
         {
-            get { return METETYPE.事件量; }
+            get { return METETYPE.EVENT; }
         }
 
         /// <summary>

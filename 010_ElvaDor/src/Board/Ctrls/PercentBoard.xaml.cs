@@ -23,7 +23,7 @@ namespace ElvaDor.Board.Ctrls
         /// </summary>
         public override METETYPE MeteType
         {
-            get { return METETYPE.仪表; }
+            get { return METETYPE.PICK; }
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace ElvaDor.Board.Ctrls
 
         public override FenroRen.Template.Model.METETYPE MeteType
         {
-            get { return FenroRen.Template.Model.METETYPE.SERIES; }
+            get { return FenroRen.Template.Model.METETYPE.PICK; }
         }
 
         public override string CtrlName

@@ -70,7 +70,7 @@ namespace DynamicDraw.Components
             // point is rejected.
             this.MeteFilter = (meteObj) =>
                 {
-                    return meteObj != null && ((FenroRen.Template.Model.Mete)meteObj.Model.MeteTemplate).MeteType == FenroRen.Template.Model.METETYPE.APT;
+                    return meteObj != null && ((FenroRen.Template.Model.Mete)meteObj.Model.MeteTemplate).MeteType == FenroRen.Template.Model.METETYPE.CTRL;
                 };
         }
     }

@@ -1,7 +1,6 @@
 using DynamicDraw.ComponentsInterface;
 using FenroRen.ObjM.Extend;
 using CyroRio.ComponentsInterface;
-using CyroRio.ConfigureItem;
 using GARNOVIA.Common;
 using System;
 using System.IO;
@@ -151,7 +150,7 @@ namespace DynamicDraw.Components
         {
             get
             {
-                return CtrlTemplateType.ScriptControl;
+                return CtrlTemplateType.ExtendTemplate;
             }
         }
     }

@@ -1,6 +1,5 @@
 using ElvaDor.Ctrls;
 using CyroRio.ComponentsInterface;
-using CyroRio.ConfigureItem;
 using GARNOVIA.Common;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,7 +19,7 @@ namespace DynamicDraw.Components
         {
             get
             {
-                return CtrlTemplateType.ValueControl;
+                return CtrlTemplateType.ExtendTemplate;
             }
         }
 

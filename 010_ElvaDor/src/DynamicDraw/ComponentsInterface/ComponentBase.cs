@@ -12,7 +12,7 @@ namespace DynamicDraw.ComponentsInterface
     /// <summary>
     /// 作图控件基类
     /// </summary>
-    public abstract class ComponentBase<T> : IUICtrl where T : BindingOpt, new()
+    public abstract class ComponentBase<T> : IUICtrl, ICtrl where T : BindingOpt, new()
     {
         /// <summary>
         /// 业务名称

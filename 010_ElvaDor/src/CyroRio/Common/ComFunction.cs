@@ -7,7 +7,6 @@ using CyroRio.Diagrams.Ctrls;
 using TelsaFen.Common;
 using DynamicDraw;
 using System.Windows.Controls.Primitives;
-using CyroRio.Diagrams.Ctrls.States;
 using DynamicDraw.ComponentsInterface;
 using FenroRen.Files;
 using CyroRio.Diagrams.Ctrls.Htmls;

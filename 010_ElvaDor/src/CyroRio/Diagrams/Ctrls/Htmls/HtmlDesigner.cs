@@ -14,7 +14,6 @@ using System.Security;
 using IsFitDomain;
 using System.Text.RegularExpressions;
 using TelsaFen.Common;
-using IsFitDomain.Ctrls.Controls;
 
 namespace CyroRio.Diagrams.Ctrls.Htmls
 {
@@ -212,7 +211,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                         }
                         htmlString = HtmlElementsDef.StaticText.Replace("[LEFT]", left.ToString())
                             .Replace("[TOP]", top.ToString())
-                            .Replace("[STATICTINFO]", SecurityElement.Escape(item.BindingOpt.GetPropertyValue("StaticText")))
+                            .Replace("[STATICTINFO]", SecurityElement.Escape(ReflexHelper.GetPropertyValue(item.BindingOpt, "StaticText")))
                             .Replace("[TEMPLATEID]", item.TemplateId)
                             .Replace("[BACKGROUND]", backColor)
                             .Replace("[COLOR]", "#" + item.BindingOpt.GetPropertyValue<Color>("FontColor").ToString().Substring(3))
@@ -385,7 +384,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
         /// </summary>
         string GetBindMeteId(BindingOpt bindingOpt)
         {
-            string meteId = bindingOpt.GetPropertyValue(Mete_Id_Name);
+            string meteId = ReflexHelper.GetPropertyValue(bindingOpt, Mete_Id_Name);
             if (string.IsNullOrEmpty(meteId))
             {
                 meteId = "0";
@@ -395,7 +394,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
 
         string GetBindDevId(BindingOpt bindingOpt)
         {
-            string devId = bindingOpt.GetPropertyValue(Dev_Id_Name);
+            string devId = ReflexHelper.GetPropertyValue(bindingOpt, Dev_Id_Name);
             if (string.IsNullOrEmpty(devId))
             {
                 devId = "0";
