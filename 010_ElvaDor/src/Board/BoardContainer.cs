@@ -157,10 +157,10 @@ namespace ElvaDor.Board
 
         private void SetEditImage(bool isSave)
         {
-            string uriString = "../../images/lock.png";
+            string uriString = "pack://application:,,,/ElvaDor;component/images/lock.png";
             if (isSave)
             {
-                uriString = "../../images/save.png";
+                uriString = "pack://application:,,,/ElvaDor;component/images/save.png";
                 this.btnEditControl.ToolTip = (object)"保存";
                 // The Tag holds the button's current state, which the click handler reads to
                 // choose between editing and saving.
@@ -171,7 +171,7 @@ namespace ElvaDor.Board
                 this.btnEditControl.ToolTip = (object)"编辑";
                 this.btnEditControl.Tag = (object)"lock";
             }
-            this.EditImageSource = (ImageSource)new BitmapImage(new Uri(uriString, UriKind.Relative));
+            this.EditImageSource = (ImageSource)new BitmapImage(new Uri(uriString, UriKind.Absolute));
         }
 
         private void BoardCanvas_AfterOpened(object sender, EventArgs e)

@@ -10,7 +10,7 @@ namespace DynamicDraw.ComponentsInterface
     /// <summary>
     /// 形状控件对象
     /// </summary>
-    public class CtrlItem
+    public class CtrlItem : IDynamicCtrl
     {
         /// <summary>
         /// 默认构造函数
