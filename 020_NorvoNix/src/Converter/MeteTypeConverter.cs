@@ -34,25 +34,25 @@ namespace NorvoNix.Converter
                         #region AlarmConfigUC模块需要显示的量
                         // The cast assumes every template is a Mete; any other template type
                         // throws here during binding.
-                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.告警).ToList();
+                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.ALARM).ToList();
                         #endregion
                         break;
 
                     case "Ctrl":
                         #region CtrlConfigUC模块需要显示的量
-                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.控制).ToList();
+                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.CTRL).ToList();
                         #endregion
                         break;
 
                     case "Pick":
                         #region PickConfigUC模块需要显示的量
-                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.脉冲).ToList();
+                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.PICK).ToList();
                         #endregion
                         break;
 
                     case "Cfg":
                         #region PickConfigUC模块需要显示的量
-                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.配置量).ToList();
+                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).MeteType == METETYPE.CFG).ToList();
                         #endregion
                         break;
 
@@ -60,7 +60,7 @@ namespace NorvoNix.Converter
                         #region VideoConfigUC模块需要显示的量
                         // This case filters on transfer type rather than measurement type, so one
                         // measurement can show here and under another case too.
-                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).TransType == TRANSTYPE.视频).ToList();
+                        meteList = temp.Where(item => ((Mete)item.Model.MeteTemplate).TransType == TRANSTYPE.STREAM).ToList();
                         #endregion
                         break;
                 }

@@ -1,8 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using ICSharpCode.SharpDevelop;
 using ICSharpCode.Core;
-using ICSharpCode.SharpDevelop.Sda;
-using ICSharpCode.SharpDevelop.Project;
 using ICSharpCode.SharpDevelop.Gui;
 using LanmeRix.Ctrl.AlarmView;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SolteVan.Windows;
 using TelsaFen.Common;
-using TelsaFen.DataAcquisition;
 using GARNOVIA.Common;
 
 namespace NorvoNix.UI

@@ -2,13 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SolteVan.Windows;
-using FenroRen.ObjM.Relation;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
 using GARNOVIA.Common;
 using ICSharpCode.SharpDevelop.Gui;
-using FenroRen.DevM.MsgBox.VM;
-using PelvaTro.Common;
 using PelvaTro.Interface;
 using TelsaFen.Common;
 using FenroRen.Alarm.Manager;
@@ -16,8 +13,6 @@ using FenroRen.Alarm.JsObj;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Extend;
 using FenroRen.ObjM.Model;
-using TelsaFen.Manager;
-using FenroRen.ObjM.TreeView;
 
 namespace NorvoNix.UI
 {

@@ -4,14 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using FenroRen.ObjM.Relation;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
 using SolteVan.Windows;
 using GARNOVIA.Common;
 using PelvaTro.Interface;
-using FenroRen.RegionM.Manager;
-using FenroRen.ObjM.TreeView;
 using FenroRen.ObjM.Model;
 using FenroRen.Alarm.Manager;
 using FenroRen.Alarm.JsObj;
@@ -61,7 +58,7 @@ namespace NorvoNix.UI
         
         private void grdDeviceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            VMObjBase<ObjInstance> objValue = grdDeviceList.SelectedItem as VMObjBase<ObjInstance>;
+            VMObjBase<ObjMonitored> objValue = grdDeviceList.SelectedItem as VMObjBase<ObjMonitored>;
         }
 
         /// <summary>
@@ -267,7 +264,7 @@ namespace NorvoNix.UI
                 ObjMonitoredVM obj = ObjCfgManager.Instance.FindWorthObj(this.AlarmMete.Model.Obj.Id);
                 VMObjBase<MeteInstance> vm = obj.FindLogicMete(this.AlarmMete.Model.MeteTemplate.SourceMeteId);
 
-                if (vm != null && vm.Model.MeteTemplate.DataType == DATATYPE.LONG)
+                if (vm != null && vm.Model.MeteTemplate.DataType == DATATYPE.INT_TYPE)
                 {
                     spHighTreshold.IsEnabled = true;
                     spLowThreshold.IsEnabled = true;
