@@ -5,6 +5,7 @@ using IsFitPEMain.Helper;
 using System.Windows;
 using PelvaTro;
 using TelsaFen.Common;
+using FenroRen.User.Mananger;
 
 namespace IsFitPEMain
 {
@@ -15,6 +16,8 @@ namespace IsFitPEMain
     {
         public void Init()
         {
+            // 本模块为动力环境系统，权限按此系统编号读取
+            PermissionManager.SystemCode = SystemCode.PowerEnvironment;
             // Registration runs on the UI thread, so Init may be called from a background loader.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {

@@ -45,7 +45,7 @@ namespace IsFitPEMain.MenuCmd
         {
             // The reply is the localized prefix followed by the recognized text.
             string strResult = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Execute)
+            if (action == CommandAction.Open)
             {
                 this.Run();
             }
@@ -70,7 +70,7 @@ namespace IsFitPEMain.MenuCmd
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1820"/*打开首页界面配置*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1821" /*打开,首页界面配置,首页界面配置窗口,首页配置*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1032" /*已打开首页界面配置*/),
-                this.GetType().FullName, CommandAction.Execute);
+                this.GetType().FullName, CommandAction.Open);
 
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1822"/*关闭首页界面配置*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1823"/*关闭,首页界面配置,首页界面配置窗口,首页配置*/),

@@ -32,7 +32,7 @@ namespace IsFitPEMain.MenuCmd
         public string Execute(CommandAction action, string text)
         {
             var result = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Execute)
+            if (action == CommandAction.Open)
             {
                 // Opening activates this pad through its descriptor instead of creating a new one.
                 WorkbenchSingleton.Workbench.WorkbenchLayout.ActivatePad(this.PadDescriptor);
@@ -50,7 +50,7 @@ namespace IsFitPEMain.MenuCmd
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1824"/*打开主展开菜单栏*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1825" /*打开,主展开菜单栏,主展开菜单窗口*/),
                  IsFitLanguageService.GetString("LNG_CustomKey484" /*已打开主展开菜单栏*/),
-                this.GetType().FullName, CommandAction.Execute);
+                this.GetType().FullName, CommandAction.Open);
 
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1826"/*关闭主展开菜单栏*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1827"/*关闭,主展开菜单栏,主展开菜单窗口*/),

@@ -44,7 +44,7 @@ namespace IsFitPEMain.MenuCmd
         {
             // The reply is the localized prefix followed by the recognized text.
             string strResult = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Execute)
+            if (action == CommandAction.Open)
             {
                 this.Run();
             }
@@ -69,7 +69,7 @@ namespace IsFitPEMain.MenuCmd
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1614"/*打开首页*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1615"/*打开,首页,首页窗口*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1024"/*已打开首页*/),
-                this.GetType().FullName, CommandAction.Execute);
+                this.GetType().FullName, CommandAction.Open);
 
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CustomKey1616"/*关闭首页*/),
                 IsFitLanguageService.GetString("LNG_CustomKey1617"/*关闭,首面,首面窗口*/),

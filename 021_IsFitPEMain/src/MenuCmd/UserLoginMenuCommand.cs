@@ -62,7 +62,7 @@ namespace IsFitPEMain.MenuCmd
         {
             // The reply is the localized prefix followed by the recognized text.
             string strResult = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Execute)
+            if (action == CommandAction.Open)
             {
                 this.Run();
             }

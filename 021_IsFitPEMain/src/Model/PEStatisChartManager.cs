@@ -2,7 +2,6 @@ using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.Manager;
 using TelsaFen.Common;
 using IsFitDomain.Model;
-using IsFitPEMain.JSon.EquipMonitorJson;
 using GARNOVIA.Common;
 using TELSAFEN.JSONRPC;
 using System;

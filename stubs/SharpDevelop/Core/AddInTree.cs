@@ -26,6 +26,7 @@
 //   /Easy/AlarmSetting/Register      SolteVan.Ctrl.ISetting: a page of the alarm tabs (NorvoNix AlarmTabCtrl)
 //   /SharpDevelop/Workbench/EasyBusiness/Toolbar   ICommand: a button of the map tool bar (EasyBusiness MapVM)
 //   /SharpDevelop/BelviLiaTool/Addin ICommand: a button of the video tool bar (SolteVan SysMsgBar)
+//   /SharpDevelop/Workbench/ToolBar  ICommand: a button of the tool bar under the main menu (SolteVan SysToolBar)
 
 using System;
 using System.Collections.Generic;

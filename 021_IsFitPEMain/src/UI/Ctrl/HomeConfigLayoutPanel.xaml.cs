@@ -60,17 +60,17 @@ namespace IsFitPEMain.UI.Ctrl
         /// </summary>
         private void btnSetSquare1_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode1);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.OnlyOne);
         }
 
         private void btnSetSquare2_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode2);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.VerticalTwo);
         }
 
         private void btnSetSquare3_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode3);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.HorizontalThree);
         }
 
         /// <summary>
@@ -79,17 +79,17 @@ namespace IsFitPEMain.UI.Ctrl
         /// </summary>
         private void btnSetSquare4_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode4);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.HorizontalFour);
         }
 
         private void btnSetSquare5_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode5);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.VerticalSix);
         }
 
         private void btnSetSquare6_Click(object sender, RoutedEventArgs e)
         {
-            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.Mode6);
+            gridViewLayout.SetLayout(PEEnumDef.LayoutMode.HorizontalSix);
         }
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
@@ -247,7 +247,7 @@ namespace IsFitPEMain.UI.Ctrl
             {
                 gridViewLayout = new GridViewLayout(LayoutGrid);
                 // Default grid mode 5, which checks button 5 and through its Checked handler
-                // applies Mode5.
+                // applies VerticalSix.
                 var layoutConfigMode = new LayoutConfigModel { GridNum = 5 };
                 SetLayoutMode(layoutConfigMode);
             }
@@ -274,22 +274,22 @@ namespace IsFitPEMain.UI.Ctrl
             // A GridNum matching no mode leaves the buttons as they are.
             switch (layoutConfigMode.GridNum)
             {
-                case (int)PEEnumDef.LayoutMode.Mode1:
+                case (int)PEEnumDef.LayoutMode.OnlyOne:
                     btnSetSquare1.IsChecked = true;
                     break;
-                case (int)PEEnumDef.LayoutMode.Mode2:
+                case (int)PEEnumDef.LayoutMode.VerticalTwo:
                     btnSetSquare2.IsChecked = true;
                     break;
-                case (int)PEEnumDef.LayoutMode.Mode3:
+                case (int)PEEnumDef.LayoutMode.HorizontalThree:
                     btnSetSquare3.IsChecked = true;
                     break;
-                case (int)PEEnumDef.LayoutMode.Mode4:
+                case (int)PEEnumDef.LayoutMode.HorizontalFour:
                     btnSetSquare4.IsChecked = true;
                     break;
-                case (int)PEEnumDef.LayoutMode.Mode5:
+                case (int)PEEnumDef.LayoutMode.VerticalSix:
                     btnSetSquare5.IsChecked = true;
                     break;
-                case (int)PEEnumDef.LayoutMode.Mode6:
+                case (int)PEEnumDef.LayoutMode.HorizontalSix:
                     btnSetSquare6.IsChecked = true;
                     break;
             }

@@ -6,6 +6,7 @@ using System.Windows;
 using IsFitPEMain.UI.Win;
 using IsFitPEMain.Model;
 using IsFitPEMain.UI.Ctrl;
+using IsFitPEMain.Helper;
 using System.ComponentModel;
 
 namespace IsFitPEMain.UI.View
@@ -37,6 +38,17 @@ namespace IsFitPEMain.UI.View
         /// </summary>
         private void Init()
         {
+            // 读取已保存的首页、区域布局（读不出时为 null）
+            List<HomeLayoutConfigModel> homeConfigs = LayoutConfigHelper.ReadHomeConfigs();
+            if (homeConfigs != null)
+            {
+                ctrlHomeViewConfigOperatePanel.SetLayout(new List<LayoutConfigModel>(homeConfigs));
+            }
+            List<AreaStationLayoutConfigModel> areaConfigs = LayoutConfigHelper.ReadAreaViewConfigs();
+            if (areaConfigs != null)
+            {
+                ctrlAreaViewConfigOperatePanel.SetLayout(new List<LayoutConfigModel>(areaConfigs));
+            }
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 
 using SolteVan.Helper;
 using SolteVan.Ctrl;
-using FenroRen.User.Login;
 using IsFitPEMain.UI.Win;
 using IsFitPEMain.Model;
 using TelsaFen.Common;
@@ -21,7 +20,6 @@ using FenroRen.Alarm.JsObj;
 using System.ComponentModel;
 using DorreVo.Manager;
 using SolteVan.Windows;
-using ICSharpCode.SharpDevelop.Project;
 
 namespace IsFitPEMain.UI.View
 {
