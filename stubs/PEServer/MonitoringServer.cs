@@ -31,6 +31,7 @@ namespace PEServer
         private const string Permissions = "permission";
         private const string RelatePermissions = "usergroup/relatepermission";
         private const string MeteValues = "metes/values";
+        private const string AlarmsPerHour = "alarmstatistics/history";
 
         private readonly Dictionary<string, List<JObject>> store = new Dictionary<string, List<JObject>>();
         private readonly Dictionary<string, string> idKeys = new Dictionary<string, string>();
@@ -240,6 +241,13 @@ namespace PEServer
             {
                 return new JArray(Records(Permissions).Where(p => last == "all" || last.Equals((string)p["systemCode"], StringComparison.OrdinalIgnoreCase)));
             }
+            if (verb == "GET" && (path == AlarmsPerHour || parent == AlarmsPerHour))   // PEStatisChartManager: alarms raised per hour in the last 72 hours, under the object (all when none)
+            {
+                string from = DateTime.Now.AddHours(-72).ToString("yyyy-MM-dd HH:00:00");
+                return new JArray(Records(Alarms).Where(a => string.CompareOrdinal((string)a["AlarmTime"] ?? "", from) >= 0 && (path == AlarmsPerHour || Under((string)a["DeviceId"], last)))
+                    .GroupBy(a => ((string)a["AlarmTime"]).Substring(0, 13) + ":00:00").OrderBy(g => g.Key, StringComparer.Ordinal)
+                    .Select(g => new JObject { ["key"] = g.Key, ["value"] = g.Count() }));
+            }
             if (verb == "GET" && parent.StartsWith(MeteValues + "/direct/"))   // ObjCfgManager.RefreshDataFromSvr: one point, or all of the object's (0)
             {
                 string objId = parent.Substring(MeteValues.Length + 8);
@@ -375,6 +383,21 @@ namespace PEServer
                 answer?.Remove("password");
                 return answer;
             }
+        }
+
+        /// <summary>
+        /// Whether the object is the ancestor or one of its descendants (objs: obj.objId, obj.parentId).
+        /// </summary>
+        private bool Under(string objId, string ancestorId)
+        {
+            for (JObject obj = Find("objs", objId); obj != null; obj = Find("objs", (string)obj.SelectToken("obj.parentId")))
+            {
+                if ((string)obj.SelectToken("obj.objId") == ancestorId)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private List<JObject> Records(string path)
