@@ -1,5 +1,3 @@
-using EasyBusiness.Resource;
-using EasyControlLibrary.Common;
 using EasyPicMap.Model;
 using EasyPicMap.Windows;
 using FenroRen.ObjM.JsObj;
@@ -23,7 +21,7 @@ using System.Windows.Threading;
 
 namespace EasyPicMap.Manager
 {
-    public class FaceAlarmManager : EasyCommon.ObservableObject
+    public class FaceAlarmManager : IsFitDomain.Common.ObservableObject
     {
         static int LocalClient_FaceAlarmListRows = PropertyService.Get<int>("LocalClient_FaceAlarmListRows", 50);
         private static FaceAlarmManager _Instance;

@@ -42,7 +42,7 @@ namespace EasyPicMap.MenuCmd
         {
             // The spoken reply is the localized prefix followed by the recognized text.
             string ret = IsFitLanguageService.GetString("LNG_ForYou") + text;
-            if (action == CommandAction.Start)
+            if (action == CommandAction.Open)
             {
                 this.Run();
             }
@@ -59,7 +59,7 @@ namespace EasyPicMap.MenuCmd
         }
         public void AddCommand()
         {
-            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_OpenLocalPic"), IsFitLanguageService.GetString("LNG_CustomKey1615"), IsFitLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Start);
+            SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_OpenLocalPic"), IsFitLanguageService.GetString("LNG_CustomKey1615"), IsFitLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Open);
             SpeechRecognition.AddCommand(IsFitLanguageService.GetString("LNG_CloseLocalPic"), IsFitLanguageService.GetString("LNG_CustomKey1617"), IsFitLanguageService.GetString("MSJ.MainMenu.AIFace"), this.GetType().FullName, CommandAction.Close);
         }
         #region 权限配置

@@ -1,10 +1,8 @@
 using EasyBusiness;
-using EasyCommon.Manager;
 using EasyPicMap.Manager;
 using FenroRen;
 using FenroRen.ObjM.VM;
 using IsFitDomain;
-using IsFitDomain.MegviiFacepp.MegviiStructures;
 using System.Windows.Media.Imaging;
 
 namespace EasyPicMap.Model
