@@ -94,7 +94,7 @@ namespace EasyPicMap.MenuCmd
         {
             get
             {
-                return "EasyPEMap.dll";
+                return "EasyPicMap.dll";
             }
         }
 
