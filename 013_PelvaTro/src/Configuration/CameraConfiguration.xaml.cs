@@ -10,16 +10,12 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using ElvaDor.Ctrls;
-using DynamicDraw.ToolsInterface;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using DynamicDraw.GraphicsInterface;
-using CyroRio.Model.Props;
 using FenroRen.ObjM.VM;
 using DynamicDraw.ComponentsInterface;
 using FenroRen.ObjM.ExtendBusinessInterface;
 using ElvaDor;
-using DynamicDraw.ConfigToolkit;
 using PelvaTro.Ctrl;
 
 namespace PelvaTro.Configuration
@@ -182,8 +178,8 @@ namespace PelvaTro.Configuration
         /// <param name="onlineState"></param>
         public void OnLineStateChanged(OBJSTATE onlineState)
         {
-            // Only OBJSTATE_NORMAL counts as online; every other state shows offline.
-            this.statusIndicatorBox.Status = (onlineState == OBJSTATE.OBJSTATE_NORMAL) ? DeviceStatus.OnLine : DeviceStatus.OffLine;
+            // Only ONLINE counts as online; every other state shows offline.
+            this.statusIndicatorBox.Status = (onlineState == OBJSTATE.ONLINE) ? DeviceStatus.OnLine : DeviceStatus.OffLine;
         }
     }
     /// <summary>

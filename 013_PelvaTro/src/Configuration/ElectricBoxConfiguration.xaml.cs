@@ -9,16 +9,12 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using ElvaDor.Ctrls;
-using DynamicDraw.ToolsInterface;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using DynamicDraw.GraphicsInterface;
-using CyroRio.Model.Props;
 using FenroRen.ObjM.VM;
 using DynamicDraw.ComponentsInterface;
 using FenroRen.ObjM.ExtendBusinessInterface;
 using ElvaDor;
-using DynamicDraw.ConfigToolkit;
 
 namespace PelvaTro.Configuration
 {

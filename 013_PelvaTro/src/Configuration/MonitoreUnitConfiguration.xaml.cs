@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using ElvaDor.Ctrls;
-using DynamicDraw.ToolsInterface;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using DynamicDraw.GraphicsInterface;
-using CyroRio.Model.Props;
 using FenroRen.ObjM.VM;
 using DynamicDraw.ComponentsInterface;
 using FenroRen.ObjM.ExtendBusinessInterface;
 using ElvaDor;
-using DynamicDraw.ConfigToolkit;
 using PelvaTro.Ctrl;
 
 namespace PelvaTro.Configuration
@@ -167,8 +163,8 @@ namespace PelvaTro.Configuration
         /// <param name="onlineState"></param>
         public void OnLineStateChanged(OBJSTATE onlineState)
         {
-            // Only OBJSTATE_NORMAL shows online; any other state shows offline.
-            this.statusIndicatorBox.Status = (onlineState == OBJSTATE.OBJSTATE_NORMAL) ? DeviceStatus.OnLine : DeviceStatus.OffLine;
+            // Only ONLINE shows online; any other state shows offline.
+            this.statusIndicatorBox.Status = (onlineState == OBJSTATE.ONLINE) ? DeviceStatus.OnLine : DeviceStatus.OffLine;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace PelvaTro.Converter
     public class AlarmOperaterEnableConverter : IValueConverter
     {
         /// <summary>
-        /// Enables a button only for a UIValue mete whose Id is not "0" and whose Value contains
+        /// Enables a button only for an alarm mete whose Id is not "0" and whose Value contains
         /// "BEGIN" or "1"; every other input gives false.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -25,7 +25,7 @@ namespace PelvaTro.Converter
             {
                 // Direct cast, so MeteTemplate must be a Mete here or the conversion throws.
                 Mete mete = (Mete)mvm.Model.MeteTemplate;
-                if (mete.MeteType == METETYPE.UIValue)
+                if (mete.MeteType == METETYPE.ALARM)
                 {
                     if (mvm.Model.Id == "0")//如果超时，是不能操作的
                     {

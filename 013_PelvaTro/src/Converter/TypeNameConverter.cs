@@ -20,25 +20,25 @@ namespace PelvaTro.Converter
             string result = "";
             switch (type)
             {
-                case TEMPLATETYPE.Area:
+                case TEMPLATETYPE.AREA:
                     result = "区域";
                     break;
-                case TEMPLATETYPE.Gateway:
+                case TEMPLATETYPE.GATEWAY:
                     result = "网关";
                     break;
-                case TEMPLATETYPE.Mac:
+                case TEMPLATETYPE.MODULE:
                     result = "模块";
                     break;
-                case TEMPLATETYPE.Organization:
+                case TEMPLATETYPE.ORGANIZATION:
                     result = "机构";
                     break;
-                case TEMPLATETYPE.Sensor:
+                case TEMPLATETYPE.SERSOR:
                     result = "传感器";
                     break;
-                case TEMPLATETYPE.Servers:
+                case TEMPLATETYPE.SERVER:
                     result = "服务器";
                     break;
-                case TEMPLATETYPE.Smartdiv:
+                case TEMPLATETYPE.SMART_DEV:
                     result = "智能设备";
                     break;
                 // Enum values not listed above, including ones added later, show as "未知类型" rather

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FenroRen.ClassMetadata.VM;
 using Microsoft.Win32;
 using System.Windows.Automation;
 

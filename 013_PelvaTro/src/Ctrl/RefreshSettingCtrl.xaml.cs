@@ -1,6 +1,5 @@
 using FenroRen;
 using FenroRen.ObjM;
-using FenroRen.PeServer.ComLibs;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -9,9 +8,6 @@ using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
-using GARNOVIA.Common.Enums;
-using SolteVan.ValModels;
-using FenroRen.Template.Dal;
 using TelsaFen.Common;
 using FenroRen.Template.Model;
 using SolteVan.Helper;
