@@ -13,7 +13,9 @@ using FenroRen.User.jsObj;
 using FenroRen.User.Mananager;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
+using IsFitDomain.Interface;
 using IsFitDomain.Model;
+using IsFitPEMain;
 using IsFitPEMain.Helper;
 using IsFitPEMain.MenuCmd;
 using IsFitPEMain.Model;
@@ -107,7 +109,9 @@ namespace Client.Tests.IsFitPEMain
             Assert.Equal("IsFitPEMain.dll", (string)addIn.Attribute("assembly"));
             Func<string, string> registered = path => (string)addIn.Elements("Path").Single(p => (string)p.Attribute("name") == path).Element("Item").Attribute("class");
 
-            Assert.Equal("IsFitPEMain.StartPEBusiness", registered("/Workbench/LoadBusiness"));
+            // The module's Init registers the configuration panels (013's ConfigurationRegister).
+            Assert.Equal(typeof(StartPEBusiness).FullName, registered("/Workbench/LoadBusiness"));
+            Assert.True(typeof(ILoadBusiness).IsAssignableFrom(typeof(StartPEBusiness)));
             Assert.Equal(typeof(UserLoginMenuCommand).FullName, registered("/Workbench/Login"));
             Assert.Equal(typeof(PEMainViewCommand).FullName, registered("/Workbench/MainMenu"));
             Assert.Equal(typeof(HomeControlConfigViewCommand).FullName, registered("/Workbench/MainMenu/ConfigManage"));
