@@ -538,7 +538,8 @@ namespace TelsaFen.Common
 
         /// <summary>
         /// Loads DLLs from this library's own folder whose name contains "isfit", "ireal", "easy"
-        /// or filterName, compared case-insensitively.
+        /// or filterName, compared case-insensitively, and the program's parts named otherwise:
+        /// those built on this library.
         /// </summary>
         private static void LoadAssemblyFile(string filterName = "isfit")
         {
@@ -554,7 +555,8 @@ namespace TelsaFen.Common
                     if (file.Name.ToLower().Contains("isfit")
                         || file.Name.ToLower().Contains("ireal")
                         || file.Name.ToLower().Contains("easy")
-                        || file.Name.ToLower().Contains(filterName.ToLower()))
+                        || file.Name.ToLower().Contains(filterName.ToLower())
+                        || IsBuiltOnThisLibrary(file.FullName))
                     {
                         // LoadFile does not resolve dependencies from the load context. GetTypes
                         // can throw ReflectionTypeLoadException, and the empty catch then drops
@@ -568,6 +570,16 @@ namespace TelsaFen.Common
                 }
                 catch { }
             }
+        }
+
+        /// <summary>
+        /// Reads only the DLL's references; a file that is no .NET library throws here and is
+        /// dropped by the caller's catch like any other.
+        /// </summary>
+        private static bool IsBuiltOnThisLibrary(string fileName)
+        {
+            string ownName = typeof(ReflexHelper).Assembly.GetName().Name;
+            return Assembly.ReflectionOnlyLoadFrom(fileName).GetReferencedAssemblies().Any(name => name.Name == ownName);
         }
 
         private static Type[] GetAssmblyTypes(string assemblyName)

@@ -12,7 +12,6 @@ using FenroRen.Cache;
 using FenroRen.ObjM.ExtendBusinessInterface;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Model;
-using FenroRen.ObjM.Model.ExtendProperty;
 using FenroRen.ObjM.VM;
 using FenroRen.Template.Extend;
 using FenroRen.User.jsObj;
@@ -26,7 +25,6 @@ using CyroRio.Diagrams.Ctrls.Htmls;
 using CyroRio.Windows;
 using DynamicDraw;
 using DynamicDraw.ComponentsInterface;
-using DynamicDraw.Shaper;
 using DynamicDraw.UserCtl;
 using IsFitDomain.Interface;
 using FenroRen.ObjM.Manager;
@@ -41,13 +39,15 @@ namespace CyroRio.Ctrls
     {
         /// <summary>
         /// The designer starts in edit mode and is registered with the shared CtrlDrawManager
-        /// before LoadRecentTmpFile runs, so that call already sees this canvas.
+        /// before LoadRecentTmpFile runs, so that call already sees this canvas; the control
+        /// templates are loaded first, so the restored layout finds them.
         /// </summary>
         public Editor()
         {
             InitializeComponent();
             MyDesigner.IsEditMode = true;
             CtrlDrawManager.Instance.Canvas = MyDesigner;
+            CtrlDrawManager.Instance.LoadAllControl();
             CtrlDrawManager.Instance.LoadRecentTmpFile();
             ObjSelectCob.ItemsSource = DataSourceCache.Stations;
             this.Loaded += Editor_Loaded;
@@ -67,7 +67,7 @@ namespace CyroRio.Ctrls
             {
                 if (!string.IsNullOrEmpty(UserManager.Instance.ObjId))
                 {
-                    var b = ObjCfgManager.Instance.FindObj(UserManager.Instance.ObjId);
+                    var b = ObjCfgManager.Instance.FindWorthObj(UserManager.Instance.ObjId);
                     if (b != null && b.Model.Template.IsStation())
                     {
                         ObjSelectCob.SelectedValue = UserManager.Instance.ObjId;
@@ -289,7 +289,7 @@ namespace CyroRio.Ctrls
                             {
                                 foreach (var strId in copyToStation.listObjSelect)
                                 {
-                                    var obj = ObjCfgManager.Instance.FindObj(strId);
+                                    var obj = ObjCfgManager.Instance.FindWorthObj(strId);
                                     // Targets that are not stations are skipped without any
                                     // message.
                                     if (!obj.Model.Template.IsStation())
@@ -312,10 +312,10 @@ namespace CyroRio.Ctrls
                                                         string psId = ReflexHelper.GetPropertyValue(bindingOpt, devIdName);
                                                         if (!string.IsNullOrEmpty(psId))
                                                         {
-                                                            ObjMonitoredVM objTemp = ObjCfgManager.Instance.FindObj(psId);
+                                                            ObjMonitoredVM objTemp = ObjCfgManager.Instance.FindWorthObj(psId);
                                                             if (objTemp == null) { continue; }
                                                             string templateName = objTemp.Model.Template.Name;
-                                                            var objCurrent = ObjCfgManager.Instance.FindObj(strId);
+                                                            var objCurrent = ObjCfgManager.Instance.FindWorthObj(strId);
                                                             // Lists the target station's devices of the same
                                                             // template as the bound device, in tree order.
                                                             var lstObjIds = GetTemplateAllObj(objCurrent, templateName);

@@ -5,7 +5,6 @@ using SolteVan.Ctrl;
 using CyroRio.Model;
 using System.Windows;
 using System.Windows.Controls;
-using IsFitDomain.Station;
 
 namespace CyroRio.Windows
 {
