@@ -23,10 +23,10 @@ namespace Client.Tests.DeviceConfig
     public class DeviceConfigTests : IClassFixture<StandIn>
     {
         /// <summary>
-        /// The FSU (2) is a gateway at 192.168.0.2 with 4 channels; the UPS (3) is routed through it.
+        /// The FSU (2) is a gateway at 127.0.0.2 with 4 channels; the UPS (3) is routed through it.
         /// </summary>
         private const string Links = @"delete from gateway; delete from router;
-insert into gateway (gateway_id, ip, port, channel_cnt, user_name, pswd, uuid) values (2, '192.168.0.2', 9008, 4, 'admin', 'pw', 'u2');
+insert into gateway (gateway_id, ip, port, channel_cnt, user_name, pswd, uuid) values (2, '127.0.0.2', 9008, 4, 'admin', 'pw', 'u2');
 insert into router (obj_id, gateway_id, param, mapsdk_channel) values (3, 2, '1', '1');";
 
         private readonly StandIn standIn;
@@ -53,7 +53,7 @@ insert into router (obj_id, gateway_id, param, mapsdk_channel) values (3, 2, '1'
             Assert.Equal("Area 1", area.Name);
             ObjRelation fsu = manager.FindObjRelation("2", manager.ViewRelations);
             Assert.Same(area, fsu.Parent);
-            Assert.Equal("192.168.0.2", fsu.GatewayProperty.ip);
+            Assert.Equal("127.0.0.2", fsu.GatewayProperty.ip);
             Assert.Equal(4, manager.GetNVRInputProxyNums("2"));
             Assert.Equal(new[] { "3", "4" }, fsu.Children.Values.Select(item => item.Id).OrderBy(id => id));
             Assert.Equal("2", manager.FindObjRelation("3", manager.ViewRelations).ConnectorProperty.gatewayId);
@@ -66,7 +66,7 @@ insert into router (obj_id, gateway_id, param, mapsdk_channel) values (3, 2, '1'
             ConfigManager manager = Load();
             ObjRelation camera = new ObjRelation(TemplatesManager.Instance.FindById("CAMERA"), manager.CurrentViewName, "1");
             camera.BasicProperty.MonitoredName = "Camera 2";
-            camera.GatewayProperty.ip = "192.168.0.9";
+            camera.GatewayProperty.ip = "127.0.0.9";
             string id;
             Assert.Null(manager.AddMonitored(camera, 1, out id));
 
@@ -74,11 +74,11 @@ insert into router (obj_id, gateway_id, param, mapsdk_channel) values (3, 2, '1'
             ObjRelation added = manager.FindObjRelation(id, manager.ViewRelations);
             Assert.Equal("Camera 2", added.Name);
             Assert.Equal("1", ((ObjRelation)added.Parent).Id);
-            Assert.Equal("192.168.0.9", added.GatewayProperty.ip);
+            Assert.Equal("127.0.0.9", added.GatewayProperty.ip);
 
             List<GateWayExUUID> found = manager.GetMonitoredGatewayByIpBat(new List<GateWayExUUID>
             {
-                new GateWayExUUID { ip = "192.168.0.9" }, new GateWayExUUID { ip = "192.168.0.99" }
+                new GateWayExUUID { ip = "127.0.0.9" }, new GateWayExUUID { ip = "127.0.0.99" }
             });
             Assert.Equal(new[] { 1, 0 }, found.Select(item => item.exist));
             Assert.Equal(id, found[0].objId.ToString());
