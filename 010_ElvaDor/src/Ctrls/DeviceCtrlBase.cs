@@ -1,55 +1,17 @@
 using System.Windows;
-using System.Windows.Media;
-using DynamicDraw.ComponentsInterface;
 
 namespace ElvaDor.Ctrls
 {
     /// <summary>
     /// 绑定监控对象（设备）的设计器控件模板
     /// </summary>
-    public abstract class DeviceCtrlBase<TOpt, TElement> : ComponentBase<TOpt>
+    public abstract class DeviceCtrlBase<TOpt, TElement> : ElvaDorCtrlBase<TOpt>
         where TOpt : DeviceBaseOpt, new()
         where TElement : FrameworkElement
     {
-        private readonly string templateId;
-        private readonly string ctrlName;
-        private readonly string imageName;
-
         protected DeviceCtrlBase(string templateId, string ctrlName, string imageName)
+            : base(templateId, ctrlName, imageName)
         {
-            this.templateId = templateId;
-            this.ctrlName = ctrlName;
-            this.imageName = imageName;
         }
-
-        public override string TemplateId
-        {
-            get { return templateId; }
-        }
-
-        public override string CtrlName
-        {
-            get { return ctrlName; }
-        }
-
-        public override string BusinessName
-        {
-            get { return "通用"; }
-        }
-
-        public override string Catalog
-        {
-            get { return "通用控件"; }
-        }
-
-        /// <summary>
-        /// 控件库图标：ElvaDor 的 images 下的 imageName
-        /// </summary>
-        public override ImageSource Image
-        {
-            get { return LoadBmp("images/" + imageName, "ElvaDor"); }
-        }
-
-        public override Size DefaultSize { get; set; }
     }
 }

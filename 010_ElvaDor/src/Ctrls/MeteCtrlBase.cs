@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Data;
-using System.Windows.Media;
 using DynamicDraw.ComponentsInterface;
 using FenroRen.ObjM.Model;
 using GARNOVIA.Common;
@@ -10,50 +9,14 @@ namespace ElvaDor.Ctrls
     /// <summary>
     /// 绑定测点的设计器控件模板：控件由 TElement 新建，测点的实时值经数据通道送到控件
     /// </summary>
-    public abstract class MeteCtrlBase<TOpt, TElement> : ComponentBase<TOpt>
+    public abstract class MeteCtrlBase<TOpt, TElement> : ElvaDorCtrlBase<TOpt>
         where TOpt : MeteBaseOpt, new()
         where TElement : FrameworkElement, new()
     {
-        private readonly string templateId;
-        private readonly string ctrlName;
-        private readonly string imageName;
-
         protected MeteCtrlBase(string templateId, string ctrlName, string imageName)
+            : base(templateId, ctrlName, imageName)
         {
-            this.templateId = templateId;
-            this.ctrlName = ctrlName;
-            this.imageName = imageName;
         }
-
-        public override string TemplateId
-        {
-            get { return templateId; }
-        }
-
-        public override string CtrlName
-        {
-            get { return ctrlName; }
-        }
-
-        public override string BusinessName
-        {
-            get { return "通用"; }
-        }
-
-        public override string Catalog
-        {
-            get { return "通用控件"; }
-        }
-
-        /// <summary>
-        /// 控件库图标：ElvaDor 的 images 下的 imageName
-        /// </summary>
-        public override ImageSource Image
-        {
-            get { return LoadBmp("images/" + imageName, "ElvaDor"); }
-        }
-
-        public override Size DefaultSize { get; set; }
 
         protected override FrameworkElement ElementCloneImpl()
         {
