@@ -1,5 +1,6 @@
 // Stand-in for the chart library's DataPoint (namespace Visifire.Charts): an element of a series
-// with its fill colour and its X/Y values; DataContext and mouse events come from FrameworkElement.
+// with its fill colour, its X/Y values and X axis label; DataContext and mouse events come from
+// FrameworkElement.
 using System.Windows;
 using System.Windows.Media;
 
@@ -12,6 +13,9 @@ namespace Visifire.Charts
 
         public static readonly DependencyProperty XValueProperty = DependencyProperty.Register(
             "XValue", typeof(object), typeof(DataPoint), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty AxisXLabelProperty = DependencyProperty.Register(
+            "AxisXLabel", typeof(string), typeof(DataPoint), new PropertyMetadata(null));
 
         public static readonly DependencyProperty YValueProperty = DependencyProperty.Register(
             "YValue", typeof(double), typeof(DataPoint), new PropertyMetadata(0d));
@@ -32,6 +36,15 @@ namespace Visifire.Charts
         {
             get { return GetValue(XValueProperty); }
             set { SetValue(XValueProperty, value); }
+        }
+
+        /// <summary>
+        /// X 轴标签
+        /// </summary>
+        public string AxisXLabel
+        {
+            get { return (string)GetValue(AxisXLabelProperty); }
+            set { SetValue(AxisXLabelProperty, value); }
         }
 
         /// <summary>
