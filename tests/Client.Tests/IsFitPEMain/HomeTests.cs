@@ -55,6 +55,7 @@ namespace Client.Tests.IsFitPEMain
         [Fact]
         public void AlarmHistoryChartCoversTheLast72HoursUpToTheCurrentOne()
         {
+            // The list the 72-hour home widget (HistoryAlarmChartCtrl) loads and shows.
             AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "3", Id = 1, AlarmLevel = 2, AlarmDesc = "history " + Guid.NewGuid() });
             PEStatisChartManager manager = new PEStatisChartManager();
             string hourBefore = DateTime.Now.ToString("yyyyMMddHH");
