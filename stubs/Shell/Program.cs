@@ -1,6 +1,7 @@
 // The program's start: a stand-in that does the shell host's part and no more. It loads the add-in
 // files from the AddIns folder beside the program (and the part assemblies they name), calls
-// Init() on each ILoadBusiness registered at /Workbench/LoadBusiness, runs the login command
+// Init() on each ILoadBusiness registered at /Workbench/LoadBusiness, applies the default skin
+// (008's styles and language strings in the application's resources), runs the login command
 // registered at /Workbench/Login, then shows the workbench. The add-in format and paths are
 // described in stubs/SharpDevelop/Core/AddInTree.cs.
 
@@ -10,6 +11,7 @@ using System.Windows;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using IsFitDomain.Interface;
+using SolteVan.Helper;
 
 namespace Shell
 {
@@ -54,6 +56,7 @@ namespace Shell
             {
                 business.Init();
             }
+            GarnoViaAppSkin.ApplyDefualtSkin();
             foreach (ICommand login in AddInTree.BuildItems<ICommand>(LoginPath, this, false))
             {
                 login.Run();
