@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Client.Tests.Core;
+using FenroRen.ObjM.Extend;
 using FenroRen.User.Mananager;
 using IsFitVideo.ObjM.JsObj;
 using IsFitVideo.ObjM.Manager;
@@ -44,6 +45,17 @@ namespace Client.Tests.Video
             Assert.True(tours.DeleteVideoRoundTour(tour));
             Assert.DoesNotContain(StoredTours(), t => t.id == tour.id);
             Assert.False(tours.DeleteVideoRoundTour(null));
+        }
+
+        /// <summary>
+        /// VideoRoundTourManager.Init gives the stored tours the type ROUND_TOUR (it cannot run here:
+        /// it names the root from the application's resources); the tree's selection handler opens
+        /// only the nodes of type Object.
+        /// </summary>
+        [Fact]
+        public void AStoredTourIsOfTheTypeTheTreeOpens()
+        {
+            Assert.Equal(NODE_TYPE.Object, NODE_TYPE.ROUND_TOUR);
         }
 
         [Fact]
