@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows;
-using System.Xml.Linq;
 using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.Manager;
 using FenroRen.Alarm.VM;
@@ -49,13 +48,8 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
             {
                 new Application();
             }
-            // SqlManager.LoadSqlCache cannot run under Mono (ReflexHelper's static constructor cuts
-            // its assembly path at the last backslash): the cache is filled from the same file here.
+            SqlManager.Instance.LoadSqlCache();
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            foreach (XElement sql in XDocument.Load(Path.Combine(dir, "xml", "sqlcfg.xml")).Descendants("sqldefine"))
-            {
-                SqlManager.Instance.SQLdefineCache[(string)sql.Attribute("id")] = (string)sql.Attribute("detail");
-            }
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
