@@ -146,8 +146,7 @@ namespace JalneLix.Windows
         /// <returns></returns>
         private bool CheckForm()
         {
-            // These Trim calls throw if the bound field is null; a new user starts with only
-            // userName set to empty.
+            // The bound fields start empty, not null (JsUserInfomation).
             if (string.IsNullOrEmpty(userInfo.userName.Trim()))
             {
                 UIExtend.Tips(IsFitLanguageService.GetString("LNG_UserNameCannotEmpty"));

@@ -11,14 +11,14 @@ namespace FenroRen.User.jsObj
 
         public int type { get; set; }
 
-        public string code { get; set; }
+        public string code { get; set; } = string.Empty;
 
-        public string name { get; set; }
+        public string name { get; set; } = string.Empty;
 
-        public string className { get; set; }
+        public string className { get; set; } = string.Empty;
 
-        public string dllName { get; set; }
+        public string dllName { get; set; } = string.Empty;
 
-        public string comment { get; set; }
+        public string comment { get; set; } = string.Empty;
     }
 }

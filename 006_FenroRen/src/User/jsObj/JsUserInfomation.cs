@@ -5,28 +5,28 @@ namespace FenroRen.User.jsObj
     /// </summary>
     public class JsUserInfomation
     {
-        public string userId { get; set; }
+        public string userId { get; set; } = string.Empty;
 
-        public string userName { get; set; }
+        public string userName { get; set; } = string.Empty;
 
-        public string password { get; set; }
+        public string password { get; set; } = string.Empty;
 
         /// <summary>
         /// 密码有效期，yyyy-MM-dd HH:mm:ss，空为不限
         /// </summary>
-        public string passwordExpiry { get; set; }
+        public string passwordExpiry { get; set; } = string.Empty;
 
-        public string realName { get; set; }
+        public string realName { get; set; } = string.Empty;
 
-        public string email { get; set; }
+        public string email { get; set; } = string.Empty;
 
-        public string phone { get; set; }
+        public string phone { get; set; } = string.Empty;
 
-        public string userData { get; set; }
+        public string userData { get; set; } = string.Empty;
 
         public int groupId { get; set; }
 
-        public string groupName { get; set; }
+        public string groupName { get; set; } = string.Empty;
 
         /// <summary>
         /// 1 超级管理员，2 管理员，大于 2 为普通用户
@@ -38,6 +38,6 @@ namespace FenroRen.User.jsObj
         /// <summary>
         /// 操作人
         /// </summary>
-        public string operateUser { get; set; }
+        public string operateUser { get; set; } = string.Empty;
     }
 }

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Client.Tests.Core;
+using FenroRen.User.jsObj;
+using FenroRen.User.Mananger;
+using IsFitDomain.Common;
+using IsFitDomain.Const;
+using JalneLix.Manager;
+using TelsaFen.Common;
+using Xunit;
+
+namespace Client.Tests.JalneLix
+{
+    /// <summary>
+    /// The users, permission and company screens' jobs through their managers, against the stand-in.
+    /// </summary>
+    public class UserScreenTests : IClassFixture<StandIn>
+    {
+        private readonly StandIn standIn;
+
+        public UserScreenTests(StandIn standIn)
+        {
+            this.standIn = standIn;
+            PermissionManager.SystemCode = SystemCode.PowerEnvironment;
+        }
+
+        [Fact]
+        public void FieldsTheScreensTrimStartEmpty()
+        {
+            // The users screen edits a clone of the row it read (admin's phone and e-mail are NULL in
+            // the store); the permission screen adds a permission given only its type and parent.
+            JsUserInfomation admin = SerializableObject.Clone<JsUserInfomation>(UserInfoManager.Instance.QueryUsers(new JsUserInfomation { userName = "admin" }).Single(u => u.userName == "admin"));
+            Assert.Equal("", admin.phone.Trim() + admin.email.Trim());
+            JsPermission added = new JsPermission { type = (int)EnumDef.PermissionType.Module, pid = 1 };
+            Assert.Equal("", added.name.Trim() + added.code.Trim());
+        }
+    }
+}
