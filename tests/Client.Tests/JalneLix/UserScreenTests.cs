@@ -37,5 +37,16 @@ namespace Client.Tests.JalneLix
             JsPermission added = new JsPermission { type = (int)EnumDef.PermissionType.Module, pid = 1 };
             Assert.Equal("", added.name.Trim() + added.code.Trim());
         }
+
+        [Fact]
+        public void AddedPermissionIsListedUnderTheSystemCode()
+        {
+            JsPermission added = new JsPermission { type = (int)EnumDef.PermissionType.Platform, pid = 0, name = "Platform", code = "Platform" };
+            Assert.Null(PermissionManager.Instance.AddPermission(added));
+            List<JsPermission> listed = null;
+            Assert.Null(PermissionManager.Instance.LoadPermissions(ref listed));
+            Assert.Contains(listed, p => p.permissionId == added.permissionId && p.name == "Platform");
+            Assert.Null(PermissionManager.Instance.DeletePermission(added));
+        }
     }
 }

@@ -20,5 +20,10 @@ namespace FenroRen.User.jsObj
         public string dllName { get; set; } = string.Empty;
 
         public string comment { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 所属系统编号：新建的权限属本程序的系统（PermissionManager.SystemCode），服务器按它列出
+        /// </summary>
+        public string systemCode { get; set; } = Mananger.PermissionManager.SystemCode;
     }
 }
