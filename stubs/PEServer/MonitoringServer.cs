@@ -255,6 +255,10 @@ namespace PEServer
                 return last == "0" ? new JObject { ["objId"] = Int(objId), ["meteValues"] = new JArray(values) }
                     : values.FirstOrDefault(v => (string)v["meteId"] == last) ?? throw new Refusal(404, "no point " + path);
             }
+            if (path.StartsWith("v1.1/companies"))
+            {
+                return Companies(verb, path, last, query, body as JObject);
+            }
             if (path.StartsWith("scene/") || path.StartsWith("inspection/"))
             {
                 return ScenesAndRoutes(verb, path, parent, last, body as JObject);
@@ -357,6 +361,36 @@ namespace PEServer
                 return new JArray(Records(parent).Where(r => last.Equals((string)r[member])));
             }
             return new JArray(Records(store.ContainsKey(path) ? path : parent));
+        }
+
+        /// <summary>
+        /// UserInfoManager's companies: GET v1.1/companies answers the page ({maxCount, data}) of those
+        /// whose name, contact and phone contain the JsCompanyCondition's, under its CompanyId (that
+        /// company and those whose pId it is; all for 0), page PageNo from 1 of PageSize (all for 0);
+        /// POST .../insert answers the new id, PUT .../update and DELETE .../delete/{id} "success".
+        /// </summary>
+        private JToken Companies(string verb, string path, string last, NameValueCollection query, JObject record)
+        {
+            const string list = "v1.1/companies";
+            switch (verb + " " + path)
+            {
+                case "GET " + list:
+                    Func<JToken, string, bool> holds = (value, part) => ((string)value ?? "").IndexOf(part ?? "", StringComparison.OrdinalIgnoreCase) >= 0;
+                    int company = Int(query["CompanyId"]), size = Int(query["PageSize"]), page = Math.Max(Int(query["PageNo"]), 1);
+                    List<JObject> found = Records(list).Where(c => holds(c["name"], query["CompanyName"]) && holds(c["contactPerson"], query["ContractPersoon"])
+                        && holds(c["phone"], query["Phone"]) && (company == 0 || Int(c["id"]) == company || Int(c["pId"]) == company)).ToList();
+                    return new JObject { ["maxCount"] = found.Count, ["data"] = new JArray(size == 0 ? found : found.Skip((page - 1) * size).Take(size)) };
+                case "POST " + list + "/insert":
+                    return Add(list, record ?? throw new Refusal(400, "no record to add"));
+                case "PUT " + list + "/update":
+                    Add(list, record ?? throw new Refusal(400, "no record to put"));
+                    return "success";
+            }
+            if (verb == "DELETE" && path == list + "/delete/" + last)
+            {
+                return Rest(verb, path, list, last, null, null);
+            }
+            throw new Refusal(404, "no resource " + path);
         }
 
         /// <summary>

@@ -48,5 +48,25 @@ namespace Client.Tests.JalneLix
             Assert.Contains(listed, p => p.permissionId == added.permissionId && p.name == "Platform");
             Assert.Null(PermissionManager.Instance.DeletePermission(added));
         }
+
+        [Fact]
+        public void CompaniesAreAddedPagedEditedAndDeleted()
+        {
+            string name = "company-" + Guid.NewGuid().ToString("N");
+            JsCompanyInfo[] companies = Enumerable.Range(1, 3).Select(i => new JsCompanyInfo { name = name + i, contactPerson = "Li", phone = "123", password = "pw" }).ToArray();
+            Assert.All(companies, c => Assert.Null(UserInfoManager.Instance.AddCompany(c)));
+            Func<JsCompanyCondition, PageQueryResult<JsCompanyInfo>> query = c => (PageQueryResult<JsCompanyInfo>)UserInfoManager.Instance.QueryCompanies(c).Result;
+
+            PageQueryResult<JsCompanyInfo> page = query(new JsCompanyCondition { CompanyName = name, ContractPersoon = "", Phone = "", PageSize = 2, PageNo = 2 });
+            Assert.Equal(3, page.maxCount);
+            Assert.Equal(companies[2].id, Assert.Single(page.data).id);
+
+            companies[0].contactPerson = "Wang";
+            Assert.Null(UserInfoManager.Instance.EditCompany(companies[0]));
+            Assert.Null(UserInfoManager.Instance.DeleteCompany(companies[1].id));
+            page = query(new JsCompanyCondition { CompanyName = name, ContractPersoon = "Wang", PageSize = 10, PageNo = 1 });
+            Assert.Equal(companies[0].id, Assert.Single(page.data).id);
+            Assert.Equal(2, query(new JsCompanyCondition { CompanyName = name }).data.Count);
+        }
     }
 }
