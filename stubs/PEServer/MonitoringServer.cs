@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -21,7 +20,7 @@ namespace PEServer
     /// <summary>
     /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port/websocket.
     /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces
-    /// (a single value PUT is kept as the path's setting, which GET then returns), DELETE removes; every call needs Basic credentials of a user record (password = MD5), asked for
+    /// (a single value PUT is kept as the path's setting, which GET then returns), DELETE removes; every call needs Basic credentials (a user name, its password MD5), asked for
     /// with a 401 challenge. Repeated slashes in a path count as one.
     /// </summary>
     public class MonitoringServer
@@ -427,24 +426,28 @@ namespace PEServer
                 && (string.IsNullOrEmpty(systemCode) || Same(systemCode, Find(Permissions, (string)r["permissionId"])?["systemCode"]))));
         }
 
+        /// <summary>
+        /// The program keeps its users in its local store, checks their passwords at its own login and
+        /// tells the server of no user it adds and no password it changes: a call needs a user name
+        /// with a password (MD5), which are taken as the program's user.
+        /// </summary>
         private bool Authorized(string userColonPassword)
         {
-            int colon = userColonPassword.IndexOf(':');
-            return colon > 0 && Records(Users).Any(u => (string)u["userName"] == userColonPassword.Substring(0, colon)
-                && userColonPassword.Substring(colon + 1).Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+            return userColonPassword.IndexOf(':') > 0;
         }
 
         /// <summary>
-        /// The WebSocket's login request (UserManager.LoginEx's JSUserInfo: userName, paswd as typed):
-        /// the user record without its password, or null.
+        /// The WebSocket's login request (UserManager.LoginEx's JSUserInfo: userName, paswd as typed,
+        /// userId, sent once the program's login passed): the user record without its password (for a
+        /// user the program added, its name and id), or null without a user name.
         /// </summary>
         private JToken Login(JToken info)
         {
-            string name = (string)info?["userName"], paswd = (string)info?["paswd"] ?? "";
-            string md5 = string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(paswd)).Select(b => b.ToString("x2")));
+            string name = (string)info?["userName"];
             lock (store)
             {
-                JObject user = Records(Users).FirstOrDefault(u => (string)u["userName"] == name && md5.Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+                JObject user = Records(Users).FirstOrDefault(u => (string)u["userName"] == name)
+                    ?? (string.IsNullOrEmpty(name) ? null : new JObject { ["userId"] = info["userId"], ["userName"] = name });
                 JObject answer = (JObject)user?.DeepClone();
                 answer?.Remove("password");
                 return answer;

@@ -68,5 +68,26 @@ namespace Client.Tests.JalneLix
             Assert.Equal(companies[0].id, Assert.Single(page.data).id);
             Assert.Equal(2, query(new JsCompanyCondition { CompanyName = name }).data.Count);
         }
+
+        [Fact]
+        public void AUserAddedInTheProgramUsesTheServer()
+        {
+            string name = "user-" + Guid.NewGuid().ToString("N");
+            JsUserInfomation user = new JsUserInfomation { userName = name, password = "secret", realName = "New", groupId = 1 };
+            Assert.Null(UserInfoManager.Instance.AddUser(user));
+            try
+            {
+                Assert.Equal(-1, standIn.Login(name, "wrong"));
+                Assert.Equal(1, standIn.Login(name, "secret"));
+                List<JsPermission> listed = null;
+                Assert.Null(PermissionManager.Instance.LoadPermissions(ref listed));
+                Assert.NotEmpty(listed);
+            }
+            finally
+            {
+                Assert.Equal(1, standIn.Login("admin", "admin"));
+                Assert.Null(UserInfoManager.Instance.DeleteUser(user));
+            }
+        }
     }
 }
