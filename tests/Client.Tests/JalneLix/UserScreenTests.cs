@@ -89,5 +89,28 @@ namespace Client.Tests.JalneLix
                 Assert.Null(UserInfoManager.Instance.DeleteUser(user));
             }
         }
+
+        [Fact]
+        public void SeedMenuSavedUnderItsModuleStaysInItsMenu()
+        {
+            List<JsPermission> seed = null;
+            Assert.Null(PermissionManager.Instance.LoadPermissions(ref seed));
+            JsPermission menu = seed.First(p => p.type == (int)EnumDef.PermissionType.Menu);
+            string addInFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddIns", "NorvoNix.addin");
+            Directory.CreateDirectory(Path.GetDirectoryName(addInFile));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NorvoNix.addin"), addInFile, true);
+            try
+            {
+                // The menu's item is where its module's menu shows it, so saving moves nothing.
+                string before = File.ReadAllText(addInFile);
+                SystemMenuManager.SaveSystemMenuConfig(menu, seed.Single(p => p.permissionId == menu.pid));
+                Assert.Equal(before, File.ReadAllText(addInFile));
+                Assert.Equal(menu.code, (string)XDocument.Load(addInFile).Descendants("Item").Single(i => (string)i.Attribute("class") == menu.className).Attribute("id"));
+            }
+            finally
+            {
+                File.Delete(addInFile);
+            }
+        }
     }
 }
