@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -21,7 +20,7 @@ namespace PEServer
     /// <summary>
     /// REST on http://127.0.0.1:port/, WebSocket on ws://127.0.0.1:port/websocket.
     /// GET lists a path or returns one record, POST adds (an id is assigned when missing), PUT replaces
-    /// (a single value PUT is kept as the path's setting, which GET then returns), DELETE removes; every call needs Basic credentials of a user record (password = MD5), asked for
+    /// (a single value PUT is kept as the path's setting, which GET then returns), DELETE removes; every call needs Basic credentials (a user name, its password MD5), asked for
     /// with a 401 challenge. Repeated slashes in a path count as one.
     /// </summary>
     public class MonitoringServer
@@ -255,6 +254,10 @@ namespace PEServer
                 return last == "0" ? new JObject { ["objId"] = Int(objId), ["meteValues"] = new JArray(values) }
                     : values.FirstOrDefault(v => (string)v["meteId"] == last) ?? throw new Refusal(404, "no point " + path);
             }
+            if (path.StartsWith("v1.1/companies"))
+            {
+                return Companies(verb, path, last, query, body as JObject);
+            }
             if (path.StartsWith("scene/") || path.StartsWith("inspection/"))
             {
                 return ScenesAndRoutes(verb, path, parent, last, body as JObject);
@@ -360,6 +363,36 @@ namespace PEServer
         }
 
         /// <summary>
+        /// UserInfoManager's companies: GET v1.1/companies answers the page ({maxCount, data}) of those
+        /// whose name, contact and phone contain the JsCompanyCondition's, under its CompanyId (that
+        /// company and those whose pId it is; all for 0), page PageNo from 1 of PageSize (all for 0);
+        /// POST .../insert answers the new id, PUT .../update and DELETE .../delete/{id} "success".
+        /// </summary>
+        private JToken Companies(string verb, string path, string last, NameValueCollection query, JObject record)
+        {
+            const string list = "v1.1/companies";
+            switch (verb + " " + path)
+            {
+                case "GET " + list:
+                    Func<JToken, string, bool> holds = (value, part) => ((string)value ?? "").IndexOf(part ?? "", StringComparison.OrdinalIgnoreCase) >= 0;
+                    int company = Int(query["CompanyId"]), size = Int(query["PageSize"]), page = Math.Max(Int(query["PageNo"]), 1);
+                    List<JObject> found = Records(list).Where(c => holds(c["name"], query["CompanyName"]) && holds(c["contactPerson"], query["ContractPersoon"])
+                        && holds(c["phone"], query["Phone"]) && (company == 0 || Int(c["id"]) == company || Int(c["pId"]) == company)).ToList();
+                    return new JObject { ["maxCount"] = found.Count, ["data"] = new JArray(size == 0 ? found : found.Skip((page - 1) * size).Take(size)) };
+                case "POST " + list + "/insert":
+                    return Add(list, record ?? throw new Refusal(400, "no record to add"));
+                case "PUT " + list + "/update":
+                    Add(list, record ?? throw new Refusal(400, "no record to put"));
+                    return "success";
+            }
+            if (verb == "DELETE" && path == list + "/delete/" + last)
+            {
+                return Rest(verb, path, list, last, null, null);
+            }
+            throw new Refusal(404, "no resource " + path);
+        }
+
+        /// <summary>
         /// Stores the record under its id (replacing one with the same id); a missing id becomes the
         /// largest numeric id + 1. Returns the id.
         /// </summary>
@@ -393,24 +426,28 @@ namespace PEServer
                 && (string.IsNullOrEmpty(systemCode) || Same(systemCode, Find(Permissions, (string)r["permissionId"])?["systemCode"]))));
         }
 
+        /// <summary>
+        /// The program keeps its users in its local store, checks their passwords at its own login and
+        /// tells the server of no user it adds and no password it changes: a call needs a user name
+        /// with a password (MD5), which are taken as the program's user.
+        /// </summary>
         private bool Authorized(string userColonPassword)
         {
-            int colon = userColonPassword.IndexOf(':');
-            return colon > 0 && Records(Users).Any(u => (string)u["userName"] == userColonPassword.Substring(0, colon)
-                && userColonPassword.Substring(colon + 1).Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+            return userColonPassword.IndexOf(':') > 0;
         }
 
         /// <summary>
-        /// The WebSocket's login request (UserManager.LoginEx's JSUserInfo: userName, paswd as typed):
-        /// the user record without its password, or null.
+        /// The WebSocket's login request (UserManager.LoginEx's JSUserInfo: userName, paswd as typed,
+        /// userId, sent once the program's login passed): the user record without its password (for a
+        /// user the program added, its name and id), or null without a user name.
         /// </summary>
         private JToken Login(JToken info)
         {
-            string name = (string)info?["userName"], paswd = (string)info?["paswd"] ?? "";
-            string md5 = string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(paswd)).Select(b => b.ToString("x2")));
+            string name = (string)info?["userName"];
             lock (store)
             {
-                JObject user = Records(Users).FirstOrDefault(u => (string)u["userName"] == name && md5.Equals((string)u["password"], StringComparison.OrdinalIgnoreCase));
+                JObject user = Records(Users).FirstOrDefault(u => (string)u["userName"] == name)
+                    ?? (string.IsNullOrEmpty(name) ? null : new JObject { ["userId"] = info["userId"], ["userName"] = name });
                 JObject answer = (JObject)user?.DeepClone();
                 answer?.Remove("password");
                 return answer;
