@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Xml.Linq;
 using Client.Tests.Core;
 using FenroRen;
 using FenroRen.ObjM.JsObj;
@@ -8,6 +9,7 @@ using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.VM;
 using LanmeRix.ObjM.Manager;
 using LanmeRix.ObjM.Model;
+using LanmeRix.ObjM.VM;
 using LanmeRix.Windows;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -56,6 +58,21 @@ namespace Client.Tests.LanmeRix
             Assert.Equal("obj801", alarm.DeviceName);
             Assert.Equal("motion", alarm.AlarmTypeId);
             Assert.Equal(2, alarm.AlarmLevel);
+        }
+
+        [Fact]
+        public void LocalAlarmViewShowsTheGridItsViewModelBuilds()
+        {
+            // The view and its grid are WPF controls, which Mono cannot create: the view's XAML is
+            // read as a file and its one binding checked against the view model.
+            DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Client.sln")))
+            {
+                dir = dir.Parent;
+            }
+            XDocument view = XDocument.Load(Path.Combine(dir.FullName, "004_LanmeRix", "src", "Ctrl", "AlarmView", "AlarmUCLocal.xaml"));
+            XElement shown = Assert.Single(view.Root.Elements());
+            Assert.Equal("{Binding " + nameof(AlarmUCLocalVM.AlarmDataUCLocalGrid) + "}", (string)shown.Attribute("Content"));
         }
 
         [Fact]
