@@ -17,6 +17,7 @@ using ICSharpCode.SharpDevelop;
 using FenroRen.User.Mananager;
 using FenroRen.Cache;
 using FenroRen.Alarm.JsObj;
+using FenroRen.Alarm.Manager;
 using System.ComponentModel;
 using DorreVo.Manager;
 using SolteVan.Windows;
@@ -137,6 +138,7 @@ namespace IsFitPEMain.UI.View
                 // succeeds, because the session exists only from that point.
                 DataSourceCache.InitDataSourceCache();
                 LinkageManager.Instance.Init();  //初始化告警通知管理
+                AlarmManager.Instance.AlarmChangedEvent += Instance_AlarmChangedEvent;
                 //登录成功并且登录不是第一次登录成功
                 if (UserManager.Instance.IsResetLogin)
                 {
