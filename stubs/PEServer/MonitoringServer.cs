@@ -197,8 +197,8 @@ namespace PEServer
                     {
                         ["curSeq"] = page.Count == 0 ? cur : Int(page.Last()["seq"]), ["sessionId"] = Int(query["sessionId"]), ["alarms"] = new JArray(page)
                     };
-                case "GET alarm/history":   // AlarmManager.QueryHisAlarm: JsonHisAlarmQuery
-                    return new JArray(Records(Alarms).Where(a => Same(query["devid"], a["DeviceId"]) && Same(query["meteid"], a["Id"])
+                case "GET alarm/history":   // AlarmManager.QueryHisAlarm: JsonHisAlarmQuery (meteid 0: every point)
+                    return new JArray(Records(Alarms).Where(a => Same(query["devid"], a["DeviceId"]) && (query["meteid"] == "0" || Same(query["meteid"], a["Id"]))
                         && string.CompareOrdinal((string)a["AlarmTime"] ?? "", query["starttime"] ?? "") >= 0
                         && (query["endtime"] == null || string.CompareOrdinal((string)a["AlarmTime"] ?? "", query["endtime"]) <= 0)));
                 case "GET alarm/sync":   // AlarmManager.GetAlarmBySerialNo: the pushes from..to

@@ -146,7 +146,8 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
             JsAlarm ups = alarms.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "3", Id = 2, AlarmLevel = 2, AlarmDesc = "over temperature" });
             alarms.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "4", Id = 1, AlarmLevel = 3, AlarmDesc = "video lost" });
 
-            JsonHisAlarmQuery query = new JsonHisAlarmQuery { devid = "3", starttime = "2000-01-01 00:00:00" };
+            // the inquiry screen's query: one device, every point (meteid 0), a time span
+            JsonHisAlarmQuery query = new JsonHisAlarmQuery { devid = "3", meteid = "0", starttime = "2000-01-01 00:00:00", endtime = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss") };
             JsAlarm found = Assert.Single(alarms.QueryHisAlarm(query), a => a.SerialNo == ups.SerialNo);
             Assert.All(alarms.QueryHisAlarm(query), a => Assert.Equal("3", a.DeviceId));
 
