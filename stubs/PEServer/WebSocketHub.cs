@@ -136,6 +136,10 @@ namespace PEServer
                 answer["error"] = new JObject { ["code"] = 401, ["message"] = "wrong user name or password" };
             }
             Send(s, 1, Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)));
+            if (user != null)   // AlarmManager.OnAlarmfilterNotify: the client loads its alarm filters, as after a change
+            {
+                Send(s, 1, Encoding.UTF8.GetBytes(new JObject { ["jsonrpc"] = "2.0", ["method"] = "alarmfilter", ["params"] = new JObject() }.ToString(Formatting.None)));
+            }
             return user != null;
         }
 

@@ -20,6 +20,7 @@ using FenroRen.User.jsObj;
 using FenroRen.User.Mananager;
 using FenroRen.User.Mananger;
 using PEServer;
+using TelsaFen.Common;
 using Xunit;
 
 namespace Client.Tests.Core
@@ -182,6 +183,16 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
             JsAlarm pushed = seen.First(a => a != null && a.AlarmDesc == desc);
             Assert.Equal("BEGIN", pushed.AlarmFlag);
             Assert.Equal("alarm", pushed.State.currentState);
+        }
+
+        [Fact]
+        public void MasterSlaveRulesLoadAtLogin()
+        {
+            string name = "mains-" + Guid.NewGuid().ToString("N");
+            JsAlarmMasterSlaveRule rule = new JsAlarmMasterSlaveRule { Name = name, MasterId = "1", autoRun = 1 };
+            Assert.NotNull(UserManager.Instance.SetUserParam(new JsUserParam(null, "alarmmasterslavefilter", name, null, rule.ToJsonString())));
+            Assert.Equal(1, standIn.Login("admin", "admin"));
+            Assert.True(SpinWait.SpinUntil(() => AlarmFilterManager.Instance.AlarmMasterSlaveRules.Any(r => r.Model.Name == name), 10000));
         }
 
         [Fact]
