@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Xml.Linq;
@@ -15,7 +17,9 @@ using FenroRen.ManagerBase;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
 using FenroRen.ObjM.Model;
+using FenroRen.ObjM.VM;
 using FenroRen.Template.Manager;
+using FenroRen.Template.Model;
 using FenroRen.User.jsObj;
 using FenroRen.User.Mananager;
 using FenroRen.User.Mananger;
@@ -70,9 +74,59 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
 
         public MonitoringServer Server { get; } = new MonitoringServer();
 
+        /// <summary>
+        /// A login on the WebSocket brings an alarmfilter push, whose reload (AlarmFilterManager.Init)
+        /// reads the local store on the push's thread; the store's one connection is not safe to share,
+        /// so the login waits for it.
+        /// </summary>
         public int Login(string userName, string password)
         {
-            return UserManager.Instance.LoginEx(userName, password, null, "127.0.0.1", Port, false, false, true);
+            using (ManualResetEventSlim loaded = new ManualResetEventSlim())
+            {
+                PropertyChangedEventHandler onLoaded = (sender, e) => { if (e.PropertyName == "AlarmMasterSlaveRules") loaded.Set(); };
+                AlarmFilterManager.Instance.PropertyChanged += onLoaded;
+                int result = UserManager.Instance.LoginEx(userName, password, null, "127.0.0.1", Port, false, false, true);
+                if (result == 1)
+                {
+                    loaded.Wait(10000);
+                }
+                AlarmFilterManager.Instance.PropertyChanged -= onLoaded;
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// An alarm posted to the stand-in, which pushes it back. A login's GetAlarms restarts the
+        /// order of the pushes (they are numbered per server); it needs WPF's
+        /// Dispatcher.Invoke(Action), which Mono lacks, so its reset is done here.
+        /// </summary>
+        public JsAlarm PostAlarm(JsAlarm alarm)
+        {
+            typeof(AlarmManager).GetField("OldAlarm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AlarmManager.Instance, null);
+            return AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, alarm);
+        }
+
+        /// <summary>
+        /// A device with alarm points, in the object tree where AlarmManager looks alarms up.
+        /// </summary>
+        public static ObjMonitoredVM Device(string id, params string[] meteIds)
+        {
+            ObjMonitored model = new ObjMonitored
+            {
+                Id = id,
+                Name = "dev" + id,
+                Template = new ObjTemplate { Id = "LNK", Catalog = "DEVICE", Type = TEMPLATETYPE.SERSOR },
+                Metes = new List<MeteInstance>(),
+                Children = new List<ObjMonitored>()
+            };
+            foreach (string meteId in meteIds)
+            {
+                model.Metes.Add(new MeteInstance(new MeteRef("point" + meteId, meteId, METETYPE.ALARM, 1, "a" + meteId), null, model));
+            }
+            ObjMonitoredVM vm = new ObjMonitoredVM(model);
+            ObjCfgManager.Instance.ObjWorthCache[id] = vm;
+            ObjCfgManager.Instance.ObjWorthViews.Add(vm);
+            return vm;
         }
 
         public void SeedTree()
@@ -161,28 +215,15 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
         [Fact]
         public void RealTimeAlarmArrivesOverWebSocket()
         {
+            // The current and waiting lists (AlarmView, AlarmWaitingConfirming) are filled through
+            // WPF's Dispatcher.Invoke(Action), which Mono lacks: the alarm is followed to its point,
+            // which AlarmManager sets just before.
+            MeteVM point = (MeteVM)StandIn.Device("960", "5").FindLogicMete("5");
             string desc = "mains failure " + Guid.NewGuid();
-            List<JsAlarm> seen = new List<JsAlarm>();
-            AlarmManager.AlarmEventS onAlarm = (count, alarm) =>
-            {
-                lock (seen)
-                {
-                    seen.Add(alarm);
-                }
-            };
-            AlarmManager.Instance.AlarmChangedEvent += onAlarm;
-            try
-            {
-                AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "3", Id = 1, AlarmLevel = 1, AlarmDesc = desc });
-                Assert.True(SpinWait.SpinUntil(() => { lock (seen) { return seen.Any(a => a != null && a.AlarmDesc == desc); } }, 10000));
-            }
-            finally
-            {
-                AlarmManager.Instance.AlarmChangedEvent -= onAlarm;
-            }
-            JsAlarm pushed = seen.First(a => a != null && a.AlarmDesc == desc);
-            Assert.Equal("BEGIN", pushed.AlarmFlag);
-            Assert.Equal("alarm", pushed.State.currentState);
+            standIn.PostAlarm(new JsAlarm { DeviceId = "960", Id = 5, AlarmLevel = 1, AlarmDesc = desc });
+            Assert.True(SpinWait.SpinUntil(() => point.AlarmInfo != null && point.AlarmInfo.Model.AlarmDesc == desc, 10000));
+            Assert.Equal("BEGIN", point.Model.Value);
+            Assert.Equal("alarm", point.AlarmInfo.Model.State.currentState);
         }
 
         [Fact]
@@ -192,7 +233,7 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
             JsAlarmMasterSlaveRule rule = new JsAlarmMasterSlaveRule { Name = name, MasterId = "1", autoRun = 1 };
             Assert.NotNull(UserManager.Instance.SetUserParam(new JsUserParam(null, "alarmmasterslavefilter", name, null, rule.ToJsonString())));
             Assert.Equal(1, standIn.Login("admin", "admin"));
-            Assert.True(SpinWait.SpinUntil(() => AlarmFilterManager.Instance.AlarmMasterSlaveRules.Any(r => r.Model.Name == name), 10000));
+            Assert.Contains(AlarmFilterManager.Instance.AlarmMasterSlaveRules, r => r.Model.Name == name);
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Client.Tests.Core;
 using DorreVo.jsObj;
@@ -12,13 +11,10 @@ using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.Manager;
 using FenroRen.Alarm.VM;
 using FenroRen.Cache;
-using FenroRen.CFG;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
-using FenroRen.Template.Model;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -72,28 +68,6 @@ namespace Client.Tests.Linkage
             }
         }
 
-        /// <summary>
-        /// A device with alarm points, in the object cache where AlarmManager looks alarms up.
-        /// </summary>
-        private static ObjMonitoredVM Device(string id, params string[] meteIds)
-        {
-            ObjMonitored model = new ObjMonitored
-            {
-                Id = id,
-                Name = "dev" + id,
-                Template = new ObjTemplate { Id = "LNK", Catalog = "DEVICE", Type = TEMPLATETYPE.SERSOR },
-                Metes = new List<MeteInstance>(),
-                Children = new List<ObjMonitored>()
-            };
-            foreach (string meteId in meteIds)
-            {
-                model.Metes.Add(new MeteInstance(new MeteRef("point" + meteId, meteId, METETYPE.ALARM, 1, "a" + meteId), null, model));
-            }
-            ObjMonitoredVM vm = new ObjMonitoredVM(model);
-            ObjCfgManager.Instance.ObjWorthCache[id] = vm;
-            return vm;
-        }
-
         private static JsSampleAlarmLinkage Linkage(string id, string action, int meteId, ALARM_CONDITION condition, LINKAGE_POS pos = LINKAGE_POS.CLIENT)
         {
             JsAlarmRule rule = new JsAlarmRule { meteCondition = condition, pos = pos };
@@ -111,7 +85,7 @@ namespace Client.Tests.Linkage
         public void AlarmPostedToTheServerRunsTheClientLinkage()
         {
             RecordCmd record = new RecordCmd("RecordBegin");
-            Device("901", "11");
+            StandIn.Device("901", "11");
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("1", "RecordBegin", 11, ALARM_CONDITION.BEGIN));
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("2", "RecordBegin", 11, ALARM_CONDITION.BEGIN, LINKAGE_POS.SERVER));
 
@@ -119,10 +93,7 @@ namespace Client.Tests.Linkage
             Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "1");
             Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "2");
 
-            // A login's GetAlarms restarts the order of the pushes (they are numbered per server);
-            // it needs WPF's Dispatcher.Invoke(Action), which Mono lacks, so its reset is done here.
-            typeof(AlarmManager).GetField("OldAlarm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AlarmManager.Instance, null);
-            AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
+            standIn.PostAlarm(new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
             Assert.True(Fired(record, "901/11"));
             Assert.Single(record.Seen);
         }
@@ -131,8 +102,8 @@ namespace Client.Tests.Linkage
         public void LinkageOnOneDeviceRunsOnlyForItsPoint()
         {
             RecordCmd record = new RecordCmd("RecordOnDevice");
-            ObjMonitoredVM device = Device("902", "21", "22");
-            Device("903", "21");
+            ObjMonitoredVM device = StandIn.Device("902", "21", "22");
+            StandIn.Device("903", "21");
             JsSampleAlarmLinkage linkage = Linkage("3", "RecordOnDevice", 21, ALARM_CONDITION.BEGIN);
             linkage.target.objTarget.type = OBJ_TARGET_TYPE.TO_ID;
             linkage.target.objTarget.id = 902;
@@ -155,7 +126,7 @@ namespace Client.Tests.Linkage
         public void DeviceRuleRunsItsActionsForTheChosenAlarmTypes()
         {
             RecordCmd record = new RecordCmd("RecordDevice");
-            ObjMonitoredVM camera = Device("904");
+            ObjMonitoredVM camera = StandIn.Device("904");
             LinkageRuleVM rule = new LinkageRuleVM
             {
                 RuleName = "camera tamper",
