@@ -209,7 +209,8 @@ namespace PEServer
                     alarm["AlarmFlag"] = (string)alarm["AlarmFlag"] ?? "BEGIN";
                     string time = (string)alarm["AlarmFlag"] == "END" ? "ClearTime" : "AlarmTime";
                     alarm[time] = (string)alarm[time] ?? now;
-                    alarm["State"] = alarm["State"] as JObject ?? new JObject { ["currentState"] = "alarm" };
+                    alarm["State"] = (string)alarm["AlarmFlag"] == "END" ? new JObject { ["currentState"] = "closed" }   // an ended alarm is closed, as the client reads it
+                        : alarm["State"] as JObject ?? new JObject { ["currentState"] = "alarm" };
                     Add(Alarms, alarm);
                     return Push(alarm);
                 case "PUT alarm/confirm":   // AlarmManager.AlarmHandler: State confirmed or closed

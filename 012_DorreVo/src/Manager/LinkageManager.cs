@@ -43,6 +43,17 @@ namespace DorreVo.Manager
 
         private readonly List<DeviceLinkModel> _DeviceLinks = new List<DeviceLinkModel>();
 
+        /// <summary>
+        /// 持续条件（ContinueCondition）随时间再查：每秒把正在计时的测点再交给它的联动
+        /// </summary>
+        private readonly System.Timers.Timer _Clock = new System.Timers.Timer(1000);
+
+        public LinkageManager()
+        {
+            _Clock.Elapsed += (sender, e) => CheckLasting();
+            _Clock.Start();
+        }
+
         public static LinkageManager Instance
         {
             get { return _Instance; }
@@ -101,18 +112,19 @@ namespace DorreVo.Manager
                 ClientLinkages.Clear();
                 foreach (JsSampleAlarmLinkage item in linkages ?? new List<JsSampleAlarmLinkage>())
                 {
-                    if (item.rule != null)
-                    {
-                        item.ruleInstance = JsonConvert.DeserializeObject<JsAlarmRule>(item.rule);
-                    }
-                    if (item.ruleInstance == null || item.ruleInstance.pos != LINKAGE_POS.CLIENT)
-                    {
-                        continue;
-                    }
-                    ClientLinkages.Add(new JsAlarmSampleLinkageVM(item));
-                    Linkage linkage = CreateLinkage(item);
+                    // 规则不是 JSON、动作没有名称的联动跳过
                     try
                     {
+                        if (item.rule != null)
+                        {
+                            item.ruleInstance = JsonConvert.DeserializeObject<JsAlarmRule>(item.rule);
+                        }
+                        if (item.ruleInstance == null || item.ruleInstance.pos != LINKAGE_POS.CLIENT)
+                        {
+                            continue;
+                        }
+                        Linkage linkage = CreateLinkage(item);
+                        ClientLinkages.Add(new JsAlarmSampleLinkageVM(item));
                         linkage.Register();
                         _Running.Add(linkage);
                     }
@@ -124,9 +136,24 @@ namespace DorreVo.Manager
             }
         }
 
+        private void CheckLasting()
+        {
+            lock (_Running)
+            {
+                foreach (Linkage linkage in _Running)
+                {
+                    MeteVM mete = (linkage.Condition as ContinueCondition)?.TimedMete;
+                    if (mete != null)
+                    {
+                        linkage.Check(mete);
+                    }
+                }
+            }
+        }
+
         /// <summary>
-        /// 由联动配置生成联动：条件按规则的告警条件（告警开始、告警结束）和持续时间，
-        /// 注册位置按目标（区域、设备都不限时挂到告警管理，否则挂到选中的测点），动作取已注册的本地动作
+        /// 由联动配置生成联动：条件按规则的告警条件（告警开始、已确认、已关闭）和持续时间，
+        /// 挂到目标（区域、设备）下模板测点编号为规则告警对象的测点上，动作取已注册的本地动作
         /// </summary>
         private static Linkage CreateLinkage(JsSampleAlarmLinkage item)
         {
@@ -137,8 +164,11 @@ namespace DorreVo.Manager
                 case ALARM_CONDITION.BEGIN:
                     linkage.Condition = new AlarmBeginCondition();
                     break;
+                case ALARM_CONDITION.CONFIRMED:
+                    linkage.Condition = new AlarmStateCondition("confirmed");
+                    break;
                 case ALARM_CONDITION.CLOSED:
-                    linkage.Condition = new AlarmClearCondition();
+                    linkage.Condition = new AlarmStateCondition("closed");
                     break;
                 default:
                     return linkage;
@@ -149,15 +179,7 @@ namespace DorreVo.Manager
                 delay.SetConditon(new ContinueConditionParam { Condition = linkage.Condition, Second = rule.alarmTimeCondition.seconds });
                 linkage.Condition = delay;
             }
-            JsAlarmCondition target = item.target;
-            if (target == null || (IsAll(target.areaTarget) && IsAll(target.objTarget)))
-            {
-                linkage.Condition.ConditionTarget = new GlobalAlarmTarget(rule.alarmTarget);
-            }
-            else
-            {
-                linkage.Condition.ConditionTarget = new TargetSelector(target.areaTarget, target.objTarget, rule.alarmTarget);
-            }
+            linkage.Condition.ConditionTarget = new TargetSelector(item.target?.areaTarget, item.target?.objTarget, rule.alarmTarget);
             foreach (JsAction action in rule.actions)
             {
                 LinkageCmd cmd = LinkageCmdManager.Instance.GetCmd(action.name);
@@ -167,11 +189,6 @@ namespace DorreVo.Manager
                 }
             }
             return linkage;
-        }
-
-        private static bool IsAll(JsTargetBase target)
-        {
-            return target == null || target.type == OBJ_TARGET_TYPE.TO_ALL;
         }
 
         #region 设备联动规则

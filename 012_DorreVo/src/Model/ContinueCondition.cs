@@ -49,6 +49,13 @@ namespace DorreVo.Model
             _BeginTick = DateTime.Now.Ticks;
         }
         private MeteVM _MeteChecked = null;
+        /// <summary>
+        /// 正在计时的测点（未计时为 null），随时间再查时交给联动
+        /// </summary>
+        public MeteVM TimedMete
+        {
+            get { return _BeginTimer ? _MeteChecked : null; }
+        }
         public ContinueCondition()
             : base("DelayCondition")
         {
@@ -65,12 +72,12 @@ namespace DorreVo.Model
             if (_BeginTimer == false)
             {
 
-                if (_MeteChecked == null)
+                if (mete != null)
                 {
                     _MeteChecked = mete;
                 }
-                // A null mete falls back to the first mete ever checked, so a timer poll without a
-                // new alarm still tests that mete.
+                // A null mete falls back to the last mete checked, so a timer poll without a new
+                // alarm still tests that mete.
                 if (mete == null)
                 {
                     mete = _MeteChecked;

@@ -136,6 +136,13 @@ namespace DorreVo.Model
                         break;
                 }
 
+            // Every area and every object (TO_ALL or none at both stages): all objects.
+            if ((areaTarget == null || areaTarget.type == jsObj.OBJ_TARGET_TYPE.TO_ALL)
+                && (objTarget == null || objTarget.type == jsObj.OBJ_TARGET_TYPE.TO_ALL))
+            {
+                objs = FenroRen.ObjM.Manager.ObjCfgManager.Instance.ObjWorthViews;
+            }
+
             // Only TO_ID is accepted; any other type throws before any meter is attached.
             if (meteTaget != null)
             {
@@ -143,8 +150,8 @@ namespace DorreVo.Model
                 {
 
                     case jsObj.METE_TARGET_TYPE.TO_ID:
-                        // With objs null nothing is attached and no error is raised. For example,
-                        // TO_ALL at both area and object level attaches to no meters.
+                        // With objs null (a lookup that found nothing) nothing is attached and no
+                        // error is raised.
                         if (objs != null)
                         {
                             foreach (var _obj in objs)

@@ -76,6 +76,17 @@ namespace Client.Tests.Linkage
             return new JsSampleAlarmLinkage { id = id, name = "linkage " + id, rule = JsonConvert.SerializeObject(rule) };
         }
 
+        /// <summary>
+        /// The alarm handed over the way AlarmManager's push handler does.
+        /// </summary>
+        private static void Raise(ObjMonitoredVM obj, string meteId)
+        {
+            MeteVM mete = (MeteVM)obj.FindLogicMete(meteId);
+            JsAlarm alarm = new JsAlarm { SerialNo = (obj.Id + "/" + meteId).GetHashCode(), DeviceId = obj.Id, AlarmFlag = "BEGIN", State = new JsAlarmState { currentState = "alarm" } };
+            mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
+            mete.AlarmInfo = new AlarmVM(alarm, obj, mete);
+        }
+
         private static bool Fired(RecordCmd cmd, string what)
         {
             return SpinWait.SpinUntil(() => { lock (cmd.Seen) { return cmd.Seen.Contains(what); } }, 10000);
@@ -86,6 +97,7 @@ namespace Client.Tests.Linkage
         {
             RecordCmd record = new RecordCmd("RecordBegin");
             StandIn.Device("901", "11");
+            StandIn.Device("911", "12");
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("1", "RecordBegin", 11, ALARM_CONDITION.BEGIN));
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("2", "RecordBegin", 11, ALARM_CONDITION.BEGIN, LINKAGE_POS.SERVER));
 
@@ -93,6 +105,8 @@ namespace Client.Tests.Linkage
             Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "1");
             Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "2");
 
+            // the linkage names point 11 only: device 911's point 12 does not run it
+            standIn.PostAlarm(new JsAlarm { DeviceId = "911", Id = 12, AlarmLevel = 1, AlarmDesc = "smoke" });
             standIn.PostAlarm(new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
             Assert.True(Fired(record, "901/11"));
             Assert.Single(record.Seen);
@@ -110,16 +124,58 @@ namespace Client.Tests.Linkage
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, linkage);
             LinkageManager.Instance.RefreshServerLinkages();
 
-            // the alarm handed over the way AlarmManager's push handler does
             foreach (string at in new[] { "902/22", "903/21", "902/21" })
             {
-                ObjMonitoredVM obj = ObjCfgManager.Instance.FindWorthObj(at.Split('/')[0]);
-                MeteVM mete = (MeteVM)obj.FindLogicMete(at.Split('/')[1]);
-                JsAlarm alarm = new JsAlarm { SerialNo = at.GetHashCode(), DeviceId = obj.Id, AlarmFlag = "BEGIN", State = new JsAlarmState { currentState = "alarm" } };
-                mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
-                mete.AlarmInfo = new AlarmVM(alarm, obj, mete);
+                Raise(ObjCfgManager.Instance.FindWorthObj(at.Split('/')[0]), at.Split('/')[1]);
             }
             Assert.Equal(new[] { "902/21" }, record.Seen);
+        }
+
+        [Fact]
+        public void LastingAlarmRunsTheLinkageOnceItsTimeIsUp()
+        {
+            RecordCmd record = new RecordCmd("RecordLasting");
+            ObjMonitoredVM device = StandIn.Device("905", "31");
+            JsSampleAlarmLinkage linkage = Linkage("8", "RecordLasting", 31, ALARM_CONDITION.BEGIN);
+            JsAlarmRule rule = JsonConvert.DeserializeObject<JsAlarmRule>(linkage.rule);
+            rule.alarmTimeCondition.seconds = 1;
+            linkage.rule = JsonConvert.SerializeObject(rule);
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, linkage);
+            LinkageManager.Instance.RefreshServerLinkages();
+
+            Raise(device, "31");
+            Assert.Empty(record.Seen);
+            Assert.True(Fired(record, "905/31"));
+        }
+
+        [Fact]
+        public void ConfirmAndEndOfAnAlarmRunTheirOwnLinkages()
+        {
+            RecordCmd confirmed = new RecordCmd("RecordConfirmed");
+            RecordCmd closed = new RecordCmd("RecordClosed");
+            StandIn.Device("906", "41");
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("9", "RecordConfirmed", 41, ALARM_CONDITION.CONFIRMED));
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("10", "RecordClosed", 41, ALARM_CONDITION.CLOSED));
+            LinkageManager.Instance.RefreshServerLinkages();
+
+            JsAlarm begun = standIn.PostAlarm(new JsAlarm { DeviceId = "906", Id = 41, AlarmLevel = 2, AlarmDesc = "water leak" });
+            Assert.True(AlarmManager.Instance.ComfirAlarm(new AlarmVM(begun, null), "seen"));
+            Assert.True(Fired(confirmed, "906/41"));
+            standIn.PostAlarm(new JsAlarm { SerialNo = begun.SerialNo, DeviceId = "906", Id = 41, AlarmFlag = "END" });
+            Assert.True(Fired(closed, "906/41"));
+            Assert.Single(confirmed.Seen);
+            Assert.Single(closed.Seen);
+        }
+
+        [Fact]
+        public void ServerLinkageThatCannotBeReadIsSkipped()
+        {
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, new JsSampleAlarmLinkage { id = "11", rule = "not json" });
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("12", null, 51, ALARM_CONDITION.BEGIN));
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("13", "RecordBegin", 51, ALARM_CONDITION.BEGIN));
+            LinkageManager.Instance.RefreshServerLinkages();
+            Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "13");
+            Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "12");
         }
 
         [Fact]
