@@ -205,6 +205,13 @@ namespace Client.Tests.Linkage
         }
 
         [Fact]
+        public void RuleEditorOffersTheAlarmTypesTheCameraCallbackRaises()
+        {
+            DataTreeItem all = Assert.Single(AlarmManager.Instance.GetAlarmTypes());
+            Assert.Equal(new[] { "45001", "45002", "45003" }, all.Children.Select(t => t.Id).OrderBy(id => id));
+        }
+
+        [Fact]
         public void ServerActionsAreListedWithTheirGroup()
         {
             JsClassification group = new JsClassification { classification = "lights", actions = new List<JsAction> { new JsAction { name = "LightOn" } } };
