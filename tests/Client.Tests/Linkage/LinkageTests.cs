@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Client.Tests.Core;
 using DorreVo.jsObj;
@@ -12,13 +11,10 @@ using FenroRen.Alarm.JsObj;
 using FenroRen.Alarm.Manager;
 using FenroRen.Alarm.VM;
 using FenroRen.Cache;
-using FenroRen.CFG;
 using FenroRen.ManagerBase;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Manager;
-using FenroRen.ObjM.Model;
 using FenroRen.ObjM.VM;
-using FenroRen.Template.Model;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -72,34 +68,23 @@ namespace Client.Tests.Linkage
             }
         }
 
-        /// <summary>
-        /// A device with alarm points, in the object cache where AlarmManager looks alarms up.
-        /// </summary>
-        private static ObjMonitoredVM Device(string id, params string[] meteIds)
-        {
-            ObjMonitored model = new ObjMonitored
-            {
-                Id = id,
-                Name = "dev" + id,
-                Template = new ObjTemplate { Id = "LNK", Catalog = "DEVICE", Type = TEMPLATETYPE.SERSOR },
-                Metes = new List<MeteInstance>(),
-                Children = new List<ObjMonitored>()
-            };
-            foreach (string meteId in meteIds)
-            {
-                model.Metes.Add(new MeteInstance(new MeteRef("point" + meteId, meteId, METETYPE.ALARM, 1, "a" + meteId), null, model));
-            }
-            ObjMonitoredVM vm = new ObjMonitoredVM(model);
-            ObjCfgManager.Instance.ObjWorthCache[id] = vm;
-            return vm;
-        }
-
         private static JsSampleAlarmLinkage Linkage(string id, string action, int meteId, ALARM_CONDITION condition, LINKAGE_POS pos = LINKAGE_POS.CLIENT)
         {
             JsAlarmRule rule = new JsAlarmRule { meteCondition = condition, pos = pos };
             rule.alarmTarget.id = meteId;
             rule.actions.Add(new JsAction { name = action });
             return new JsSampleAlarmLinkage { id = id, name = "linkage " + id, rule = JsonConvert.SerializeObject(rule) };
+        }
+
+        /// <summary>
+        /// The alarm handed over the way AlarmManager's push handler does.
+        /// </summary>
+        private static void Raise(ObjMonitoredVM obj, string meteId)
+        {
+            MeteVM mete = (MeteVM)obj.FindLogicMete(meteId);
+            JsAlarm alarm = new JsAlarm { SerialNo = (obj.Id + "/" + meteId).GetHashCode(), DeviceId = obj.Id, AlarmFlag = "BEGIN", State = new JsAlarmState { currentState = "alarm" } };
+            mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
+            mete.AlarmInfo = new AlarmVM(alarm, obj, mete);
         }
 
         private static bool Fired(RecordCmd cmd, string what)
@@ -111,7 +96,8 @@ namespace Client.Tests.Linkage
         public void AlarmPostedToTheServerRunsTheClientLinkage()
         {
             RecordCmd record = new RecordCmd("RecordBegin");
-            Device("901", "11");
+            StandIn.Device("901", "11");
+            StandIn.Device("911", "12");
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("1", "RecordBegin", 11, ALARM_CONDITION.BEGIN));
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("2", "RecordBegin", 11, ALARM_CONDITION.BEGIN, LINKAGE_POS.SERVER));
 
@@ -119,10 +105,9 @@ namespace Client.Tests.Linkage
             Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "1");
             Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "2");
 
-            // A login's GetAlarms restarts the order of the pushes (they are numbered per server);
-            // it needs WPF's Dispatcher.Invoke(Action), which Mono lacks, so its reset is done here.
-            typeof(AlarmManager).GetField("OldAlarm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AlarmManager.Instance, null);
-            AlarmManager.Instance.AddProtocol<JsAlarm, JsAlarm>(ParamManager.ALARM_RESOURCE, new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
+            // the linkage names point 11 only: device 911's point 12 does not run it
+            standIn.PostAlarm(new JsAlarm { DeviceId = "911", Id = 12, AlarmLevel = 1, AlarmDesc = "smoke" });
+            standIn.PostAlarm(new JsAlarm { DeviceId = "901", Id = 11, AlarmLevel = 1, AlarmDesc = "door open" });
             Assert.True(Fired(record, "901/11"));
             Assert.Single(record.Seen);
         }
@@ -131,31 +116,73 @@ namespace Client.Tests.Linkage
         public void LinkageOnOneDeviceRunsOnlyForItsPoint()
         {
             RecordCmd record = new RecordCmd("RecordOnDevice");
-            ObjMonitoredVM device = Device("902", "21", "22");
-            Device("903", "21");
+            ObjMonitoredVM device = StandIn.Device("902", "21", "22");
+            StandIn.Device("903", "21");
             JsSampleAlarmLinkage linkage = Linkage("3", "RecordOnDevice", 21, ALARM_CONDITION.BEGIN);
             linkage.target.objTarget.type = OBJ_TARGET_TYPE.TO_ID;
             linkage.target.objTarget.id = 902;
             ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, linkage);
             LinkageManager.Instance.RefreshServerLinkages();
 
-            // the alarm handed over the way AlarmManager's push handler does
             foreach (string at in new[] { "902/22", "903/21", "902/21" })
             {
-                ObjMonitoredVM obj = ObjCfgManager.Instance.FindWorthObj(at.Split('/')[0]);
-                MeteVM mete = (MeteVM)obj.FindLogicMete(at.Split('/')[1]);
-                JsAlarm alarm = new JsAlarm { SerialNo = at.GetHashCode(), DeviceId = obj.Id, AlarmFlag = "BEGIN", State = new JsAlarmState { currentState = "alarm" } };
-                mete.TrySetPropertyByName("Value", alarm.AlarmFlag);
-                mete.AlarmInfo = new AlarmVM(alarm, obj, mete);
+                Raise(ObjCfgManager.Instance.FindWorthObj(at.Split('/')[0]), at.Split('/')[1]);
             }
             Assert.Equal(new[] { "902/21" }, record.Seen);
+        }
+
+        [Fact]
+        public void LastingAlarmRunsTheLinkageOnceItsTimeIsUp()
+        {
+            RecordCmd record = new RecordCmd("RecordLasting");
+            ObjMonitoredVM device = StandIn.Device("905", "31");
+            JsSampleAlarmLinkage linkage = Linkage("8", "RecordLasting", 31, ALARM_CONDITION.BEGIN);
+            JsAlarmRule rule = JsonConvert.DeserializeObject<JsAlarmRule>(linkage.rule);
+            rule.alarmTimeCondition.seconds = 1;
+            linkage.rule = JsonConvert.SerializeObject(rule);
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, linkage);
+            LinkageManager.Instance.RefreshServerLinkages();
+
+            Raise(device, "31");
+            Assert.Empty(record.Seen);
+            Assert.True(Fired(record, "905/31"));
+        }
+
+        [Fact]
+        public void ConfirmAndEndOfAnAlarmRunTheirOwnLinkages()
+        {
+            RecordCmd confirmed = new RecordCmd("RecordConfirmed");
+            RecordCmd closed = new RecordCmd("RecordClosed");
+            StandIn.Device("906", "41");
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("9", "RecordConfirmed", 41, ALARM_CONDITION.CONFIRMED));
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("10", "RecordClosed", 41, ALARM_CONDITION.CLOSED));
+            LinkageManager.Instance.RefreshServerLinkages();
+
+            JsAlarm begun = standIn.PostAlarm(new JsAlarm { DeviceId = "906", Id = 41, AlarmLevel = 2, AlarmDesc = "water leak" });
+            Assert.True(AlarmManager.Instance.ComfirAlarm(new AlarmVM(begun, null), "seen"));
+            Assert.True(Fired(confirmed, "906/41"));
+            standIn.PostAlarm(new JsAlarm { SerialNo = begun.SerialNo, DeviceId = "906", Id = 41, AlarmFlag = "END" });
+            Assert.True(Fired(closed, "906/41"));
+            Assert.Single(confirmed.Seen);
+            Assert.Single(closed.Seen);
+        }
+
+        [Fact]
+        public void ServerLinkageThatCannotBeReadIsSkipped()
+        {
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, new JsSampleAlarmLinkage { id = "11", rule = "not json" });
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("12", null, 51, ALARM_CONDITION.BEGIN));
+            ObjCfgManager.Instance.AddProtocol<JsSampleAlarmLinkage, JsSampleAlarmLinkage>(LinkageList, Linkage("13", "RecordBegin", 51, ALARM_CONDITION.BEGIN));
+            LinkageManager.Instance.RefreshServerLinkages();
+            Assert.Contains(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "13");
+            Assert.DoesNotContain(LinkageManager.Instance.ClientLinkages, l => l.Model.id == "12");
         }
 
         [Fact]
         public void DeviceRuleRunsItsActionsForTheChosenAlarmTypes()
         {
             RecordCmd record = new RecordCmd("RecordDevice");
-            ObjMonitoredVM camera = Device("904");
+            ObjMonitoredVM camera = StandIn.Device("904");
             LinkageRuleVM rule = new LinkageRuleVM
             {
                 RuleName = "camera tamper",
@@ -175,6 +202,13 @@ namespace Client.Tests.Linkage
             Assert.True(LinkageManager.Instance.DelRuleByid(ruleId));
             Assert.DoesNotContain(LinkageManager.Instance.ClientRules, r => r.RuleId == ruleId);
             SqliteOper.Instance.Fun().RunCmd("delete from device_link where DeviceId = '904'");
+        }
+
+        [Fact]
+        public void RuleEditorOffersTheAlarmTypesTheCameraCallbackRaises()
+        {
+            DataTreeItem all = Assert.Single(AlarmManager.Instance.GetAlarmTypes());
+            Assert.Equal(new[] { "45001", "45002", "45003" }, all.Children.Select(t => t.Id).OrderBy(id => id));
         }
 
         [Fact]
