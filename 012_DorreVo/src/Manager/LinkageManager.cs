@@ -168,7 +168,7 @@ namespace DorreVo.Manager
                     linkage.Condition = new AlarmStateCondition("confirmed");
                     break;
                 case ALARM_CONDITION.CLOSED:
-                    linkage.Condition = new AlarmStateCondition("closed");
+                    linkage.Condition = new AlarmClearCondition();
                     break;
                 default:
                     return linkage;

@@ -4,7 +4,7 @@ using FenroRen.Template.Model;
 namespace DorreVo.Model
 {
     /// <summary>
-    /// 告警进入某状态（已确认 confirmed、已关闭 closed；告警结束的推送带 closed）时满足
+    /// 告警进入某状态（已确认 confirmed）时满足
     /// </summary>
     public class AlarmStateCondition : LinkageCondition
     {
