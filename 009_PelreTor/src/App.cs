@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using SolteVan.Helper;
 using SolteVan.Windows;
 
 namespace PelreTor
@@ -20,6 +21,8 @@ namespace PelreTor
             base.OnStartup(e);
             // 登录窗口关闭时程序不结束，直到主窗口打开
             this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            // 登录窗口的文字取自皮肤合并的语言字典，先用默认皮肤
+            GarnoViaAppSkin.ApplyDefualtSkin();
             EasyLoginWindow login = new EasyLoginWindow { LoginType = LoginType.ConfigLogin };
             if (login.ShowDialog() != true)
             {

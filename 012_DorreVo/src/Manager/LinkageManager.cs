@@ -138,6 +138,7 @@ namespace DorreVo.Manager
 
         private void CheckLasting()
         {
+            List<KeyValuePair<Linkage, MeteVM>> timed = new List<KeyValuePair<Linkage, MeteVM>>();
             lock (_Running)
             {
                 foreach (Linkage linkage in _Running)
@@ -145,9 +146,14 @@ namespace DorreVo.Manager
                     MeteVM mete = (linkage.Condition as ContinueCondition)?.TimedMete;
                     if (mete != null)
                     {
-                        linkage.Check(mete);
+                        timed.Add(new KeyValuePair<Linkage, MeteVM>(linkage, mete));
                     }
                 }
+            }
+            // 动作可能等待界面线程，检查放在锁外
+            foreach (KeyValuePair<Linkage, MeteVM> pair in timed)
+            {
+                pair.Key.Check(pair.Value);
             }
         }
 
