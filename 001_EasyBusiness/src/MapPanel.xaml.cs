@@ -124,7 +124,7 @@ namespace EasyBusiness
         {
             // Elapsed runs on a thread-pool thread, not the UI thread, because System.Timers.Timer
             // is used without a SynchronizingObject.
-            StopAlarm();
+            this.Dispatcher.BeginInvoke(new Action(StopAlarm));
             // Stopping here makes each StartAlarm-plus-timer cycle fire once rather than repeat
             // every five seconds.
             timer.Stop(); 
