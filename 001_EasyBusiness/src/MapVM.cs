@@ -434,7 +434,7 @@ namespace EasyBusiness
                     bmp = ImageSourceCache.Get(strUrl);
                     if (bmp == null)
                     {
-                        using (var stream = new FileStream(strUrl, FileMode.Open))
+                        using (var stream = new FileStream(strUrl, FileMode.Open, FileAccess.Read))
                         {//改变路径时调用该方法直接释放了打开的地图文件
                             bmp = new BitmapImage();
 
@@ -452,7 +452,7 @@ namespace EasyBusiness
                         ImageSourceCache.Add(strUrl, bmp);
                     }
 
-                    Uri uri = new Uri(strUrl, UriKind.Relative);
+                    Uri uri = new Uri(strUrl, UriKind.RelativeOrAbsolute);
                     ImageBrush imgBrush = new ImageBrush();
                     imgBrush.ImageSource = bmp;
                     imgBrush.Stretch = System.Windows.Media.Stretch.None;
