@@ -110,8 +110,10 @@ namespace EasyBusiness
 
             if (msg == "Success")
                 return true;
-            // The user sees the error here, and the caller also gets false.
-            MsgBox.Error(SysMessage.GetMessage(int.Parse(msg)));
+            // When the reply is a numeric code the user sees the error here; the caller always gets false.
+            int code;
+            if (int.TryParse(msg, out code))
+                MsgBox.Error(SysMessage.GetMessage(code));
             return false;
         }
         /// <summary>
