@@ -817,6 +817,19 @@ namespace EasyPicMap.Manager
                 OpenVideoCache.Clear();
             }
             openVideo = new OpenVideo();
+            DependencyObject parent = LogicalTreeHelper.GetParent(element) ?? System.Windows.Media.VisualTreeHelper.GetParent(element);
+            if (parent is Panel)
+            {
+                ((Panel)parent).Children.Remove(element);
+            }
+            else if (parent is ContentControl)
+            {
+                ((ContentControl)parent).Content = null;
+            }
+            else if (parent is Decorator)
+            {
+                ((Decorator)parent).Child = null;
+            }
             openVideo.GridvideoPlayer.Children.Add(element);
             if (!OpenVideoCache.ContainsKey(hashCode))
             {
