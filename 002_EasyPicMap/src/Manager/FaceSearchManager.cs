@@ -323,15 +323,15 @@ namespace EasyPicMap.Manager
                                     // Follow-up pages start at positions 30 and 60 with 30 results
                                     // each, so one recorder yields at most 90 matches. They run
                                     // only when the first page reported matches and the recorder
-                                    // has login info. Their return codes are not checked, only
-                                    // whether XML came back.
+                                    // has login info. A page is read only when its call
+                                    // succeeded and XML came back.
                                     for (int j = 1; j < 3; j++)
                                     {
                                         int posx = j * 30;
                                         FCSEARCH_INPUT.dwSearchPosition = (uint)posx;
                                         iFCret = FaceSDKManager.Instance.FaceSearchFaceFunc(nvrmapid, 8001, ref FCSEARCH_INPUT, FCSEARCH_INPUT.dwSize, ref FCSEARCH_OUTPUT, FCSEARCH_OUTPUT.dwSize);
                                         FCSearchResult FCretSup = new FCSearchResult();
-                                        if (FCSEARCH_OUTPUT.dwReturnedXMLSize > 0)
+                                        if (iFCret == 0 && FCSEARCH_OUTPUT.dwReturnedXMLSize > 0)
                                         {
                                             string xmlStringsup = FaceAlarmManager.Instance.IntprToString(FCSEARCH_OUTPUT.lpOutBuffer, (int)FCSEARCH_OUTPUT.dwReturnedXMLSize);
                                             FCretSup = GetFCSearchResultUrl(xmlStringsup);
