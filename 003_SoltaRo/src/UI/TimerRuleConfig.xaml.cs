@@ -38,6 +38,10 @@ namespace SoltaRo.UI
         private void BtnTriggerDel_Click(object sender, RoutedEventArgs e)
         {
             JsRuleModel selectedItem = (JsRuleModel) this.ruleGrid.SelectedItem;
+            if (selectedItem == null)
+            {
+                return;
+            }
             MessageBoxResult result = MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey730") + selectedItem.ruleName);
         }
 
@@ -68,6 +72,10 @@ namespace SoltaRo.UI
         private void Delete_click(object sender, RoutedEventArgs e)
         {
             JsTimerModel selectedItem = (JsTimerModel) this.TimerGd.SelectedItem;
+            if (selectedItem == null)
+            {
+                return;
+            }
             MessageBoxResult result = MsgBox.Question(IsFitLanguageService.GetString("LNG_CustomKey728") + selectedItem.name);
         }
 
@@ -171,6 +179,10 @@ namespace SoltaRo.UI
         private void StartOrPause_click(object sender, RoutedEventArgs e)
         {
             JsTimerModel selectedItem = (JsTimerModel) this.TimerGd.SelectedItem;
+            if (selectedItem == null)
+            {
+                return;
+            }
             // Only 0 counts as paused: 0 becomes 1, and any other value becomes 0. Only the row
             // object in memory is changed.
             if (selectedItem.enable == 0)
