@@ -48,16 +48,21 @@ namespace SoltaRo.UI.Win
         /// 操作类型 add  edit
         /// </summary>
         string ActionStr = "";
+        /// <summary>
+        /// 定时规则类型 simple point cron
+        /// </summary>
+        string ScheduleTypeStr = "simple";
         public TimerEditWin(JsTimerCondition _jsTimerModel, string action, TimerRuleConfig _timerRuleConfigView)
         {
             InitializeComponent();
             timerRuleConfigView = _timerRuleConfigView;
             // Only "edit" and "add" (any casing) are recognized. In edit mode the caller's object
-            // is kept and changed in place, so the caller sees every change.
+            // is kept and changed in place; its schedule_type is written only on confirm.
             if (action.ToLower() == "edit")
             {
                 this.ActionStr = "edit";
                 this.jsTimerModel = _jsTimerModel;
+                this.ScheduleTypeStr = _jsTimerModel.schedule_type;
             }
             else if (action.ToLower() == "add")
             {
@@ -85,8 +90,7 @@ namespace SoltaRo.UI.Win
         void TimerEditWin_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             // This must be set before any IsChecked or SelectedIndex below. Those assignments
-            // raise the handlers that switch the visible panel and write schedule_type back to the
-            // model.
+            // raise the handlers that switch the visible panel and record the schedule type.
             beLoaded = true;
             if (this.ActionStr.ToLower() == "edit")
             {
@@ -177,7 +181,7 @@ namespace SoltaRo.UI.Win
                 this.txbCRON.Visibility = System.Windows.Visibility.Collapsed;
                 this.spanCRON.Visibility = System.Windows.Visibility.Collapsed;
                 this.txtinitialDelay.IsEnabled = true;
-                jsTimerModel.schedule_type = "simple";
+                ScheduleTypeStr = "simple";
             }
         }
         /// <summary>
@@ -198,7 +202,7 @@ namespace SoltaRo.UI.Win
                 // A point schedule takes no start delay, so the box is disabled.
                 // btnConfirm_Checked still parses its text.
                 this.txtinitialDelay.IsEnabled = false;
-                jsTimerModel.schedule_type = "point";
+                ScheduleTypeStr = "point";
             }
         }
         /// <summary>
@@ -217,7 +221,7 @@ namespace SoltaRo.UI.Win
                 this.txbCRON.Visibility = System.Windows.Visibility.Visible;
                 this.spanCRON.Visibility = System.Windows.Visibility.Visible;
                 this.txtinitialDelay.IsEnabled = true;
-                jsTimerModel.schedule_type = "cron";
+                ScheduleTypeStr = "cron";
             }
         }
         /// <summary>
@@ -330,7 +334,7 @@ namespace SoltaRo.UI.Win
                 return;
             }
             string schedule = "0";
-            if (jsTimerModel.schedule_type == "simple")
+            if (ScheduleTypeStr == "simple")
             {
                 int intCount = 0;
                 // The interval only has to parse as an Int32, so negative numbers and zero pass.
@@ -342,7 +346,7 @@ namespace SoltaRo.UI.Win
                 }
                 schedule = this.txtStaticTimeLongValue.Text.Trim();
             }
-            else if (jsTimerModel.schedule_type == "point")
+            else if (ScheduleTypeStr == "point")
             {
                 // The picker's Time is read as "H:M:s". The parts are reversed into the schedule's
                 // "s M H" order.
@@ -387,8 +391,9 @@ namespace SoltaRo.UI.Win
                 MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey1010"));
                 return;
             }
-            // schedule, initialDelay and name are written only after every check has passed. type,
-            // schedule_type and enable were already set by the handlers as the user changed them.
+            // schedule, schedule_type, initialDelay and name are written only after every check has
+            // passed. type and enable were already set by the handlers as the user changed them.
+            this.jsTimerModel.schedule_type = ScheduleTypeStr;
             this.jsTimerModel.schedule = schedule;
             this.jsTimerModel.initialDelay = initialDelay;
             this.jsTimerModel.name = this.txtName.Text;
