@@ -219,7 +219,7 @@ namespace LanmeRix.Ctrl.AlarmInquiry
         }
         else
         {
-          return;
+          continue;
         }
       }
     }
