@@ -49,6 +49,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
           if (dataContext.Model.listSlaves == null)
             dataContext.Model.listSlaves = new List<JsSlave>();
           dataContext.Model.listSlaves.Clear();
+          AlarmFilterManager.Instance.SaveMasterSlaveRuleSvr(dataContext);
         }
       }
     }
@@ -72,6 +73,7 @@ namespace LanmeRix.Ctrl.AlarmMasterSlave
         if (dataContext.Model.listSlaves == null)
           dataContext.Model.listSlaves = new List<JsSlave>();
         dataContext.Model.listSlaves.Clear();
+        AlarmFilterManager.Instance.AddMasterSlaveRuleSvr(dataContext.Model);
       }
     }
 
