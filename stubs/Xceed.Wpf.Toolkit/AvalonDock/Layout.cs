@@ -3,13 +3,16 @@
 // document panes and pane groups, the documents in them, and the (empty) anchor sides. A change
 // anywhere in the model is reported up to the root, which the DockingManager shows.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows.Markup;
 
 namespace Xceed.Wpf.AvalonDock.Layout
 {
-    public abstract class LayoutElement
+    public abstract class LayoutElement : ILayoutElement
     {
         /// <summary>
         /// Raised with the element that changed as sender.
@@ -47,8 +50,32 @@ namespace Xceed.Wpf.AvalonDock.Layout
         }
     }
 
-    public interface ILayoutDocumentPane
+    public interface ILayoutElement
     {
+    }
+
+    public interface ILayoutDocumentPane : ILayoutElement
+    {
+    }
+
+    public static class LayoutElementExtensions
+    {
+        /// <summary>
+        /// 元素之下的所有元素，先父后子
+        /// </summary>
+        public static IEnumerable<ILayoutElement> Descendents(this ILayoutElement element)
+        {
+            var children = (IEnumerable)(element as LayoutPanel)?.Children ?? (IEnumerable)(element as LayoutDocumentPaneGroup)?.Children
+                ?? (IEnumerable)(element as LayoutDocumentPane)?.Children ?? new ILayoutElement[0];
+            foreach (ILayoutElement child in children.OfType<ILayoutElement>().ToList())
+            {
+                yield return child;
+                foreach (var descendent in child.Descendents())
+                {
+                    yield return descendent;
+                }
+            }
+        }
     }
 
     [ContentProperty(nameof(RootPanel))]

@@ -19,6 +19,7 @@ using FenroRen.Cache;
 using LanmeRix.ObjM.Manager;
 using FenroRen.ObjM.Extend;
 using System.Windows.Input;
+using Xceed.Wpf.AvalonDock.Layout;
 
 namespace LanmeRix.Ctrl.AlarmView
 {
@@ -114,7 +115,7 @@ namespace LanmeRix.Ctrl.AlarmView
             {
                 if (kvp.Key == id)
                 {
-                    foreach (Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane d in this.Panel.Children)
+                    foreach (Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane d in this.Panel.Descendents().OfType<Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane>().ToList())
                     {
                         if (d.Children != null && d.Children.Count > 0)
                         {
@@ -388,7 +389,7 @@ namespace LanmeRix.Ctrl.AlarmView
                         var ipe = this.Panel.Children[0];
                         if (ipe is Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPaneGroup)
                         {
-                            var ldp = ((Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPaneGroup)ipe).Children[0] as Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane;
+                            var ldp = ipe.Descendents().OfType<Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane>().FirstOrDefault();
                             ldp.Children.Add(ldoc);
                             ldoc.IsActive = true;
                         }
