@@ -61,6 +61,7 @@ namespace LanmeRix.Ctrl.AlarmView
 
         public void SortDataGridColumn(int nCloumn)
         {
+            alarmDataGrid1.SortView(new SortDescription(alarmDataGrid1.Columns[nCloumn].SortMemberPath, ListSortDirection.Ascending));
             alarmDataGrid1.Columns[nCloumn].SortDirection = ListSortDirection.Ascending;
         }
 
@@ -129,18 +130,21 @@ namespace LanmeRix.Ctrl.AlarmView
                             var smvm = meteVM as MeteVM;
                             if (smvm != null && smvm.SourceMeteVM != null)
                             {
-                                // The refresh runs off the UI thread, and ShowPopup returns and
-                                // assigns ppp.DataContext before it finishes, so the value entry
-                                // is appended to a list the popup already holds; List does not
-                                // raise change notifications, so the popup only shows it if it
-                                // rebinds later.
+                                // The refresh runs off the UI thread; the value entry is then
+                                // added on the UI thread and the popup is given a fresh list,
+                                // since List does not raise change notifications.
                                 Task.Factory.StartNew(() =>
                                 {
                                     try
                                     {
                                         int refreshCount;
                                         ObjCfgManager.Instance.Refresh(smvm, out refreshCount);
-                                        listInfo.Add(new KeyValuePair<string, string>(IsFitLanguageService.GetString("LNG_RelateMeteValue"), smvm.SourceMeteVM.Model.Value));
+                                        var value = smvm.SourceMeteVM.Model.Value;
+                                        Dispatcher.Invoke(new Action(() =>
+                                        {
+                                            listInfo.Add(new KeyValuePair<string, string>(IsFitLanguageService.GetString("LNG_RelateMeteValue"), value));
+                                            ppp.DataContext = new List<KeyValuePair<string, string>>(listInfo);
+                                        }));
                                     }
                                     catch (Exception ex)
                                     {
