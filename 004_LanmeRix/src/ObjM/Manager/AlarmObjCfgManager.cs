@@ -228,8 +228,8 @@ namespace LanmeRix.ObjM.Manager
             //构建监测树
             this.PEObjTrees = BuildMonitorTreeItem();
 
-            // Assigned through the field, so no PEDoorsTrees change notification is raised.
-            this.peDoorsTrees = BuildDoorsTreeItem();
+            // Assigned through the property, so a PEDoorsTrees change notification is raised.
+            this.PEDoorsTrees = BuildDoorsTreeItem();
             // Raised a second time; the PEObjTrees setter above has already raised it once.
             this.Notify("PEObjTrees");
         }
