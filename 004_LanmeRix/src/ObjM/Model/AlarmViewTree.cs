@@ -117,7 +117,7 @@ namespace LanmeRix.ObjM.Model
                     AlarmViewVM pObjM = iObjM as AlarmViewVM;
                     if (pObjM != null)
                     {
-                        nodeChildren.Add(new AlarmViewTree(pObjM, this));
+                        new AlarmViewTree(pObjM, this);
                     }
                 }
             }
