@@ -42,6 +42,7 @@ namespace LanmeRix.ObjM.VM
         {
             // Subscribes to two singletons. dispose removes only the second handler, so the
             // DeviceAlarmEvent subscription stays attached.
+            AlarmManager.Instance.DeviceAlarmEvent -= new AlarmManager.AlarmEventCallBack(LocalAlarmViewManager.Instance.DealDeviceAlarm);
             AlarmManager.Instance.DeviceAlarmEvent += new AlarmManager.AlarmEventCallBack(LocalAlarmViewManager.Instance.DealDeviceAlarm);
             LocalAlarmViewManager.Instance.NotifyAlarmToInterFace += new EventHandler(Instance_NotifyAlarmToInterFace);
             
