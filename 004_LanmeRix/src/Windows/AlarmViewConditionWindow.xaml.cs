@@ -239,11 +239,11 @@ namespace LanmeRix.Windows
             foreach (ObjMonitoredVM node in obj)
             {
                 node.TrySetPropertyByName("IsChecked", state);
-                // Stops the loop at the first node with no Children collection, so later siblings
-                // at this level are not visited.
+                // A node with no Children collection has no subtree to walk, and the loop goes on
+                // to its later siblings.
                 if (node.Children == null)
                 {
-                    break;
+                    continue;
                 }
                 else
                 {
