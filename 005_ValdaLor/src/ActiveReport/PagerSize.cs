@@ -15,8 +15,7 @@ namespace ValdaLor.ActiveReport
         {
             get
             {
-                // Height is filled only when Width is read, so read Width before Height; a new
-                // instance reports Height 0 until then.
+                // Width and Height both refresh the size from the current paper kind and orientation.
                 GetPagerWidth();
                 return width;
             }
@@ -25,6 +24,7 @@ namespace ValdaLor.ActiveReport
         {
             get
             {
+                GetPagerWidth();
                 return height;
             }
         }
