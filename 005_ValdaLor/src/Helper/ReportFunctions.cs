@@ -67,13 +67,13 @@ namespace ValdaLor.Helper
         {
             //计算数据列的宽度
             float keyWidth = GetTextWidth(dicCondition.Keys);
-            float valueWidth = GetTextWidth(dicCondition.Values);
+            float valueWidth = GetTextWidth(dicCondition.Values.Where(v => v != null));
             #region 获取查询条件集合
             //注：DataDynamics.ActiveReports.LG.so 方法  TextRenderEx.GetCharSet(float,float,char) 只针对宽字符处理，对窄字符(半角)无效			
             //1.求key字段最大utf8字符占用字节
             int keyMaxUtf8BytesCount = GetTextUtf8BytesCount(dicCondition.Keys) + 1;
             //2.求value字段最大utf8字符占用字节
-            int valueMaxUtf8BytesCount = GetTextUtf8BytesCount(dicCondition.Values);
+            int valueMaxUtf8BytesCount = GetTextUtf8BytesCount(dicCondition.Values.Where(v => v != null));
             /**
              * 3.使用1和2的字节数填充对齐，确保一列输出内容对齐显示  
              * 解决输出内容实际长度和设计长度不一致时输出内容未对齐显示的问题
