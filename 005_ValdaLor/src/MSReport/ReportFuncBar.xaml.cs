@@ -463,6 +463,7 @@ namespace ValdaLor.MSReport
         private void SetReportDataSource(MsReportSource reportSource)
         {
            ReportViewer.Clear();
+           ReportViewer.LocalReport.DataSources.Clear();
            if (reportSource.DataSource != null)
            {
                foreach (ReportParam item in reportSource.DataSource)
