@@ -308,7 +308,7 @@ namespace FenroRen.Alarm.Manager
                     // the alarm's id. The level is then compared as a string, for example
                     // AlarmLevel 2 matches level "2".
                     objVM = ObjCfgManager.Instance.FindWorthObj(alarm.DeviceId);
-                    meteVM = objVM.FindLogicMete(alarm.Id.ToString());
+                    meteVM = objVM != null ? objVM.FindLogicMete(alarm.Id.ToString()) : null;
                     if (meteVM != null)
                     {
                         if (alarm.AlarmLevel.ToString() == ruleVM.Model.level)
@@ -347,7 +347,8 @@ namespace FenroRen.Alarm.Manager
 
         /// <summary>
         /// The rule is written to the server only when a local rule with the same name exists.
-        /// Every path returns true, and the id the server returns is not stored back on the rule.
+        /// It returns false when no such rule exists or the write fails, and the id the server
+        /// returns is not stored back on the rule.
         /// </summary>
         public Boolean SaveFilterRuleSvr(JsAlarmFilterRuleVM filterRuleVM)
         {
@@ -368,11 +369,11 @@ namespace FenroRen.Alarm.Manager
                     }
                     else
                     {
-                        return true;
+                        return false;
                     }
                 }
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -389,6 +390,7 @@ namespace FenroRen.Alarm.Manager
                     String id = rule.id;
                     if (AddObjToClient(ref id, rule, "alarmfilter", rule.name))
                     {
+                        rule.id = id;
                         return true;
                     }
                 }
@@ -667,7 +669,7 @@ namespace FenroRen.Alarm.Manager
             if (!String.IsNullOrEmpty(alarm.DeviceId) && !String.IsNullOrEmpty(areaId))
             {
                 ObjMonitoredVM deviceVM = ObjCfgManager.Instance.FindWorthObj(alarm.DeviceId);
-                return SearchInParentArea(areaId, deviceVM.Model);
+                return deviceVM != null && SearchInParentArea(areaId, deviceVM.Model);
             }
             return false;
         }
@@ -807,10 +809,9 @@ namespace FenroRen.Alarm.Manager
                             //相应从告警
                             for (int i = AlarmManager.Instance.AlarmUnvisible.Count - 1; i >= 0; i--)
                             {
-                                // The hidden slaves are matched by AreaId even for a DEVICE rule,
-                                // so only a rule that also has an area set can restore slaves
-                                // here.
-                                if (IsInArea(AlarmManager.Instance.AlarmUnvisible[i].Model, ruleVM.Model.AreaId))
+                                // For a DEVICE rule the hidden slaves are matched by DevId, the
+                                // same scope used when they were hidden.
+                                if (IsInDevice(AlarmManager.Instance.AlarmUnvisible[i].Model, ruleVM.Model.DevId))
                                 {
                                     foreach (JsSlave slave in ruleVM.Model.listSlaves) //从告警
                                     {
@@ -843,9 +844,8 @@ namespace FenroRen.Alarm.Manager
                         //相应从告警
                         for (int i = AlarmManager.Instance.AlarmUnvisible.Count - 1; i >= 0; i--)
                         {
-                            // ALL scope also filters by AreaId, so restoring slaves here depends
-                            // on the rule's AreaId being set.
-                            if (IsInArea(AlarmManager.Instance.AlarmUnvisible[i].Model, ruleVM.Model.AreaId))
+                            // ALL scope filters by AreaId only when the rule has one set.
+                            if (String.IsNullOrEmpty(ruleVM.Model.AreaId) || IsInArea(AlarmManager.Instance.AlarmUnvisible[i].Model, ruleVM.Model.AreaId))
                             {
                                 foreach (JsSlave slave in ruleVM.Model.listSlaves) //从告警
                                 {
@@ -1021,7 +1021,7 @@ namespace FenroRen.Alarm.Manager
                 else
                 {
                     alarmdoamin = ObjCfgManager.Instance.FindWorthObj(AlarmManager.Instance.AlarmUnvisible[i].Model.DeviceId);
-                    if (IsInSameObj(alarmdoamin.Model, objAlarm.Model))
+                    if (alarmdoamin != null && IsInSameObj(alarmdoamin.Model, objAlarm.Model))
                     {
                         foreach (JsSlave slave in filterMSRule.listSlaves)   //从告警
                         {
@@ -1317,6 +1317,8 @@ namespace FenroRen.Alarm.Manager
                         if (AlarmMasterSlaveRules[index] != null) // 总是全部停止
                         {
                             Instance.StopAlarmMasterSlaveFilter(AlarmMasterSlaveRules[index]);
+                            editVM.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.STOP);
+                            StopMasterSlave(editVM.Model);
                             AlarmMasterSlaveRules[index].Notify("state");
                         }                                                   
                         Notify("AlarmMasterSlaveRules");
@@ -1362,8 +1364,9 @@ namespace FenroRen.Alarm.Manager
                         }).FirstOrDefault();
                     if (findVM != null)
                     {
-                        // StopMasterSlave acts only when the rule's state is already STOP. A rule
-                        // that is still running is removed without showing its slaves again.
+                        // StopMasterSlave acts only when the rule's state is already STOP, so a
+                        // rule that is still running is set to STOP first.
+                        findVM.TrySetPropertyByName("state", ALARM_MASTERSLAVE_STATE.STOP);
                         StopMasterSlave(findVM.Model);
                         this.AlarmMasterSlaveRules.Remove(findVM);
                         
