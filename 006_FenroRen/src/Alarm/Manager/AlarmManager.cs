@@ -19,6 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Timers;
@@ -1479,6 +1480,7 @@ namespace FenroRen.Alarm.Manager
         /// insert at once. 9 starts cache mode with minDictSeq=6 and maxDictSeq=9, waiting for 7
         /// and 8.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void OnAlarm(JsAlarm alarm)
         {
             if (alarm == null)
@@ -1576,6 +1578,7 @@ namespace FenroRen.Alarm.Manager
                     {
                         ValidSeq = 0;
                         OldAlarm = null;
+                        IsStartCacheAlarm = false;
                         dictCacheJsAlarms.Clear();
                         minDictSeq = 0;
                         maxDictSeq = 0;
@@ -1620,6 +1623,7 @@ namespace FenroRen.Alarm.Manager
         /// Fires 10 s after cache mode began or after the last contiguous insert. Stop comes first
         /// so the timer cannot re-enter while a server resync runs.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             timer.Stop();
@@ -1766,11 +1770,11 @@ namespace FenroRen.Alarm.Manager
                             JsAlarm jsalarm = new JsAlarm();
                            
                             jsalarm.IsVisible = true;
-                            // The serial number is a millisecond Unix timestamp cast to Int32. The
-                            // cast is unchecked by default, so it wraps. Two alarms within the
+                            // The serial number is a millisecond Unix timestamp cast to Int32 through
+                            // long, so it wraps. Two alarms within the
                             // same millisecond get the same serial number.
                             TimeSpan ladary = (DateTime.Now.ToUniversalTime() - new DateTime(1970, 1, 1));
-                            jsalarm.SerialNo = (Int32)ladary.TotalMilliseconds;//自定义唯一序列号
+                            jsalarm.SerialNo = unchecked((Int32)(long)ladary.TotalMilliseconds);//自定义唯一序列号
                             jsalarm.nextSyncSeq = jsalarm.SerialNo + 1;
                             jsalarm.seq = jsalarm.SerialNo;
                             AlarmStatistics statistics = new AlarmStatistics();
@@ -1788,9 +1792,9 @@ namespace FenroRen.Alarm.Manager
                             jsalarm.TemplateId = objvm.Model.Template.Id;
                             jsalarm.DeviceName = objvm.Name;
                             // A missing ParentId falls back to area 1. int.Parse throws if the id
-                            // is not numeric. Parent.Name is read without a null check on Parent.
+                            // is not numeric. A missing Parent or parent name gives "Root".
                             jsalarm.AreaId = int.Parse(string.IsNullOrEmpty(objvm.Model.ParentId) ? "1" : objvm.Model.ParentId);
-                            jsalarm.AreaName = string.IsNullOrEmpty(objvm.Model.Parent.Name) ? "Root" : objvm.Model.Parent.Name;
+                            jsalarm.AreaName = (objvm.Model.Parent == null || string.IsNullOrEmpty(objvm.Model.Parent.Name)) ? "Root" : objvm.Model.Parent.Name;
 
                             // The rate check result is only logged. The alarm is raised either
                             // way.
