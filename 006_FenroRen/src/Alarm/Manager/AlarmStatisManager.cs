@@ -206,7 +206,7 @@ namespace FenroRen.Alarm.Manager
                 }
                 // "0" is the placeholder GetAreaID uses when an alarm has no ancestor at that
                 // level, so such alarms are dropped.
-                if (areaId == "0")
+                if (areaId == "0" || string.IsNullOrEmpty(areaId))
                 {
                     continue;
                 }
