@@ -285,14 +285,18 @@ namespace FenroRen.Cache
                 {
                     foreach (var dataItem in lstDatas)
                     {
-                        // lstItem is reassigned for every node of the requested type. The result
-                        // comes from the last list that holds such a node, and stays null if no
-                        // list does.
+                        // lstItem is replaced by a list's result only when that result has children
+                        // or nothing is set yet, and stays null if no list holds a node of the
+                        // requested type.
                         if (dataItem.DataTreeType != treeType)
                         {
                             continue;
                         }
-                        lstItem = GetItemById(item.Id, lstDatas);
+                        var lstFound = GetItemById(item.Id, lstDatas);
+                        if (lstItem == null || lstFound.Count > 0)
+                        {
+                            lstItem = lstFound;
+                        }
                     }
                 }
             }
@@ -566,7 +570,8 @@ namespace FenroRen.Cache
         /// <returns></returns>
         public static DataTreeItem GetFirstCity()
         {
-            DataTreeItem ret = FindFirstCity(Areas);
+            var lstAreas = Areas;
+            DataTreeItem ret = lstAreas == null ? null : FindFirstCity(lstAreas);
             return ret;
         }
 
