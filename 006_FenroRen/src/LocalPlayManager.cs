@@ -167,8 +167,8 @@ namespace FenroRen
         }
 
         /// <summary>
-        /// Returns true whenever the SDK call does not throw. The SDK's own return code is only
-        /// logged.
+        /// Returns true only when the SDK call does not throw and its return code is 0. The SDK's
+        /// return code is also logged.
         /// </summary>
         public bool DevGetConfig(int DEVHANDLE, uint dwCommand, int lChannel, ref DEVCHANNELCFG lpOutBuffer, uint dwOutBufferSize, IntPtr lpBytesReturned)
         {
@@ -177,7 +177,8 @@ namespace FenroRen
             {
                 int ret = LocalSdk.DevGetConfig(DEVHANDLE, dwCommand, lChannel, ref lpOutBuffer, dwOutBufferSize, lpBytesReturned);
                 LogHelper.Info(this, "DevGetConfig,DEVHANDLE:" + DEVHANDLE.ToString() + ",Channel:" + lChannel.ToString() + "ret:" + ret.ToString() + ", lpBytesReturned : " + lpBytesReturned.ToString());
-                result = true;
+                if (ret == 0)
+                    result = true;
             }
             catch (Exception ex)
             {
