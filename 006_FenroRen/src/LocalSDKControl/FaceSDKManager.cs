@@ -21,7 +21,7 @@ namespace FenroRen.LocalSDKControl
         /// </summary>
         public int FaceChannelConver(int DevHandle, uint dwCommand, ref IntPtr lpInBuffer, uint dwInBufferSize, ref IntPtr lpOutBuffer, uint dwOutBufferSize)
         {
-            // If the native call throws, the method returns 0, which is the same value as success.
+            // If the native call throws, the method returns -1, a non-zero failure value.
             int num = 0;
             try
             {
@@ -37,6 +37,7 @@ namespace FenroRen.LocalSDKControl
             }
             catch (Exception exception)
             {
+                num = -1;
                 LogHelper.Exception("LocalSdk.FaceChannelConver:Failed", exception);
                 LogHelper.Info(this, "LocalSdk.FaceChannelConver:Failed");
             }
@@ -45,7 +46,7 @@ namespace FenroRen.LocalSDKControl
 
         /// <summary>
         /// As in FaceChannelConver, dwCommand is ignored and 0x1f41 is always sent; if the call
-        /// throws, 0 comes back just as on success.
+        /// throws, -1 comes back as a failure value.
         /// </summary>
         public int FaceSearchFaceFunc(int DevHandle, uint dwCommand, ref ABILITY_FCSEARCH_INPUT lpInBuffer, uint dwInBufferSize, ref ABILITY_FCSEARCH_OUTPUT lpOutBuffer, uint dwOutBufferSize)
         {
@@ -66,6 +67,7 @@ namespace FenroRen.LocalSDKControl
             }
             catch (Exception exception)
             {
+                num = -1;
                 LogHelper.Exception("LocalSdk.STDCapabilitiesConfig:Failed", exception);
                 LogHelper.Info(this, "LocalSdk.STDCapabilitiesConfig:Failed");
             }
