@@ -69,11 +69,15 @@ namespace FenroRen
         [DllImport(@"\LocalSdk\SdkFactory.dll", CharSet=CharSet.Ansi)]
         public static extern int STDCapabilitiesConfig(int DEVHANDLE, uint dwCommand, ref ABILITY_FCSEARCH_INPUT lpInBuffer, uint dwInBufferSize, ref ABILITY_FCSEARCH_OUTPUT lpOutBuffer, uint dwOutBufferSize);
         /// <summary>
-        /// Here the IntPtr itself is passed by reference, so native code receives the address of
-        /// the pointer variable and not the buffer it points to.
+        /// The IntPtr values are handed to native code as the buffer addresses they hold.
         /// </summary>
-        [DllImport(@"\LocalSdk\SdkFactory.dll", CharSet=CharSet.Ansi)]
-        public static extern int STDCapabilitiesConfig(int DEVHANDLE, uint dwCommand, ref IntPtr lpInBuffer, uint dwInBufferSize, ref IntPtr lpOutBuffer, uint dwOutBufferSize);
+        public static int STDCapabilitiesConfig(int DEVHANDLE, uint dwCommand, ref IntPtr lpInBuffer, uint dwInBufferSize, ref IntPtr lpOutBuffer, uint dwOutBufferSize)
+        {
+            return STDCapabilitiesConfigRaw(DEVHANDLE, dwCommand, lpInBuffer, dwInBufferSize, lpOutBuffer, dwOutBufferSize);
+        }
+
+        [DllImport(@"\LocalSdk\SdkFactory.dll", CharSet=CharSet.Ansi, EntryPoint="STDCapabilitiesConfig")]
+        private static extern int STDCapabilitiesConfigRaw(int DEVHANDLE, uint dwCommand, IntPtr lpInBuffer, uint dwInBufferSize, IntPtr lpOutBuffer, uint dwOutBufferSize);
         /// <summary>
         /// enFormat defaults to 0 when C# callers omit it.
         /// </summary>
