@@ -118,14 +118,16 @@ namespace FenroRen.ManagerBase
 
 
         /// <summary>
-        /// DataSource is replaced with a new collection here, so bindings to the old instance do
-        /// not see the reload, unlike in InitDB.
+        /// DataSource is cleared and refilled here, so bindings to it see the reload, as in InitDB.
         /// </summary>
         public virtual void Reload()
         {
             baseManager.InitDB("");
             dataSource.Clear();
-            dataSource = CreateCollection(baseManager.Items);
+            foreach (MODEL_OBJ theItem in baseManager.Items)
+            {
+                dataSource.Add(theItem);
+            }
         }
 
         /// <summary>
