@@ -100,7 +100,7 @@ namespace FenroRen.ManagerBase
 
             if (Servers != null)
             {
-                addr = addr.Replace("http://", "");
+                addr = addr.Replace("http://", "").TrimEnd('/');
                 lock (Servers)
                 {
                     return Servers.Where((cc) => cc.ip + ":" + cc.port == addr).FirstOrDefault();
