@@ -148,7 +148,11 @@ namespace FenroRen.ManagerBase
                         }
                         else
                         {
-                            pi.SetValue(model, value, null);
+                            Type targetType = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                            object converted = targetType.IsInstanceOfType(value) ? value
+                                : targetType.IsEnum ? Enum.ToObject(targetType, value)
+                                : Convert.ChangeType(value, targetType);
+                            pi.SetValue(model, converted, null);
                         }
                     }
                     result.Add(model);
@@ -156,6 +160,7 @@ namespace FenroRen.ManagerBase
             }
             catch (Exception ex)
             {
+                throw;
             }
             finally
             {
