@@ -12,14 +12,14 @@ namespace FenroRen.ObjM.JsObj
         public bool Equals(JsPic x, JsPic y)
         {
             if (Object.ReferenceEquals(x, y)) return true;
-            // Size is ignored here, but GetHashCode mixes it in, so two pictures with the same URL
-            // and different sizes may still not be merged.
+            // Size is ignored here and in GetHashCode, so two pictures with the same URL
+            // and different sizes are merged.
             return x.pic_url == y.pic_url;
         }
 
         public int GetHashCode(JsPic obj)
         {
-            return (obj.pic_url == null ? 0 : obj.pic_url.GetHashCode()) ^ (obj.size == null ? 0 : obj.size.GetHashCode());
+            return obj.pic_url == null ? 0 : obj.pic_url.GetHashCode();
         }
     }
 
