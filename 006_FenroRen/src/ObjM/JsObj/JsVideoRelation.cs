@@ -96,6 +96,7 @@ namespace FenroRen.ObjM.JsObj
         {
             var tmp = other as JsVideoRelation;
             this.meteId = tmp.meteId;
+            this.cameraId = tmp.cameraId;
             this.name = tmp.name;
             this.preset = tmp.preset;
             this.objId = tmp.objId;
