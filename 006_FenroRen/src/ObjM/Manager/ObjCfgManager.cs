@@ -258,14 +258,17 @@ namespace FenroRen.ObjM.Manager
            
             try
             {
-                if (!SdkIdMapIdCache.ContainsKey(SdkId))
+                lock (SdkIdMapIdCache)
                 {
-                    SdkIdMapIdCache.Add(SdkId, Id);
-                }
-                else
-                {
-                    SdkIdMapIdCache.Remove(SdkId);
-                    SdkIdMapIdCache.Add(SdkId, Id);
+                    if (!SdkIdMapIdCache.ContainsKey(SdkId))
+                    {
+                        SdkIdMapIdCache.Add(SdkId, Id);
+                    }
+                    else
+                    {
+                        SdkIdMapIdCache.Remove(SdkId);
+                        SdkIdMapIdCache.Add(SdkId, Id);
+                    }
                 }
                 mResult = true;
             }
@@ -831,10 +834,6 @@ namespace FenroRen.ObjM.Manager
                 }
             }
 
-            // The scan list is emptied after every tick. An entry therefore takes part in a single
-            // tick unless BeginScan adds it again.
-            _ObjPriodScan.Clear();
-
             VideoChannel.GetVideoProperty();
             DataChannel.GetData();
         }
@@ -1215,7 +1214,7 @@ namespace FenroRen.ObjM.Manager
 
                     string token = GetVideoTokenFromServer(mete.Model.Obj.Id, mete.Model.MeteTemplate.AliasId, iMeteNo, mete.Model.Id);
 
-                    if (token == null)
+                    if (string.IsNullOrEmpty(token))
                     {
                         if (NetErr != null)
                         {
@@ -1642,7 +1641,7 @@ namespace FenroRen.ObjM.Manager
                     // The pool lstChanOld holds the SDK channels not yet claimed. Every claim or
                     // discard removes one entry, so no SDK channel is given to two cameras in one
                     // run.
-                    if (cfg.struChanInfo.Count() > 0)
+                    if (iRet && cfg.struChanInfo.Count() > 0)
                     {
                         LogHelper.Info(this, "Chn Num = " + cfg.struChanInfo.Count().ToString() + ", local Num = " + SerializableObject.ToJsonString(vm.Children.Count));
 
@@ -1692,12 +1691,11 @@ namespace FenroRen.ObjM.Manager
 
                                         if (!string.IsNullOrEmpty(mRouter.mapSDK_channel) && mRouter.mapSDK_channel != mInit_mapSDK_channel)
                                         {
+                                            int j = 0;
                                             for (int i = 0; i < mSdkCount; i++)
                                             {
-                                                int j = 0;
                                                 CHANNEL_INFO SdkItem = lstChanOld[j];
-                                                if (j <= mSdkCount - i - 1)
-                                                    j++;
+                                                j++;
 
                                                 if (SdkItem.bEnable > 0)
                                                 {
@@ -1715,6 +1713,7 @@ namespace FenroRen.ObjM.Manager
                                                 else
                                                 {
                                                     lstChanOld.Remove(SdkItem);
+                                                    j--;
                                                 }
                                             }
                                         }
