@@ -283,10 +283,10 @@ namespace FenroRen.ObjM.Model
                     if (_Players.Count == 0)
                     {
                         test = true;
+                        // The channel leaves the registry and polling stops only once the last
+                        // player is gone.
+                        RemoveChannel();
                     }
-                    // The channel leaves the registry as soon as any one player is removed, even
-                    // while others remain; polling stops only once the last player is gone.
-                    RemoveChannel();
                 }
             }
             if (test)
@@ -301,10 +301,13 @@ namespace FenroRen.ObjM.Model
         private void RemoveChannel()
         {
             // Matches by device id and store id rather than by reference.
-            var item = _Channels.Find(delegate(DataChannel cc) { return cc.ObjSource.Id == ObjSource.Id && cc.MeteId == MeteId; });
-            if (item != null)
+            lock (_Channels)
             {
-                _Channels.Remove(item);
+                var item = _Channels.Find(delegate(DataChannel cc) { return cc.ObjSource.Id == ObjSource.Id && cc.MeteId == MeteId; });
+                if (item != null)
+                {
+                    _Channels.Remove(item);
+                }
             }
         }
 
