@@ -477,6 +477,10 @@ namespace FenroRen.ObjM.Model
             if (value != null && value.ToString().Contains("YSSDK"))
             {
                 VideoChannel v = GetFilePlayer(mete);
+                if (v == null)
+                {
+                    return null;
+                }
                 return v.QueryFile(beginTime, endTime);
             }
 
