@@ -165,9 +165,8 @@ namespace FenroRen.ObjM.Model
         {
             get
             {
-                // The guard tests RealStartTime, not RealEndTime, so a null RealEndTime still
-                // reaches Replace below.
-                if (this.netmedia != null && this.netmedia.RealStartTime != null)
+                // The guard tests RealEndTime, so a null RealEndTime never reaches Replace below.
+                if (this.netmedia != null && this.netmedia.RealEndTime != null)
                 {
 
 
