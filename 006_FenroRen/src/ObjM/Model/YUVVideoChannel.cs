@@ -188,7 +188,7 @@ namespace FenroRen.ObjM.Model
             // Frees the copy made in YUVCallBack on every path, including when the surface is gone
             // or the channel has stopped. The matching _MemCount increment happens there.
             Marshal.FreeHGlobal(mem);
-            _MemCount--;
+            Interlocked.Decrement(ref _MemCount);
         }
 
         private static void YUVCallBack(int nPort, System.IntPtr pBuf, int nSize, int nWidth, int nHeight, Int64 nStamp, int nType, int handle)
@@ -256,9 +256,11 @@ namespace FenroRen.ObjM.Model
                     // Caps how many frame copies can be waiting for PlayOnScreen at once. Above
                     // 64, new frames are dropped instead of allocated, so a slow renderer cannot
                     // run memory away.
-                    if (_MemCount > 64)
+                    if (Interlocked.Increment(ref _MemCount) > 65)
+                    {
+                        Interlocked.Decrement(ref _MemCount);
                         return;
-                    _MemCount++;
+                    }
 
                     try
                     {
