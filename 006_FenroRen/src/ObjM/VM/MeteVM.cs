@@ -116,10 +116,10 @@ namespace FenroRen.ObjM.VM
 
 
                     // A null value reaches here whenever the old alarm was non-null, and
-                    // value.Model then throws.
-                    Model.AlarmInfo = value.Model;
-                    Notify("AlarmInfo");
+                    // then resets the model's alarm.
+                    Model.AlarmInfo = value != null ? value.Model : null;
                     _Alarm = value;
+                    Notify("AlarmInfo");
                     //报警后立即发送一次 联动指令
                     AlarmManager.Instance.RunLinkage(this);
                     RunLinkage();//检查联动区域是否发送变化
