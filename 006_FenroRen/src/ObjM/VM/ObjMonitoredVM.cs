@@ -340,10 +340,9 @@ namespace FenroRen.ObjM.VM
                         {
                             if (item.Model.AlarmInfo.State.currentState.Equals("closed"))
                             {
-                                // An "END" mete whose alarm is "closed" stops the scan early and
-                                // returns the last cached result instead of checking the remaining
-                                // metes.
-                                return _IsAlarm;
+                                // An "END" mete whose alarm is "closed" is skipped and the scan
+                                // goes on to the remaining metes.
+                                continue;
                             }
                         }
                         else if (item.Model.AlarmInfo != null)
@@ -844,10 +843,10 @@ namespace FenroRen.ObjM.VM
                         }
                     }
 
-                    // Notify is raised before the field is assigned, so a handler that reads
-                    // AlarmInfo synchronously still sees the previous alarm.
-                    this.Notify("AlarmInfo");
+                    // Notify is raised after the field is assigned, so a handler that reads
+                    // AlarmInfo synchronously sees the new alarm.
                     _Alarm = value;
+                    this.Notify("AlarmInfo");
                     // Linkages run on every real alarm change, including a change to null.
                     this.RunLinkage();
                 }
