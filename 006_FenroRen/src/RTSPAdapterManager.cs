@@ -64,9 +64,9 @@ namespace FenroRen
                 // Returns the stream handle from the adapter, or 0 if the call threw. That handle
                 // is the hRTSP argument for the other methods in this class.
                 ret = RTSPAdapter.OpenUrlStream(lpURL, hWnd, lpUser, lpPwd);
-                // lpUser is dereferenced here, so a null user name throws after the stream has
-                // been opened, and the catch block then returns 0 even though the stream is open.
-                LogHelper.Info(this, "PlayRtspRealVideo,lpURL:" + lpURL.ToString() + ",hWnd:" + hWnd.ToString() + ",lpUser:" + lpUser.ToString());
+                // A null user name is logged as empty, so logging does not lose the opened
+                // stream handle.
+                LogHelper.Info(this, "PlayRtspRealVideo,lpURL:" + lpURL.ToString() + ",hWnd:" + hWnd.ToString() + ",lpUser:" + lpUser);
             }
             catch (System.Exception ex)
             {
