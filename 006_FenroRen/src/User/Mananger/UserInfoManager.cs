@@ -107,7 +107,7 @@ namespace FenroRen.User.Mananger
                 }
                 else
                 {
-                    return true;
+                    return false;
                 }
 
             }
@@ -120,7 +120,7 @@ namespace FenroRen.User.Mananger
         {
             get
             {
-                return IsSuperAdmin || LoginUserDetail.groupType == 2;
+                return IsSuperAdmin || (LoginUserDetail != null && LoginUserDetail.groupType == 2);
 
             }
 
