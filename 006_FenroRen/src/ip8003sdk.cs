@@ -362,8 +362,8 @@ namespace FenroRen
         public string chSerialNumber;          //序列号
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
         public string chDeviceName;            //设备名称
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 6)]
-        public string chMacAddr;               //Mac 地址
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
+        public byte[] chMacAddr;               //Mac 地址
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
         public string chDeviceIP;              //设备IP
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
