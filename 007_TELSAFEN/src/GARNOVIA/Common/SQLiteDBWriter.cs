@@ -167,7 +167,7 @@ namespace GARNOVIA.Common
                     // check the return value.
                     LogHelper.Exception("SqlexecError:", er);
                     LogHelper.Error("SqlDetail:", cmd.CommandText);
-                    this.connection.Close();
+                    if (dbTrans == null) this.connection.Close();
                     return -1;
                 }
             }
