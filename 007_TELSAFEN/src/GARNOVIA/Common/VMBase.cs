@@ -368,11 +368,10 @@ namespace GARNOVIA.Common
             }
             if (Source != null)
             {
-                // Swaps the two source entries, while ObservableCollection shifts the items
-                // between them; both only agree when the indexes are adjacent.
+                // Shifts the source entry the same way ObservableCollection shifts its items.
                 var temp = Source[oldIndex];
-                Source[oldIndex] = Source[newIndex];
-                Source[newIndex] = temp;
+                Source.RemoveAt(oldIndex);
+                Source.Insert(newIndex, temp);
             }
         }
 
@@ -504,9 +503,9 @@ namespace GARNOVIA.Common
         /// <param name="wrpList"></param>
         public void KeepStep(IList wrpList)
         {
-            // Assigning the list first rebuilds the view models from its current contents, so the
-            // collection is reloaded from the list before the list is rewritten from it.
-            WrappedList = wrpList;
+            // Assigning the field directly keeps the current view models, which are then written
+            // into the list.
+            _WrappedList = wrpList;
             if (WrappedList != null)
             {
                 WrappedList.Clear();
@@ -567,11 +566,10 @@ namespace GARNOVIA.Common
             }
             if (WrappedList != null)
             {
-                // Same swap as the other collection; it matches ObservableCollection's move only
-                // for adjacent indexes.
+                // Same shift as the other collection, matching ObservableCollection's move.
                 var temp = WrappedList[oldIndex];
-                WrappedList[oldIndex] = WrappedList[newIndex];
-                WrappedList[newIndex] = temp;
+                WrappedList.RemoveAt(oldIndex);
+                WrappedList.Insert(newIndex, temp);
             }
         }
 
