@@ -79,12 +79,16 @@ namespace TelsaFen.Animation
             }
 
             //动画变换对象
-            ScaleTransform sTran = new ScaleTransform();
-            sTran.CenterX = 0.5;
-            sTran.CenterY = 0.5;
-            // This replaces whatever RenderTransform the element had, so an earlier translate or
-            // rotate is dropped and each scale call starts from a fresh transform.
-            i_element.RenderTransform = sTran;
+            ScaleTransform sTran = i_element.RenderTransform as ScaleTransform;
+            if (sTran == null)
+            {
+                sTran = new ScaleTransform();
+                sTran.CenterX = 0.5;
+                sTran.CenterY = 0.5;
+                // An existing ScaleTransform is kept, so the scale continues from its current
+                // value. Any other RenderTransform, such as a translate or rotate, is replaced.
+                i_element.RenderTransform = sTran;
+            }
 
             // No target is set on the storyboard; BeginStoryboard on the element makes the element
             // itself the target of both child animations.
