@@ -158,9 +158,8 @@ namespace TelsaFen.Common
                 this.TimerTick(this.timeSpan, this.CountDownObj);
             }
 
-            // Only the minutes and seconds components are compared, not the total.
-            if (this.timeSpan.Minutes == 0 &&
-                this.timeSpan.Seconds == 0)
+            // The whole remaining time is compared, so hours and days are included.
+            if (this.timeSpan == TimeSpan.Zero)
             {
                 if (!this.IsCycleTimer)
                 {
