@@ -116,9 +116,8 @@ namespace TelsaFen.Common
         // 获取属性的自定义特性
         public static T GetPropertyAttribute<T>(PropertyInfo pInfo)
         {
-            // This takes the first attribute of any kind, not the first one of type T. The cast
-            // throws if the first attribute on the property is some other type.
-            object[] objs = pInfo.GetCustomAttributes(true);
+            // This takes the first attribute of type T, inherited ones included.
+            object[] objs = pInfo.GetCustomAttributes(typeof(T), true);
             if (objs.Length > 0)
             {
                 return (T)objs[0];
@@ -231,8 +230,13 @@ namespace TelsaFen.Common
             if (type.IsGenericType && type.GetGenericTypeDefinition().Equals(typeof(Nullable<>)))//如果为泛型Nullable<>
             {
                 // A DBNull written to a DateTime? is skipped, so the existing value stays. For any
-                // other nullable type, Convert.ChangeType receives DBNull or null and can throw.
+                // other case, null or DBNull sets the property to null.
                 if (objValue == DBNull.Value && type == typeof(Nullable<DateTime>)) return;
+                if (objValue == null || objValue == DBNull.Value)
+                {
+                    property.SetValue(entity, null, null);
+                    return;
+                }
                 System.ComponentModel.NullableConverter nullableConverter = new System.ComponentModel.NullableConverter(type);
                 type = nullableConverter.UnderlyingType;//将type转换为Nullable<>对应的基础基元类型
 
@@ -362,7 +366,7 @@ namespace TelsaFen.Common
                         var item = new NameValueDisplay<string, object, string>(mi.Name, mi.GetValue(type), dispName.DisplayName);
                         ItemsSource.Add(item);
                     }
-                    else
+                    else if (mi.IsStatic)
                     {
                         var item = new NameValue<string, object>(mi.Name, mi.GetValue(type));
                         ItemsSource.Add(item);
@@ -408,7 +412,7 @@ namespace TelsaFen.Common
         {
             // Only types in the cache can be created. A type from a library the scan did not load
             // returns null.
-            return CreateInstance(type.Assembly.FullName, type.FullName);
+            return CreateInstance(type.Assembly.ManifestModule.Name, type.FullName);
         }
 
         public static object CreateInstance(string classFullName)
