@@ -174,16 +174,13 @@ namespace TelsaFen.Common
                 DependencyObject parent = LogicalTreeHelper.GetParent(dObj);
                 if (parent != null)
                 {
-                    // This returns dObj itself when it is a T and has a logical parent. It does
-                    // not return the parent.
-                    if (dObj is T)
+                    // This returns the logical parent when it is a T.
+                    if (parent is T)
                     {
-                        return (T)dObj;
+                        return (T)parent;
                     }
-                    // From here the walk switches to the visual tree.
-                    // FindVisualParent<DependencyObject> returns the immediate visual parent, and
-                    // only that parent is tested against T.
-                    parent = FindVisualParent<DependencyObject>(parent);
+                    // Otherwise the walk continues up the logical tree.
+                    parent = FindLogicParent<T>(parent);
                     if (parent != null)
                     {
                         if (parent is T)
@@ -261,13 +258,8 @@ namespace TelsaFen.Common
                         }
                         else
                         {
-                            // Under a child that is not a T, only the first nested T is added, so
-                            // siblings deeper in that branch are missed.
-                            _child = FindLogicChildren<T>(_child as DependencyObject);
-                            if (_child != null && _child is T)
-                            {
-                                lstObjs.Add((T)_child);
-                            }
+                            // Under a child that is not a T, every nested T is added.
+                            FindLogicAllChildren<T>(_child as DependencyObject, ref lstObjs);
                         }
                     }
                 }
