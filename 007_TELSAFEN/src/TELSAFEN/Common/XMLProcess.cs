@@ -24,12 +24,12 @@ namespace TelsaFen.Common
         }
 
         public XMLProcess(string xmlFileFullName, string topNodeName)
-            : this(xmlFileFullName)
         {
-            // The chained constructor runs first, so a missing file is created with the default
-            // "xmls" root before this name is assigned. Every later lookup then uses the name
-            // given here.
+            // The name is assigned before the file check, so a missing file is created with the
+            // root name given here. Every later lookup then uses the same name.
+            this.xmlFileFullName = xmlFileFullName;
             this.topNodeName = topNodeName;
+            CreateFileWhileFileNotExist();
         }
 
         /// <summary>
@@ -1211,7 +1211,7 @@ namespace TelsaFen.Common
                         }
                         if (xmlElement.HasChildNodes)
                         {
-                            xmlResult = GetXmlElement(xmlElement.ChildNodes, xmlNodeAttribute);
+                            xmlResult = GetParentXmlElement(xmlElement.ChildNodes, xmlNodeAttribute);
                             if (xmlResult != null)
                             {
                                 return xmlResult;
