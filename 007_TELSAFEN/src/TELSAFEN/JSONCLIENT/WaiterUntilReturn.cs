@@ -24,10 +24,16 @@ namespace TELSAFEN.JSONCLIENT
             this.Result.ErrorFromServer = error;
             this.Result.Response = result;
             Debug.WriteLine("ResponseReturned!!!!");
-            TelsaFen.Common.LogHelper.Info(this, "ResponseReturned lock is:" + eventResponsed.GetHashCode());
+            System.Threading.AutoResetEvent ev = eventResponsed;
+            if (ev == null)
+            {
+                TelsaFen.Common.LogHelper.Error(this, "eventResponsed is closed");
+                return;
+            }
+            TelsaFen.Common.LogHelper.Info(this, "ResponseReturned lock is:" + ev.GetHashCode());
             try
             {
-                bool res = eventResponsed.Set();
+                bool res = ev.Set();
                 TelsaFen.Common.LogHelper.Info(this, "ResponseReturned set result:" + res);
             }
             catch (Exception ex)
@@ -39,14 +45,16 @@ namespace TELSAFEN.JSONCLIENT
         public void ErrorReturned(Exception error)
         {
             this.Result.ExceptionFromLocalSystem = error;
-            TelsaFen.Common.LogHelper.Info(this, "ErrorReturned lock is:" + eventResponsed.GetHashCode());
+            System.Threading.AutoResetEvent ev = eventResponsed;
+            TelsaFen.Common.LogHelper.Info(this, "ErrorReturned lock is:" + (ev == null ? 0 : ev.GetHashCode()));
             try
             {
-                if (eventResponsed == null)
+                if (ev == null)
                 {
                     TelsaFen.Common.LogHelper.Error(this, "eventResponsed is closed");
+                    return;
                 }
-                bool res = eventResponsed.Set();
+                bool res = ev.Set();
                 TelsaFen.Common.LogHelper.Info(this, "ResponseReturned set result:" + res);
             }
             catch (Exception ex)
