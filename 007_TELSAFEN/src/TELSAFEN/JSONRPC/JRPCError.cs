@@ -76,7 +76,7 @@ namespace TELSAFEN.JSONRPC
                             win32Exception = _exception.InnerException as System.ComponentModel.Win32Exception;
                         }
                         if(win32Exception != null)
-                        return win32Exception.ErrorCode;
+                        return win32Exception.NativeErrorCode;
                     }
 
                     // -1 when there is neither an error object nor a Win32 code.
