@@ -217,8 +217,8 @@ namespace TelsaFen.Thread
             {
                 try
                 {
-                    // If the callback throws, IsExecuting stays true and this countdown stops
-                    // ticking until SetTimerForce or re-registration.
+                    // IsExecuting is cleared after the callback whether it returns or throws,
+                    // so this countdown keeps ticking.
                     timerObject.IsExecuting = true;
                     timerObject.TickCallback.Invoke(timerObject);
                     timerObject.IsExecuting = false;
@@ -226,6 +226,7 @@ namespace TelsaFen.Thread
                 catch (Exception ex)
                 {
                     LogHelper.Exception(timerObject, ex);
+                    timerObject.IsExecuting = false;
                 }
             }
         }
@@ -262,13 +263,14 @@ namespace TelsaFen.Thread
                         try
                         {
                             timerObject.TickCallback.Invoke(timerObject);
-                            // As in the countdown, an exception leaves IsExecuting true and
-                            // silences this timer.
+                            // As in the countdown, IsExecuting is cleared whether the callback
+                            // returns or throws.
                             timerObject.IsExecuting = false;
                         }
                         catch (Exception ex)
                         {
                             LogHelper.Exception(timerObject, ex);
+                            timerObject.IsExecuting = false;
                         }
                     }, timerObject);
                 }
@@ -282,6 +284,7 @@ namespace TelsaFen.Thread
                     catch (Exception ex)
                     {
                         LogHelper.Exception(timerObject, ex);
+                        timerObject.IsExecuting = false;
                     }
                 }
             }
