@@ -67,7 +67,7 @@ public class TreeItemVM : CanNotifyPropertyChanged
             var source = GetChildrenByPropName(childName, item.Obj);
             if (source != null)
             {
-                vm._Children = new CollectionAutoKeepStep<TreeItemVM>(source, CreateTreeItem, GetObj);
+                vm._Children = new CollectionAutoKeepStep<TreeItemVM>(source, o => new TreeItemVM(o, childDispName, childName, hasCheckBox), GetObj);
             }
         }
         return firColl;
