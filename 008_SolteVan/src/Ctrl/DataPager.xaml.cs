@@ -249,7 +249,7 @@ namespace SolteVan.Ctrl
                 btnPrevPage.IsEnabled = true;
             }
 
-            if (PageInfo.CurrentPage == PageInfo.TotalPage)
+            if (PageInfo.CurrentPage >= PageInfo.TotalPage)
             {
                 btnEndPage.IsEnabled = false;
                 btnNextPage.IsEnabled = false;
