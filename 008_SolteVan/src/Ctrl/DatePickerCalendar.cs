@@ -47,11 +47,15 @@ namespace SolteVan.Ctrl
             if (e.NewValue == e.OldValue) { return; }
             if ((CalendarDisplayMode)e.NewValue == CalendarDisplayMode.Month)
             {
+                datePicker.CalendarOpened -= DatePickerOnYearCalendarOpened;
+                datePicker.CalendarClosed -= DatePickerOnYearCalendarClosed;
                 datePicker.CalendarOpened += DatePickerOnMonthCalendarOpened;
                 datePicker.CalendarClosed += DatePickerOnMonthCalendarClosed;
             }
             else if ((CalendarDisplayMode)e.NewValue == CalendarDisplayMode.Year)
             {
+                datePicker.CalendarOpened -= DatePickerOnMonthCalendarOpened;
+                datePicker.CalendarClosed -= DatePickerOnMonthCalendarClosed;
                 datePicker.CalendarOpened += DatePickerOnYearCalendarOpened;
                 datePicker.CalendarClosed += DatePickerOnYearCalendarClosed;
             }
