@@ -1,7 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace SolteVan.Ctrl
 {
@@ -73,7 +75,7 @@ namespace SolteVan.Ctrl
         /// </summary>
         private void DateTimeCalendar_Loaded(object sender, RoutedEventArgs e)
         {
-            ShowTime(SelectTime);
+            ShowTime(DependencyPropertyHelper.GetValueSource(this, CurrentTimeProperty).BaseValueSource == BaseValueSource.Default ? null : (object)SelectTime);
         }
         /// <summary>
         /// 把传入的值解析，并设置到控件上
@@ -121,7 +123,27 @@ namespace SolteVan.Ctrl
         /// </summary>
         private void DateTimeCalendar_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            SetCalendarValue(e);
+            if (!IsOnDayButton(e.OriginalSource as DependencyObject)) return;
+            try
+            {
+                timePicker.RefreshTime();
+                SetCalendarValue(e);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+        /// <summary>
+        /// 判断元素是否位于日期按钮内
+        /// </summary>
+        private static bool IsOnDayButton(DependencyObject source)
+        {
+            while (source != null && !(source is CalendarDayButton))
+            {
+                source = source is Visual ? VisualTreeHelper.GetParent(source) : LogicalTreeHelper.GetParent(source);
+            }
+            return source != null;
         }
         /// <summary>
         /// 重置日期
