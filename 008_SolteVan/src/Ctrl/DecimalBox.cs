@@ -301,9 +301,9 @@ namespace SolteVan.Ctrl
                         }
                         else
                         {
-                            // Click handlers are added on each Loaded event. A control loaded more
-                            // than once subscribes again, and each click then steps more than
-                            // once.
+                            // Click handlers are removed and added again on each Loaded event, so
+                            // a control loaded more than once keeps a single subscription.
+                            item.Click -= RbtnUp_Click;
                             item.Click += RbtnUp_Click;
                         }
                     }
@@ -315,6 +315,7 @@ namespace SolteVan.Ctrl
                         }
                         else
                         {
+                            item.Click -= RbtnDowm_Click;
                             item.Click += RbtnDowm_Click;
                         }
                     }
