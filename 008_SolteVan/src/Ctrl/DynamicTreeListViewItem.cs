@@ -31,6 +31,10 @@ namespace SolteVan.Ctrl
                     // The button comes from the applied template, so it is looked up on demand and
                     // may still be null.
                     ExpandBtn = VisualDependency.FindVisualChildren<ToggleButton>(this);
+                    if (ExpandBtn != null)
+                    {
+                        ExpandBtn.Click += toggleButton_Click;
+                    }
                 }
                 if (ExpandBtn != null)
                 {
