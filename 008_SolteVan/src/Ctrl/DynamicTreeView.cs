@@ -1310,6 +1310,12 @@ namespace SolteVan.Ctrl
             DynamicTreeView dynamicTreeView = dObj as DynamicTreeView;
             if (dynamicTreeView != null)
             {
+                INotifyCollectionChanged oldCollection = e.OldValue as INotifyCollectionChanged;
+                if (oldCollection != null)
+                    oldCollection.CollectionChanged -= dynamicTreeView.DataSource_CollectionChanged;
+                INotifyCollectionChanged newCollection = e.NewValue as INotifyCollectionChanged;
+                if (newCollection != null)
+                    newCollection.CollectionChanged += dynamicTreeView.DataSource_CollectionChanged;
                 // Every new DataSource, including null, rebuilds the rows and selects row 0.
                 dynamicTreeView.OnDataSourceChanged();
             }
