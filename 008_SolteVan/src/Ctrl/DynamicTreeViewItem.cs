@@ -88,7 +88,11 @@ namespace SolteVan.Ctrl
             {
                 // The button lives in the template, so it is looked up lazily; it can still be
                 // null here if the template has not been applied.
-                if (ExpandBtn == null) ExpandBtn = VisualDependency.FindVisualChildren<ToggleButton>(this);
+                if (ExpandBtn == null)
+                {
+                    ExpandBtn = VisualDependency.FindVisualChildren<ToggleButton>(this);
+                    if (ExpandBtn != null) ExpandBtn.Click += toggleButton_Click;
+                }
                 if (ExpandBtn != null)
                 {
                     // The new state is set first so that ExpandNode reads the updated IsChecked.
