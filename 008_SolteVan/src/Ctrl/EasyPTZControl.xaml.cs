@@ -17,6 +17,11 @@ namespace SolteVan.Ctrl
 		/// </summary>
 		public event ControlHandle StartControl;
 		public event ControlHandle StopControl;
+
+		/// <summary>
+		/// The direction button whose press raised the current StartControl.
+		/// </summary>
+		private Button pressedButton;
 		
 	    public delegate void ControlHandle(object sender, PTZControlEventArgs e);
 
@@ -42,6 +47,8 @@ namespace SolteVan.Ctrl
 			// The Tag text must name a ControlType member, compared ignoring case; any other text
 			// makes Enum.Parse throw.
 			var controlType = (ControlType)Enum.Parse(typeof(ControlType), controlCommandType, true);
+			pressedButton = button;
+			button.CaptureMouse();
 			if (this.StartControl != null)
 			{
 				// The cast truncates the slider value, so 5.7 gives speed 5; the slider keeps it
@@ -58,9 +65,11 @@ namespace SolteVan.Ctrl
 		private void GridButton_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			e.Handled = true;
-			var button = e.Source as Button;
+			var button = pressedButton;
+			pressedButton = null;
 
 			if (button == null || button.Tag == null) return;
+			button.ReleaseMouseCapture();
 			var controlCommandType = button.Tag.ToString();
 			var controlType = (ControlType)Enum.Parse(typeof(ControlType), controlCommandType, true);
 			if (this.StopControl != null)
