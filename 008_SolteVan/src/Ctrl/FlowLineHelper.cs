@@ -20,7 +20,7 @@ namespace SolteVan.Ctrl
             // becomes "0,0C1,1/2,2/3,3".
             pathData = pathData.Replace("M", "").Replace(" ", "/");
 
-            Regex regex = new Regex("[a-z]", RegexOptions.IgnoreCase);
+            Regex regex = new Regex("[a-df-z]", RegexOptions.IgnoreCase);
             MatchCollection matchCollection = regex.Matches(pathData);
             List<Tuple<string, string>> lstGroup = new List<Tuple<string, string>>();
 
@@ -68,8 +68,8 @@ namespace SolteVan.Ctrl
                     // example, "M0,0C1,1 2,2 3,3" returns "M3,3 C2,2 1,1 0,0".
                     if (j == values.Length - 2)
                     {
-                        var last = lstGroup[i - 1];
-                        lstActual.Add(last.Item2 + values[j]);
+                        var last = i > 0 ? lstGroup[i - 1].Item2 : "L";
+                        lstActual.Add(last + values[j]);
                     }
                     else
                     {
@@ -110,7 +110,7 @@ namespace SolteVan.Ctrl
                 string actualPathData = geometry.ToString();
                 actualPathData = actualPathData.Replace("M", "").Replace(" ", "/");
 
-                Regex regex = new Regex("[a-z]", RegexOptions.IgnoreCase);
+                Regex regex = new Regex("[a-df-z]", RegexOptions.IgnoreCase);
                 MatchCollection matchCollection = regex.Matches(actualPathData);
 
 
