@@ -51,7 +51,7 @@ namespace SolteVan.Ctrl
                 {
                     LoginUserCompanyInfo companyInfo = new LoginUserCompanyInfo();
                     companyInfo.SystemName = SystemConfigs.SystemNameConfig;
-                    companyInfo.CompanyIcon = SystemConfigs.CompanyNameConfig;
+                    companyInfo.CompanyName = SystemConfigs.CompanyNameConfig;
                     UserLoginSuccess(companyInfo);
                 }
             }
