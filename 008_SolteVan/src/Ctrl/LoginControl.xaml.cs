@@ -308,6 +308,8 @@ namespace SolteVan.Ctrl
                 }
                 catch (Exception ex)
                 {
+                    isRunning = false;
+                    isLogin = false;
                     MsgBox.Error(IsFitLanguageService.GetString("LNG_LoginException"), ex);
                 }
             });
