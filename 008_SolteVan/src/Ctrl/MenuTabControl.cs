@@ -12,8 +12,8 @@ namespace SolteVan.Ctrl
     public class MenuTabControl:TabControl
     {
         /// <summary>
-        /// Index of the tab waiting for removal. It is set before the fade-out starts and read when
-        /// the fade-out completes.
+        /// Index of the tab waiting for removal. It is set when closing starts and read when the tab
+        /// is removed at once; a faded-out tab is removed by reference.
         /// </summary>
         private int removeTabIndex = 0;
 
@@ -118,7 +118,8 @@ namespace SolteVan.Ctrl
         {
             if (element != null)
             {
-                AnimationHelper.DoublueAnimation(element, UIElement.OpacityProperty, 1, 0.1, 0.35, new System.Action<object, System.EventArgs>(this.OnRemoveTabItem));
+                var tab = element.Parent;
+                AnimationHelper.DoublueAnimation(element, UIElement.OpacityProperty, 1, 0.1, 0.35, new System.Action<object, System.EventArgs>((s, a) => this.Items.Remove(tab)));
             }
             else
             {
@@ -133,8 +134,7 @@ namespace SolteVan.Ctrl
         
         private void OnRemoveTabItem(object arg1, System.EventArgs arg2)
         {
-            // Removes the index stored when closing started. A second close during a fade-out
-            // overwrites it.
+            // Removes the index stored when closing started. Used only for immediate removal.
             this.Items.RemoveAt(this.removeTabIndex);
         }
     }
