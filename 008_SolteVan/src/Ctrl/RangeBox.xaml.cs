@@ -147,7 +147,7 @@ namespace SolteVan.Ctrl
                 decMinValue.IsEnabled = true;
             }
 
-            if (minValue != this.MinValue && MinValueChanged != null)
+            if (MinValueChanged != null)
                 this.MinValueChanged(this, new RoutedEventArgs());
         }
 
@@ -167,7 +167,7 @@ namespace SolteVan.Ctrl
                 decMaxValue.IsEnabled = true;
             }
 
-            if (maxValue != this.MaxValue && MaxValueChanged != null)
+            if (MaxValueChanged != null)
                 this.MaxValueChanged(this, new RoutedEventArgs());
         }
 
