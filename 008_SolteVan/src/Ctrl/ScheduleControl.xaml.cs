@@ -492,12 +492,12 @@ namespace SolteVan.Ctrl
         public void SetDayTimeTable(int nDay, List<TimeRange> tRange)
         {
             // Cells are only ever marked selected here and never cleared, so earlier selections
-            // remain. The slot range is [(int)(Start*2), (int)(End*2)] inclusive. For example,
-            // 8.0–9.5 marks slots 16 to 19, and an EndPoint of 24 would index slot 48, which is
-            // out of range.
+            // remain. The slot range is [(int)(Start*2), Ceiling(End*2)) with the end exclusive,
+            // matching GetDayTimeTable. For example, 8.0–9.5 marks slots 16 to 18, and an
+            // EndPoint of 24 marks up to slot 47.
             foreach (TimeRange tr in tRange)
             {
-                for (int i = (int)(tr.StartPoint * 2d); i <= (int)(tr.EndPoint * 2d); i++)
+                for (int i = (int)(tr.StartPoint * 2d); i < (int)System.Math.Ceiling(tr.EndPoint * 2d); i++)
                 {
                     rects[nDay, i].Fill = m_brushReset;
                 }
