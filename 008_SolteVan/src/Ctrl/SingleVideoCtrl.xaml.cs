@@ -360,7 +360,13 @@ namespace SolteVan.Ctrl
                 // panel stays visible, which also keeps double-click from maximizing.
                 if(obj.CountDownRemainTime <= 0)
                 {
-                    storyboard.Stop();
+                    this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        if (this.storyboard != null)
+                        {
+                            this.storyboard.Stop();
+                        }
+                    }));
                     ShowMsg(IsFitLanguageService.GetString("LNG_CustomKey233"), 0, true);
                 }
             }, videoConnectTimeout);
