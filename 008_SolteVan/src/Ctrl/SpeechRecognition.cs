@@ -66,6 +66,7 @@ namespace SolteVan.Ctrl
             // Settings are read again first so the engine is built with the language and commands
             // last saved.
             SpeechSetting.Read();
+            Stop();
             InitSpeechEngine(SpeechSetting.Setting.SpeechLanguage);
         }
 
@@ -244,9 +245,8 @@ namespace SolteVan.Ctrl
             if (inputText.StartsWith(IsFitLanguageService.GetString("LNG_Lookup")))//针对查询操作进行处理
             {
                 inputText = IsFitLanguageService.GetString("LNG_Lookup");
-                // Removes two characters, which assumes the lookup prefix is exactly two
-                // characters long.
-                text = text.Substring(2);//去掉查询两个字符
+                // Removes the lookup prefix, whatever its length.
+                text = text.Substring(inputText.Length);//去掉查询前缀
             }
             // Empty or one-character text is ignored; for a lookup, a bare prefix with nothing
             // after it ends here too.
