@@ -184,6 +184,11 @@ namespace SolteVan.Ctrl
             catch (Exception ex)
             {
                 MsgBox.Error(IsFitLanguageService.GetString("LNG_CustomKey181"), ex);
+                if (setting == null)
+                {
+                    setting = new SpeechSetting();
+                    setting.Commands = CommandWords.Commands;
+                }
             }
 
         }
@@ -210,6 +215,7 @@ namespace SolteVan.Ctrl
         public void Clear()
         {
             SpeechEventTexts.Clear();
+            SpeechText = string.Empty;
         }
 
 
