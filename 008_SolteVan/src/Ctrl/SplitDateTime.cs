@@ -60,8 +60,8 @@ namespace SolteVan.Ctrl
                 else if (type.Equals(TimeType.DatetTime))
                 {
                     // DateTime mode expects "yyyy-MM-dd HH:mm:ss". Index 4, the first dash,
-                    // matches no range and falls through to Second.
-                    if (selectionStart >= 0 && selectionStart < 4)
+                    // counts as part of the year.
+                    if (selectionStart >= 0 && selectionStart < 5)
                     {
                         tag = "Year";
                     }
