@@ -215,7 +215,10 @@ namespace SolteVan.Ctrl
                     }
                 }
                 this.lastAlarmInsertTime = now;
-                this.lstAlarms.Add(currentAlarm);
+                lock (this.objLocker)
+                {
+                    this.lstAlarms.Add(currentAlarm);
+                }
                 // The list may change on a non-UI thread, so the text is updated through the
                 // dispatcher.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -284,12 +287,15 @@ namespace SolteVan.Ctrl
 
         private void RemoveAlarmMsg(int alarmCount, JsAlarm currentAlarm)
         {
-            JsAlarm alarm = this.lstAlarms.Find(
-                item =>
-                    item.SerialNo == currentAlarm.SerialNo);
-            if (alarm != null)
+            lock (this.objLocker)
             {
-                this.lstAlarms.Remove(alarm);
+                JsAlarm alarm = this.lstAlarms.Find(
+                    item =>
+                        item.SerialNo == currentAlarm.SerialNo);
+                if (alarm != null)
+                {
+                    this.lstAlarms.Remove(alarm);
+                }
             }
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
