@@ -174,8 +174,8 @@ namespace SolteVan.Ctrl
             SetTime(Time);
 
             // The date 1901-01-01 only carries the time, and it matches the lower year bound that
-            // SplitDateTime clamps to. Hour 24, which SetTime accepts, would make this constructor
-            // throw.
+            // SplitDateTime clamps to. SetTime keeps the hour within 0–23, as this constructor
+            // requires.
             DateTime dt = new DateTime(1901, 1, 1, Hour, Minute, Second);
             splitDateTime = new SplitDateTime(dt, TimeType.Time);
             // Selection is enabled only here, so programmatic Time changes before load never move
@@ -340,8 +340,8 @@ namespace SolteVan.Ctrl
                 // A part that fails to parse leaves the value at 0, so an empty string or "ab"
                 // gives 00:00:00 instead of an error.
                 int.TryParse(times[0], out hour);
-                // Hour 24 passes this check even though SplitDateTime clamps hours to 23.
-                if (hour > 24 || hour < 0)
+                // Hours above 23 are rejected, matching SplitDateTime, which clamps hours to 23.
+                if (hour > 23 || hour < 0)
                 {
                     throw new Exception(IsFitLanguageService.GetString("LNG_TimeIsError"));
                 }
