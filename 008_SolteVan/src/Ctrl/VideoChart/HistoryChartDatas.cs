@@ -111,8 +111,8 @@ namespace SolteVan.Ctrl.VideoChart
                 return new DateTime(2000, 1, 1);
             }
 
-            // Playback counts as complete once every series sits on or past its last index, so the
-            // final reading of each series is not emitted by this call.
+            // Playback counts as complete once every series has moved past its last index, so the
+            // final reading of each series has already been emitted.
             if (IsPlayCompleted())
             {
                 return null;
@@ -252,7 +252,7 @@ namespace SolteVan.Ctrl.VideoChart
             bool isplayCompleted = true;
             foreach (var item in this.HistoryData)
             {
-                if (item.Key.CurrentPlayIndex < item.Value.Count - 1)
+                if (item.Key.CurrentPlayIndex < item.Value.Count)
                 {
                     isplayCompleted = false;
                     break;
