@@ -976,6 +976,7 @@ namespace SolteVan.Ctrl
             timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(1000);
             timer.Tick += Timer_Tick;
+            timer.Start();
         }
 
         /// <summary>
