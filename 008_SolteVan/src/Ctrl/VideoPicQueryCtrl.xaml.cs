@@ -19,6 +19,7 @@ using SolteVan.Helper;
 using SolteVan.Windows;
 using FenroRen.ObjM.VM;
 using System.Threading.Tasks;
+using System.Runtime.InteropServices;
 
 namespace SolteVan.Ctrl
 {
@@ -622,9 +623,16 @@ namespace SolteVan.Ctrl
                             // The HBITMAP from GetHbitmap is a GDI handle. Disposing the Bitmap
                             // does not free it.
                             IntPtr hBitmap = bmp.GetHbitmap();
-                            BitmapSizeOptions size = BitmapSizeOptions.FromWidthAndHeight((int)SystemParameters.PrimaryScreenWidth, (int)SystemParameters.PrimaryScreenHeight);
-                            var imgSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, size);
-                            source = imgSource;
+                            try
+                            {
+                                BitmapSizeOptions size = BitmapSizeOptions.FromWidthAndHeight((int)SystemParameters.PrimaryScreenWidth, (int)SystemParameters.PrimaryScreenHeight);
+                                var imgSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, size);
+                                source = imgSource;
+                            }
+                            finally
+                            {
+                                DeleteObject(hBitmap);
+                            }
 
                             bmp.Dispose();
                         }
@@ -671,6 +679,9 @@ namespace SolteVan.Ctrl
 
             return false;
         }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         //释放内存
         private void ReleaseMemory()
