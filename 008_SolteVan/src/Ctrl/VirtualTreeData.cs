@@ -82,11 +82,11 @@ namespace SolteVan.Ctrl
             // Roots are rows with NodeParentID 0. They are copied out first because ClearItems
             // empties Items.
             List<VirtualTreeNodeBase> toolSetRootNodeList = new List<VirtualTreeNodeBase>();
-            foreach (var node in Items)
+            foreach (var node in Items.ToList())
             {
                 if (node.NodeParentID == 0)
                 {
-                    node.HasExpanded = true;
+                    node.HasExpanded = false;
                     toolSetRootNodeList.Add(node);
                 }
             }
@@ -182,6 +182,10 @@ namespace SolteVan.Ctrl
             if (treeNode.HasCreated)
             {
                 int rowIndex = GetNodeRowIndex(treeNode, startRowIndex);
+                if (rowIndex < 0)
+                {
+                    return;
+                }
                 int totalCount = ((IList)treeNode.NodeChildren).Count;
                 // Children are inserted only when the next row is not deeper than the parent. If
                 // expand runs twice for one node, the second run adds nothing.
@@ -388,7 +392,14 @@ namespace SolteVan.Ctrl
                 {
                     Action action = () =>
                     {
-                        RemoveNode(treeNode.Parent, treeNode.Child);
+                        if (treeNode.Parent == null)
+                        {
+                            RemoveNode(treeNode.Child);
+                        }
+                        else
+                        {
+                            RemoveNode(treeNode.Parent, treeNode.Child);
+                        }
                         // Once the parent's last child is gone, its cached expander's toggle
                         // button is hidden. Rows with no cached expander are skipped.
                         if (treeNode.Parent != null && !treeNode.Parent.HasChildren)
