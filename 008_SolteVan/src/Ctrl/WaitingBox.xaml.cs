@@ -59,7 +59,7 @@ namespace SolteVan.Ctrl
 
         public void ShowWaiting()
         {
-            this.ShowWaiting(this.HintMessage);
+            this.Dispatcher.Invoke(new Action(() => this.ShowWaiting(this.HintMessage)));
         }
         /// <summary>
         /// 开启等待
