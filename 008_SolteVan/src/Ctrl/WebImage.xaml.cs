@@ -37,6 +37,7 @@ namespace SolteVan.Ctrl
 
         private bool isLoading;
         private Storyboard storyboard;
+        private volatile HttpImageDown currentImageDown;
 
         /// <summary>
         /// The address remapping is read once per process from the config file. When the file holds
@@ -95,6 +96,7 @@ namespace SolteVan.Ctrl
         /// <param name="strUrl">要改变的URL路径</param>
         public void OnImgUrlChanged(string strUrl)
         {
+            currentImageDown = null;
             if (string.IsNullOrEmpty(strUrl))
             {
                 brdWaiting.Visibility = Visibility.Collapsed;
@@ -139,7 +141,7 @@ namespace SolteVan.Ctrl
                 // logs it and the waiting overlay stays visible.
                 Uri uri = new Uri(strUrl);
                 //http
-                if ("http".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
+                if ("http".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase) || "https".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                 {
                     DownLoadImage(strUrl);
                 }
@@ -177,7 +179,7 @@ namespace SolteVan.Ctrl
                 {
                     // With CacheOption set to OnLoad, EndInit reads the whole stream, so the file
                     // can be closed right after and is not left locked.
-                    using (Stream s = new FileStream(strUrl, FileMode.Open))
+                    using (Stream s = new FileStream(strUrl, FileMode.Open, FileAccess.Read))
                     {
                         bitImage = new BitmapImage();
                         bitImage.BeginInit();
@@ -344,6 +346,7 @@ namespace SolteVan.Ctrl
             {
                 HttpImageDown imgDown = new HttpImageDown();
                 imgDown.OnRequestComplected += imageDown_OnRequestComplected;
+                currentImageDown = imgDown;
                 // The download result comes back through imageDown_OnRequestComplected, which
                 // caches under httpImageDown.Url.
                 imgDown.OnRequest(strUrl);
@@ -389,6 +392,8 @@ namespace SolteVan.Ctrl
             {
                 bitImage = null;
             }
+            if (httpImageDown != currentImageDown)
+                return;
             SetImageSource(bitImage);
         }
         #endregion
