@@ -39,7 +39,7 @@ namespace SolteVan
                 var source = ClientCache.ImageSourceCache.Get(bgPath);
                 if (source == null)
                 {
-                    using (Stream stream = new FileStream(bgPath, FileMode.Open))
+                    using (Stream stream = new FileStream(bgPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         source = new BitmapImage();
                         source.BeginInit();
@@ -76,7 +76,7 @@ namespace SolteVan
                 var source = ClientCache.ImageSourceCache.Get(logoPath);
                 if (source == null)
                 {
-                    using (Stream stream = new FileStream(logoPath, FileMode.Open))
+                    using (Stream stream = new FileStream(logoPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         source = new BitmapImage();
                         source.BeginInit();
