@@ -103,8 +103,8 @@ namespace SolteVan.Helper
             Application.Current.Resources.Clear();
             Application.Current.Resources = oldLang;
             // IsChinese still reflects the previous LangName here, because SaveLang updates it
-            // only afterwards.
-            IsFitLanguageService.RegisterStrings(resDic, IsFitAppLang.IsChinese);
+            // only afterwards, so the flag is taken from the new name.
+            IsFitLanguageService.RegisterStrings(resDic, "chinese".Equals(langName, StringComparison.OrdinalIgnoreCase));
 
             SaveLang(langName);
         }
