@@ -150,9 +150,11 @@ namespace SolteVan.Windows
                 var parentItem = FindTreeItem(treeNode, uiCols);
                 if (parentItem != null)
                 {
-                    // GetTreeChildrenItem collects rows whose parent is treeNode itself, so the
-                    // siblings of treeNode are not what is examined here.
-                    var childItems = GetTreeChildrenItem(treeNode, uiCols, itemIndex);
+                    // GetTreeChildrenItem collects rows whose parent is the parent of treeNode, so
+                    // treeNode and its siblings are examined here.
+                    var parentNode = parentItem.DataContext as VirtualTreeNodeBase;
+                    var parentIndex = uiCols.IndexOf(parentItem);
+                    var childItems = GetTreeChildrenItem(parentNode, uiCols, parentIndex);
                     CheckBox checkBox = null;
                     foreach (var childItem in childItems)
                     {
@@ -183,9 +185,9 @@ namespace SolteVan.Windows
                     if ((!isAllUnchecked && isChecked != false) || isAllUnchecked)
                     {
                         checkBox = TelsaFen.Common.VisualDependency.FindVisualChildren<CheckBox>(parentItem);
-                        // Only the direct parent is updated, and this does not recurse further up
-                        // the tree.
+                        // The parent is updated, and the same check then continues up the tree.
                         checkBox.IsChecked = isChecked;
+                        SetUpwardCheck(parentNode, uiCols, parentIndex, isChecked);
                     }
                 }
             }
