@@ -180,9 +180,9 @@ namespace SolteVan.Windows
                     this.CancelHandler();
                 }
 
-                // This reads the static instance, which Completed may already have cleared, not
-                // this window.
-                if (!progressBox.DialogResult.HasValue)
+                // This reads this window's own result, since Completed may already have cleared
+                // the static instance.
+                if (!this.DialogResult.HasValue)
                 {
                     this.DialogResult = false;
                     this.Close();
