@@ -203,7 +203,7 @@ namespace SolteVan.Windows
         /// 检查所填数据是否符合规定
         /// </summary>
         /// <returns></returns>
-        private bool CheckCondition()
+        private bool CheckCondition(bool needFiles = true)
         {
             // Years below 1000 are treated as an unset picker value.
             if (!begindatetimepicker.SelectTime.HasValue || begindatetimepicker.SelectTime.Value.Year < 1000)
@@ -230,7 +230,7 @@ namespace SolteVan.Windows
             }
 
             // A download is refused until a query has returned at least one file.
-            if (dgHistoryVideo.Items.Count == 0)
+            if (needFiles && dgHistoryVideo.Items.Count == 0)
             {
                 MsgBox.Information(IsFitLanguageService.GetString("LNG_CustomKey296"));
                 return false;
@@ -262,9 +262,8 @@ namespace SolteVan.Windows
             DateTime endtime;
             DateTime now = DateTime.Now;
             // If dt is within 12 hours of now, or later, the range becomes the last 24 hours. With
-            // the default dt (year 1), dt.AddHours(12) is far in the past, so the range is dt ±12
-            // hours.
-            if (dt.AddHours(12) > now)
+            // the default dt (year 1), the range is also the last 24 hours.
+            if (dt < DateTime.MinValue.AddHours(12) || dt.AddHours(12) > now)
             {
                 begintime = now.AddHours(-24);
                 endtime = now;
@@ -374,9 +373,9 @@ namespace SolteVan.Windows
 
         private void btInquiryHistoryVideo(object sender, RoutedEventArgs e)
         {
-            // The query uses the same checks as a download, including the rule that the grid is
-            // not empty. So once the grid is empty, a manual query is refused.
-            if (!CheckCondition())
+            // The query uses the same checks as a download, except the rule that the grid is
+            // not empty, so a query still works once the grid is empty.
+            if (!CheckCondition(false))
             {
                 return;
             }
