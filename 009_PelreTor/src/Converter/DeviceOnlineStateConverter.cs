@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Data;
 using FenroRen.ObjM.JsObj;
 using FenroRen.ObjM.Model;
@@ -13,7 +14,8 @@ namespace PelreTor.Converter
             if (values == null) return 0.8;
             // Expects exactly [online state, monitored object]; a null in either slot dims the
             // item.
-            if (values.Length == 2 && values[0] != null && values[1] != null)
+            if (values.Length == 2 && values[0] != null && values[1] != null
+                && values[0] != DependencyProperty.UnsetValue && values[1] != DependencyProperty.UnsetValue)
             {
                 var online = (OBJSTATE)values[0];
                 var monitored = (ObjMonitored)values[1];
