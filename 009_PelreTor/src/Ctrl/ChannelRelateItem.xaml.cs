@@ -405,9 +405,9 @@ namespace PelreTor.Ctrl
                             if (item1L.id.objId == itemL.id.objId
                                 && item1L.id.profile.Equals(itemL.id.profile))
                             {
-                                if (!lstErr.Contains(jsRecordRelation))
+                                if (!lstErr.Contains(itemL))
                                 {
-                                    lstErr.Add(jsRecordRelation);
+                                    lstErr.Add(itemL);
                                 }
                                 continue;
                             }
