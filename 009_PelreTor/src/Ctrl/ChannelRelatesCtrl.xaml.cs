@@ -145,7 +145,7 @@ namespace PelreTor.Ctrl
                 if (stationVideoModel != null && channelRelate != null)
                 {
                     //重复检测
-                    if (CheckVideoRepeat(stationVideoModel))
+                    if (CheckVideoRepeat(stationVideoModel, channelRelate))
                     {
                         UIExtend.TipsMain(IsFitLanguageService.GetString("LNG_VideoRepeatSelect"));
                         // Returning here leaves the row's ObjId, MeteId and RelateId unchanged,
@@ -174,7 +174,7 @@ namespace PelreTor.Ctrl
         /// </summary>
         /// <param name="stationVideoModel"></param>
         /// <returns></returns>
-        private bool CheckVideoRepeat(StationVideoModel stationVideoModel)
+        private bool CheckVideoRepeat(StationVideoModel stationVideoModel, ChannelRelateVideo channelRelate)
         {
             var channelRelateVideos = this.lstChannelRelateVideos.ItemsSource as List<ChannelRelateVideo>;
 
@@ -186,15 +186,15 @@ namespace PelreTor.Ctrl
                     // SelectedValue is bound OneWay, so at this point the row being edited still
                     // holds its previous RelateId. The new pick is written only after this check
                     // passes.
-                    if (item.RelateId == stationVideoModel.VideoId)
+                    if (item != channelRelate && item.RelateId != null && item.RelateId == stationVideoModel.VideoId)
                     {
                         selectCount++;
                     }
                 }
 
-                // Returns true only when more than one row already holds this VideoId. A single
-                // match does not count as a repeat.
-                if (selectCount > 1)
+                // Returns true when any other row already holds this VideoId. The empty choice
+                // never counts as a repeat.
+                if (selectCount > 0)
                 {
                     return true;
                 }
