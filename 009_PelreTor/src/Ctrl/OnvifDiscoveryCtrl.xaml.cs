@@ -313,11 +313,16 @@ namespace PelreTor.Ctrl
         /// </summary>
         public void Disposed()
         {
-            // Only the handler on auto is detached here. The search socket is released by
-            // wja_search.Close().
+            // The handler on auto is detached and the current search is closed here. The search
+            // socket is released by wja_search.Close().
             if (auto != null)
             {
                 auto.updateEvent -= UpdateDiscoveryList;
+            }
+            if (search != null)
+            {
+                search.Close();
+                search = null;
             }
         }
     }
