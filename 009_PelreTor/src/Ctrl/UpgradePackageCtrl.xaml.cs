@@ -104,9 +104,8 @@ namespace PelreTor.Ctrl
 
         private void EditButton_Click(object sender, RoutedEventArgs e)
         {
-            // Relies on the clicked row being the selected row; if none is selected, dataItem is
-            // null and is passed to the window as is.
-            var dataItem = PackgesGd.SelectedItem as JsUpgradePackage;
+            // The button sits inside the grid row, so its DataContext is the row to act on.
+            var dataItem = ((FrameworkElement)sender).DataContext as JsUpgradePackage;
             UpgradePackageWindow win = new UpgradePackageWindow(dataItem, "edit");
             win.Owner = Application.Current.MainWindow;
             win.ShowDialog();
@@ -115,7 +114,7 @@ namespace PelreTor.Ctrl
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
-            var dataItem = PackgesGd.SelectedItem as JsUpgradePackage;
+            var dataItem = ((FrameworkElement)sender).DataContext as JsUpgradePackage;
             if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmDeleteUpgradePack") + dataItem.name) == MessageBoxResult.Yes)
             {
                 // Runs on the UI thread, so the panel is unresponsive until the delete request
