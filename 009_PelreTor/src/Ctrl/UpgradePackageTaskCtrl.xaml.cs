@@ -239,7 +239,8 @@ namespace PelreTor.Ctrl
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
                     // currentTask is read when the worker runs, not when the method is called.
-                    var result = ServerTasksManage.Instance.GetTaskDevRunDetail(currentTask.taskID);
+                    var detailTask = currentTask;
+                    var result = ServerTasksManage.Instance.GetTaskDevRunDetail(detailTask.taskID);
                     if (result.Error != null)
                     {
                         this.Dispatcher.Invoke(new Action(() =>
@@ -294,11 +295,12 @@ namespace PelreTor.Ctrl
                             DataGridTaskDetailSuccess.ItemsSource = null;
                             DataGridTaskDetail.ItemsSource = TaskObjInfoModelList;
 
-                            // The failed grid is rebound only when the failed count changes. This
-                            // keeps the user's checkbox ticks through the 8-second refreshes as
-                            // long as the set size stays the same.
-                            if (DataGridTaskDetailFailed.Items.Count != TaskObjInfoModelList.Where(o => o.state == 2).Count())
+                            // The failed grid is rebound only when the task or the failed device ids
+                            // change. This keeps the user's checkbox ticks through the 8-second
+                            // refreshes as long as the failed set stays the same.
+                            if (currentTaskId != detailTask.taskID.ToString() || !DataGridTaskDetailFailed.Items.OfType<TaskObjInfoModel>().Select(o => o.objId).SequenceEqual(TaskObjInfoModelList.Where(o => o.state == 2).Select(o => o.objId)))
                             {
+                                currentTaskId = detailTask.taskID.ToString();
                                 DataGridTaskDetailFailed.ItemsSource = null;
                                 // The grids get deferred Where queries over the list, so they
                                 // follow the list's current state values when enumerated.
@@ -338,7 +340,7 @@ namespace PelreTor.Ctrl
         /// <param name="e"></param>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            TasksShowClass tasksShowClass = DataGridTask.SelectedItem as TasksShowClass;
+            TasksShowClass tasksShowClass = ((FrameworkElement)sender).DataContext as TasksShowClass;
             if (tasksShowClass != null)
             {
                 if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmDeleteTask") + tasksShowClass.taskName) == MessageBoxResult.Yes)
@@ -373,7 +375,7 @@ namespace PelreTor.Ctrl
         /// <param name="e"></param>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            TasksShowClass tasksShowClass = DataGridTask.SelectedItem as TasksShowClass;
+            TasksShowClass tasksShowClass = ((FrameworkElement)sender).DataContext as TasksShowClass;
             if (tasksShowClass != null)
             {
                 // The edit dialog is modal. The list reloads after it closes, and the edited task
@@ -410,7 +412,7 @@ namespace PelreTor.Ctrl
         /// <param name="e"></param>
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
-            TasksShowClass tasksShowClass = DataGridTask.SelectedItem as TasksShowClass;
+            TasksShowClass tasksShowClass = ((FrameworkElement)sender).DataContext as TasksShowClass;
             if (tasksShowClass != null)
             {
                 // States 0, 1, 3, 4 and 5 can be started and state 2 can be stopped. The prompt
@@ -491,7 +493,7 @@ namespace PelreTor.Ctrl
         /// <param name="e"></param>
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
-            TasksShowClass tasksShowClass = DataGridTask.SelectedItem as TasksShowClass;
+            TasksShowClass tasksShowClass = ((FrameworkElement)sender).DataContext as TasksShowClass;
             if (tasksShowClass != null)
             {
                 // The restart dialog is modal, so the list reloads only after it closes.
