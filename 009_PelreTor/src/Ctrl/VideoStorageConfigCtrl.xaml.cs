@@ -713,9 +713,31 @@ namespace PelreTor.Ctrl
             {
                 //绑定NVR通道
                 BindNvrChnanels();
+
+                var cameraRelations = ConfigManager.Instance.GetCameraRecordRelation();
               
                 this.Dispatcher.BeginInvoke(new Action(delegate
                 {
+                    //应用已有的录像关系
+                    foreach (object propertyInfo in objRelation.Property)
+                    {
+                        JsRecordRelationEx recordRelation = propertyInfo as JsRecordRelationEx;
+                        if (recordRelation != null)
+                        {
+                            SetVideoStorageRelation(recordRelation);
+                        }
+                    }
+
+                    //摄像机下视频流的关系
+                    foreach (object propertyInfo in cameraRelations)
+                    {
+                        JsRecordRelationEx recordRelation = propertyInfo as JsRecordRelationEx;
+                        if (recordRelation != null)
+                        {
+                            SetVideoStorageRelation(recordRelation);
+                        }
+                    }
+
                     //加载完成
                     EndLoadData();
                 }), new object[] { });
