@@ -62,8 +62,11 @@ namespace PelreTor.Manager
                     onvifDeviceFinished(this, null);
                 // If the Discovery constructor itself threw, discovery may be null or the
                 // previously disposed instance.
-                discovery.Discovered -= discovery_Discovered;
-                discovery.DiscoveryFinished -= discovery_DiscoveryFinished;
+                if (discovery != null)
+                {
+                    discovery.Discovered -= discovery_Discovered;
+                    discovery.DiscoveryFinished -= discovery_DiscoveryFinished;
+                }
                 LogHelper.Error("OnvifDevicesFind", ex.Message+"，3702端口被占用");
             }
         }
