@@ -135,9 +135,8 @@ namespace PelreTor.WindowView
         private void BtnEdit_Click(object sender, RoutedEventArgs e)
         {
 
-            // The button sits inside the grid row, so SelectedItem is the row to act on only if
-            // clicking selected it first.
-            JsFactoryInfo selectedItem = this.FactoryListGd.SelectedItem as JsFactoryInfo;
+            // The button sits inside the grid row, so its DataContext is the row to act on.
+            JsFactoryInfo selectedItem = ((FrameworkElement)sender).DataContext as JsFactoryInfo;
             FactoryDetailWindow editFactoryWin = new FactoryDetailWindow(selectedItem, "edit");
 
             editFactoryWin.Owner = System.Windows.Application.Current.MainWindow;
@@ -149,10 +148,10 @@ namespace PelreTor.WindowView
 
         private void BtnDelete_Click(object sender, RoutedEventArgs e)
         {
-            JsFactoryInfo selectedItem = this.FactoryListGd.SelectedItem as JsFactoryInfo;
+            JsFactoryInfo selectedItem = ((FrameworkElement)sender).DataContext as JsFactoryInfo;
 
-            // selectedItem is used without a null check, so deleting with no selected row throws
-            // here.
+            // selectedItem comes from the clicked button's row, so no grid row needs to be
+            // selected here.
             if (MsgBox.Question(IsFitLanguageService.GetString("LNG_ConfirmDelete") + selectedItem.name+ "？") == MessageBoxResult.Yes)
             {
                 RequestResult retModel = UpgradePackageManager.Instance.DeleteFactoryById(selectedItem.id);
