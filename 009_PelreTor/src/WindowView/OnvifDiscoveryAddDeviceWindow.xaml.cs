@@ -208,8 +208,8 @@ namespace PelreTor.WindowView
                                 //创建设备
                                 OnvifEncoder editmodle = OnvifEncoderToDB[i - 1];
                                 // The same template object is reused for every device and only its
-                                // Id is changed. The channel loop below replaces templateinfo, so
-                                // a later device starts from the last channel template.
+                                // Id is changed. The channel loop below uses its own template, so
+                                // each device starts from the shared template.
                                 templateinfo.Id = editmodle.StrType;
                                 templateinfo.Type = TEMPLATETYPE.GATEWAY;
 
@@ -224,8 +224,8 @@ namespace PelreTor.WindowView
                                 createDevObjRela.Monitored.Name = editmodle.Name;
 
                                 createDevObjRela.GatewayProperty.ip = editmodle.ip;
-                                // Every device gets the first entry's port, not its own.
-                                createDevObjRela.GatewayProperty.port = OnvifEncoderToDB[0].port;
+                                // Every device gets its own port.
+                                createDevObjRela.GatewayProperty.port = editmodle.port;
                                 createDevObjRela.GatewayProperty.userName = DeviceExtend.userName;
                                 createDevObjRela.GatewayProperty.pswd = String.IsNullOrEmpty(DeviceExtend.pswd) ? "" : DeviceExtend.pswd;
                                 createDevObjRela.GatewayProperty.uuid = editmodle.UUID;
@@ -243,7 +243,7 @@ namespace PelreTor.WindowView
                                     // channel index.
                                     for (int j = 1; j <= editmodle.Channelcnt; j++)
                                     {
-                                        var subobjRela = new ObjRelation(templateinfo = new ObjTemplate()
+                                        var subobjRela = new ObjRelation(new ObjTemplate()
                                         {
                                             Id = "NVRCHANNEL",
                                             Type = TEMPLATETYPE.MODULE,
@@ -303,9 +303,10 @@ namespace PelreTor.WindowView
                                 }
                                 else
                                 {
-                                    // On the first failed device the box is closed and the worker
-                                    // returns, so the login restart below does not run.
+                                    // On the first failed device the box is closed, login retry is
+                                    // restarted and the worker returns.
                                     ProgressBox.Completed(); //要主动关闭
+                                    FenroRen.ObjM.Manager.ObjCfgManager.Instance.devLoginRetry();
                                     MsgBox.Error(IsFitLanguageService.GetString("LNG_AddFialed") +
                                         tmpErr.ErrMessage + "," + progressInfo.CurrentValue + " Created!");
 
@@ -337,9 +338,10 @@ namespace PelreTor.WindowView
                             }
                             catch (Exception ex)
                             {
-                                // An exception stops the loop but leaves the progress box open and
-                                // login retry stopped, unless the cancel flag was set.
+                                // An exception stops the loop and takes the cancel path, which
+                                // closes the progress box and restarts login retry.
                                 MsgBox.Error(IsFitLanguageService.GetString("LNG_AddFialed"), ex);
+                                createDevBreakFlag = true;
                                 break;
                             }
 
