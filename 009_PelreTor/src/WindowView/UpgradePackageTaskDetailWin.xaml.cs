@@ -125,6 +125,10 @@ namespace PelreTor.WindowView
             #region 固件包	 packageid
 
 
+            if (null == comboxPackage.SelectedValue)
+            {
+                return;
+            }
             TaskInfoList.Add(new TaskInfoJsonModel()
             {
                 name = "packageid",
