@@ -51,7 +51,14 @@ namespace PelreTor.WindowView
                  CombFactory.ItemsSource = JsUpgradePackageList;
                  if (JsUpgradePackageList != null && JsUpgradePackageList.Count > 0)
                  {
-                     CombFactory.SelectedIndex = 0;
+                     if (action == "edit")
+                     {
+                         CombFactory.SelectedValue = JsUpgradePackageModel.manufacturer;
+                     }
+                     if (CombFactory.SelectedIndex < 0)
+                     {
+                         CombFactory.SelectedIndex = 0;
+                     }
                  }
                  //finish work, hide waiting.
 
@@ -154,7 +161,7 @@ namespace PelreTor.WindowView
                 task.manufacturer = "";
             }
             task.name = txtPackageName.Text;
-            task.objTemplate = CombSuitTemplate.SelectedValue.ToString();
+            task.objTemplate = CombSuitTemplate.SelectedValue == null ? "" : CombSuitTemplate.SelectedValue.ToString();
             long size = 0;
                long.TryParse(txtFileSize.Text, out size);
             task.size = size;
