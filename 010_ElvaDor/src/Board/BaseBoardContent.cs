@@ -20,7 +20,7 @@ namespace ElvaDor.Board
     /// and the MeteInstance setter doubles as its DataContext.
     /// </summary>
     [DesignTimeVisible(false)]
-    public class BaseBoardContent : UserControl
+    public partial class BaseBoardContent : UserControl
     {
         private VMObjBase<MeteInstance> meteInstance;
         private BoardSizeEnm sizeEnm;
