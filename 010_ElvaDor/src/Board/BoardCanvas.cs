@@ -187,6 +187,7 @@ namespace ElvaDor.Board
                 }
                 e.Handled = true;
             }
+            this.dragStartPoint = default(Point);
         }
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
@@ -201,6 +202,7 @@ namespace ElvaDor.Board
                 {
                     // 调整容器的大小
                     BoardSizeEnm sizeEnm = (BoardSizeEnm)menuItem.Tag;
+                    designerItem.SizeMode = (byte)sizeEnm;
                     this.SetElementSize(designerItem, designerItem.Content as FrameworkElement, sizeEnm);
                     this.AutoAlignment(designerItem);
                 }
@@ -436,7 +438,10 @@ namespace ElvaDor.Board
             ((BoardCtrlOpt)bindingOpt).BoardClassName = typeof(Ctrls.GeneralBoard).FullName;
             ((BoardCtrlOpt)bindingOpt).CtrlName = BoardCtrlDef.GENERAL;
             // 设置用户选项
-            template.Ctrl.SetBindingData(element, ref bindingOpt, null);
+            if (template != null)
+            {
+                template.Ctrl.SetBindingData(element, ref bindingOpt, null);
+            }
             // 设置控件的绑定选项
             designerItem.BindingOpt = bindingOpt;
 
