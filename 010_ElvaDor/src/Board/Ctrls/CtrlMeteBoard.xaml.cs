@@ -70,8 +70,9 @@ namespace ElvaDor.Board.Ctrls
                     {
                         lstEnums = ((Mete)this.MeteInstance.Model.MeteTemplate).EnumValues;
                     }
-                    // Radio buttons are only appended here, never cleared, so each Loaded adds
-                    // another set to the panel.
+                    // The panel is cleared first, so each Loaded rebuilds a single set of radio
+                    // buttons.
+                    wpEnums.Children.Clear();
                     CreateEnumValues(lstEnums);
                 }
                 else if (((Mete)this.MeteInstance.Model.MeteTemplate).DataType == FenroRen.Template.Model.DATATYPE.FLOAT_TYPE
@@ -224,6 +225,10 @@ namespace ElvaDor.Board.Ctrls
 
         private void btnMeteCtrl_Click(object sender, RoutedEventArgs e)
         {
+            if (this.MeteInstance == null)
+            {
+                return;
+            }
             if (!popCtrlMete.IsOpen)
             {
                 popCtrlMete.IsOpen = true;
