@@ -41,7 +41,7 @@ namespace DynamicDraw.Components
                 {
                     txtBlock.FontSize = opt.FontSize;
                 }
-                if (opt.FontName != null)
+                if (!string.IsNullOrEmpty(opt.FontName))
                 {
                     txtBlock.FontFamily = new FontFamily(opt.FontName);
                 }
