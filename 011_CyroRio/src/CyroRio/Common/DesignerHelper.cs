@@ -36,6 +36,7 @@ namespace CyroRio.Common
             ProgressBox.Show(pInfo, (p) =>
             {
                 Thread.Sleep(100);
+                bool uploadFailed = false;
                 #region 处理设计时需要上传的附件
                 if (designerItems != null)
                 {
@@ -53,10 +54,11 @@ namespace CyroRio.Common
                                 string runFileName = GetRunFileName(fileName);
                                 var svrFileName = UploadImgName(fileName, runFileName);
                                 // An empty name means the upload failed and an error was shown.
-                                // This returns from the dispatched action, so the remaining items
-                                // are left untouched while the save below still runs.
+                                // This returns from the dispatched action and the flag stops the
+                                // save below.
                                 if (string.IsNullOrEmpty(svrFileName))
                                 {
+                                    uploadFailed = true;
                                     return;
                                 }
                                 ((DynamicDraw.ComponentsInterface.IMageOpt)item.BindingOpt).FilePath = Path.GetFileName(svrFileName);
@@ -88,6 +90,7 @@ namespace CyroRio.Common
                                                 var svrFileName = UploadImgName(fileName, runFileName);
                                                 if (string.IsNullOrEmpty(svrFileName))
                                                 {
+                                                    uploadFailed = true;
                                                     return;
                                                 }
 
@@ -100,6 +103,7 @@ namespace CyroRio.Common
                             }
                         }
                     }));
+                    if (uploadFailed) return;
                 }
                 #endregion
                 XElement xout = null;
@@ -144,7 +148,7 @@ namespace CyroRio.Common
                          {
                              // ActualHeight and ActualWidth are read on the UI thread to fill the
                              // background size placeholders.
-                             UserObjCtmConf.paramValue = html.Replace("[IMG]", svrImgName).Replace("[BKHeight]", canvas.ActualHeight.ToString()).Replace("[BKWidth]", canvas.ActualWidth.ToString());
+                             UserObjCtmConf.paramValue = html.Replace("[IMG]", svrImgName).Replace("[BKHeight]", canvas.ActualHeight.ToString(System.Globalization.CultureInfo.InvariantCulture)).Replace("[BKWidth]", canvas.ActualWidth.ToString(System.Globalization.CultureInfo.InvariantCulture));
                          }));
                     var htmlbRet = UserManager.Instance.SaveResourceInfo(UserObjCtmConf);
                     if (!bRet || !htmlbRet)
