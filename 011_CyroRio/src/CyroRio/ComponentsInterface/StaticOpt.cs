@@ -25,7 +25,7 @@ namespace CyroRio.ComponentsInterface
         public FontFamily FontFamily
         {
             get { return _FontName; }
-            set { _FontName = value; }
+            set { _FontName = value; DataChanged("FontFamily"); DataChanged("FontName"); }
         }
 
         [Browsable(false)]
