@@ -264,8 +264,8 @@ namespace CyroRio.Ctrls
                                 {
                                     // The layout is cloned into the hidden CopyDesigner so
                                     // remapping never touches the visible canvas. CopyDesigner is
-                                    // opened once, so each station after the first starts from the
-                                    // bindings left by the previous one.
+                                    // reopened from this layout for each station, so every station
+                                    // starts from the original bindings.
                                     rootCurrent = MyDesigner.SaveToXML();
                                     
                                     CopyDesigner.IsEditMode = true;
@@ -298,10 +298,12 @@ namespace CyroRio.Ctrls
                                     }
                                 
                                     pInfo.Message = "正在复制组态到 " + obj.Name + "，请稍等...";
+                                    rootSave = null;
                                     this.Dispatcher.Invoke(new Action(() =>
                                         {
                                             // Occurrence counts restart for every target station.
                                             dictObjNum.Clear();
+                                            CopyDesigner.Open(rootCurrent);
                                             foreach (var desIt in designerItems)
                                             {
                                                 try
@@ -358,7 +360,7 @@ namespace CyroRio.Ctrls
                                                 catch (Exception ex)
                                                 {
                                                     // The return leaves only this station's UI pass, and
-                                                    // rootSave is not reassigned for it.
+                                                    // rootSave stays null for it.
                                                     MsgBox.Error("复制组态对象异常", ex);
                                                     return;
                                                 }
@@ -380,14 +382,14 @@ namespace CyroRio.Ctrls
                                         // [IMG] placeholder in the HTML.
                                         string bkFileName = System.IO.Path.GetFileName(CopyDesigner._BKFileName);
                                         jsConfig.paramValue = copyHtml.Replace("[IMG]", bkFileName);
-                                        saved = UserManager.Instance.SaveResourceInfo(jsConfig);
+                                        saved = UserManager.Instance.SaveResourceInfo(jsConfig) && saved;
                                         if (!saved)
                                         {
                                             MsgBox.Error("服务器保存失败！");
                                         }
                                         else
                                         {
-                                            // Progress advances only when the HTML save succeeds.
+                                            // Progress advances only when both saves succeed.
                                             pInfo.IncreaseProgress(1);
                                             System.Threading.Thread.Sleep(500);
                                             pInfo.Message = "保存成功";
