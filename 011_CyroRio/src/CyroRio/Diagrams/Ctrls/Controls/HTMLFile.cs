@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Controls;
 using System.IO;
 using System.Windows;
+using System.Globalization;
 
 namespace CyroRio.Diagrams.Ctrls.Controls
 {
@@ -83,14 +84,14 @@ namespace CyroRio.Diagrams.Ctrls.Controls
             double y2 = height;
             Init();
             StringBuilder sb = new StringBuilder(LineBody);
-            String s = sb.Replace("##left##", left.ToString())
-                .Replace("##top##", top.ToString())
-                .Replace("##width##", width.ToString())
-                .Replace("##height##", height.ToString())
-                .Replace("##x1##", x1.ToString())
-                .Replace("##x2##", x2.ToString())
-                .Replace("##y1##", y1.ToString())
-                .Replace("##y2##", y2.ToString()).ToString();
+            String s = sb.Replace("##left##", left.ToString(CultureInfo.InvariantCulture))
+                .Replace("##top##", top.ToString(CultureInfo.InvariantCulture))
+                .Replace("##width##", width.ToString(CultureInfo.InvariantCulture))
+                .Replace("##height##", height.ToString(CultureInfo.InvariantCulture))
+                .Replace("##x1##", x1.ToString(CultureInfo.InvariantCulture))
+                .Replace("##x2##", x2.ToString(CultureInfo.InvariantCulture))
+                .Replace("##y1##", y1.ToString(CultureInfo.InvariantCulture))
+                .Replace("##y2##", y2.ToString(CultureInfo.InvariantCulture)).ToString();
             return s;
         }
 
@@ -103,26 +104,26 @@ namespace CyroRio.Diagrams.Ctrls.Controls
                 return "";
             }
 
-            double left = connection.AnchorPositionSource.X;
-            double right = connection.AnchorPositionSink.X;
-            double bottom = connection.AnchorPositionSink.Y;
-            double top = connection.AnchorPositionSource.Y;
-            // Width and height can be negative, e.g. source (100,50) and sink (40,80) give width
-            // -60 and height 30.
+            double left = Math.Min(connection.AnchorPositionSource.X, connection.AnchorPositionSink.X);
+            double right = Math.Max(connection.AnchorPositionSource.X, connection.AnchorPositionSink.X);
+            double bottom = Math.Max(connection.AnchorPositionSource.Y, connection.AnchorPositionSink.Y);
+            double top = Math.Min(connection.AnchorPositionSource.Y, connection.AnchorPositionSink.Y);
+            // The box spans both anchors; the line runs from the source anchor to the sink anchor
+            // inside it.
             double width = right - left;
             double height = bottom - top;
-            double x1 = 0;
-            double y1 = 0;
-            double x2 = width;
-            double y2 = height;
-            String s = LineBody.Replace("##left##", left.ToString())
-                .Replace("##top##", top.ToString())
-                .Replace("##width##", width.ToString())
-                .Replace("##height##", height.ToString())
-                .Replace("##x1##", x1.ToString())
-                .Replace("##x2##", x2.ToString())
-                .Replace("##y1##", y1.ToString())
-                .Replace("##y2##", y2.ToString());
+            double x1 = connection.AnchorPositionSource.X - left;
+            double y1 = connection.AnchorPositionSource.Y - top;
+            double x2 = connection.AnchorPositionSink.X - left;
+            double y2 = connection.AnchorPositionSink.Y - top;
+            String s = LineBody.Replace("##left##", left.ToString(CultureInfo.InvariantCulture))
+                .Replace("##top##", top.ToString(CultureInfo.InvariantCulture))
+                .Replace("##width##", width.ToString(CultureInfo.InvariantCulture))
+                .Replace("##height##", height.ToString(CultureInfo.InvariantCulture))
+                .Replace("##x1##", x1.ToString(CultureInfo.InvariantCulture))
+                .Replace("##x2##", x2.ToString(CultureInfo.InvariantCulture))
+                .Replace("##y1##", y1.ToString(CultureInfo.InvariantCulture))
+                .Replace("##y2##", y2.ToString(CultureInfo.InvariantCulture));
             return s;
         }
     }
