@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Windows.Controls;
 using System.Windows;
@@ -148,20 +149,20 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                 {
                     if (IsMeteCtrl(item))
                     {
-                        htmlString = HtmlElementsDef.MeteCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId);
+                        htmlString = HtmlElementsDef.MeteCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId);
                         dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                     }
                     else if (IsDeviceCtrl(item))
                     {
-                        htmlString = HtmlElementsDef.DevCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId);
+                        htmlString = HtmlElementsDef.DevCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId);
                         dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                     }
                     else if (item.BindingOpt.GetType().Name.Contains("IMageOpt"))
                     {
-                        htmlString = HtmlElementsDef.IMGCtrlHtml.Replace("[LEFT]", left.ToString())
-                            .Replace("[TOP]", top.ToString())
-                            .Replace("[IMGWIDTH]", (100 * item.Width / designerCanvas.ActualWidth).ToString())
-                            .Replace("[IMGHEIGHT]", (100 * item.Height / designerCanvas.ActualHeight).ToString())
+                        htmlString = HtmlElementsDef.IMGCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture))
+                            .Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture))
+                            .Replace("[IMGWIDTH]", (100 * item.Width / designerCanvas.ActualWidth).ToString(CultureInfo.InvariantCulture))
+                            .Replace("[IMGHEIGHT]", (100 * item.Height / designerCanvas.ActualHeight).ToString(CultureInfo.InvariantCulture))
                             .Replace("[PARAMETER]", "IMageOpt")
                             .Replace("[IMGCtrlIMG]", "[IMGCtrlIMG" + item.ID.ToString() + "]")
                             .Replace("[TEMPLATEID]", item.TemplateId);
@@ -180,15 +181,15 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                         var lstPoint = ConvertPathData(geometry);
                         List<string> lstPoints = new List<string>();
                         string points = "";
-                        // Every path point is shifted by this item's left and top percentages,
-                        // then written as "x,y " pairs with a trailing space.
+                        // Every path point is shifted by this item's position on the canvas in
+                        // pixels, then written as "x,y " pairs with a trailing space.
                         foreach (string node in lstPoint)
                         {
                             Point p = Point.Parse(node);
-                            p.X = p.X + left;
-                            p.Y = p.Y + top;
+                            p.X = p.X + item.TranslatePoint(new Point(), designerCanvas).X;
+                            p.Y = p.Y + item.TranslatePoint(new Point(), designerCanvas).Y;
                             lstPoints.Add(p.ToString());
-                            points += p.X.ToString() + "," + p.Y.ToString() + " ";
+                            points += p.X.ToString(CultureInfo.InvariantCulture) + "," + p.Y.ToString(CultureInfo.InvariantCulture) + " ";
                         }
 
                         #endregion
@@ -209,13 +210,13 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                         {
                             backColor = "#" + item.BindingOpt.GetPropertyValue<Color>("BackgroundColor").ToString().Substring(3);
                         }
-                        htmlString = HtmlElementsDef.StaticText.Replace("[LEFT]", left.ToString())
-                            .Replace("[TOP]", top.ToString())
+                        htmlString = HtmlElementsDef.StaticText.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture))
+                            .Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture))
                             .Replace("[STATICTINFO]", SecurityElement.Escape(ReflexHelper.GetPropertyValue(item.BindingOpt, "StaticText")))
                             .Replace("[TEMPLATEID]", item.TemplateId)
                             .Replace("[BACKGROUND]", backColor)
                             .Replace("[COLOR]", "#" + item.BindingOpt.GetPropertyValue<Color>("FontColor").ToString().Substring(3))
-                            .Replace("[FONTSIZE]", item.BindingOpt.GetPropertyValue<double>("FontSize").ToString());
+                            .Replace("[FONTSIZE]", item.BindingOpt.GetPropertyValue<double>("FontSize").ToString(CultureInfo.InvariantCulture));
                         dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                     }
                     else
@@ -224,12 +225,12 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                         // ID becomes the CSS class itself.
                         if (item.TemplateId == "TemperatureCtrlTemplate" || item.TemplateId == "FlowLineCtrlTemplate" || item.TemplateId == "ValueText" || item.TemplateId == "MeterCtrlTemplate")
                         {
-                            htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", "meteCtrlDiv");
+                            htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", "meteCtrlDiv");
                             dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                         }
                         else
                         {
-                            htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", item.TemplateId);
+                            htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", item.TemplateId);
                             dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                         }
                     }
@@ -238,12 +239,12 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                 {
                     if (item.TemplateId == "TemperatureCtrlTemplate" || item.TemplateId == "FlowLineCtrlTemplate" || item.TemplateId == "ValueText" || item.TemplateId == "MeterCtrlTemplate")
                     {
-                        htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", "meteCtrlDiv");
+                        htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", "meteCtrlDiv");
                         dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                     }
                     else
                     {
-                        htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString()).Replace("[TOP]", top.ToString()).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", item.TemplateId);
+                        htmlString = HtmlElementsDef.CommonCtrlHtml.Replace("[LEFT]", left.ToString(CultureInfo.InvariantCulture)).Replace("[TOP]", top.ToString(CultureInfo.InvariantCulture)).Replace("[TEMPLATEID]", item.TemplateId).Replace("[COMMONCTRL]", item.TemplateId);
                         dicBindCtrlHtml[item.ID.ToString()] = htmlString;
                     }
                 }
