@@ -126,7 +126,7 @@ namespace DynamicDraw.ComponentsInterface
         /// </summary>
         public virtual BindingOpt GetBindingOpt(BindingOpt opt, XElement optXML)
         {
-            opt = (BindingOpt)CreateOpt(optXML);
+            opt = (optXML != null || opt == null) ? (BindingOpt)CreateOpt(optXML) : opt;
 
             BindingOptCfg cfg = new BindingOptCfg(opt);
             // On OK the dialog's DataContext is returned; on cancel the loaded options are.
