@@ -211,6 +211,8 @@ namespace DynamicDraw.ComponentsInterface
             {
                 Canvas.SaveToTmpFile(tmpFileName);
                 _UnDoStack.Add(tmpFileName);
+                _EmptyList.AddRange(_ReDoStack);
+                _ReDoStack.Clear();
             }
         }
 
