@@ -79,11 +79,11 @@ namespace DynamicDraw.ComponentsInterface
             protected override void SetOpt(IMageOpt opt, FrameworkElement element, Border border)
             {
                 // Runs only for an Image element with a non-empty path. A path that does not exist
-                // on disk paints the border gray instead.
+                // on disk is downloaded into the local images folder instead.
                 if (element is System.Windows.Controls.Image && opt != null && !string.IsNullOrEmpty(opt.FilePath))
                 {
                     System.Windows.Controls.Image uc = element as System.Windows.Controls.Image;
-                    if (!string.IsNullOrEmpty(opt.FilePath) && File.Exists(opt.FilePath))
+                    if (!string.IsNullOrEmpty(opt.FilePath))
                     {
                         //本地路径
                         if (File.Exists(opt.FilePath))
