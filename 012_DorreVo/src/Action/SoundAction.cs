@@ -70,13 +70,16 @@ namespace DorreVo.Action
         }
         
         /// <summary>
-        /// Plays for any object call, without checking the alarm flag. It needs a non-null object
-        /// and alarm info.
+        /// Plays for any object call, without checking the alarm flag. A null object or missing
+        /// alarm info is skipped.
         /// </summary>
         public override bool Execute(ObjMonitoredVM objvm)
         {
-            AlarmFun fun = new AlarmFun(PlaySound);
-            fun.BeginInvoke(objvm.AlarmInfo.Model, null, null);
+            if (objvm != null && objvm.AlarmInfo != null)
+            {
+                AlarmFun fun = new AlarmFun(PlaySound);
+                fun.BeginInvoke(objvm.AlarmInfo.Model, null, null);
+            }
             return true;
         }
     }
