@@ -25,8 +25,8 @@ namespace DorreVo.Model
             set { _LogicExpression = value; }
         }
         /// <summary>
-        /// Each sub-condition's result replaces its $name$ token in the expression. The loop stops
-        /// at the first false, so the expression is only computed when every sub-condition passed.
+        /// Each sub-condition's result replaces its $name$ token in the expression. Without an
+        /// expression the loop stops at the first false; otherwise the expression decides.
         /// </summary>
         public override bool CheckImp(MeteVM mete)
         {
@@ -41,7 +41,7 @@ namespace DorreVo.Model
                         // Tokens with no matching sub-condition name stay in the text as they are.
                         thisexp_ = thisexp_.Replace("$" + v.name + "$", rt_.ToString());
                     }
-                    if (rt_ == false)
+                    if (rt_ == false && thisexp_ == null)
                     {
                         return false;
                     }

@@ -255,7 +255,7 @@ namespace Client.Tests.Linkage
             Assert.False(both.CheckImp(null));
             both.AddCondition(new Fixed("c", false));
             both.logicExpression = "$a$ || $c$";
-            Assert.False(both.CheckImp(null));
+            Assert.True(both.CheckImp(null));
         }
 
         [Fact]
