@@ -89,7 +89,7 @@ namespace DorreVo.Model
                 }
                 // The start tick is reset on every idle call, even when the inner condition fails.
                 _BeginTick = DateTime.Now.Ticks;
-                if (Seconds > 0)
+                if (Seconds > 0 || !_BeginTimer)
                 {
                     return false;
                 }
@@ -101,6 +101,10 @@ namespace DorreVo.Model
             }
             else
             {
+                if (mete == null)
+                {
+                    mete = _MeteChecked;
+                }
                 if ((Conditon != null && Conditon.CheckImp(mete))
                     || Conditon == null)
                 {
