@@ -269,7 +269,7 @@ namespace DorreVo.UI.UserCtrl
                     string s1 = System.IO.Path.Combine(Forms.Application.StartupPath + "\\images", new FileInfo(f1).Name);
                     // The copy is skipped when the picked file already is the copy in the images
                     // folder, since copying a file onto itself would fail.
-                    if (s1 != f1)
+                    if (!string.Equals(System.IO.Path.GetFullPath(s1), System.IO.Path.GetFullPath(f1), StringComparison.OrdinalIgnoreCase))
                     {
                         // File.Copy without the overwrite flag throws if the target exists, so an
                         // existing copy is deleted first.
