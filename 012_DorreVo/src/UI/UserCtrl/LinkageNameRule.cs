@@ -40,8 +40,8 @@ namespace DorreVo.UI.UserCtrl
             else
             {
                 string tip = null;
-                // Only client linkages are checked for duplicates; for server or unknown positions
-                // tip stays null, so a non-empty name fails with no message.
+                // Only client linkages are checked for duplicates; a non-empty server name passes, and
+                // for unknown positions tip stays null, so a non-empty name fails with no message.
                 if (pos == LINKAGE_POS.CLIENT)
                 {
                     if ((tip = Check(str, LinkageManager.Instance.ClientLinkages)) == null)
@@ -51,7 +51,7 @@ namespace DorreVo.UI.UserCtrl
                 }
                 else if (pos == LINKAGE_POS.SERVER)
                 {
-
+                    return new ValidationResult(true, null);
                 }
 
                 return new ValidationResult(false, tip);
