@@ -47,9 +47,10 @@ namespace DorreVo.UI.UserCtrl
             System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
             openFileDialog.Filter = "(*.mp3, *.MP3, *.wav, *.WAV) | *.mp3; *.MP3; *.wav; *.WAV";
             System.Windows.Forms.DialogResult result = openFileDialog.ShowDialog();
-            // This assigns the path whatever the dialog result was, so Cancel stores an empty
-            // path.
-            filePath.value = openFileDialog.FileName;
+            // This assigns the path only when the dialog result is OK, so Cancel keeps the
+            // existing path.
+            if (result == System.Windows.Forms.DialogResult.OK)
+                filePath.value = openFileDialog.FileName;
         }
 
         private void ParamsGrid_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
