@@ -111,8 +111,7 @@ namespace DorreVo.UI.UserCtrl
 
         /// <summary>
         /// Collects checked devices that have streams into SelectDevices, without duplicates.
-        /// Recursion stops at the first item in a level whose Children is null, so later siblings
-        /// in that level are not visited.
+        /// It walks the whole tree, skipping only the children of items whose Children is null.
         /// </summary>
         void AddList(List<DataTreeItem> treeItems)
         {
@@ -127,15 +126,14 @@ namespace DorreVo.UI.UserCtrl
                     }
                 }
                 if (treeItem.Children == null)
-                    return;
+                    continue;
 
                 AddList(treeItem.Children.ToList());
             }
         }
 
         /// <summary>
-        /// Walks the tree the same way as AddList. The walk stops at the first item without
-        /// children.
+        /// Walks the whole tree, skipping only the children of items whose Children is null.
         /// </summary>
         private void ChangeDeviceIsChecked(List<DataTreeItem> treeItems,bool ischeck=false)
         {
@@ -147,15 +145,15 @@ namespace DorreVo.UI.UserCtrl
                     treeItem.IsChecked =ischeck;
                 }
                 if (treeItem.Children == null)
-                    return;
+                    continue;
 
                 ChangeDeviceIsChecked(treeItem.Children.ToList(),ischeck);
             }
         }
 
         /// <summary>
-        /// Checks the item whose Id equals deviceId. It uses the same early-stop walk, so a match
-        /// placed after a leaf sibling is not reached.
+        /// Checks the item whose Id equals deviceId. It walks the whole tree, so a match placed
+        /// after a leaf sibling is reached.
         /// </summary>
         private void UpdateDeviceIsChecked(List<DataTreeItem> treeItems, string deviceId,bool ischeck = false)
         {
@@ -168,7 +166,7 @@ namespace DorreVo.UI.UserCtrl
                     treeItem.IsChecked = ischeck;
                 }
                 if (treeItem.Children == null)
-                    return;
+                    continue;
 
                 UpdateDeviceIsChecked(treeItem.Children.ToList(), deviceId, ischeck);
             }
@@ -223,9 +221,9 @@ namespace DorreVo.UI.UserCtrl
             System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
             openFileDialog.Filter = "(*.mp3, *.MP3, *.wav, *.WAV) | *.mp3; *.MP3; *.wav; *.WAV";
             System.Windows.Forms.DialogResult result = openFileDialog.ShowDialog();
-            // FileName is assigned even if the user cancels. In that case it is an empty string
-            // and overwrites the previous path.
-            filePath.value = openFileDialog.FileName;
+            // FileName is assigned only when the user confirms; cancelling keeps the previous path.
+            if (result == System.Windows.Forms.DialogResult.OK)
+                filePath.value = openFileDialog.FileName;
         }
     }
 }
