@@ -19,9 +19,8 @@ namespace DorreVo.UI.UserCtrl
         bool _ischecked = false;
         public bool IsChecked
         {
-            // The getter raises IsChecked as well, so every read notifies listeners. A listener
-            // that reads the property in its handler triggers the event again.
-            get { Notify("IsChecked"); return _ischecked; }
+            // Only the setter raises IsChecked; reading the property notifies no listeners.
+            get { return _ischecked; }
             set { _ischecked = value; Notify("IsChecked"); }
         }
 
