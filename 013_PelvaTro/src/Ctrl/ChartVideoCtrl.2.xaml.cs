@@ -229,10 +229,11 @@ namespace PelvaTro.Ctrl
 
             GridLength gridLength = new GridLength(1, GridUnitType.Star);
             // From three columns (five controls) on, columns get a fixed width of half the view,
-            // so two columns fit and the rest scroll horizontally.
-            if (newColumnCount > 2)
+            // so two columns fit and the rest scroll horizontally. When maximized, this starts at
+            // five columns (nine controls) with a quarter of the view.
+            if (IsMaximize ? newColumnCount > 4 : newColumnCount > 2)
             {
-                double columnWidth = this.ActualWidth / 2 - 2;
+                double columnWidth = this.ActualWidth / (IsMaximize ? 4 : 2) - 2;
                 gridLength = new GridLength(columnWidth, GridUnitType.Pixel);
                 svMainViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Visible;
             }
