@@ -280,6 +280,10 @@ namespace JalneLix
                 // The form's DataContext is a fresh object on add and a clone on edit. Both
                 // branches assume the tree selection has not changed since the form was filled.
                 JsPermission jsPermission = grdPermissionDetail.DataContext as JsPermission;
+                if (jsPermission == null)
+                {
+                    return;
+                }
                 ObjPermission currentSelectedPermission = tvPermissions.SelectedItem as ObjPermission;
                 SendError sendError = null;
                 bool isAdd = false;
@@ -580,8 +584,10 @@ namespace JalneLix
         #region 拖放事件
         private void tvPermissions_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Only a Menu node can start a drag. The null check keeps the first picked node until
-            // the button is released.
+            // Only a Menu node can start a drag. Drag state left from an earlier press, such as
+            // one released outside the tree, is cleared first.
+            this.Cursor = null;
+            this.moveOriginalPermission = null;
             if (this.moveOriginalPermission == null && e.LeftButton == MouseButtonState.Pressed)
             {
                 ObjPermission objPermission = this.GetTreeItemPermission(e.OriginalSource);
