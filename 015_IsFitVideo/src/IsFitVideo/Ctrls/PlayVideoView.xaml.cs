@@ -501,6 +501,13 @@ namespace IsFitVideo.Ctrls
             // Players that are no longer streaming are stopped and removed first, which frees
             // their cells before the layout is resized for the new one.
             RemoveNoStreamVideo();
+            // If a player with the same id-channel key is already on the grid, it is selected
+            // instead and no new player is started: a second one would share its stream.
+            if (SelectedPlayer(videoObj, videoObj.Model.channel))
+            {
+                BackupLayoutElements();
+                return;
+            }
             PlayCtrl player = new PlayCtrl();
             player.WindowsForms_MouseDown += grdFitVideo_SelectedElementEvent_ForWinForm;
             player.WindowsFormsPanel_MouseDoubleClick += grdFitVideo_Panel_MouseDoubleClick;
@@ -527,13 +534,7 @@ namespace IsFitVideo.Ctrls
                 player.play(long.Parse(videoObj.Id), mapChannel, mode_m);
             }
             player.VideoClosed += VideoPlayer_VideoClosed;
-            // If a player with the same id-channel key is already on the grid, it is selected
-            // instead and the new player is not added.
-            bool sucess = SelectedPlayer(videoObj, videoObj.Model.channel);
-            if (!sucess)
-            {
-                grdFitVideo.AddElement(player);
-            }
+            grdFitVideo.AddElement(player);
             // The dictionary is rebuilt before the second SelectedPlayer call, so a newly added
             // player can be found and made the current element.
             BackupLayoutElements();
