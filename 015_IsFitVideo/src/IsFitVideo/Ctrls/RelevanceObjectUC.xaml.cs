@@ -83,9 +83,8 @@ namespace IsFitVideo.Ctrls
                 if ( window.ShowDialog() == true )
                 {                    
                     // After OK, the saved list starts with the dialog's selection, followed by
-                    // every relation from the earlier read that has a preset. That read is
-                    // unfiltered by object id, so it can repeat entries that the dialog was also
-                    // given.
+                    // every relation from the earlier read that has a preset but no object id,
+                    // which the dialog was not given.
                     bkRList.Clear();
                     observableVideoRelation.Clear();
                     var ls = window.GetSelectRelation();
@@ -101,7 +100,7 @@ namespace IsFitVideo.Ctrls
 
                     foreach ( var v in list )
                     {
-                        if ( !string.IsNullOrEmpty(v.preset) )
+                        if ( !string.IsNullOrEmpty(v.preset) && string.IsNullOrWhiteSpace(v.objId) )
                         { bkRList.Add(v); }
                     }
 
