@@ -244,6 +244,7 @@ namespace IsFitVideo.Ctrls
             ismousedown = false;
             // Clearing the drag position returns the anchor to the centre on the next render.
             currentMousdownP = new System.Windows.Point(0, 0);
+            currentDownTimePoint = MidTime;
             base.OnMouseUp(e);
             if(OnChangeTimeMouseUp!=null)
                 OnChangeTimeMouseUp(this, EventArgs.Empty);
