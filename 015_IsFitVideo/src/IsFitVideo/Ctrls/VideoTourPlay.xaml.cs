@@ -102,6 +102,10 @@ namespace IsFitVideo.Ctrls
         internal void PlayVideoChart(ObjMonitoredVM videoObj)
         {
             LogHelper.Info(this, "PlayVideoChart...");
+            // Key is "id-channel" and uses the model channel. A feed already shown is selected
+            // and no second player is started, since it would share that feed's stream.
+            if (SelectedPlayer(videoObj, videoObj.Model.channel))
+                return;
             PlayCtrl videoPlayer = new PlayCtrl();
             videoPlayer.SetMiniStyle();
             videoPlayer.videoObj = videoObj;
@@ -128,16 +132,8 @@ namespace IsFitVideo.Ctrls
                 videoPlayer.play(long.Parse(videoObj.Id), channel, window_index);
             }
 
-            // The player starts before the duplicate check, so a feed already shown still gets a
-            // second player that is never added to the grid.
             videoPlayer.VideoClosed += VideoPlayer_VideoClosed;
-
-            // Key is "id-channel" and uses the model channel, which may differ from the channel
-            // that was played.
-            var selectResult = SelectedPlayer(videoObj, videoObj.Model.channel);
-
-            if (!selectResult)
-                grdFitVideo.AddElement(videoPlayer);
+            grdFitVideo.AddElement(videoPlayer);
 
             BackupLayoutElements();
         }
