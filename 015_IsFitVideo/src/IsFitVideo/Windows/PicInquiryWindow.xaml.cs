@@ -105,9 +105,9 @@ namespace IsFitVideo.Windows
                     {
                         foreach (FileInfo file in item.GetFiles())
                         {
-                            // The name without its extension is parsed; a name with no dot gives
-                            // -1 from LastIndexOf and Substring throws.
-                            string strName = file.Name.Substring(0, file.Name.LastIndexOf("."));
+                            // The name without its extension is parsed; a name with no dot is
+                            // parsed whole.
+                            string strName = Path.GetFileNameWithoutExtension(file.Name);
                             DateTime dt;
                             bool result = DateTime.TryParseExact(strName, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out dt);
                             if (result && begin < dt && dt < end)
@@ -131,15 +131,15 @@ namespace IsFitVideo.Windows
                 #region 遍历当前文件夹
                 DirectoryInfo folder1 = new DirectoryInfo(@LocalInfoConfig.PicturePath);
                 FileInfo[] file1 = folder1.GetFiles();
-                // The list is replaced here, so anything found in the pic subfolders is dropped
-                // whenever the configured folder exists.
-                listii = new List<ImageInfo>();
+                // The list is extended here, so anything found in the pic subfolders is kept
+                // alongside the configured folder's pictures.
+                listii = listii ?? new List<ImageInfo>();
                 if (file1 != null)
                 {
                     foreach (FileInfo file in folder1.GetFiles())
                     {
 
-                        string strName = file.Name.Substring(0, file.Name.LastIndexOf("."));
+                        string strName = Path.GetFileNameWithoutExtension(file.Name);
                         DateTime dt;
                         bool result = DateTime.TryParseExact(strName, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out dt);
                         if (result && begin < dt && dt < end)
@@ -244,6 +244,8 @@ namespace IsFitVideo.Windows
                     // overwritten.
                     Task.Factory.StartNew(() =>
                         {
+                            try
+                            {
                             foreach (var item in listii)
                             {
                                 if (item.IsCheck)
@@ -259,6 +261,14 @@ namespace IsFitVideo.Windows
                             }));
 
                             Thread.Sleep(500);
+                            }
+                            catch (Exception ex)
+                            {
+                                btnExport.Dispatcher.Invoke(new Action(() =>
+                                {
+                                    System.Windows.MessageBox.Show(ex.Message);
+                                }));
+                            }
 
                             waitingbox.HideWaiting();
 
