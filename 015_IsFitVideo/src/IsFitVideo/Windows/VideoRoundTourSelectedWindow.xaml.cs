@@ -81,7 +81,7 @@ namespace IsFitVideo.Windows
                 // A node with children is marked with the station picture; leaves keep the
                 // default.
                 video.Model.DevicePic = "station";
-                video.Model.ObjId = item.Id;
+                videoVm.Model.ObjId = item.Id;
                 videoVm.Parent = video;
                 MakeVideoNodeVM(item, videoVm);
             }
