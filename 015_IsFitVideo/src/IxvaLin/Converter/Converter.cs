@@ -46,14 +46,15 @@ namespace IsFitVideo.Converter
                 {
                 }
 
+                videoObjs = new CollectionVMBase<VideoVM>();
                 foreach (ObjMonitoredVM obj in data)
                 {
                     VideoVM vm = new VideoVM(new Video());
                     MakeVideoVM(obj, vm);
                     videoObjs.Add(vm);
                 }
-                // The returned collection is this converter's own field. Each call appends to the
-                // same instance, and the binding receives that one object every time.
+                // The returned collection is this converter's own field. Each call replaces it with
+                // a new instance, so the binding receives a fresh object every time.
                 return videoObjs;
             }
             else
