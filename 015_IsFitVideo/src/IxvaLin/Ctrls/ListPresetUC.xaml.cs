@@ -340,7 +340,7 @@ namespace IsFitVideo.Ctrls
                         }
                         foreach (var c2 in vrs)
                         {
-                            if (c2.preset != val || (c2.preset == val && !string.IsNullOrEmpty(c2.preset)))
+                            if (c2.preset != val || string.IsNullOrWhiteSpace(c2.objId))
                             {
                                 //如果是摄像头启动的字段，则一定要保留，不能删除
                                 if (c2.objId != null)
