@@ -306,8 +306,8 @@ namespace IsFitVideo.Ctrls
         private void Delete_Click(object sender, RoutedEventArgs e)
         {
             VideoRoundTourTree selectTree = alarmViewTree.SelectedItem as VideoRoundTourTree;
-            // The manager's delete is called before the running and confirmation checks below.
-            if (selectTree != null && VideoRoundTourManager.Instance.DeleteVideoRoundTour(selectTree.objPE))
+            // The manager's delete is called only after the running and confirmation checks below.
+            if (selectTree != null && selectTree.objPE != null)
             {
                 if (selectTree.objPE.ListAction != null)
                 {
@@ -324,7 +324,7 @@ namespace IsFitVideo.Ctrls
                 if (datavm != null)
                 {
                     var result = SolteVan.Windows.MsgBox.Question(TelsaFen.Common.IsFitLanguageService.GetString("LNG_ConfirmDeleteM"));
-                    if (result == MessageBoxResult.Yes)
+                    if (result == MessageBoxResult.Yes && VideoRoundTourManager.Instance.DeleteVideoRoundTour(selectTree.objPE))
                     {
                         datavm.actions.Clear();
                         myDataGrid.ItemsSource = null;
