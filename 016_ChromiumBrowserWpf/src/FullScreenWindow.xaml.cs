@@ -81,10 +81,10 @@ namespace ChromiumBrowser.Wpf
             {
                 if (parent.Parent is Grid)
                 {
-                    // The Grid may be several levels up; the control itself is still what gets
-                    // removed from it, so that removal only works when the Grid is its direct
-                    // parent.
-                    grd = (Grid)parent.Parent;
+                    // The Grid may be several levels up; the control itself is what gets
+                    // removed from it, so the Grid is only kept when it is the direct parent.
+                    if (parent == uCtrl)
+                        grd = (Grid)parent.Parent;
                     break;
                 }
             }
@@ -95,8 +95,7 @@ namespace ChromiumBrowser.Wpf
         /// </summary>
         public void ExitFullPlay()
         {
-            // Nothing happens when the control was never moved in, and the window is then not
-            // closed either.
+            // When the control was never moved in, the window is simply closed.
             if (parentGrid != null)
             {
                 foreach (var item in grdMain.Children)
@@ -113,6 +112,10 @@ namespace ChromiumBrowser.Wpf
                         break;
                     }
                 }
+            }
+            else
+            {
+                this.Close();
             }
         }
 
