@@ -91,6 +91,10 @@ namespace ChromiumBrowser.Wpf
             : this()
         {
             this.Url = url;
+            if (this.chromeBrowser != null && !string.IsNullOrEmpty(url))
+            {
+                this.chromeBrowser.Load(url);
+            }
         }
 
         #endregion
@@ -389,10 +393,16 @@ namespace ChromiumBrowser.Wpf
             processStartInfo.WorkingDirectory = path;
             processStartInfo.FileName = fileName;
             // The runas verb needs UseShellExecute, which asks for elevation. If the user
-            // declines, Process.Start throws, and this method does not catch it.
+            // declines, Process.Start throws, and the installation is skipped.
             processStartInfo.Verb = "runas";
-            Process process = Process.Start(processStartInfo);
-            process.WaitForExit();
+            try
+            {
+                Process process = Process.Start(processStartInfo);
+                process.WaitForExit();
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
         }
 
         /// <summary>
