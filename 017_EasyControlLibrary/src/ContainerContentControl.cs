@@ -276,7 +276,6 @@ namespace EasyControlLibrary
             rootViewbox = new Viewbox();
             rootViewbox.MinHeight = ViewboxMinHeight;
             UIElement oldContent = rootScrollViewer.Content as UIElement;
-            rootViewbox.MinHeight = 800;
             rootScrollViewer.Content = null;
             rootViewbox.Child = oldContent;
             rootScrollViewer.Content = rootViewbox;
