@@ -199,9 +199,9 @@ namespace EasyPEVideo.UI.Ctrl
                         }
                     }
                 }
-                // This returns from the whole loop, not just the current item, so siblings after a
-                // leaf node with null Children are not visited.
-                if (dt.Children == null) return;
+                // A leaf node with null Children is skipped here, and its later siblings are still
+                // visited.
+                if (dt.Children == null) continue;
                 AddList(dt.Children.ToList());
             }
         }
