@@ -13,6 +13,7 @@ namespace IsFitDomain.Interface
         /// Marked Serializable, so subscribers must not be serialized with the object; handlers are
         /// stored on this event field.
         /// </summary>
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;//监听
 
         #region 绑定操作封装
@@ -45,7 +46,7 @@ namespace IsFitDomain.Interface
             }
             // Only properties already carrying a ReadOnlyAttribute are changed; none is added.
             ReadOnlyAttribute attribute = descriptor.Attributes[typeof(ReadOnlyAttribute)] as ReadOnlyAttribute;
-            if (attribute != null)
+            if (attribute != null && !ReferenceEquals(attribute, ReadOnlyAttribute.Default))
             {
                 // Sets the private field of the attribute instance by reflection; attribute
                 // instances can be shared, so this may affect other properties or objects using
