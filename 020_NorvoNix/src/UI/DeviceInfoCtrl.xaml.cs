@@ -134,9 +134,8 @@ namespace NorvoNix.UI
                 List<KeyValue> IsValueItem = new List<KeyValue>();
 
                 IsValueItem.Add(new KeyValue("alarmDelay", tbAlarmDelay.Text));
-                // Sends the combo's zero-based SelectedIndex as the level, and "-1" when nothing
-                // is selected.
-                IsValueItem.Add(new KeyValue("alarmLevel", levelChoose.SelectedIndex.ToString()));
+                // Sends the level chosen in the combo, and "-1" when nothing is selected.
+                IsValueItem.Add(new KeyValue("alarmLevel", levelChoose.SelectedItem != null ? levelChoose.SelectedItem.ToString() : "-1"));
                 IsValueItem.Add(new KeyValue("highThreshold", tbHighTreshold.Text));
                 IsValueItem.Add(new KeyValue("lowThreshold", tbLowThreshold.Text));
 
