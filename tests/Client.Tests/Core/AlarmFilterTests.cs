@@ -51,6 +51,13 @@ namespace Client.Tests.Core
             Assert.False(Hidden(rule, new JsAlarm { Id = 1, DeviceId = "102" }));
         }
 
+        [Fact]
+        public void LevelRuleSkipsAnAlarmOfAnUnknownDevice()
+        {
+            JsAlarmFilterRule rule = new JsAlarmFilterRule { name = "l", filterCondition = ALARM_FILTER_CONDITION.LEVEL, level = "2" };
+            Assert.False(Hidden(rule, new JsAlarm { Id = 1, DeviceId = "404", AlarmLevel = 2 }));
+        }
+
         internal static ObjMonitoredVM Obj(string id, string catalog)
         {
             return new ObjMonitoredVM(new ObjMonitored
