@@ -41,5 +41,16 @@ namespace Client.Tests.Core
                 store.Fun().RunCmd("drop table " + table);
             }
         }
+
+        public class Flags { public bool isOn { get; set; } public int? total { get; set; } }
+
+        [Fact]
+        public void IntegerColumnsFillBoolAndNullableProperties()
+        {
+            List<Flags> rows = SqliteOper.Instance.GetLstFromDB<Flags>("select 1 isOn, 7 total union all select 0, 8");
+            Assert.Equal(2, rows.Count);
+            Assert.True(rows[0].isOn);
+            Assert.Equal(8, rows[1].total);
+        }
     }
 }
