@@ -221,6 +221,15 @@ insert into user_device (user_id, obj_id) values (1, 1), (1, 2), (1, 3), (1, 4);
         }
 
         [Fact]
+        public void ClearedAlarmLeavesThePoint()
+        {
+            MeteVM point = (MeteVM)StandIn.Device("961", "5").FindLogicMete("5");
+            point.AlarmInfo = new AlarmVM(new JsAlarm { DeviceId = "961", Id = 5 }, null, point);
+            point.AlarmInfo = null;
+            Assert.Null(point.Model.AlarmInfo);
+        }
+
+        [Fact]
         public void MasterSlaveRulesLoadAtLogin()
         {
             string name = "mains-" + Guid.NewGuid().ToString("N");
