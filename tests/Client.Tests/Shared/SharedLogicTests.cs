@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using FenroRen.ObjM.JsObj;
 using GARNOVIA.Common;
 using SolteVan.Ctrl;
+using SolteVan.Ctrl.VideoChart;
 using SolteVan.Helper;
 using TelsaFen.Common;
 using Xunit;
@@ -9,7 +12,8 @@ namespace Client.Tests.Shared
 {
     /// <summary>
     /// Logic of the shared screens that decides a result without a control: password strength,
-    /// the date-time editor, voice command registration and the language read from the user's file.
+    /// the date-time editor, the reversed flow line, history chart playback, voice command registration
+    /// and the language read from the user's file.
     /// </summary>
     public class SharedLogicTests
     {
@@ -44,6 +48,23 @@ namespace Client.Tests.Shared
             clock.SelectionStart = 3;
             clock.IncreaseTime(1);
             Assert.Equal("11:00:00", clock.TimeText);
+        }
+
+        [Fact]
+        public void ThePathIsReversedWhenItsFirstGroupHoldsSeveralPoints()
+        {
+            Assert.Equal("M3,3 L2,2 1,1 L0,0", FlowLineHelper.ConvertReverseData("M0,0 1,1L2,2 3,3"));
+        }
+
+        [Fact]
+        public void TheLastReadingOfASeriesIsPlayed()
+        {
+            HistoryChartDataModel series = new HistoryChartDataModel();
+            HistoryChartDatas datas = new HistoryChartDatas(new List<HistoryChartDataModel> { series }, DateTime.Today, DateTime.Now);
+            DateTime at = new DateTime(2020, 1, 1, 10, 0, 0);
+            datas.AddData(series, new List<JsObjData> { new JsObjData { reportTime = at, value = "5" } });
+            Assert.Equal(at, datas.MoveNext());
+            Assert.Null(datas.MoveNext());
         }
 
         [Fact]
