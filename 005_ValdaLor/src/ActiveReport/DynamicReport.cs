@@ -528,7 +528,7 @@ namespace ValdaLor.ActiveReport
         /// <returns></returns>
         private float GetConditionValueWidth()
         {
-            return ReportFunctions.GetTextWidth(this.ReportSource.ReportConditions.Values);
+            return ReportFunctions.GetTextWidth(this.ReportSource.ReportConditions.Values.Where(v => v != null));
         }
 
         /// <summary>
