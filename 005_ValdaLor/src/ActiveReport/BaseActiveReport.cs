@@ -257,7 +257,7 @@ namespace ValdaLor.ActiveReport
                 startPositonY += 0.05F;
                 add = 0.22F;
                 float keywidth = ReportFunctions.GetTextWidth(ReportSource.ReportConditions.Keys);
-                float valuewidth = ReportFunctions.GetTextWidth(ReportSource.ReportConditions.Values);
+                float valuewidth = ReportFunctions.GetTextWidth(ReportSource.ReportConditions.Values.Where(v => v != null));
 
                 float x = 0;
                 foreach (KeyValuePair<string, string> con in ReportSource.ReportConditions)
