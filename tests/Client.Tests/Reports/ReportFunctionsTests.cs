@@ -34,6 +34,13 @@ namespace Client.Tests.Reports
         }
 
         [Fact]
+        public void AConditionWithANullValueIsSkipped()
+        {
+            Dictionary<string, string> conditions = new Dictionary<string, string>() { { "日期", "2020" }, { "区域", null } };
+            Assert.Equal(new[] { "   日期: 2020" }, ReportFunctions.GetConditionText(conditions, 2.0f));
+        }
+
+        [Fact]
         public void ReportFilesLieUnderReportsAndCodeReportsAreNotDesigned()
         {
             Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports", "a.rpx"), ReportFunctions.GetReportFullName("a.rpx"));
