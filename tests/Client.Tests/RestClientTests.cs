@@ -90,5 +90,14 @@ namespace Client.Tests
             Assert.Equal(401, result.Err.ErrCode);
             Assert.Equal("wrong password", result.Err.ErrMessage);
         }
+
+        [Fact]
+        public void AReplyAfterTheWaitIsOverIsKeptWithoutThrowing()
+        {
+            WaiterUntilReturn waiter = new WaiterUntilReturn();
+            waiter.ResponseReturned(null, null);
+            waiter.ErrorReturned(new Exception("late"));
+            Assert.Equal("late", waiter.Result.ExceptionFromLocalSystem.Message);
+        }
     }
 }
