@@ -88,7 +88,7 @@ namespace CyroRio.ComponentsInterface
                 // Sizes of 0.001 or less are ignored, so zero or a negative size keeps the
                 // TextBlock's current size.
                 if (opt.FontSize > 0.001) textBlock.FontSize = opt.FontSize;
-                if (opt.FontName != null)
+                if (!string.IsNullOrEmpty(opt.FontName))
                 {
                     textBlock.FontFamily = new FontFamily(opt.FontName);
                 }
