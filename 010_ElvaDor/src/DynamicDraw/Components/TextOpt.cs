@@ -32,6 +32,8 @@ namespace DynamicDraw.Components
             set
             {
                 _FontName = value;
+                this.DataChanged("FontFamily");
+                this.DataChanged("FontName");
             }
         }
 
