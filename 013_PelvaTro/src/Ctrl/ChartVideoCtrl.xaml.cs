@@ -238,10 +238,11 @@ namespace PelvaTro.Ctrl
             var gridLength = new GridLength(1, GridUnitType.Star);
             // From the fifth control on there are more than two columns. Each column then gets a
             // fixed width of just under half the view, so two columns show at a time and the rest
-            // are reached by scrolling.
-            if (columnCount > 2)
+            // are reached by scrolling. When maximized, this starts at the ninth control (more
+            // than four columns) with a quarter of the view.
+            if (IsMaximize ? columnCount > 4 : columnCount > 2)
             {
-                double gridLenght = this.ActualWidth / 2 - 2;
+                double gridLenght = this.ActualWidth / (IsMaximize ? 4 : 2) - 2;
                 gridLength = new GridLength(gridLenght, GridUnitType.Pixel);
                 svMainViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Visible;
             }
