@@ -108,7 +108,7 @@ namespace DorreVo.Model
                     if (rule!=null)
                     {
                         List<DataTreeItem> AlarmTypes = rule.ConditionAlarmTypes;
-                        if (AlarmTypes != null)
+                        if (AlarmTypes != null && objvm.AlarmInfo != null)
                         {
                             DataTreeItem find = AlarmTypes.Where(it => it.Id == objvm.AlarmInfo.Model.Id.ToString()).FirstOrDefault();
                             if (find != null)
