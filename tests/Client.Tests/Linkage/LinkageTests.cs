@@ -259,6 +259,28 @@ namespace Client.Tests.Linkage
         }
 
         [Fact]
+        public void LastingConditionWithNoTimeWaitsForItsInnerCondition()
+        {
+            ContinueCondition lasting = new ContinueCondition { Conditon = new Fixed("a", false), Seconds = 0 };
+            Assert.False(lasting.CheckImp(null));
+        }
+
+        [Fact]
+        public void AlarmEndClearsWhileAnotherAlarmIsOn()
+        {
+            MeteVM mete = (MeteVM)StandIn.Device("907", "61").FindLogicMete("61");
+            AlarmClearCondition clear = new AlarmClearCondition();
+            bool cleared = false;
+            foreach (string at in new[] { "1/BEGIN", "2/BEGIN", "1/END" })
+            {
+                mete.Model.AlarmInfo = new JsAlarm { SerialNo = int.Parse(at.Split('/')[0]) };
+                mete.Model.Value = at.Split('/')[1];
+                cleared = clear.CheckImp(mete);
+            }
+            Assert.True(cleared);
+        }
+
+        [Fact]
         public void ActionParametersTakeTheirStoredValues()
         {
             JsAction action = new JsAction
