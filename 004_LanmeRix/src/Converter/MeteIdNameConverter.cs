@@ -35,7 +35,7 @@ namespace LanmeRix.Converter
         {
           listVMOB.Add(item);
         }
-        if (item.Children != null)
+        if (item != null && item.Children != null)
         {
           searchIdName(item.Children);
         }
