@@ -59,7 +59,7 @@ namespace NorvoNix.UI
                 {
                     listVMOB.Add(item);
                 }
-                if (item.Children != null)
+                if (item != null && item.Children != null)
                 {
                     searchIdName(item.Children);
                 }
