@@ -63,6 +63,14 @@ namespace Client.Tests.LanmeRix
         }
 
         [Fact]
+        public void EachChildOfTheViewModelIsShownOnce()
+        {
+            AlarmViewVM group = new AlarmViewVM(new JsAlarmView { id = "1", NodeName = "Site A", nodeType = NODE_TYPE.node_branch });
+            group.Children.Add(new AlarmViewVM(new JsAlarmView { id = "2", NodeName = "UPS alarms", nodeType = NODE_TYPE.node_leaf }));
+            Assert.Equal("UPS alarms", Assert.Single(new AlarmViewTree(group, null).NodeChildren).Name);
+        }
+
+        [Fact]
         public void SavedViewIsNotAddedTwice()
         {
             AlarmViewVM view = new AlarmViewVM(new JsAlarmView { NodeName = "Once", nodeType = NODE_TYPE.node_leaf });
