@@ -158,10 +158,6 @@ namespace FenroRen.ManagerBase
                     result.Add(model);
                 }
             }
-            catch (Exception ex)
-            {
-                throw;
-            }
             finally
             {
                 // The reader is always disposed here, so no caller can read further rows from it.
