@@ -583,8 +583,7 @@ namespace EasyPicMap.Manager
                         byte[] byteval = wc.DownloadData(resAddress);
                         if (byteval != null && byteval.Length > 0)
                         {
-                            BitmapImage bi = null;
-                            bi = new BitmapImage();
+                            BitmapImage bi = new BitmapImage();
                             bi.BeginInit();
                             bi.StreamSource = new System.IO.MemoryStream(byteval);
                             bi.EndInit();
@@ -629,8 +628,7 @@ namespace EasyPicMap.Manager
                         byte[] byteval = wc.DownloadData(resAddress);
                         if (byteval != null && byteval.Length > 0)
                         {
-                            BitmapImage bi = null;
-                            bi = new BitmapImage();
+                            BitmapImage bi = new BitmapImage();
                             bi.BeginInit();
                             bi.StreamSource = new System.IO.MemoryStream(byteval);
                             bi.EndInit();
@@ -669,8 +667,7 @@ namespace EasyPicMap.Manager
                     byte[] byteval = wc.DownloadData(resAddress);
                     if (byteval != null && byteval.Length > 0)
                     {
-                        BitmapImage bi = null;
-                        bi = new BitmapImage();
+                        BitmapImage bi = new BitmapImage();
                         bi.BeginInit();
                         bi.StreamSource = new System.IO.MemoryStream(byteval);
                         bi.EndInit();
@@ -716,8 +713,7 @@ namespace EasyPicMap.Manager
                         byte[] byteval = wc.DownloadData(resAddress);
                         if (byteval != null && byteval.Length > 0)
                         {
-                            BitmapImage bi = null;
-                            bi = new BitmapImage();
+                            BitmapImage bi = new BitmapImage();
                             bi.BeginInit();
                             bi.StreamSource = new System.IO.MemoryStream(byteval);
                             bi.EndInit();
