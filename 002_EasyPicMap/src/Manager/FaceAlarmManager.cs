@@ -546,7 +546,7 @@ namespace EasyPicMap.Manager
             if (length > 0)
             {
                 byte[] bypData = new byte[length];
-                Marshal.Copy(bRawData, bypData, 0, (int)length);
+                Marshal.Copy(bRawData, bypData, 0, length);
                 result = Encoding.Default.GetString(bypData);
             }
             return result;
