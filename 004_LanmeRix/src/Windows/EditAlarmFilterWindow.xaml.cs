@@ -94,8 +94,7 @@ namespace LanmeRix.Windows
                 case ALARM_FILTER_CONDITION.LEVEL:
                     // Level entries are plain ObjMonitored items with ids "1" to "5", not
                     // DataTreeItem, so OK_Click reads them differently.
-                    ObservableCollection<ObjMonitored> collection = null;
-                    collection = new ObservableCollection<ObjMonitored>();
+                    ObservableCollection<ObjMonitored> collection = new ObservableCollection<ObjMonitored>();
                     ObjMonitored first = new ObjMonitored();
                     first.Id = "1";
                     first.Name = IsFitLanguageService.GetString("LNG_PrimaryAlarm").ToString();
