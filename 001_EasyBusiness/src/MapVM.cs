@@ -108,27 +108,27 @@ namespace EasyBusiness
             #region 地图树
             this.DataTreeItems = DataSourceCache.Areas;
             LoadedCmd = new RelayCommand<ExCommandParameter>(UserControl_Loaded);
-            objTreeMouseMove = new RelayCommand<ExCommandParameter>(x=>objTree_MouseMove((object)x.Sender,x.Args as MouseEventArgs));
+            objTreeMouseMove = new RelayCommand<ExCommandParameter>(x=>objTree_MouseMove(x.Sender,x.Args as MouseEventArgs));
             this.searchBox_ConfirmSelected = new RelayCommand<ExCommandParameter>(searchBox_ConfirmSelectedFunc);
             SelectionChangedCmd = new RelayCommand<ExCommandParameter>(objTree_SelectionChanged);
             FMouseDownCmd = new RelayCommand<ExCommandParameter>(
-                            x=>FlatMapCtrl_MouseDown((object)x.Sender, x.Args as MouseButtonEventArgs)
+                            x=>FlatMapCtrl_MouseDown(x.Sender, x.Args as MouseButtonEventArgs)
                             );
-            canvas1_MouseRightButtonUp = new RelayCommand<ExCommandParameter>(x=>canvas1_MouseRightButtonUp_Click((object)x.Sender,x.Args as MouseButtonEventArgs));
+            canvas1_MouseRightButtonUp = new RelayCommand<ExCommandParameter>(x=>canvas1_MouseRightButtonUp_Click(x.Sender,x.Args as MouseButtonEventArgs));
 
 
-            ContainerContentControl_KeyDown = new RelayCommand<ExCommandParameter>(x=>ContainerContentControl_KeyDown_Press((object)x.Sender,x.Args as KeyEventArgs));
-            ContainerContentControl_KeyUp = new RelayCommand<ExCommandParameter>(x =>ContainerContentControl_KeyUp_Press((object)x.Sender,x.Args as KeyEventArgs));
+            ContainerContentControl_KeyDown = new RelayCommand<ExCommandParameter>(x=>ContainerContentControl_KeyDown_Press(x.Sender,x.Args as KeyEventArgs));
+            ContainerContentControl_KeyUp = new RelayCommand<ExCommandParameter>(x =>ContainerContentControl_KeyUp_Press(x.Sender,x.Args as KeyEventArgs));
 
-            FMouseMoveCmd = new RelayCommand<ExCommandParameter>(x=>FlatMapCtrl_MouseMove((object)x.Sender,x.Args as MouseEventArgs));
-            FMouseUpCmd = new RelayCommand<ExCommandParameter>(x=>FlatMapCtrl_MouseUp((object)x.Sender,x.Args as MouseEventArgs));
+            FMouseMoveCmd = new RelayCommand<ExCommandParameter>(x=>FlatMapCtrl_MouseMove(x.Sender,x.Args as MouseEventArgs));
+            FMouseUpCmd = new RelayCommand<ExCommandParameter>(x=>FlatMapCtrl_MouseUp(x.Sender,x.Args as MouseEventArgs));
 
 
-            DragEnterCmd = new RelayCommand<ExCommandParameter>(x=>canvas1_DragEnter((object)x.Sender, x.Args as DragEventArgs));
-            DropCmd = new RelayCommand<ExCommandParameter>(x=>canvas1_Drop((object)x.Sender, x.Args as DragEventArgs));
+            DragEnterCmd = new RelayCommand<ExCommandParameter>(x=>canvas1_DragEnter(x.Sender, x.Args as DragEventArgs));
+            DropCmd = new RelayCommand<ExCommandParameter>(x=>canvas1_Drop(x.Sender, x.Args as DragEventArgs));
 
             
-            objTreeRefleshCmd = new RelayCommand<ExCommandParameter>(x=>objTreeReflashCmd_Click((object)x.Sender,x.Args as DragEventArgs));
+            objTreeRefleshCmd = new RelayCommand<ExCommandParameter>(x=>objTreeReflashCmd_Click(x.Sender,x.Args as DragEventArgs));
             #endregion
 
             #region 按钮状态状态
