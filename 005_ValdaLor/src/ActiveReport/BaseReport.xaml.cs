@@ -45,7 +45,7 @@ namespace ValdaLor.ActiveReport
         }
 
         public static readonly DependencyProperty IsFullScreenProperty =
-            DependencyProperty.Register("IsFullScreen", typeof(bool), typeof(BaseReport), new PropertyMetadata((bool)false));
+            DependencyProperty.Register("IsFullScreen", typeof(bool), typeof(BaseReport), new PropertyMetadata(false));
 
         const string controlBackColorKey = "ControlMediumColor";   //系统BackColor键值
         const string controlForeColorKey = "ForegroundBrush";      //系统ForeColor键值
