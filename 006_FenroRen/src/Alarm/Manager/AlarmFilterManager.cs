@@ -943,11 +943,11 @@ namespace FenroRen.Alarm.Manager
             {              
                return false;
             }
-            if ((int)objAlarm.Template.Type == 0 || objAlarm.Template.Type == TEMPLATETYPE.ORGANIZATION)
+            if (objAlarm.Template.Type == TEMPLATETYPE.AREA || objAlarm.Template.Type == TEMPLATETYPE.ORGANIZATION)
             {
                 return false;
             }
-            if ((int)objCurrentAlarm.Template.Type == 0 || objCurrentAlarm.Template.Type == TEMPLATETYPE.ORGANIZATION)
+            if (objCurrentAlarm.Template.Type == TEMPLATETYPE.AREA || objCurrentAlarm.Template.Type == TEMPLATETYPE.ORGANIZATION)
             {
                 return false;
             }
@@ -959,7 +959,7 @@ namespace FenroRen.Alarm.Manager
 
             if (objAlarm.Parent != null)
             {
-                if ((int)objAlarm.Parent.Template.Type == 0 || objAlarm.Parent.Template.Type == TEMPLATETYPE.ORGANIZATION)
+                if (objAlarm.Parent.Template.Type == TEMPLATETYPE.AREA || objAlarm.Parent.Template.Type == TEMPLATETYPE.ORGANIZATION)
                 {
                     return false;
                 }
