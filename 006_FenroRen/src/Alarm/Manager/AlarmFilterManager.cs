@@ -292,7 +292,7 @@ namespace FenroRen.Alarm.Manager
                     }
                 }
                 //通过设备匹配
-                else if ((int)ruleVM.Model.filterCondition == 0
+                else if (ruleVM.Model.filterCondition == ALARM_FILTER_CONDITION.AREA
                         || ruleVM.Model.filterCondition == ALARM_FILTER_CONDITION.DEVICE)
                 {
                     objVM = ObjCfgManager.Instance.FindWorthObj(ruleVM.Model.objId);
