@@ -571,8 +571,7 @@ namespace EasyPicMap.Manager
                 {
                     if (imageCacheCapbigImage.ContainsKey(inUrl))
                     {
-                        BitmapImage tmpBitmapImage = imageCacheCapbigImage.Where(i => i.Key == inUrl).FirstOrDefault().Value;
-                        return tmpBitmapImage;
+                        return imageCacheCapbigImage.Where(i => i.Key == inUrl).FirstOrDefault().Value;
                     }
                     else
                     {
@@ -620,8 +619,7 @@ namespace EasyPicMap.Manager
                 {
                     if (imageCacheCap.ContainsKey(inUrl))
                     {
-                        BitmapImage tmpBitmapImage = imageCacheCap.Where(i => i.Key == inUrl).FirstOrDefault().Value;
-                        return tmpBitmapImage;
+                        return imageCacheCap.Where(i => i.Key == inUrl).FirstOrDefault().Value;
                     }
                     else
                     {
@@ -701,8 +699,7 @@ namespace EasyPicMap.Manager
                 {
                     if (imageCacheBlack.ContainsKey(inUrl))
                     {
-                        BitmapImage tmpBitmapImage = imageCacheBlack.Where(i => i.Key == inUrl).FirstOrDefault().Value;
-                        return tmpBitmapImage;
+                        return imageCacheBlack.Where(i => i.Key == inUrl).FirstOrDefault().Value;
                     }
                     else
                     {
