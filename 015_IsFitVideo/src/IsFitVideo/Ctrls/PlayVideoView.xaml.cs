@@ -349,7 +349,7 @@ namespace IsFitVideo.Ctrls
                     if (btn_Tag_bk != 1)
                     {
                         int layoutNum = 1;
-                        VideoDivEnum emu = (VideoDivEnum)Convert.ToInt32(layoutNum);
+                        VideoDivEnum emu = (VideoDivEnum)layoutNum;
                         DataTreeItem deviceTreeItem = DataSourceCache.FindItem(DataSourceCache.WorthDevices, openView.videoObj.Id);
                         if (deviceTreeItem != null)
                         {
@@ -380,7 +380,7 @@ namespace IsFitVideo.Ctrls
                     {
                         grdFitVideo.RemoveElement(videoPlayersBackup[1]);
                     }
-                    VideoDivEnum layoutNum = (VideoDivEnum)Convert.ToInt32(btn_Tag_bk);
+                    VideoDivEnum layoutNum = (VideoDivEnum)btn_Tag_bk;
                     ChangVideoLayout(layoutNum);
                 }
             }
