@@ -590,7 +590,7 @@ namespace IsFitVideo.Ctrls
         {
             if (ObjCfgManager.Instance.ObjWorthCache.ContainsKey(objid))
             {
-                ObjMonitoredVM vmod = null; ;
+                ObjMonitoredVM vmod = null;
                 ObjCfgManager.Instance.ObjWorthCache.TryGetValue(objid, out vmod);
                 if (vmod != null)
                 {
