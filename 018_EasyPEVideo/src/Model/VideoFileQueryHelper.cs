@@ -214,7 +214,7 @@ namespace EasyPEVideo.Model
                     string[] fbt = FileBeginTime.Split('=');
                     if (fbt.Length >= 2)
                     {
-                        if (string.IsNullOrEmpty(fbt[1].ToString()))
+                        if (string.IsNullOrEmpty(fbt[1]))
                             return string.Empty;
                         double fileLength = Convert.ToDouble(fbt[1]);
                         length = Math.Round(fileLength / 1024 / 1024, 2) + "MB";
