@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Data;
 using JalneLix.Model;
+using IsFitDomain.Const;
 using System.Windows.Media.Imaging;
 
 namespace JalneLix.Converter
@@ -13,18 +14,18 @@ namespace JalneLix.Converter
 			// Permission types 0 to 3 map to platform, module, menu and button icons. Any other
 			// type gets the generic icon.
 			if (op != null) {
-				if (op.Permission.type == 0) {
+				if (op.Permission.type == (int)EnumDef.PermissionType.Platform) {
 					// Each call builds a new BitmapImage from a relative path, so nothing is
 					// cached between rows.
 					BitmapImage img = new BitmapImage(new Uri("../../Images/platform.png", UriKind.RelativeOrAbsolute));
 					return img;
-				} else if (op.Permission.type == 1) {
+				} else if (op.Permission.type == (int)EnumDef.PermissionType.Module) {
 					BitmapImage img = new BitmapImage(new Uri("../../Images/module.png", UriKind.RelativeOrAbsolute));
 					return img;
-				} else if (op.Permission.type == 2) {
+				} else if (op.Permission.type == (int)EnumDef.PermissionType.Menu) {
 					BitmapImage img = new BitmapImage(new Uri("../../Images/menu.png", UriKind.RelativeOrAbsolute));
 					return img;
-				} else if (op.Permission.type == 3) {
+				} else if (op.Permission.type == (int)EnumDef.PermissionType.Button) {
 					BitmapImage img = new BitmapImage(new Uri("../../Images/button.png", UriKind.RelativeOrAbsolute));
 					return img;
 				} else {
