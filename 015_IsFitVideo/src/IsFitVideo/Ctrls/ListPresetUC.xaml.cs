@@ -361,24 +361,24 @@ namespace IsFitVideo.Ctrls
                         ObjCfgManager.Instance.InitVideoRelation();
 
                         //需要发起通知的对象
-                        foreach (var abc in vrs)
+                        foreach (var relation in vrs)
                         {
                             // The notified objects come from vrs, the records read before the
                             // dialog opened. Records without an objId are skipped.
-                            if (abc != null && !string.IsNullOrWhiteSpace(abc.objId))
+                            if (relation != null && !string.IsNullOrWhiteSpace(relation.objId))
                             {
                                 //获取全局中的测试点对象
-                                ObjMonitoredVM crObjMVM = ObjCfgManager.Instance.FindWorthObj(abc.objId);
+                                ObjMonitoredVM crObjMVM = ObjCfgManager.Instance.FindWorthObj(relation.objId);
                                 if (crObjMVM != null)
                                 {
                                     //测试点对象上存在测试组
-                                    if (abc.meteId == -1)
+                                    if (relation.meteId == -1)
                                     {
                                         crObjMVM.Notify("VideoRelations");//对象基本属性修改
                                     }
                                     else
                                     {
-                                        var meteInstanceMETE = crObjMVM.FindMete(abc.meteId.ToString()) as MeteVM;
+                                        var meteInstanceMETE = crObjMVM.FindMete(relation.meteId.ToString()) as MeteVM;
                                         if (meteInstanceMETE != null)
                                         {
                                             meteInstanceMETE.Notify("VideoRelations");//测试点属性修改
