@@ -70,8 +70,7 @@ namespace IsFitVideo.ObjM.Manager
         /// </summary>
         public void Init()
         {
-            List<JsVideoRoundTour> videoRoundTours = new List<JsVideoRoundTour>();
-            videoRoundTours = GetVideoRoundTourFromSvr();
+            List<JsVideoRoundTour> videoRoundTours = GetVideoRoundTourFromSvr();
 
             VideoRoundTourTrees[0].Children.Clear();
             foreach (JsVideoRoundTour jsVideoRoundTour in videoRoundTours)
