@@ -301,7 +301,7 @@ namespace IsFitVideo.Ctrls
             double offsetsecs = (mousP.X - this.RenderSize.Width / 2) * RenderTotalSecs(timeInterValEm) / this.RenderSize.Width;
             if (MidTime.Year < 2000) return;
 
-            tb.Text = MidTime.AddSeconds(offsetsecs).ToString("HH:mm:ss"); ;
+            tb.Text = MidTime.AddSeconds(offsetsecs).ToString("HH:mm:ss");
             tb.Visibility = System.Windows.Visibility.Visible;
 
             if (ismousedown && e.LeftButton == MouseButtonState.Pressed)

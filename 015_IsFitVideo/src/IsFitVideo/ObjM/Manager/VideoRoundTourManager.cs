@@ -92,7 +92,7 @@ namespace IsFitVideo.ObjM.Manager
             // Saved again under the new id so the stored JSON also holds the id; the result of
             // this second save is ignored.
             EditVideoRoundTourRuleSvr(videoRoundTour);
-            return ret; ;
+            return ret;
         }
 
         private bool AddObjToClient(ref string id, object obj, string type, string name)
