@@ -49,7 +49,7 @@ namespace JalneLix.Windows
             }
             else if (mode == EnumDef.Mode.Edit)
             {
-                this.Title = IsFitLanguageService.GetString("LNG_CustomKey2502");;//修改用户组
+                this.Title = IsFitLanguageService.GetString("LNG_CustomKey2502");//修改用户组
                 // Edits go to a clone, so cancelling leaves
                 // UserGroupManager.Instance.CurrentUserGroup untouched; it is updated only after a
                 // successful save.
