@@ -273,9 +273,7 @@ namespace PelreTor.Manager
         }
         private string IPStringToID(string ip)
         {
-            string id = string.Empty;
-            id = ip.Replace(".", "");
-            return id;
+            return ip.Replace(".", "");
         }
 
         public void Dispose()
