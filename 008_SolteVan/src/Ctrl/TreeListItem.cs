@@ -118,7 +118,7 @@ namespace SolteVan.Ctrl
         /// </summary>
         private void ChangeFocus(TreeNode node)
         {
-            TreeList tree = node.Tree as TreeList;
+            TreeList tree = node.Tree;
 
             if (tree != null)
             {
@@ -139,7 +139,7 @@ namespace SolteVan.Ctrl
 
         private void OnApplyData()
         {
-            ITreeModel treeModel = node.Tag as ITreeModel;
+            ITreeModel treeModel = node.Tag;
 
             if (treeModel != null)
             {
