@@ -309,7 +309,7 @@ namespace SolteVan.Ctrl
                 return false;
             }
 
-            UIElement element = Children[index] as UIElement;
+            UIElement element = Children[index];
             return this.RemoveElement(element);
         }
 
