@@ -43,7 +43,7 @@ namespace SolteVan.Ctrl
         {
             base.OnApplyTemplate();
             // Hooks are added only when the template contains a TextBox.
-            TextBox txt = (TextBox)TelsaFen.Common.VisualDependency.FindVisualChildren<TextBox>(this);
+            TextBox txt = TelsaFen.Common.VisualDependency.FindVisualChildren<TextBox>(this);
             if (null != txt)
             {
                 txt.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
