@@ -274,7 +274,7 @@ namespace PelreTor.Model
             TemplateOption option = new TemplateOption()
             {
                 MonitoredName = this.MonitoredName,
-                ObjMonitored = this.ObjMonitored.Clone() as ObjMonitored,
+                ObjMonitored = this.ObjMonitored.Clone(),
                 ParentId = this.ParentId,
                 TemplateId = this.TemplateId,
                 BusinessId = this.BusinessId,
