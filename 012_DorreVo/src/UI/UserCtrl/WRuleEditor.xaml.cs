@@ -134,9 +134,7 @@ namespace DorreVo.UI.UserCtrl
                 }
                 if (treeModel.Children == null)
                   continue;
-                // Children is cast to List<DataTreeItem>; any other collection type throws
-                // InvalidCastException.
-                UpdateDeviceIsChecked((List<DataTreeItem>)treeModel.Children, deviceId,ischeck);
+                UpdateDeviceIsChecked(treeModel.Children, deviceId,ischeck);
             }
         }
 
@@ -271,7 +269,7 @@ namespace DorreVo.UI.UserCtrl
                     }
                 if (treeModel.Children == null)
                     continue;
-                AddList((List<DataTreeItem>)treeModel.Children);
+                AddList(treeModel.Children);
             }
         }
 
