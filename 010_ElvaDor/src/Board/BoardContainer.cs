@@ -264,7 +264,7 @@ namespace ElvaDor.Board
                     }
                 }
             }
-            return (ObjMonitored)null;
+            return null;
         }
     }
 }
