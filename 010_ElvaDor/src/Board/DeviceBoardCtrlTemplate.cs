@@ -53,7 +53,7 @@ namespace ElvaDor.Board
             if (!string.IsNullOrEmpty(opt.ToolTip))
                 deviceBoardPanel.ToolTipText = opt.ToolTip;
             else
-                deviceBoardPanel.ToolTipText = (string)null;
+                deviceBoardPanel.ToolTipText = null;
         }
 
         /// <summary>
