@@ -17,7 +17,7 @@ namespace ElvaDor.Board
         /// <summary>
         /// Default background is opaque RGB 0, 150, 255.
         /// </summary>
-        private Color _Background = Color.FromRgb((byte)0, (byte)150, (byte)byte.MaxValue);
+        private Color _Background = Color.FromRgb((byte)0, (byte)150, byte.MaxValue);
         private string _BackgroundFilePath;
 
         [Category("外观")]
