@@ -53,10 +53,10 @@ namespace ElvaDor.Board
             this.boardCanvas.IsEditMode = false;
             // Caps the panel at four cells plus the 10 border margin plus 3; with a MinCellSize of
             // 100 that is 413.
-            this.MaxHeight = 4.0 * this.boardCanvas.MinCellSize + 10.0 + 3.0;
+            this.MaxHeight = 4.0 * this.boardCanvas.MinCellSize + BORDER_MARGIN + 3.0;
             // Keeps room for at least two cells plus the border margin; with a MinCellSize of 100
             // that is 210.
-            this.MinHeight = 2.0 * this.boardCanvas.MinCellSize + 10.0;
+            this.MinHeight = 2.0 * this.boardCanvas.MinCellSize + BORDER_MARGIN;
             this.boardCanvas.AfterOpened += new EventHandler(this.BoardCanvas_AfterOpened);
             this.SetEditImage(false);
         }
@@ -148,7 +148,7 @@ namespace ElvaDor.Board
                 if (num2 + element.Height > num1)
                     num1 = num2 + element.Height;
             }
-            double num4 = num1 + 10.0;
+            double num4 = num1 + BORDER_MARGIN;
             if (num4 > this.MaxHeight)
                 this.Height = this.MaxHeight;
             else
