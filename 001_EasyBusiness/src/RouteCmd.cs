@@ -18,8 +18,7 @@ namespace EasyBusiness
         public List<int> PostInspectionContent(InspectionContent para)
         {
             // The server replies with a list of ids for the added content.
-            List<int> ret = AddProtocol<InspectionContent, List<int>>("inspection/content/", para, null, null, null,"");
-            return ret;
+            return AddProtocol<InspectionContent, List<int>>("inspection/content/", para, null, null, null,"");
         }
 
         /// <summary>
@@ -116,8 +115,7 @@ namespace EasyBusiness
         public List<int> PostRoute(InspectionRoute inspection)
         {
             // Returns the ids the server assigns to the added route.
-            List<int> data = base.AddProtocol<InspectionRoute, List<int>>("inspection/route/", inspection, null, null, null, "");
-            return data;
+            return base.AddProtocol<InspectionRoute, List<int>>("inspection/route/", inspection, null, null, null, "");
         }
 
         /// <summary>
