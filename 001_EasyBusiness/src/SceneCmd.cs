@@ -20,13 +20,12 @@ namespace EasyBusiness
         {
             // Result is assigned before Error, so Error holds the NetErr left by this same GET
             // call.
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<Scene>>
                      ("scene/scenecfg/" + id, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
         /// <summary>
         /// 添加
@@ -36,9 +35,8 @@ namespace EasyBusiness
         {
             // The reply is a list of ints; what each one means is decided by the server, not by
             // this method.
-            var ret = this.AddProtocol<Scene, System.Collections.Generic.List<int>>
+            return this.AddProtocol<Scene, System.Collections.Generic.List<int>>
               ("scene/scenecfg/", scene, null, null, null, "");
-            return ret;
         }
 
         /// <summary>
@@ -77,9 +75,8 @@ namespace EasyBusiness
         public System.Collections.Generic.List<int> PostSceneType(Params st)
         {
             // Params holds only type and name, so no id goes in the body; the server assigns it.
-            var ret = this.AddProtocol<Params, System.Collections.Generic.List<int>>
+            return this.AddProtocol<Params, System.Collections.Generic.List<int>>
               ("scene/scenetype/", st, null, null, null, "");
-            return ret;
         }
 
         /// <summary>
@@ -123,13 +120,12 @@ namespace EasyBusiness
         public RequestResult GetAllSceneType(string typeid)
         {
             // An empty typeid makes the path end in "scene/scenetype/".
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<SceneType>>
                      ("scene/scenetype/" + typeid, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
         /// <summary>
         /// 获取主设备预置位
@@ -139,13 +135,12 @@ namespace EasyBusiness
         public RequestResult GetPresets(string objid)
         {
             // objid is appended to the URL as-is, so it must be URL-safe.
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<Preset>>
                      ("scene/presets/" + objid, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
         /// <summary>
         /// 获取视频点位预置位
@@ -155,13 +150,12 @@ namespace EasyBusiness
         public RequestResult GetAreaPresets(int areaid)
         {
             // This uses the area path. GetPresets takes a device id instead.
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<Preset>>
                      ("scene/presets/area/"+areaid, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
         /// <summary>
         /// 获取区域场景
@@ -170,13 +164,12 @@ namespace EasyBusiness
         /// <returns></returns>
         public RequestResult GetAreaScenes(int areaid)
         {
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<Scene>>
                    ("scene/area/" + areaid, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
         /// <summary>
         /// 获取区域所有场景列表含子列表
@@ -187,13 +180,12 @@ namespace EasyBusiness
         public RequestResult GetAreaAllScenes(int areaid,int typeid)
         {
             // Both ids form the path, e.g. area 3, type 2 gives "scene/area/all/3/2".
-            RequestResult result = new RequestResult
+            return new RequestResult
             {
                 Result = this.GetProtocol<object, ObservableCollection<Scene>>
                      ("scene/area/all/" +areaid+"/"+typeid, null, null, null, null),
                 Error = this.NetErr
             };
-            return result;
         }
     }
 }
