@@ -494,8 +494,7 @@ namespace EasyPicMap.Manager
         public long GetCurrentTimeUnix(DateTime intime)
         {
             TimeSpan ts = intime - (System.TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)));
-            long unixTime = (long)ts.TotalSeconds;
-            return unixTime;
+            return (long)ts.TotalSeconds;
         }
 
         public DateTime FromUnixTime(long unixTime)
@@ -508,8 +507,7 @@ namespace EasyPicMap.Manager
             long sec = unixTime & 0b111111;
 
             String strNewDT = String.Format("{0}/{1}/{2} {3}:{4}:{5}", year, month, day, hour, minute, sec);
-            DateTime newDT = DateTime.Parse(strNewDT);
-            return newDT;
+            return DateTime.Parse(strNewDT);
         }
 
         /// <summary>
