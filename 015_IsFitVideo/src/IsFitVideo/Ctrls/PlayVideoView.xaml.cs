@@ -955,8 +955,7 @@ namespace IsFitVideo.Ctrls
         
         private PlayCtrl GetCurrentVideoPlayer()
         {
-            var playCtrl = grdFitVideo.GetCurrentElement() as PlayCtrl;
-            return playCtrl;
+            return grdFitVideo.GetCurrentElement() as PlayCtrl;
         }
 
         private void btnRefresh_Click(object sender, RoutedEventArgs e)  
