@@ -572,8 +572,7 @@ namespace EasyPEVideo.UI.Ctrl
 
         private PlayBackCtrl GetCurrentVideoPlayer()
         {
-            var current = grdFitVideo.GetCurrentElement() as PlayBackCtrl;
-            return current;
+            return grdFitVideo.GetCurrentElement() as PlayBackCtrl;
         }
 
         private void ShowTipMsg(string msg)
