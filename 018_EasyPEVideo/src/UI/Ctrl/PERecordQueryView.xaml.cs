@@ -214,13 +214,13 @@ namespace EasyPEVideo.UI.Ctrl
             QueryVideoFile(begindatetimepicker, enddatetimepicker);
         }
 
-        private List<TabItem> temp = new List<TabItem>();
+        private List<TabItem> tabsToRemove = new List<TabItem>();
         private void QueryVideoFile(DateTime beginTime, DateTime endTime)
         {
             // Removes every device tab but keeps the download-management tab, which is recognized
             // by its localized header. Handlers are detached first so the discarded list controls
             // stop calling back into this view.
-            temp.Clear();
+            tabsToRemove.Clear();
 
             VideoFileQueryHelper.Instance.GetDeviceVideoFileInfoList(beginTime, endTime, listdeviceid);
             
@@ -239,16 +239,16 @@ namespace EasyPEVideo.UI.Ctrl
                             ctrl.DownLoadHandle -= ctrl_DownLoadHandle;
                         }
                     }
-                    temp.Add(item);
+                    tabsToRemove.Add(item);
                 }
             }
             // Removal is done in a second pass because Items cannot be changed while the indexed
             // loop above still relies on tabItemsCount.
-            foreach (var item in temp)
+            foreach (var item in tabsToRemove)
             {
                 DeviceList.Items.Remove(item);
             }
-            temp.Clear();
+            tabsToRemove.Clear();
 
             int TabItemIndex = 0;
             foreach (string deviceId in listdeviceid)
