@@ -162,7 +162,7 @@ namespace EasyPEVideo.Model
         /// </summary>
         private SDK_TIME DateTranslate(DateTime dt)
         {
-            SDK_TIME sdkTime = new SDK_TIME
+            return new SDK_TIME
             {
                 dwYear = (UInt16)dt.Year,
                 dwMonth = (UInt16)dt.Month,
@@ -171,7 +171,6 @@ namespace EasyPEVideo.Model
                 dwMinute = (UInt16)dt.Minute,
                 dwSecond = (UInt16)dt.Second
             };
-            return sdkTime;
         }
 
         private void AddDeviceRECORD(DEVICE_RECORD dr, DeviceVideoFileInfo deviceinfo, ObjMonitoredVM monitoredVM)
