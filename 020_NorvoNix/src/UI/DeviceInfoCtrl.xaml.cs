@@ -66,9 +66,7 @@ namespace NorvoNix.UI
         /// </summary>
         private VMObjBase<MeteInstance> GetMeteInstance(DataGrid dataGrid)
         {
-            VMObjBase<MeteInstance> mete = dataGrid.SelectedItem as VMObjBase<MeteInstance>;
-
-            return mete;
+            return dataGrid.SelectedItem as VMObjBase<MeteInstance>;
         }
 
 
