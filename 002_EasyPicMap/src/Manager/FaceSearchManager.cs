@@ -461,8 +461,8 @@ namespace EasyPicMap.Manager
             XmlNodeList nodes = objRoot.SelectNodes("//ns:MatchList/ns:MatchElement", nameSap);
             for (int i = 0; i < nodes.Count; i++)
             {
-                string strabc = CleanXmlnsTag(nodes[i].OuterXml);
-                MatchElement mz = (MatchElement)XmlSerializeUtil.Deserialize(typeof(MatchElement), strabc);
+                string elementXml = CleanXmlnsTag(nodes[i].OuterXml);
+                MatchElement mz = (MatchElement)XmlSerializeUtil.Deserialize(typeof(MatchElement), elementXml);
             }
         }
 
