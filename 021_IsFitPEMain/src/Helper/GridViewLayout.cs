@@ -366,24 +366,24 @@ namespace IsFitPEMain.Helper
             // layoutConfigMode must not be null.
             switch (layoutConfigMode.GridNum)
             {
-                case 1:
+                case (int)PEEnumDef.LayoutMode.OnlyOne:
                     //一行一列
                     LayoutMode = PEEnumDef.LayoutMode.OnlyOne; // 1行1格
                     break;
-                case 2:
+                case (int)PEEnumDef.LayoutMode.VerticalTwo:
                     //一行二列     垂直2格							
                     LayoutMode = PEEnumDef.LayoutMode.VerticalTwo;// 1行2列
                     break;
-                case 3:
+                case (int)PEEnumDef.LayoutMode.HorizontalThree:
                     LayoutMode = PEEnumDef.LayoutMode.HorizontalThree; // 2行 横3格
                     break;
-                case 4:
+                case (int)PEEnumDef.LayoutMode.HorizontalFour:
                     LayoutMode = PEEnumDef.LayoutMode.HorizontalFour; // 2行2列
                     break;
-                case 5:
+                case (int)PEEnumDef.LayoutMode.VerticalSix:
                     LayoutMode = PEEnumDef.LayoutMode.VerticalSix; // 6行2列
                     break;
-                case 6:
+                case (int)PEEnumDef.LayoutMode.HorizontalSix:
                     LayoutMode = PEEnumDef.LayoutMode.HorizontalSix; // 3行2列
                     break;
             }
