@@ -103,7 +103,7 @@ namespace FenroRen.User.Mananger
             {
                 if (LoginUserDetail != null && LoginUserDetail.groupId > 0)
                 {
-                    return LoginUserDetail.groupName.Equals(SuperManagerName, StringComparison.OrdinalIgnoreCase) || LoginUserDetail.groupType == 1; ;
+                    return LoginUserDetail.groupName.Equals(SuperManagerName, StringComparison.OrdinalIgnoreCase) || LoginUserDetail.groupType == 1;
                 }
                 else
                 {
