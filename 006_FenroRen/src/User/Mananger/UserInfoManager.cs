@@ -12,6 +12,7 @@ using GARNOVIA.Common;
 using System;
 using FenroRen.User.Mananager;
 using IsFitDomain.Common;
+using IsFitDomain.ConstDef;
 using System.Collections.ObjectModel;
 namespace FenroRen.User.Mananger
 {
@@ -103,7 +104,7 @@ namespace FenroRen.User.Mananger
             {
                 if (LoginUserDetail != null && LoginUserDetail.groupId > 0)
                 {
-                    return LoginUserDetail.groupName.Equals(SuperManagerName, StringComparison.OrdinalIgnoreCase) || LoginUserDetail.groupType == 1;
+                    return LoginUserDetail.groupName.Equals(SuperManagerName, StringComparison.OrdinalIgnoreCase) || LoginUserDetail.groupType == GroupType.SuperAdmin;
                 }
                 else
                 {
@@ -120,7 +121,7 @@ namespace FenroRen.User.Mananger
         {
             get
             {
-                return IsSuperAdmin || (LoginUserDetail != null && LoginUserDetail.groupType == 2);
+                return IsSuperAdmin || (LoginUserDetail != null && LoginUserDetail.groupType == GroupType.Admin);
 
             }
 
@@ -375,7 +376,7 @@ namespace FenroRen.User.Mananger
                     return NetErr;
                 }
 
-                if (LoginUserDetail != null && LoginUserDetail.groupType > 2)
+                if (LoginUserDetail != null && LoginUserDetail.groupType > GroupType.Admin)
                 {
                     NetErr = new SendError();
                     NetErr.SetErrorInfo("普通用户，无删除权限！");
@@ -422,7 +423,7 @@ namespace FenroRen.User.Mananger
             {
                 string userName2update = userName;
                 string loginUserName = LoginUserDetail.userName;
-                if (LoginUserDetail != null && LoginUserDetail.groupType > 2)
+                if (LoginUserDetail != null && LoginUserDetail.groupType > GroupType.Admin)
                 {
                     if (userName == LoginUserDetail.userName)
                     {
