@@ -243,7 +243,7 @@ namespace FenroRen.User.Mananger
             {
                 userInfo.password = MD5Common.GetMd5(Encoding.Default.GetBytes(userInfo.password));
 
-                string userIddd = userInfo.userId;
+                string userId = userInfo.userId;
                 string userName = userInfo.userName;
                 int operatorid = 0;
                 string EmailAddr = userInfo.email;//邮箱
@@ -322,7 +322,7 @@ namespace FenroRen.User.Mananger
             {
                 userInfo.password = MD5Common.GetMd5(Encoding.Default.GetBytes(userInfo.password));
 
-                string userIddd = userInfo.userId;
+                string userId = userInfo.userId;
                 string userName = userInfo.userName;
                 int operatorid = 0;
                 string EmailAddr = userInfo.email;//邮箱
@@ -341,7 +341,7 @@ namespace FenroRen.User.Mananger
 
                 if (!string.IsNullOrEmpty(sql))
                 {
-                    sql = string.Format(sql, SqlEscape(userIddd), SqlEscape(userName), operatorid, SqlEscape(EmailAddr), SqlEscape(PhoneNo), SqlEscape(RealName), UserType, SqlEscape(UserData), UserGroupId, SqlEscape(OperatorName));
+                    sql = string.Format(sql, SqlEscape(userId), SqlEscape(userName), operatorid, SqlEscape(EmailAddr), SqlEscape(PhoneNo), SqlEscape(RealName), UserType, SqlEscape(UserData), UserGroupId, SqlEscape(OperatorName));
                     result = FenroRen.ManagerBase.SqliteOper.Instance.Fun().RunCmd(sql);
                     if (result != 0)
                     {
