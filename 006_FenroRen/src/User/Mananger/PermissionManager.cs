@@ -1,5 +1,6 @@
 using FenroRen.ManagerBase;
 using FenroRen.User.jsObj;
+using IsFitDomain.Const;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -427,7 +428,7 @@ namespace FenroRen.User.Mananger
 
             // Type 1 entries are modules and type 2 entries are menus. Control permissions are the
             // children found through pid.
-            return lstPermissions.Find(item => item.code.Equals(code) && item.type == 1);
+            return lstPermissions.Find(item => item.code.Equals(code) && item.type == (int)EnumDef.PermissionType.Module);
         }
 
         private JsPermission FindMenuPermission(List<JsPermission> lstPermissions, string className)
@@ -436,7 +437,7 @@ namespace FenroRen.User.Mananger
             {
                 return null;
             }
-            return lstPermissions.Find(item => item.className.Equals(className) && item.type == 2);
+            return lstPermissions.Find(item => item.className.Equals(className) && item.type == (int)EnumDef.PermissionType.Menu);
         }
 
         /// <summary>
