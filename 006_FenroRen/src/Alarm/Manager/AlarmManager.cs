@@ -946,7 +946,7 @@ namespace FenroRen.Alarm.Manager
                                     obj.Model.Parent.ObjState = OBJSTATE.OFFLINE;
                                     if(obj.Model.Template.Id == "PE_FSU")
                                     {
-                                        alarm.AlarmLevel = 3;
+                                        alarm.AlarmLevel = (int)ALARMLV.SERIOUS;
                                         alarm.AlarmId = "076010";
                                     }
                                 }
