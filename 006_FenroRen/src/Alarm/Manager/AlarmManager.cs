@@ -1773,8 +1773,8 @@ namespace FenroRen.Alarm.Manager
                             // The serial number is a millisecond Unix timestamp cast to Int32 through
                             // long, so it wraps. Two alarms within the
                             // same millisecond get the same serial number.
-                            TimeSpan ladary = (DateTime.Now.ToUniversalTime() - new DateTime(1970, 1, 1));
-                            jsalarm.SerialNo = unchecked((Int32)(long)ladary.TotalMilliseconds);//自定义唯一序列号
+                            TimeSpan sinceEpoch = (DateTime.Now.ToUniversalTime() - new DateTime(1970, 1, 1));
+                            jsalarm.SerialNo = unchecked((Int32)(long)sinceEpoch.TotalMilliseconds);//自定义唯一序列号
                             jsalarm.nextSyncSeq = jsalarm.SerialNo + 1;
                             jsalarm.seq = jsalarm.SerialNo;
                             AlarmStatistics statistics = new AlarmStatistics();
