@@ -1961,7 +1961,7 @@ namespace FenroRen.ObjM.Manager
 
                 if (mConfig != null && mConfig.Count > 0)
                 {
-                    return (TradeBusinnessConfig)mConfig[0];
+                    return mConfig[0];
                 }
             }
             catch(Exception e)
