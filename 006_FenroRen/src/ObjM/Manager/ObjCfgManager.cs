@@ -1008,9 +1008,7 @@ namespace FenroRen.ObjM.Manager
             }
 
 
-            T jsData = GetProtocol<object, T>(uri, null, null, null, null);
-
-            return jsData;
+            return GetProtocol<object, T>(uri, null, null, null, null);
         }
 
         protected T RefreshDataFromSvr<T>(string objId, string meteId, bool bVideo, string optionName, string token = null) where T : JsDataQuery
@@ -1020,8 +1018,7 @@ namespace FenroRen.ObjM.Manager
                 return default(T);
             }
 
-            T jsData = RefreshDataDirect<T>(objId, meteId, optionName, token);
-            return jsData;
+            return RefreshDataDirect<T>(objId, meteId, optionName, token);
         }
 
         public JsDataQuery RefreshDataFromSvr(string objId, string meteId, bool bVideo, string option = null, string token = null)
@@ -2091,8 +2088,7 @@ namespace FenroRen.ObjM.Manager
         /// <returns></returns>
         public ObservableCollection<JsObjData> QueryHisData(JsonHisAlarmQuery query)
         {          
-            ObservableCollection<JsObjData> dataList = GetProtocol<JsonHisAlarmQuery, ObservableCollection<JsObjData>>(ParamManager.METE_RESOURCE + ParamManager.HISTORYDATA_RESOURCE, query, null, null, null);
-            return dataList;
+            return GetProtocol<JsonHisAlarmQuery, ObservableCollection<JsObjData>>(ParamManager.METE_RESOURCE + ParamManager.HISTORYDATA_RESOURCE, query, null, null, null);
         }
 
         /// <summary>
@@ -2109,8 +2105,7 @@ namespace FenroRen.ObjM.Manager
             
             if (dataList != null && !string.IsNullOrEmpty(dataList.paramValue))
             {
-                XElement result = XElement.Parse(dataList.paramValue);
-                return result;
+                return XElement.Parse(dataList.paramValue);
             }
             return null;
         }
@@ -2233,9 +2228,7 @@ namespace FenroRen.ObjM.Manager
         /// <returns></returns>
         public bool EditObj(string id, JsObjCreateInfo objSend)
         {
-            bool ret = UpdateDBJsObj(objSend);
-
-            return ret;
+            return UpdateDBJsObj(objSend);
         }
 
         /// <summary>
