@@ -55,8 +55,7 @@ namespace FenroRen.ObjM.Extend
                 QueryCondition condition = new QueryCondition();
                 condition.beginTime = beginTimeSet.ToString("yyyy-MM-dd HH:mm:ss");
                 condition.endTime = endTimeSet.ToString("yyyy-MM-dd HH:mm:ss");
-                List<T> pics =  ObjCfgManager.Instance.GetProtocol<QueryCondition, List<T>>("/records/picdic/" + obj.Id + "/" + preset.ToString(), condition);
-                return pics;
+                return ObjCfgManager.Instance.GetProtocol<QueryCondition, List<T>>("/records/picdic/" + obj.Id + "/" + preset.ToString(), condition);
             }
             return null;
         }
@@ -73,8 +72,7 @@ namespace FenroRen.ObjM.Extend
             QueryCondition condition = new QueryCondition();
             condition.beginTime = beginTimeSet.ToString("yyyy-MM-dd HH:mm:ss");
             condition.endTime = endTimeSet.ToString("yyyy-MM-dd HH:mm:ss");
-            List<T> pics = ObjCfgManager.Instance.GetProtocol<QueryCondition, List<T>>("/records/pic/" + mete.Model.Obj.Id + "/" + mete.Model.Id, condition);
-            return pics;
+            return ObjCfgManager.Instance.GetProtocol<QueryCondition, List<T>>("/records/pic/" + mete.Model.Obj.Id + "/" + mete.Model.Id, condition);
         }
         public static List<JsPic> QueryPicByVideoRelation(this VMObjBase<MeteInstance> mete, DateTime beginTimeSet, DateTime endTimeSet, int preset)
         {
