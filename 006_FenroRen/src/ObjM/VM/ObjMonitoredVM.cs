@@ -575,9 +575,7 @@ namespace FenroRen.ObjM.VM
         {
             var lstAllAlarms = FenroRen.Alarm.Manager.AlarmManager.Instance.AlarmView.ToList();
 
-            var result = this.GetObjAlarms(lstAllAlarms);
-
-            return result;
+            return this.GetObjAlarms(lstAllAlarms);
         }
 
         /// <summary>
@@ -587,9 +585,7 @@ namespace FenroRen.ObjM.VM
         {
             var lstAllAlarms = FenroRen.Alarm.Manager.AlarmManager.Instance.AlarmWaitingConfirming.ToList();
 
-            var result = this.GetObjAlarms(lstAllAlarms);
-
-            return result;
+            return this.GetObjAlarms(lstAllAlarms);
         }
 
         /// <summary>
@@ -599,9 +595,7 @@ namespace FenroRen.ObjM.VM
         {
             var lstAllAlarms = FenroRen.Alarm.Manager.AlarmManager.Instance.AlarmConfirmed.ToList();
 
-            var result = this.GetObjAlarms(lstAllAlarms);
-
-            return result;
+            return this.GetObjAlarms(lstAllAlarms);
         }
 
         private List<Alarm.VM.AlarmVM> GetObjAlarms(List<Alarm.VM.AlarmVM> lstAllAlarms)
