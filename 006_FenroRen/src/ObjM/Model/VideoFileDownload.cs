@@ -152,8 +152,7 @@ namespace FenroRen.ObjM.Model
                     // An empty time string yields DateTime.MinValue rather than a parse exception.
                     if (string.IsNullOrEmpty(time))
                         return new DateTime();
-                    DateTime d = DateTime.ParseExact(time.ToString(), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
-                    return d;
+                    return DateTime.ParseExact(time.ToString(), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
                 }
                 return new DateTime();
             }
@@ -175,8 +174,7 @@ namespace FenroRen.ObjM.Model
                     string time = this.netmedia.RealEndTime.Replace("T", "").Replace("Z", "");
                     if (string.IsNullOrEmpty(time))
                         return new DateTime();
-                    DateTime d = DateTime.ParseExact(time.ToString(), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
-                    return d;
+                    return DateTime.ParseExact(time.ToString(), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
                 }
                 return new DateTime();
             }
