@@ -371,8 +371,7 @@ namespace FenroRen.ManagerBase
         }
         public T GetResource<T>(string uri)
         {
-            T results = this.GetProtocol<Object, T>(ParamManager.RESOURCE + uri, null);
-            return results;
+            return this.GetProtocol<Object, T>(ParamManager.RESOURCE + uri, null);
         }
 
 
