@@ -448,8 +448,7 @@ namespace FenroRen.Alarm.Manager
         /// </summary>
         public List<JsAlarm> QueryHisAlarm(JsonHisAlarmQuery query)
         {
-            List<JsAlarm> jsalarms = GetProtocol<JsonHisAlarmQuery, List<JsAlarm>>(ParamManager.ALARM_RESOURCE + ParamManager.HISALARM_RESOURCE, query);
-            return jsalarms;
+            return GetProtocol<JsonHisAlarmQuery, List<JsAlarm>>(ParamManager.ALARM_RESOURCE + ParamManager.HISALARM_RESOURCE, query);
         }
         /// <summary>
         /// Runs only when the incoming alarm is the seq right after minDictSeq. Any other seq
