@@ -79,7 +79,7 @@ namespace FenroRen.ObjM.Extend
         /// </summary>
         private static T CtrlImp<T>(string objId, string meteId, string cmdName, string action, string aliasId, List<KeyValue> paramsSet, int ctrlTypeSet)
         {
-            T rs = ObjCfgManager.Instance.EditProtocol<JsCtrl, T>("/metes/direct/metectrl/", new JsCtrl()
+            return ObjCfgManager.Instance.EditProtocol<JsCtrl, T>("/metes/direct/metectrl/", new JsCtrl()
             {
                 cmdName = string.IsNullOrEmpty(cmdName) ? aliasId : cmdName,
                 action = action,
@@ -91,7 +91,6 @@ namespace FenroRen.ObjM.Extend
                 ctrType = ctrlTypeSet,
                 userName = UserManager.Instance.UserName
             });
-            return rs;
         }
 
         /// <summary>
