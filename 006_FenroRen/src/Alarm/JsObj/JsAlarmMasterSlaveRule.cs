@@ -131,8 +131,7 @@ namespace FenroRen.Alarm.JsObj
         /// </summary>
         public JsAlarmMasterSlaveRule Clone()
         {
-            JsAlarmMasterSlaveRule newObj = SerializableObject.Clone<JsAlarmMasterSlaveRule>(this);
-            return newObj;
+            return SerializableObject.Clone<JsAlarmMasterSlaveRule>(this);
         }
     }
 
