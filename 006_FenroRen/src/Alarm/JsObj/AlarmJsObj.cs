@@ -333,8 +333,7 @@ namespace FenroRen.Alarm.JsObj
         {
             // Copy goes through SerializableObject, so edits to the clone do not change the rule
             // it came from.
-            JsAlarmFilterRule obj = TelsaFen.Common.SerializableObject.Clone<JsAlarmFilterRule>(this);
-            return obj;
+            return TelsaFen.Common.SerializableObject.Clone<JsAlarmFilterRule>(this);
         }
     }
     #endregion
