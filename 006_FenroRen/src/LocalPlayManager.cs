@@ -620,9 +620,7 @@ namespace FenroRen
             try
             {
                 LogHelper.Info(this, "PlayBackDownloadPos..." + hFile);
-                int pos = LocalSdk.PlayBackDownloadPos(hFile);
-
-                return pos;
+                return LocalSdk.PlayBackDownloadPos(hFile);
 
             }
             catch (Exception ex)
