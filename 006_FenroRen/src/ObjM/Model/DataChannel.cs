@@ -273,7 +273,7 @@ namespace FenroRen.ObjM.Model
         /// <param name="player">The player.</param>
         public void RemovePlayer(Object player)
         {
-            bool test = false;
+            bool lastPlayerRemoved = false;
             // Contains is checked before the lock is taken.
             if (_Players.Contains(player))
             {
@@ -282,14 +282,14 @@ namespace FenroRen.ObjM.Model
                     _Players.Remove(player);
                     if (_Players.Count == 0)
                     {
-                        test = true;
+                        lastPlayerRemoved = true;
                         // The channel leaves the registry and polling stops only once the last
                         // player is gone.
                         RemoveChannel();
                     }
                 }
             }
-            if (test)
+            if (lastPlayerRemoved)
             {
                 StopAll();
             }
