@@ -60,7 +60,7 @@ namespace SolteVan.Windows
             {
                 return show();
             }
-            return (MessageBoxResult)Application.Current.Dispatcher.Invoke(show);
+            return Application.Current.Dispatcher.Invoke(show);
         }
     }
 }
