@@ -533,7 +533,7 @@ namespace SolteVan.Ctrl
             }
             else
             {
-                return GetTopParent(nodeModel.Parent); ;
+                return GetTopParent(nodeModel.Parent);
             }
         }
       
