@@ -105,8 +105,7 @@ namespace SolteVan.Ctrl
       
         protected override DependencyObject GetContainerForItemOverride()
         {
-            DynamicTreeListViewItem item_ = new DynamicTreeListViewItem() { DataView = this };
-            return item_;
+            return new DynamicTreeListViewItem() { DataView = this };
         }
       
         protected override bool IsItemItsOwnContainerOverride(object item)
