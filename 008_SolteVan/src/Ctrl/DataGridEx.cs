@@ -759,7 +759,6 @@ namespace SolteVan.Ctrl
         /// </summary>
         private string GetParamValue()
         {
-            string paramValue = string.Empty;
             List<Helper.DataGridColumnSet> lstColumnSet = new List<Helper.DataGridColumnSet>();
             if (spColumns != null)
             {
@@ -782,8 +781,7 @@ namespace SolteVan.Ctrl
                 }
             }
 
-            paramValue = SerializableObject.ToJsonString(lstColumnSet);
-            return paramValue;
+            return SerializableObject.ToJsonString(lstColumnSet);
         }
         #endregion
         
