@@ -268,7 +268,6 @@ namespace SolteVan.Ctrl
         /// <returns></returns>
         private string GetAlarmMsg(JsAlarm currentAlarm)
         {
-            string alarmMsg = string.Empty;
             string areaName = currentAlarm.AreaName;
             ObjCfgManager mgr = ObjCfgManager.Instance;
             // The station's configured name, when found, replaces the alarm's own AreaName.
@@ -279,10 +278,9 @@ namespace SolteVan.Ctrl
             }
             // Arguments are {0} alarm time, {1} area, {2} device, {3} measure name.
             // Convert.ToDateTime throws if AlarmTime cannot be parsed.
-            alarmMsg = string.Format(IsFitLanguageService.GetString("LNG_CustomKey135"),
+            return string.Format(IsFitLanguageService.GetString("LNG_CustomKey135"),
                 Convert.ToDateTime(currentAlarm.AlarmTime).ToString("MM-dd HH:mm:ss"),
                 areaName, currentAlarm.DeviceName, currentAlarm.MeteName);
-            return alarmMsg;
         }
 
         private void RemoveAlarmMsg(int alarmCount, JsAlarm currentAlarm)
