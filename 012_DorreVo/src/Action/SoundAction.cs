@@ -117,7 +117,7 @@ namespace DorreVo.Action
 
         private void PlaySound()
         {
-            string filePath = null; ;
+            string filePath = null;
             // Needs exactly one param, the sound file path. Otherwise nothing plays.
             if (Params != null && Params.Count == 1)
             {
