@@ -14,7 +14,7 @@ namespace PelvaTro.Converter
             string result = "";
             if (value != null)
             {
-                DateTime date = (DateTime)value; ;
+                DateTime date = (DateTime)value;
                 if (date.Year > 2000)
                 {
                     result = date.ToString("yyyy-MM-dd HH:mm:ss");
