@@ -19,12 +19,12 @@ namespace PelvaTro.Ctrl
 
         public object LeftValue
         {
-            get { return (object)GetValue(LeftValueProperty); }
+            get { return GetValue(LeftValueProperty); }
             set { SetValue(LeftValueProperty, value); }
         }
         public object RightValue
         {
-            get { return (object)GetValue(RightValueProperty); }
+            get { return GetValue(RightValueProperty); }
             set { SetValue(RightValueProperty, value); }
         }
         public SplitCellTemplate()
