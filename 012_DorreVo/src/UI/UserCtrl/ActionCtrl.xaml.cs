@@ -49,12 +49,12 @@ namespace DorreVo.UI.UserCtrl
             if (ListAction.SelectedItem != null)
             {
                 // Removal only works when ItemsSource is an IList; otherwise nothing is removed.
-                IList aaa = ListAction.ItemsSource as IList;
-                if (aaa != null)
+                IList actions = ListAction.ItemsSource as IList;
+                if (actions != null)
                 {
                     if (ListAction.SelectedItem != null)
                     {
-                        aaa.Remove(ListAction.SelectedItem);
+                        actions.Remove(ListAction.SelectedItem);
                         // List<T> raises no change notifications, so the view is refreshed by hand
                         // to drop the removed row.
                         ListAction.Items.Refresh();
