@@ -51,8 +51,8 @@ namespace DorreVo.UI.UserCtrl
         {
             _POS = pos;
         }
-        LinkageRuleVMBinding gg;
-        public LinkageRuleVMBinding CurrentRule { get { return gg; } protected set { gg = value; } }
+        LinkageRuleVMBinding _CurrentRule;
+        public LinkageRuleVMBinding CurrentRule { get { return _CurrentRule; } protected set { _CurrentRule = value; } }
         private void AddRule()
         {
             // A Tag containing "Client" overrides whatever position Init set. Tag is read through
