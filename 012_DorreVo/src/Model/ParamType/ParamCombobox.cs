@@ -17,12 +17,12 @@ namespace DorreVo.Model.ParamType
             // Creates the runtime subtype through its parameterless constructor and copies only
             // value, sharing the same reference. Other subclass state, such as DoMeteId's linked
             // object, is not carried over.
-            var vv_ = Activator.CreateInstance(this.GetType()) as ParamCombobox;
-            if (vv_ != null)
+            var newObj = Activator.CreateInstance(this.GetType()) as ParamCombobox;
+            if (newObj != null)
             {
-                vv_.value = value;
+                newObj.value = value;
             }
-            return vv_;
+            return newObj;
         }
         public virtual IEnumerable<object> ItemsSource
         {
@@ -126,10 +126,10 @@ namespace DorreVo.Model.ParamType
             {
                 if (ItemsSource != null)
                 {
-                    var oo_ = ItemsSource.FirstOrDefault(x => DisplayValue(x) == displayValue);
-                    if (oo_ != null)
+                    var match = ItemsSource.FirstOrDefault(x => DisplayValue(x) == displayValue);
+                    if (match != null)
                     {
-                        this.value = oo_;
+                        this.value = match;
                     }
                 }
             }
