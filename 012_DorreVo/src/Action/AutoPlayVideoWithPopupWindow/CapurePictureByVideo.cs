@@ -206,18 +206,18 @@ namespace DorreVo.Action.AutoPlayVideoWithPopupWindow
         /// <summary>
         /// Walks up to the nearest Area ancestor. If there is none, it returns the root object.
         /// </summary>
-        private FenroRen.ObjM.Model.ObjMonitored findParent(FenroRen.ObjM.Model.ObjMonitored mete)
+        private FenroRen.ObjM.Model.ObjMonitored findParent(FenroRen.ObjM.Model.ObjMonitored obj)
         {
-            if (mete.Parent != null && mete.Parent.Template.Type == TEMPLATETYPE.AREA)
+            if (obj.Parent != null && obj.Parent.Template.Type == TEMPLATETYPE.AREA)
             {
-                return mete.Parent;
+                return obj.Parent;
             }
-            else if (mete.Parent != null)
+            else if (obj.Parent != null)
             {
-                return findParent(mete.Parent);
+                return findParent(obj.Parent);
             }
             else
-                return mete;
+                return obj;
         }
 
         public override bool Execute(MeteVM mete)
