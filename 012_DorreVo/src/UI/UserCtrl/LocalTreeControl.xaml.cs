@@ -98,9 +98,7 @@ namespace DorreVo.UI.UserCtrl
                 return null;
             }
             codeOrName = codeOrName.Trim();
-            var items = DataSourceCache.FindItems(this.Devices, codeOrName);
-
-            return items;
+            return DataSourceCache.FindItems(this.Devices, codeOrName);
         }
 
         private void searchBox_ConfirmSelected(object sender, System.EventArgs e)
@@ -173,8 +171,7 @@ namespace DorreVo.UI.UserCtrl
             {
                 return null;
             }
-            ObjMonitoredVM objMonitor = treeItem.ObjSource as ObjMonitoredVM;
-            return objMonitor;
+            return treeItem.ObjSource as ObjMonitoredVM;
         }
 
         // 发送选中对象;
