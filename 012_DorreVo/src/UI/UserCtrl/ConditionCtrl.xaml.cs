@@ -74,8 +74,7 @@ namespace DorreVo.UI.UserCtrl
                         case OBJ_TARGET_TYPE.TO_ALL_BY_TEMPLATE:
                             // Same type test as the catalog case, but whole template objects are
                             // returned and only those with a non-empty name.
-                            var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == IsArea && !string.IsNullOrEmpty(cc.Name));
-                            return rt;
+                            return TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == IsArea && !string.IsNullOrEmpty(cc.Name));
                         case OBJ_TARGET_TYPE.TO_ID:
                             // The Tag "area" switches the id choice from the device tree to the
                             // station list.
@@ -247,8 +246,7 @@ namespace DorreVo.UI.UserCtrl
                     case OBJ_TARGET_TYPE.TO_ALL_BY_CATALOG:
                         return TemplatesManager.Instance.Items.Where(cc => cc.Type == FenroRen.Template.Model.TEMPLATETYPE.AREA == isArea && !string.IsNullOrEmpty(cc.Catalog)).Select(cc => cc.Catalog).Distinct();
                     case OBJ_TARGET_TYPE.TO_ALL_BY_TEMPLATE:
-                        var rt = TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == isArea && !string.IsNullOrEmpty(cc.Name));
-                        return rt;
+                        return TemplatesManager.Instance.Items.Where(cc => cc.Type == TEMPLATETYPE.AREA == isArea && !string.IsNullOrEmpty(cc.Name));
                     case OBJ_TARGET_TYPE.TO_ID:
                         return ObjCfgManager.Instance.ObjWorthViews.Where(cc => cc.Model.Template.Type == FenroRen.Template.Model.TEMPLATETYPE.AREA == isArea);
                 }
