@@ -577,8 +577,7 @@ namespace JalneLix
         /// <returns></returns>
         private ObjPermission GetCurrentPermission()
         {
-            ObjPermission currentSelectedPermission = tvPermissions.SelectedItem as ObjPermission;
-            return currentSelectedPermission;
+            return tvPermissions.SelectedItem as ObjPermission;
         }
 
         #region 拖放事件
@@ -648,8 +647,7 @@ namespace JalneLix
             if (VisualDependency.IsDependencyHasParent<TreeViewItem>(source as DependencyObject))
             {
                 TreeViewItem item = VisualDependency.FindVisualParent<TreeViewItem>(source as DependencyObject);
-                ObjPermission objPermission = item.DataContext as ObjPermission;
-                return objPermission;
+                return item.DataContext as ObjPermission;
             }return null;
         }
 
