@@ -259,28 +259,28 @@ namespace DorreVo.UI.UserCtrl
             fileName = string.Empty;
             if (openfile.ShowDialog() == true)
             {
-                string f1 = openfile.FileName;
+                string sourcePath = openfile.FileName;
                 try
                 {
                     fullpathName = openfile.FileName;
-                    fileName = new FileInfo(f1).Name;
+                    fileName = new FileInfo(sourcePath).Name;
                     // The target keeps the source file name, so two different files with the same
                     // name overwrite each other's copy.
-                    string s1 = System.IO.Path.Combine(Forms.Application.StartupPath + "\\images", new FileInfo(f1).Name);
+                    string copyPath = System.IO.Path.Combine(Forms.Application.StartupPath + "\\images", new FileInfo(sourcePath).Name);
                     // The copy is skipped when the picked file already is the copy in the images
                     // folder, since copying a file onto itself would fail.
-                    if (!string.Equals(System.IO.Path.GetFullPath(s1), System.IO.Path.GetFullPath(f1), StringComparison.OrdinalIgnoreCase))
+                    if (!string.Equals(System.IO.Path.GetFullPath(copyPath), System.IO.Path.GetFullPath(sourcePath), StringComparison.OrdinalIgnoreCase))
                     {
                         // File.Copy without the overwrite flag throws if the target exists, so an
                         // existing copy is deleted first.
-                        if (File.Exists(s1))
+                        if (File.Exists(copyPath))
                         {
-                            File.Delete(s1);
-                            File.Copy(f1, s1);
+                            File.Delete(copyPath);
+                            File.Copy(sourcePath, copyPath);
                         }
                         else
                         {
-                            File.Copy(f1, s1);
+                            File.Copy(sourcePath, copyPath);
                         }
                     }
 
@@ -297,7 +297,7 @@ namespace DorreVo.UI.UserCtrl
                             {
                                 if (action.IsChecked)
                                 {
-                                    jv.value = new FilePath() { value = s1 };
+                                    jv.value = new FilePath() { value = copyPath };
                                 }
                                 else
                                 {
@@ -309,7 +309,7 @@ namespace DorreVo.UI.UserCtrl
                         // The file name is shown in the list, while LinkdevicesId holds the full
                         // path of the copy in the images folder.
                         action.LinkdevicesName = fileName;
-                        action.LinkdevicesId = s1;
+                        action.LinkdevicesId = copyPath;
                         action.UpdateParams();
                         List<DorreVo.jsObj.JsAction> actions = new List<DorreVo.jsObj.JsAction>();
                         actions.AddRange(Actions);
