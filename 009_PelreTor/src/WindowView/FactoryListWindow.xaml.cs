@@ -108,8 +108,7 @@ namespace PelreTor.WindowView
 
             if (retModel.Error == null)
             {
-                var UpgradePagageList = retModel.Result as List<JsFactoryInfo>;
-                return UpgradePagageList;
+                return retModel.Result as List<JsFactoryInfo>;
             }
             else
             {
