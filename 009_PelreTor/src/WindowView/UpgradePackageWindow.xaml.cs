@@ -109,8 +109,7 @@ namespace PelreTor.WindowView
             RequestResult result = FenroRen.ObjM.Manager.UpgradePackageManager.Instance.getFactoryList();
             if (null == result.Error)
             {
-                List< JsFactoryInfo> JsUpgradePackageList = result.Result as List<JsFactoryInfo>;
-                return JsUpgradePackageList;
+                return result.Result as List<JsFactoryInfo>;
 
             }
             else
