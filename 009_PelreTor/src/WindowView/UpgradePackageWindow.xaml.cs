@@ -43,13 +43,13 @@ namespace PelreTor.WindowView
 
             Task loadTask = new Task(() =>
             {
-                List<JsFactoryInfo> JsUpgradePackageList = loadFactorys();
+                List<JsFactoryInfo> JsFactoryList = loadFactorys();
               
                 this.Dispatcher.Invoke(new Action(
              delegate
              {
-                 CombFactory.ItemsSource = JsUpgradePackageList;
-                 if (JsUpgradePackageList != null && JsUpgradePackageList.Count > 0)
+                 CombFactory.ItemsSource = JsFactoryList;
+                 if (JsFactoryList != null && JsFactoryList.Count > 0)
                  {
                      if (action == "edit")
                      {
