@@ -133,7 +133,7 @@ namespace PelreTor.Ctrl
                     this.percent = tempSTR.percent;
                     // A task in state 5 always shows 100 percent, whatever percent the run info
                     // reports.
-                    if (state == 5)
+                    if (state == (int)task_state.TASK_FINISH)
                     {
                         this.percent = 100f;
                     }
