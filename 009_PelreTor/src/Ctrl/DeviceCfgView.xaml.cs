@@ -199,9 +199,7 @@ namespace PelreTor.Ctrl
         {
             // A null search key throws here.
             templateName = templateName.ToUpper();
-            List<ITreeModel> list = GetTreeModelBySearchKey(templateName);
-
-            return list;
+            return GetTreeModelBySearchKey(templateName);
         }
 
         private void RefreshTemplates(object sender, EventArgs e)
@@ -239,8 +237,7 @@ namespace PelreTor.Ctrl
         /// <returns>结果</returns>
         private List<ITreeModel> GetTreeModelBySearchKey(string searchKey)
         {
-            List<ITreeModel> result = new List<ITreeModel>();
-            return result;
+            return new List<ITreeModel>();
         }
 
         /// <summary>
