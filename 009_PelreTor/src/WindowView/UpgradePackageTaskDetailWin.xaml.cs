@@ -108,7 +108,7 @@ namespace PelreTor.WindowView
             serverTask.createUser = UserManager.Instance.UserName;
             serverTask.description = txtRemark.Text;
             serverTask.taskType = "objBatchUpgrade";
-            serverTask.state = 0;
+            serverTask.state = (int)task_state.TASK_NONE;
 
 
             if (staticRun.IsChecked == true)
