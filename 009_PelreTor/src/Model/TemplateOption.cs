@@ -271,7 +271,7 @@ namespace PelreTor.Model
             // only raises a notification; the cloned ObjMonitored then takes over the name. A null
             // ObjMonitored throws at the Clone call. ChannelNumber and ChannelNumber_NVR are not
             // copied.
-            TemplateOption option = new TemplateOption()
+            return new TemplateOption()
             {
                 MonitoredName = this.MonitoredName,
                 ObjMonitored = this.ObjMonitored.Clone(),
@@ -282,7 +282,6 @@ namespace PelreTor.Model
                 isBatchCreateDev = this.isBatchCreateDev,         //批量创建设备属性赋值
                 batCreateDevNum = this.batCreateDevNum
             };
-            return option;
         }
 
         #endregion ICloneable 成员
