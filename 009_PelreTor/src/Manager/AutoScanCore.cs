@@ -268,8 +268,7 @@ namespace PelreTor.Manager
 
         private bool IsOnvifEncoderExist(OnvifEncoder le)
         {
-            bool bExist = false;
-            return bExist;
+            return false;
         }
         private string IPStringToID(string ip)
         {
