@@ -20,7 +20,7 @@ namespace PelreTor.Manager
         /// Taken once when the instance is built. A different list from ConfigManager is picked up
         /// only after Instance is reset.
         /// </summary>
-        private List<ObjTemplate> temp = ConfigManager.Instance.TemplatesObj;
+        private List<ObjTemplate> templates = ConfigManager.Instance.TemplatesObj;
         private static configInfo instance = null;
         private List<ObjTemplate> getFromTemplatesObj = null;
 
@@ -67,7 +67,7 @@ namespace PelreTor.Manager
             List<string> listTypeFatherId = new List<string>();
             string[] arrayTypeFatherId;
 
-            foreach (ObjTemplate it in temp)
+            foreach (ObjTemplate it in templates)
             {
                 // Type is compared as its integer value, so inKind must use the same numbering.
                 if ((int)it.Type == inKind)
