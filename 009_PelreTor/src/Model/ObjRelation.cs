@@ -375,8 +375,7 @@ namespace PelreTor.Model
                 var children = Children.Values.OrderBy(item => item.Sort).ToList();
                 foreach (var obj in children)
                     obj.Parent = this;
-                IEnumerable result = children;
-                return result;
+                return children;
             }
         }
 
