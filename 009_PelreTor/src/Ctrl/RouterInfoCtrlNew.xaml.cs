@@ -92,12 +92,12 @@ namespace PelreTor.Ctrl
         public bool checkChannelisExists()
         {
             bool result = false;
-            FenroRen.ObjM.JsObj.JsRouter OJJS = this.DataContext as FenroRen.ObjM.JsObj.JsRouter;
+            FenroRen.ObjM.JsObj.JsRouter router = this.DataContext as FenroRen.ObjM.JsObj.JsRouter;
 
             // Gateway and channel are read from the bound router, not from the text box, so the
             // check sees whatever value the binding has pushed so far.
-            string gatwayId = OJJS.gatewayId;
-            string param = OJJS.param;
+            string gatwayId = router.gatewayId;
+            string param = router.param;
             //注意：参数可以不存在，当首次添加设备时，参数是不存在的，需要你先确保网关添加好之后再添加设备
             string sql = "select 1 ret";
             SqlManager.Instance.SQLdefineCache.TryGetValue("GetRouterById", out sql);
