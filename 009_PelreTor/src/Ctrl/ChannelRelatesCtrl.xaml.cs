@@ -268,8 +268,7 @@ namespace PelreTor.Ctrl
         /// <returns></returns>
         private ObjRelation GetCurrentRelation()
         {
-            ObjRelation objChange = this.tvChannelObj.SelectedItem as ObjRelation;
-            return objChange;
+            return this.tvChannelObj.SelectedItem as ObjRelation;
         }
 
         private void LoadStationVideos()
