@@ -46,8 +46,7 @@ namespace TelsaFen.Common
             string name = binder.Name;
             result = null;
             // Returning false makes a dynamic member read throw at the call site.
-            bool bfind = TryGetPropertyByName(name, out result);
-            return bfind;
+            return TryGetPropertyByName(name, out result);
         }
 
         /// <summary>
@@ -64,8 +63,7 @@ namespace TelsaFen.Common
             string name = binder.Name;
             // TrySetPropertyByName always returns true, so any name can be assigned and then
             // becomes a member.
-            bool bRet = TrySetPropertyByName(name, value);
-            return bRet;
+            return TrySetPropertyByName(name, value);
         }
 
         /// <summary>
