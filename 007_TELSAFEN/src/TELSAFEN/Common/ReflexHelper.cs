@@ -97,8 +97,7 @@ namespace TelsaFen.Common
         public static PropertyInfo GetPropertys<T>(string propertyName) where T : new()
         {
             Type type = typeof(T);
-            PropertyInfo pInfo = type.GetProperty(propertyName);
-            return pInfo;
+            return type.GetProperty(propertyName);
         }
 
         //  获取类型的自定义特性
@@ -168,14 +167,12 @@ namespace TelsaFen.Common
         public static PropertyInfo[] GetPropertys<T>() where T : new()
         {
             Type type = typeof(T);
-            PropertyInfo[] pInfos = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            return pInfos;
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
         }
 
         public static PropertyInfo[] GetPropertys(Type type)
         {
-            PropertyInfo[] pInfos = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            return pInfos;
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
         }
 
         // 获取类型的带自定义特性的属性集合
@@ -202,8 +199,7 @@ namespace TelsaFen.Common
         public static PropertyInfo[] GetPropertys(object obj)
         {
             Type type = obj.GetType();
-            PropertyInfo[] pInfos = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            return pInfos;
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
         }
 
         // 设置属性值
