@@ -93,8 +93,7 @@ namespace GARNOVIA.Common
 
             result = null;
             var oldr = result;
-            bool gtRet = TryGetPropertyByName(propertyName, out result);
-            return gtRet;
+            return TryGetPropertyByName(propertyName, out result);
         }
        
         #region InotifyPropChanged
