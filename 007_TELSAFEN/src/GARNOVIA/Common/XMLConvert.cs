@@ -70,8 +70,7 @@ namespace GARNOVIA.Common
                 settings.DtdProcessing = DtdProcessing.Prohibit;
                 settings.XmlResolver = null;
                 XmlReader xmlReader = XmlReader.Create(strReader, settings);
-                var obj = xmlser.Deserialize(xmlReader);
-                return obj;
+                return xmlser.Deserialize(xmlReader);
             }
             catch (Exception e)
             {
