@@ -198,8 +198,7 @@ namespace GARNOVIA.Common
                 {
                     // Returns null, not an exception, when the command fails, so callers must
                     // check for null before reading.
-                    SQLiteDataReader dr = cmd.ExecuteReader() as SQLiteDataReader;
-                    return dr;
+                    return cmd.ExecuteReader() as SQLiteDataReader;
                 }
                 catch (Exception er)
                 {
