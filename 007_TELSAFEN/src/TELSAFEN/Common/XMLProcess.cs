@@ -276,8 +276,7 @@ namespace TelsaFen.Common
             {
                 // ChildNodes is a live list tied to a document that is loaded fresh on every call.
                 // Later edits made through this class do not show up in it.
-                XmlNodeList xmlNodeList = xmlNode.ChildNodes;
-                return xmlNodeList;
+                return xmlNode.ChildNodes;
             }
             return null;
         }
