@@ -128,8 +128,7 @@ namespace PelreTor.Ctrl
 
         IList OnSearchMonitored(string nameOrSpell)
         {
-            var lstObjRelation = FindObjRelationByNameOrSpell(nameOrSpell);
-            return lstObjRelation;
+            return FindObjRelationByNameOrSpell(nameOrSpell);
         }
 
         List<ObjRelation> FindObjRelationByNameOrSpell(string nameOrSpell)
