@@ -58,7 +58,7 @@ public class TreeItemVM : CanNotifyPropertyChanged
         _childName = childName;
         // The root collection mirrors firstLay, so adding or removing roots in the view also
         // changes the source list.
-        var firColl = new CollectionAutoKeepStep<TreeItemVM>(firstLay, CreateTreeItem, GetObj); ;
+        var firColl = new CollectionAutoKeepStep<TreeItemVM>(firstLay, CreateTreeItem, GetObj);
         foreach (var item in firColl)
         {
             var vm = item;
