@@ -882,17 +882,17 @@ namespace PelreTor.Ctrl
                     vsrcObject.IsVideo = true;
 
                     //对象的视频流
-                    foreach (MeteInstance changer in objVM.Model.Metes)
+                    foreach (MeteInstance mete in objVM.Model.Metes)
                     {
                         // Only FLOW metes become stream rows.
-                        if (changer.MeteTemplate.TransType == TRANSTYPE.STREAM)
+                        if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                         {
                             VideoStorageRelationModel videoStorage = new VideoStorageRelationModel()
                             {
-                                Name = changer.Name,
+                                Name = mete.Name,
                                 ObjVM = objVM,
-                                StreamMete = changer,
-                                NodeID = objVM.Id + "-" + changer.Id,
+                                StreamMete = mete,
+                                NodeID = objVM.Id + "-" + mete.Id,
                                 IsVideoStream = true
                             };
 
