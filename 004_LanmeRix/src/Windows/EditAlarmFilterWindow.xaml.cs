@@ -168,7 +168,7 @@ namespace LanmeRix.Windows
             {
                 case ALARM_FILTER_CONDITION.LEVEL:
                     // The level is taken from objId, not from the selected item.
-                    filterRuleVM.Model.level = filterRuleVM.Model.objId; ;
+                    filterRuleVM.Model.level = filterRuleVM.Model.objId;
                     break;
                 case ALARM_FILTER_CONDITION.AREA:
                     if (ob == null)
