@@ -292,7 +292,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
             pathData = pathData.Replace("M", "").Replace(" ", "/");
             Regex regex = new Regex(@"[a-z]", RegexOptions.IgnoreCase);
             var matches = regex.Matches(pathData);
-            List<Tuple<string,string>> lstMatch = new List<Tuple<string, string>>(); ;
+            List<Tuple<string,string>> lstMatch = new List<Tuple<string, string>>();
             int start = 0;
             for (int i = 0; i < matches.Count; i++)
             {
@@ -343,7 +343,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                 strGeometry = strGeometry.Replace("M", "").Replace(" ", "/");
                 Regex regex = new Regex(@"[a-z]", RegexOptions.IgnoreCase);
                 var matches = regex.Matches(strGeometry);
-                List<Tuple<string, string>> lstMatch = new List<Tuple<string, string>>(); ;
+                List<Tuple<string, string>> lstMatch = new List<Tuple<string, string>>();
                 int start = 0;
                 for (int i = 0; i < matches.Count; i++)
                 {
