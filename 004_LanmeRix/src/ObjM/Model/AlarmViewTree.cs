@@ -114,7 +114,7 @@ namespace LanmeRix.ObjM.Model
             {
                 foreach (AlarmViewVM iObjM in AVPEVM.Children)
                 {
-                    AlarmViewVM pObjM = iObjM as AlarmViewVM;
+                    AlarmViewVM pObjM = iObjM;
                     if (pObjM != null)
                     {
                         new AlarmViewTree(pObjM, this);
