@@ -484,7 +484,7 @@ namespace LanmeRix.ObjM.Manager
             {
                 return false;
             }
-            JsAlarmView ViewRule = aViewVM.Model as JsAlarmView;
+            JsAlarmView ViewRule = aViewVM.Model;
             if (ViewRule != null)
             {
                 // The server delete runs first, and local lists are changed only if it succeeds. A
