@@ -305,7 +305,7 @@ namespace LanmeRix.Windows
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The combo box lists the custom names of the TREETYPE values.
-            AreaCombo.ItemsSource = (List<Object>)ReflexHelper.GetEnumCustomNames(typeof(TREETYPE));
+            AreaCombo.ItemsSource = ReflexHelper.GetEnumCustomNames(typeof(TREETYPE));
             if (_Mode == UPDATE_MODE.UPDATE)
             {
                 // In update mode the group/view choice cannot be changed.
