@@ -602,7 +602,7 @@ namespace ValdaLor.ActiveReport
                 {
                     if (tsItem is WinForm.ToolStripItem)
                     {
-                        WinForm.ToolStripItem item = tsItem as WinForm.ToolStripItem;
+                        WinForm.ToolStripItem item = tsItem;
 
                         if (tsItem is WinForm.ToolStripSeparator)
                         {
