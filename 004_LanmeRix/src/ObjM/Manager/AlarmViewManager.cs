@@ -222,8 +222,7 @@ namespace LanmeRix.ObjM.Manager
             {
                 PEAlarmViewVMs.Clear();
             }
-            List<JsAlarmView> alarmView = new List<JsAlarmView>();
-            alarmView = GetAlarmViewFromSvr();
+            List<JsAlarmView> alarmView = GetAlarmViewFromSvr();
 
             // When the server has no views, a single group root with id "0" is shown.
             // AddAlarmViewRuleSvr treats the id "0" as not yet saved.
@@ -257,8 +256,7 @@ namespace LanmeRix.ObjM.Manager
         /// <param name="viewtree"></param>
         private void AddTreeChildren(AlarmViewTree viewtree, List<JsAlarmView> alarmView)
         {
-            List<string> children = new List<string>();
-            children = viewtree.AVPEVM.Model.Children;
+            List<string> children = viewtree.AVPEVM.Model.Children;
             // If Children is null, neither pass runs, so views whose ParentId points at this node
             // stay out of the tree.
             if (children != null)
