@@ -157,8 +157,7 @@ namespace LanmeRix.Windows
         /// <returns>result!</returns>
         private bool CloseAlarm(AlarmVM alarmVM, string remark)
         {
-            var ret = AlarmManager.Instance.CloseAlarm(alarmVM, remark);
-            return ret;
+            return AlarmManager.Instance.CloseAlarm(alarmVM, remark);
         }
     }
 }
