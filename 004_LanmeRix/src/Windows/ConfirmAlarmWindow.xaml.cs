@@ -155,8 +155,7 @@ namespace LanmeRix.Windows
         /// <returns>result.</returns>
         private bool ConfirmAlarm(AlarmVM alarmVM, string remark)
         {
-            var ret = AlarmManager.Instance.ComfirAlarm(alarmVM, remark);
-            return ret;
+            return AlarmManager.Instance.ComfirAlarm(alarmVM, remark);
         }
     }
 }
