@@ -97,8 +97,7 @@ namespace LanmeRix.Converter
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
             // Splits the target string on single spaces; value must be a non-null string.
-            string[] values = ((string)value).Split(' ');
-            return values;
+            return ((string)value).Split(' ');
         }
 
     }
