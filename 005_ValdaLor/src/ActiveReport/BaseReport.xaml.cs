@@ -693,9 +693,7 @@ namespace ValdaLor.ActiveReport
 
         private SolidColorBrush GetAppTransparentBackground()
         {
-            SolidColorBrush tranBrush = System.Windows.Application.Current.TryFindResource("HalfTransparentBackground") as SolidColorBrush;
-
-            return tranBrush;
+            return System.Windows.Application.Current.TryFindResource("HalfTransparentBackground") as SolidColorBrush;
         }
 
         private Color GetControlBackColor()
