@@ -195,8 +195,7 @@ namespace CyroRio.Common
             var conf = UserManager.Instance.GetResource<JsUserObjCustomConfiguration>(UserObjCtmConf.ResouceURI + "/" + UserObjCtmConf.Id); 
             if (conf != null && !string.IsNullOrEmpty(conf.paramValue))
             {
-                XElement xin = XElement.Parse(conf.paramValue);
-                return xin;
+                return XElement.Parse(conf.paramValue);
             }
             return null;
         }
