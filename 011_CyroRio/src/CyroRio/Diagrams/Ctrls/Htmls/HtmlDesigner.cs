@@ -121,8 +121,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
             htmlItem.AppendLine("<div class=\"stationDiv\" templateId='[TEMPLATEID]' style=\"position:absolute;left: 48%; top: 0%;z-index:[ZINDEX];\"><input id = \"btnStationInfo\" class=\"stationBtn\" type=\"button\" value=\"\"/></div>");
             string imgFileName = GetImageName(this.designerCanvas._BKFileName);
             // Only [HTML] is replaced in the main template.
-            string res = HtmlElementsDef.ConfigurationMainHtml.Replace("[HTML]", htmlItem.ToString().Trim());
-            return res;
+            return HtmlElementsDef.ConfigurationMainHtml.Replace("[HTML]", htmlItem.ToString().Trim());
         }
 
         /// <summary>
@@ -325,8 +324,7 @@ namespace CyroRio.Diagrams.Ctrls.Htmls
                     resultList.Add(list[j]);
                 }
             }
-            string strResult = string.Join(" ", resultList);
-            return strResult;
+            return string.Join(" ", resultList);
         }
 
         /// <summary>
