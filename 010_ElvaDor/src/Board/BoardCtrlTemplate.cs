@@ -90,8 +90,7 @@ namespace ElvaDor.Board {
         }
 
         protected override FrameworkElement ElementCloneImpl() {
-            MeteBoardPanel ctrl = new MeteBoardPanel();
-            return ctrl;
+            return new MeteBoardPanel();
         }
     }
 }
