@@ -74,8 +74,7 @@ namespace ElvaDor.Ctrls
 
         protected override FrameworkElement ElementCloneImpl()
         {
-            CurveLineCtrl ctrl = new CurveLineCtrl();
-            return ctrl;
+            return new CurveLineCtrl();
         }
         #endregion
      
