@@ -64,8 +64,7 @@ namespace ElvaDor.Ctrls
 
         protected override FrameworkElement ElementCloneImpl()
         {
-            HygrothermographMeter ctrl = new HygrothermographMeter();
-            return ctrl;
+            return new HygrothermographMeter();
         }
         #endregion
     }
