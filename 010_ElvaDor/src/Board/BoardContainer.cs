@@ -140,19 +140,19 @@ namespace ElvaDor.Board
         /// </summary>
         private void SetContainerHeight()
         {
-            double num1 = 0.0;
-            double num2 = 0.0;
+            double maxBottom = 0.0;
+            double top = 0.0;
             foreach (DesignerItem element in this.boardCanvas.Children.OfType<DesignerItem>().ToList<DesignerItem>())
             {
-                num2 = Canvas.GetTop(element);
-                if (num2 + element.Height > num1)
-                    num1 = num2 + element.Height;
+                top = Canvas.GetTop(element);
+                if (top + element.Height > maxBottom)
+                    maxBottom = top + element.Height;
             }
-            double num4 = num1 + BORDER_MARGIN;
-            if (num4 > this.MaxHeight)
+            double height = maxBottom + BORDER_MARGIN;
+            if (height > this.MaxHeight)
                 this.Height = this.MaxHeight;
             else
-                this.Height = num4;
+                this.Height = height;
         }
 
         private void SetEditImage(bool isSave)
@@ -183,10 +183,10 @@ namespace ElvaDor.Board
         {
             if (this.btnEditControl.Tag == null)
                 return;
-            string a = this.btnEditControl.Tag.ToString();
+            string tag = this.btnEditControl.Tag.ToString();
             // "lock" means the board is locked, so a click enters edit mode; any other tag saves
             // and leaves edit mode only if the save ran.
-            if (a == "lock")
+            if (tag == "lock")
             {
                 this.SetEditMode(true);
             }
