@@ -306,16 +306,16 @@ namespace LanmeRix.Ctrl.AlarmInquiry
         {
           if (treeItem.Parent != null)
           {
-            bool temp = true;
+            bool allChecked = true;
             foreach (var tree in treeItem.Parent.Children)
             {
               if (tree.IsChecked == false)
               {
-                temp = false;
+                allChecked = false;
                 break;
               }
             }
-            if (temp)
+            if (allChecked)
             {
               treeItem.Parent.IsChecked = state;
             }
