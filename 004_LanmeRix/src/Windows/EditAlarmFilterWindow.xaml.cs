@@ -219,9 +219,9 @@ namespace LanmeRix.Windows
             // Name comparison is exact and case-sensitive.
             if (!IsUpdate)
             {
-                foreach (JsAlarmFilterRuleVM jsAlarmFilterRuleVMruleVM in AlarmFilterManager.Instance.ClientFilterRules)
+                foreach (JsAlarmFilterRuleVM ruleVM in AlarmFilterManager.Instance.ClientFilterRules)
                 {
-                    if (jsAlarmFilterRuleVMruleVM.Model.name == filterRuleVM.Model.name)
+                    if (ruleVM.Model.name == filterRuleVM.Model.name)
                     {
                         SolteVan.Windows.MsgBox.Warning(TelsaFen.Common.IsFitLanguageService.GetString("LNG_NameAlreadyeExists").ToString());
                         return;
