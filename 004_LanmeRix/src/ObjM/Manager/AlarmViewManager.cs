@@ -315,21 +315,21 @@ namespace LanmeRix.ObjM.Manager
                 {
                     // 新建对象
                     string id = aViewVM.Model.id;
-                    AlarmViewTree pp = Instance.currentAlarmView;
-                    if (pp!=null)
+                    AlarmViewTree currentNode = Instance.currentAlarmView;
+                    if (currentNode!=null)
                     {
                         // The new view's ParentId is the current node if that node is an
                         // alarm-view group. Otherwise it is the nearest group ancestor, or it
                         // stays unchanged when there is none.
-                        if (pp.nodeType== NODE_TYPE.node_branch)
+                        if (currentNode.nodeType== NODE_TYPE.node_branch)
                         {
-                            aViewVM.Model.ParentId = pp.AVPEVM.Model.id;
+                            aViewVM.Model.ParentId = currentNode.AVPEVM.Model.id;
                         }
                         else
                         {
-                            if (GetGroup(pp) != null)
+                            if (GetGroup(currentNode) != null)
                             {
-                                aViewVM.Model.ParentId = GetGroup(pp).AVPEVM.Model.id;
+                                aViewVM.Model.ParentId = GetGroup(currentNode).AVPEVM.Model.id;
                             }
                         }
                     }
@@ -390,12 +390,12 @@ namespace LanmeRix.ObjM.Manager
                             }
                             else
                             {
-                                if (pp.AVPEVM.Model.Children == null)
+                                if (currentNode.AVPEVM.Model.Children == null)
                                 {
-                                    pp.AVPEVM.Model.Children = new List<string>();
+                                    currentNode.AVPEVM.Model.Children = new List<string>();
                                 }
-                                pp.AVPEVM.Model.Children.Add(aViewVM.Model.id);
-                                EditObjToClient(pp.AVPEVM.Model.id, pp.AVPEVM.Model, "alarmView", pp.AVPEVM.Model.NodeName);
+                                currentNode.AVPEVM.Model.Children.Add(aViewVM.Model.id);
+                                EditObjToClient(currentNode.AVPEVM.Model.id, currentNode.AVPEVM.Model, "alarmView", currentNode.AVPEVM.Model.NodeName);
                             }
                         }
 
