@@ -104,9 +104,9 @@ namespace LanmeRix.Ctrl.AlarmView
             e.Handled = true;
         }
 
-        private void ShowPopup(AlarmVM alarmvm, Popup ppp)
+        private void ShowPopup(AlarmVM alarmvm, Popup popup)
         {
-            var border = ppp.Child as Border;
+            var border = popup.Child as Border;
             if (border != null)
             {
                 var grid = border.Child as Grid;
@@ -143,7 +143,7 @@ namespace LanmeRix.Ctrl.AlarmView
                                         Dispatcher.Invoke(new Action(() =>
                                         {
                                             listInfo.Add(new KeyValuePair<string, string>(IsFitLanguageService.GetString("LNG_RelateMeteValue"), value));
-                                            ppp.DataContext = new List<KeyValuePair<string, string>>(listInfo);
+                                            popup.DataContext = new List<KeyValuePair<string, string>>(listInfo);
                                         }));
                                     }
                                     catch (Exception ex)
@@ -177,7 +177,7 @@ namespace LanmeRix.Ctrl.AlarmView
                             listInfo.Add(new KeyValuePair<string, string>(IsFitLanguageService.GetString("LNG_RelateMete"), IsFitLanguageService.GetString("LNG_Nothing")));
                             wb.HideWaiting();
                         }
-                        ppp.DataContext = listInfo;
+                        popup.DataContext = listInfo;
                     }
                 }
             }
