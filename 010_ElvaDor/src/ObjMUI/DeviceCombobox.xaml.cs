@@ -207,9 +207,9 @@ namespace ElvaDor.ObjMUI
             if (objvm.Children != null && objvm.Children.Count > 0)
             {
                 objTreeModel.Children = new List<ObjTreeModel>();
-                foreach (ObjMonitoredVM temp in objvm.Children)
+                foreach (ObjMonitoredVM child in objvm.Children)
                 {
-                    objTreeModel.Children.Add(MakeTree(temp));
+                    objTreeModel.Children.Add(MakeTree(child));
                 }
             }
 
