@@ -67,8 +67,8 @@ namespace CyroRio.Ctrls
             {
                 if (!string.IsNullOrEmpty(UserManager.Instance.ObjId))
                 {
-                    var b = ObjCfgManager.Instance.FindWorthObj(UserManager.Instance.ObjId);
-                    if (b != null && b.Model.Template.IsStation())
+                    var userObj = ObjCfgManager.Instance.FindWorthObj(UserManager.Instance.ObjId);
+                    if (userObj != null && userObj.Model.Template.IsStation())
                     {
                         ObjSelectCob.SelectedValue = UserManager.Instance.ObjId;
                         ObjSelectCob_SelectedItemChanged(this, new RoutedPropertyChangedEventArgs<object>(null, null));
