@@ -33,7 +33,7 @@ namespace ValdaLor.Helper
         public static float PixelToInch(int pixel)
         {
             //一英寸屏幕长度等于96.77点
-            return (float)Math.Round((pixel / 96.77f),3);
+            return (float)Math.Round((pixel / ActiveReport.ReportDef.ReportUnits.InchToPixelRate),3);
         }
         
 
