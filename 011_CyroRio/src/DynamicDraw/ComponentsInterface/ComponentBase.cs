@@ -141,8 +141,7 @@ namespace DynamicDraw.ComponentsInterface
         /// </summary>
         public BindingOpt GetBindingOpt()
         {
-            BindingOpt opt = (BindingOpt)CreateOpt(null);
-            return opt;
+            return (BindingOpt)CreateOpt(null);
         }
 
         protected abstract void SetOpt(T opt, FrameworkElement element, Border border);
