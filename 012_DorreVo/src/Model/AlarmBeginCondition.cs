@@ -14,7 +14,7 @@ namespace DorreVo.Model
         }
 
         /// <summary>
-        /// Fires only for ALT1 metes whose value is exactly "BEGIN". A null mete or any other mete
+        /// Fires only for ALARM metes whose value is exactly "BEGIN". A null mete or any other mete
         /// type gives false.
         /// </summary>
         public override bool CheckImp(MeteVM mete)

@@ -66,7 +66,7 @@ namespace DynamicDraw.Components
 
         public ButtonBindingOpt()
         {
-            // Only measurement points whose template has MeteType APT can be picked here; a null
+            // Only measurement points whose template has MeteType CTRL can be picked here; a null
             // point is rejected.
             this.MeteFilter = (meteObj) =>
                 {
