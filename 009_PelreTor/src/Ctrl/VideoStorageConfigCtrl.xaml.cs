@@ -884,7 +884,7 @@ namespace PelreTor.Ctrl
                     //对象的视频流
                     foreach (MeteInstance mete in objVM.Model.Metes)
                     {
-                        // Only FLOW metes become stream rows.
+                        // Only STREAM metes become stream rows.
                         if (mete.MeteTemplate.TransType == TRANSTYPE.STREAM)
                         {
                             VideoStorageRelationModel videoStorage = new VideoStorageRelationModel()

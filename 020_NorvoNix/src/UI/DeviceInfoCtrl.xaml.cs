@@ -255,7 +255,7 @@ namespace NorvoNix.UI
             if (this.AlarmMete == null)
                 return;
             // Threshold panels are enabled only for a measurement whose source logic measurement
-            // has DataType LONG.
+            // has DataType INT_TYPE.
             if (string.IsNullOrEmpty(this.AlarmMete.Model.MeteTemplate.SourceMeteId) == false)
             {
                 ObjMonitoredVM obj = ObjCfgManager.Instance.FindWorthObj(this.AlarmMete.Model.Obj.Id);

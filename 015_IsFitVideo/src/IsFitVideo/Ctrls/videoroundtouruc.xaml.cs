@@ -375,7 +375,7 @@ namespace IsFitVideo.Ctrls
             {
                 foreach (var mete in objVM.MetesView)
                 {
-                    // Returns the first mete with VIDEO transport and, failing that, searches the
+                    // Returns the first mete with STREAM transport and, failing that, searches the
                     // children depth first.
                     if (mete != null && mete.Model.MeteTemplate.TransType == TRANSTYPE.STREAM) return mete.Model;
 
