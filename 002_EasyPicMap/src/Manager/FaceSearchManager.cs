@@ -77,14 +77,14 @@ namespace EasyPicMap.Manager
 
         public event EventHandler FaceListEvent;
 
+        /// <summary>
+        /// Copies the bytes to unmanaged memory, which does not move; the caller frees it with
+        /// Marshal.FreeHGlobal.
+        /// </summary>
         public IntPtr ByteArrayToIntpr(byte[] bRawData)
         {
-            GCHandle hObject = GCHandle.Alloc(bRawData, GCHandleType.Pinned);
-            IntPtr atrPic0 = hObject.AddrOfPinnedObject();
-            if (hObject.IsAllocated)
-            {
-                hObject.Free();
-            }
+            IntPtr atrPic0 = Marshal.AllocHGlobal(bRawData.Length);
+            Marshal.Copy(bRawData, 0, atrPic0, bRawData.Length);
             return atrPic0;
         }
 
