@@ -63,6 +63,19 @@ namespace Client.Tests.LanmeRix
         }
 
         [Fact]
+        public void ViewAddedUnderAViewIsLoadedOnlyUnderIt()
+        {
+            AlarmViewVM ups = new AlarmViewVM(new JsAlarmView { NodeName = "UPS alarms", nodeType = NODE_TYPE.node_leaf });
+            Assert.True(Views.AddAlarmViewRuleSvr(ups));
+            Views.currentAlarmView = Views.GetTreeNodeById(ups.Model.id);
+            Assert.True(Views.AddAlarmViewRuleSvr(new AlarmViewVM(new JsAlarmView { NodeName = "UPS 1 alarms", nodeType = NODE_TYPE.node_leaf })));
+
+            Views.Init();
+            AlarmViewTree root = Assert.Single(Views.PEAlarmViewTrees);
+            Assert.Equal("UPS 1 alarms", Assert.Single(root.NodeChildren).Name);
+        }
+
+        [Fact]
         public void EachChildOfTheViewModelIsShownOnce()
         {
             AlarmViewVM group = new AlarmViewVM(new JsAlarmView { id = "1", NodeName = "Site A", nodeType = NODE_TYPE.node_branch });

@@ -318,10 +318,10 @@ namespace LanmeRix.ObjM.Manager
                     AlarmViewTree currentNode = Instance.currentAlarmView;
                     if (currentNode!=null)
                     {
-                        // The new view's ParentId is the current node if that node is an
-                        // alarm-view group. Otherwise it is the nearest group ancestor, or it
-                        // stays unchanged when there is none.
-                        if (currentNode.nodeType== NODE_TYPE.node_branch)
+                        // The new view's ParentId is the node it hangs under below: the current
+                        // node unless that is a plain group, else the nearest alarm-view group
+                        // ancestor, or it stays unchanged when there is none.
+                        if (currentNode.nodeType != NODE_TYPE.NODE_GROUP)
                         {
                             aViewVM.Model.ParentId = currentNode.AVPEVM.Model.id;
                         }
