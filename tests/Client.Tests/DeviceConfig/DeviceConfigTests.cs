@@ -90,6 +90,9 @@ insert into router (obj_id, gateway_id, param, mapsdk_channel) values (3, 2, '1'
             ConfigManager manager = Load();
             ObjRelation ups = manager.FindObjRelation("3", manager.ViewRelations);
             ObjRelation copy = (ObjRelation)ups.Clone();
+            // An object read from the server has its parent id but no Parent yet; a copy keeps the id.
+            FenroRen.ObjM.Model.ObjMonitored read = new FenroRen.ObjM.Model.ObjMonitored(new JsObjInfo { objId = "9", parentId = "2" }, ups.Monitored.Template);
+            Assert.Equal("2", read.Clone().ParentId);
             copy.BasicProperty.MonitoredName = "UPS A";
             Assert.Equal("UPS 1", ups.Name);
 

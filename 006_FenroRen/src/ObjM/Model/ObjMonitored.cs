@@ -375,16 +375,16 @@ namespace FenroRen.ObjM.Model {
         /// <returns></returns>
         public ObjMonitored Clone() {
             // Shallow copy: the clone shares the same Children, Metes and MeteNotUsed lists.
-            // Parent is assigned after ParentId, so ParentId ends up as Parent.Id, or "1" when
-            // there is no parent.
+            // ParentId is assigned after Parent, so the clone keeps this ParentId even when
+            // Parent is not set.
             return new ObjMonitored {
                 Children = this.Children,
                 Metes = this.Metes,
                 Template = this.Template,
                 Id = this.Id,
                 Name = this.Name,
-                ParentId = this.ParentId,
                 Parent = this.Parent,
+                ParentId = this.ParentId,
                 ShowTree = this.ShowTree,
                 MeteNotUsed=this.MeteNotUsed,
                 obj_type=this.obj_type
