@@ -332,7 +332,8 @@ namespace SolteVan.Ctrl
 
         private void LoginProcessHandler(object sender, ProcessEvent e)
         {
-            var width0 = this.borderProgress0.ActualWidth;
+            // The handler runs on the login task, so the width is read on the UI thread.
+            var width0 = this.Dispatcher.Invoke(new Func<double>(() => this.borderProgress0.ActualWidth));
             var newWidth = width0 * e.CurrentProcess;
             if (newWidth>0)
             {
