@@ -672,11 +672,10 @@ namespace SolteVan.Ctrl
         /// </summary>
         private void RaiseChangeTimeMouseUp()
         {
-            // IsMouseDown is cleared only when a mouse-up handler is attached.
             currentMousdownP = new Point(0, 0);
+            IsMouseDown = false;
             if (changeTimeMouseUp != null)
             {
-                IsMouseDown = false;
                 changeTimeMouseUp(this, EventArgs.Empty);
             }
         }
