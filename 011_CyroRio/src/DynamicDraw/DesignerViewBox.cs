@@ -216,7 +216,7 @@ namespace DynamicDraw
         /// <summary>
         /// This raises the zoom by 5, capped at 300; 298 becomes 300.
         /// </summary>
-        void BtnZoomOut_Click(object sender, RoutedEventArgs e)
+        void BtnZoomIn_Click(object sender, RoutedEventArgs e)
         {
             if (currentZoomRate >= 300)
             {
@@ -238,7 +238,7 @@ namespace DynamicDraw
         /// <summary>
         /// This lowers the zoom by 5, floored at 100; 103 becomes 100.
         /// </summary>
-        void BtnZoomIn_Click(object sender, RoutedEventArgs e)
+        void BtnZoomOut_Click(object sender, RoutedEventArgs e)
         {
             if (currentZoomRate <= 100)
             {
