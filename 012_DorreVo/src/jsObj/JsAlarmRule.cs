@@ -102,9 +102,7 @@ namespace DorreVo.jsObj
                     switch (alarmTarget.type)
                     {
                         case METE_TARGET_TYPE.TO_ID:
-                            // For TO_ID the appended number is this rule's own id, not an id taken
-                            // from alarmTarget.
-                            sb.Append(this.id);
+                            sb.Append(alarmTarget.id);
                             break;
                     }
                 }
