@@ -133,9 +133,11 @@ namespace JalneLix
 
             if (!string.IsNullOrEmpty(sql))
             {
-                // The group placeholder is filled with "-1", so this query ignores the name and id
-                // put into QueryCondition by GetQueryCondition.
-                sql = string.Format(sql, "-1");
+                // The group placeholder takes the group id put into QueryCondition by
+                // GetQueryCondition for a non-administrator, else the typed name, else "-1" for
+                // every group.
+                dynamic condition = pageInfo.QueryCondition;
+                sql = string.Format(sql, condition.groupId > 0 ? condition.groupId.ToString() : string.IsNullOrEmpty(condition.groupName) ? "-1" : condition.groupName.Replace("'", "''"));
             }
 
             List<JsUserGroup> lstUserGroup = SqliteOper.Instance.GetLstFromDB<JsUserGroup>(sql);
