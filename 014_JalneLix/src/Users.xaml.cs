@@ -117,8 +117,8 @@ namespace JalneLix
             // previous count.
             pageInfo.TotalNum = 0;
             // pageInfo.TotalNum is set from the returned list's count, so the grid sees every
-            // returned user as one page.
-            var users = UserInfoManager.Instance.QueryUsers("-1");
+            // user that matches the condition as one page.
+            var users = UserInfoManager.Instance.QueryUsers((JsUserInfomation)pageInfo.QueryCondition);
             if (users != null)
             {
                 var userList = new ObservableCollection<JsUserInfomation>();

@@ -77,6 +77,9 @@ namespace Client.Tests.JalneLix
             Assert.Null(UserInfoManager.Instance.AddUser(user));
             try
             {
+                // The users screen's condition picks the group.
+                Assert.Single(UserInfoManager.Instance.QueryUsers(new JsUserInfomation { userName = name, groupId = 1 }));
+                Assert.Empty(UserInfoManager.Instance.QueryUsers(new JsUserInfomation { userName = name, groupId = 2 }));
                 Assert.Equal(-1, standIn.Login(name, "wrong"));
                 Assert.Equal(1, standIn.Login(name, "secret"));
                 List<JsPermission> listed = null;

@@ -222,7 +222,7 @@ namespace FenroRen.User.Mananger
             SqlManager.Instance.SQLdefineCache.TryGetValue("GetUserByQuery", out sql);
             if (!string.IsNullOrEmpty(sql))
             {
-                sql = string.Format(sql, SqlEscape(condition.userName), SqlEscape(condition.realName), SqlEscape(condition.phone));
+                sql = string.Format(sql, SqlEscape(condition.userName), SqlEscape(condition.realName), SqlEscape(condition.phone), condition.groupId, condition.companyId);
             }
             List<JsUserInfomation> lst2 = SqliteOper.Instance.GetLstFromDB<JsUserInfomation>(sql);
             if (lst2.Count > 0)
