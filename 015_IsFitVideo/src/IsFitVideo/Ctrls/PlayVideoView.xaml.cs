@@ -525,11 +525,11 @@ namespace IsFitVideo.Ctrls
             }
             else
             {
-                // For other devices the channel is also lowered by one, but when that result is 0
-                // or less the original channel number is used, so channels 1 and 0 both map to
-                // channel number 1 and 0 respectively rather than to a lower value.
+                // For other devices the channel is also lowered by one, so channel 1 maps to 0;
+                // only when that result is below 0 is the original channel number used, so
+                // channel 0 stays 0.
                 int mapChannel = videoObj.Model.channel - 1; //交通设备通道从0开始
-                mapChannel = mapChannel > 0 ? mapChannel : videoObj.Model.channel;
+                mapChannel = mapChannel >= 0 ? mapChannel : videoObj.Model.channel;
 
                 player.play(long.Parse(videoObj.Id), mapChannel, mode_m);
             }
