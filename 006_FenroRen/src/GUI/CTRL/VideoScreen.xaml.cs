@@ -157,6 +157,11 @@ namespace FenroRen.GUI.CTRL
 
         public event PropertyChangedEventHandler PropertyChanged;
         private VideoChannel _VideoChannel;
+        // The handlers attached to _VideoChannel, kept so they can be detached when it is replaced.
+        private VideoInfoNotifyDelegate _InfoNotify;
+        private VideoChannel.VideoOnDataReadyDelegate _DataReady;
+        private VideoRetryDelegate _RetryNotify;
+        private VideoErrorDelegate _ErrorNotify;
 
         public VideoChannel VideoChannel
         {
@@ -175,16 +180,19 @@ namespace FenroRen.GUI.CTRL
                         // The outgoing channel stops feeding this screen before the new one is
                         // stored.
                         _VideoChannel.RemovePlayer(this);
+                        _VideoChannel.VideoInfoNotify -= _InfoNotify;
+                        _VideoChannel.VideoOnDataReady -= _DataReady;
+                        _VideoChannel.RetryNotify -= _RetryNotify;
+                        _VideoChannel.VideoErrorNotify -= _ErrorNotify;
                     }
                     _VideoChannel = value;
                     if (_VideoChannel != null)
                     {
                         this.currentPlayState = true;
                         VideoChannel videoChannel = _VideoChannel;
-                        // The handlers are attached on every new channel and are never detached
-                        // when the channel is replaced, so an earlier channel can still update
-                        // these text blocks.
-                        videoChannel.VideoInfoNotify += (bitRate, frameRate, lostRate) =>
+                        // The handlers are attached on every new channel and detached above when
+                        // the channel is replaced.
+                        videoChannel.VideoInfoNotify += _InfoNotify = (bitRate, frameRate, lostRate) =>
                         {
                             // The bit rate is divided by 1024 using the numeric type of the event
                             // argument; for example, 204800 shows as 200.
@@ -192,7 +200,7 @@ namespace FenroRen.GUI.CTRL
                             tbFrameRate.Text = frameRate.ToString();
                             tbLostRate.Text = lostRate.ToString();
                         };
-                        _VideoChannel.VideoOnDataReady += (channel) =>
+                        _VideoChannel.VideoOnDataReady += _DataReady = (channel) =>
                         {
                             // Each new data-ready event resets the countdown and restarts the
                             // timer.
@@ -200,11 +208,11 @@ namespace FenroRen.GUI.CTRL
                             myTimer.Enabled = true;
                             tbDataReady.Text = "DataReady  ";
                         };
-                        _VideoChannel.RetryNotify += () =>
+                        _VideoChannel.RetryNotify += _RetryNotify = () =>
                         {
                             tbRetry.Text = TelsaFen.Common.IsFitLanguageService.GetString("LNG_Retry") + DateTime.Now.ToString("yyyy-MM-ddHH:mm:ss");
                         };
-                        _VideoChannel.VideoErrorNotify += (errorCode, errorText) =>
+                        _VideoChannel.VideoErrorNotify += _ErrorNotify = (errorCode, errorText) =>
                         {
                             waittime = 0;
                             myTimer.Enabled = true;
