@@ -207,13 +207,12 @@ namespace FenroRen
                         break;
                     //光圈放大缩小
                     case EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL:
-                        // The aperture cases send isStop false, unlike every other case here.
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_ADD_CONTROL,
-                            SpeedValue, SpeedValue, false);
+                            SpeedValue, SpeedValue, true);
                         break;
                     case EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL:
                         PTZControl(inputDevice, EM_EXTPTZ_ControlType.APERTURE_DEC_CONTROL,
-                            SpeedValue, SpeedValue, false);
+                            SpeedValue, SpeedValue, true);
                         break;
 
                     case EM_EXTPTZ_ControlType.RESETZERO:
