@@ -145,8 +145,8 @@ namespace TelsaFen.Common
         public static TreeViewItem GetTreeViewItemBySource(ItemsControl itemsControl, object itemBindSource)
         {
             // Depth-first: this node is compared first, then each child in order, and the first
-            // match is returned.
-            if (itemsControl.HasItems)
+            // match is returned. A leaf tree node is compared too.
+            if (itemsControl.HasItems || itemsControl is TreeViewItem)
             {
                 if (itemsControl is TreeViewItem)
                 {
