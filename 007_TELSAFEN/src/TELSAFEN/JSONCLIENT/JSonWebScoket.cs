@@ -170,11 +170,10 @@ namespace TELSAFEN.JSONCLIENT
             lock (this.dirWaitingReponse)
             {
                 this.dirWaitingReponse.TryGetValue(id, out waiter);
-            }
-            if (waiter != null)
-            {
-                // Removal happens outside the lock taken above.
-                dirWaitingReponse.Remove(id);
+                if (waiter != null)
+                {
+                    dirWaitingReponse.Remove(id);
+                }
             }
             return waiter;
         }
