@@ -261,6 +261,8 @@ namespace SolteVan.Ctrl
             var window = TelsaFen.Common.VisualDependency.FindVisualParent<Window>(this) as EasyLoginWindow;
             if (window==null)
             {
+                  isRunning = false;
+                  isLogin = false;
                   return;
             }                      
             FenroRen.User.Mananager.UserManager.Instance.LogOff();
