@@ -274,6 +274,8 @@ namespace SolteVan.Ctrl
                 }
                 catch (Exception ex)
                 {
+                    isRunning = false;
+                    isLogin = false;
                     MsgBox.Error(IsFitLanguageService.GetString("LNG_LoginException"), ex);
                 }
 
