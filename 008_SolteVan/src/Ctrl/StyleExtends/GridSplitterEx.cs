@@ -259,15 +259,15 @@ namespace SolteVan.Ctrl.StyleExtends
                         {
                             if (dirAngle.UpImageAngle == 0)
                             {
-                                rowDef.Height = new GridLength(0, GridUnitType.Pixel);
-                                dirAngle.UpImageAngle = 180;
-                                dirAngle.DownImageAngle = 0;
-                            }
-                            else
-                            {
                                 rowDef.Height = expandGridLength.GridRowHeight;
                                 dirAngle.UpImageAngle = 0;
                                 dirAngle.DownImageAngle = 180;
+                            }
+                            else
+                            {
+                                rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                                dirAngle.UpImageAngle = 180;
+                                dirAngle.DownImageAngle = 0;
                             }
                         }
                     }
