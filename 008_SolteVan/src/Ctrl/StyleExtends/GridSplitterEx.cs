@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Controls;
 using GARNOVIA.Common;
@@ -11,8 +12,7 @@ namespace SolteVan.Ctrl.StyleExtends
 {
     /// <summary>
     /// Splitter state lives in two places: the arrow angles sit on the splitter's "BRD_Part"
-    /// border, and the saved size sits in this instance, which is shared by every splitter bound to
-    /// it.
+    /// border, and the saved size sits in this instance, kept per splitter.
     /// </summary>
     public class GridSplitterEx : CanNotifyPropertyChanged
     {
@@ -57,11 +57,9 @@ namespace SolteVan.Ctrl.StyleExtends
             }
         }
         /// <summary>
-        /// Holds the size saved on the last collapse, for rows and columns alike. Collapsing a
-        /// second splitter on the same instance overwrites it, so restoring the first one gets the
-        /// second one's size.
+        /// Holds the size saved on each splitter's last collapse, for rows and columns alike.
         /// </summary>
-        GridLengthEx expandGridLength;
+        Dictionary<GridSplitter, GridLengthEx> expandGridLength = new Dictionary<GridSplitter, GridLengthEx>();
         /// <summary>
         /// 收起命令执行，支持GridContainer容器展开工具
         /// </summary>
@@ -103,7 +101,7 @@ namespace SolteVan.Ctrl.StyleExtends
                             // to 0 so the same Star or Auto length can be restored later.
                             if (dirAngle.LeftImageAngle == 0)
                             {
-                                expandGridLength = new GridLengthEx(columnDef);
+                                expandGridLength[splitter] = new GridLengthEx(columnDef);
                                 dirAngle.LeftImageAngle = 180;
                                 dirAngle.RightImageAngle = 0;
 
@@ -114,7 +112,7 @@ namespace SolteVan.Ctrl.StyleExtends
                                 // This branch does not check expandGridLength. If the angle starts
                                 // at 180 before any collapse, it throws; the up/down version
                                 // guards this case.
-                                columnDef.Width = expandGridLength.GridColumnWidth;
+                                columnDef.Width = expandGridLength[splitter].GridColumnWidth;
                                 dirAngle.LeftImageAngle = 0;
                                 dirAngle.RightImageAngle = 180;
                             }
@@ -131,7 +129,7 @@ namespace SolteVan.Ctrl.StyleExtends
             if (splitter != null)
             {
                 Grid layoutRoot = splitter.Parent as Grid;
-                if (layoutRoot != null && expandGridLength != null)
+                if (layoutRoot != null && expandGridLength.ContainsKey(splitter))
                 {
                     GridSplitterDirectionAngle dirAngle = ContentDataContext(splitter);
                     string uid = splitter.Uid;
@@ -159,7 +157,7 @@ namespace SolteVan.Ctrl.StyleExtends
                                 dirAngle.LeftImageAngle = 0;
                                 dirAngle.RightImageAngle = 180;
 
-                                columnDef.Width = expandGridLength.GridColumnWidth;
+                                columnDef.Width = expandGridLength[splitter].GridColumnWidth;
                             }
                             else
                             {
@@ -209,7 +207,7 @@ namespace SolteVan.Ctrl.StyleExtends
                             // set to 0.
                             if (dirAngle.UpImageAngle == 0)
                             {
-                                expandGridLength = new GridLengthEx(rowDef);
+                                expandGridLength[splitter] = new GridLengthEx(rowDef);
                                 rowDef.Height = new GridLength(0, GridUnitType.Pixel);
                                 dirAngle.UpImageAngle = 180;
                                 dirAngle.DownImageAngle = 0;
@@ -218,9 +216,9 @@ namespace SolteVan.Ctrl.StyleExtends
                             {
                                 // If no height was saved yet, the restore is skipped and the
                                 // arrows stay as they are.
-                                if (expandGridLength != null)
+                                if (expandGridLength.ContainsKey(splitter))
                                 {
-                                    rowDef.Height = expandGridLength.GridRowHeight;
+                                    rowDef.Height = expandGridLength[splitter].GridRowHeight;
                                     dirAngle.UpImageAngle = 0;
                                     dirAngle.DownImageAngle = 180;
                                 }
@@ -235,8 +233,8 @@ namespace SolteVan.Ctrl.StyleExtends
             if (splitter != null)
             {
                 Grid layoutRoot = splitter.Parent as Grid;
-                // Nothing happens until some collapse has saved a size.
-                if (layoutRoot != null && expandGridLength != null)
+                // Nothing happens until this splitter's collapse has saved a size.
+                if (layoutRoot != null && expandGridLength.ContainsKey(splitter))
                 {
                     GridSplitterDirectionAngle dirAngle = ContentDataContext(splitter);
                     string uid = splitter.Uid;
@@ -259,7 +257,7 @@ namespace SolteVan.Ctrl.StyleExtends
                         {
                             if (dirAngle.UpImageAngle == 0)
                             {
-                                rowDef.Height = expandGridLength.GridRowHeight;
+                                rowDef.Height = expandGridLength[splitter].GridRowHeight;
                                 dirAngle.UpImageAngle = 0;
                                 dirAngle.DownImageAngle = 180;
                             }
