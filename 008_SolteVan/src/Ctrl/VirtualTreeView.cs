@@ -234,7 +234,7 @@ namespace SolteVan.Ctrl
         {
             if (treeData != null)
             {
-                // When no displayed row has the parent ID, the node goes to treeData with a null
+                // When no node in the tree has the parent ID, the node goes to treeData with a null
                 // parent and is not added to any NodeChildren.
                 var parentNode = GetByUniqueId(treeNode.NodeParentID);
                 if (parentNode != null)
@@ -388,13 +388,26 @@ namespace SolteVan.Ctrl
         /// <returns></returns>
         public VirtualTreeNodeBase GetByUniqueId(long uniqueID)
         {
-            // Only rows in ItemsSource are searched, so nodes under collapsed parents are not
-            // found and the method returns null.
+            // Rows in ItemsSource are searched first, then the whole DataSource tree, so nodes
+            // under collapsed parents are found too.
             foreach (VirtualTreeNodeBase item in this.ItemsSource)
             {
                 if (item.UniqueID == uniqueID)
                 {
                     return item;
+                }
+            }
+            return DataSource == null ? null : GetByUniqueId(DataSource, uniqueID);
+        }
+
+        private VirtualTreeNodeBase GetByUniqueId(IEnumerable nodes, long uniqueID)
+        {
+            foreach (VirtualTreeNodeBase item in EnumerableToList(nodes))
+            {
+                var node = item.UniqueID == uniqueID ? item : item.NodeChildren == null ? null : GetByUniqueId(item.NodeChildren, uniqueID);
+                if (node != null)
+                {
+                    return node;
                 }
             }
             return null;
