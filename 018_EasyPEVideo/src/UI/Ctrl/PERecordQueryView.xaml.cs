@@ -527,9 +527,14 @@ namespace EasyPEVideo.UI.Ctrl
         private void BackupLayoutElements()
         {
             // The old map is replaced, not merged. Players that are no longer in a Border child of
-            // the grid drop out of it.
+            // the grid drop out of it and are disposed.
+            var players = this.GetVideoPlayers();
+            foreach (var player in this.videoPlayers.Values.Except(players.Values).ToList())
+            {
+                player.Dispose();
+            }
             this.videoPlayers.Clear();
-            this.videoPlayers = this.GetVideoPlayers();
+            this.videoPlayers = players;
         }
 
         private Dictionary<int, PlayBackCtrl> GetVideoPlayers()
