@@ -147,8 +147,8 @@ namespace EasyBusiness
             this.Tag = this.m_Model;
         }
         /// <summary>
-        /// Leaves the timer, Model and the XAML content unset, so dispose, the alarm methods and
-        /// selection depend on the other constructor.
+        /// Leaves the timer, Model and the XAML content unset, so dispose and the alarm methods
+        /// depend on the other constructor, and selection reaches no Model.
         /// </summary>
         public MapPanel() { }
 
@@ -173,10 +173,12 @@ namespace EasyBusiness
         private static void OnIsSelectedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             MapPanel ctrl = d as MapPanel;
-            // Pushes the new selection state into the bound DataTreeItem, so Model must be set
-            // before IsSelected changes; a panel built with the parameterless constructor has no
-            // Model.
-            ctrl.Model.IsSelected = (bool)e.NewValue;
+            // Pushes the new selection state into the bound DataTreeItem; a panel built with the
+            // parameterless constructor has no Model to push it to.
+            if (ctrl.Model != null)
+            {
+                ctrl.Model.IsSelected = (bool)e.NewValue;
+            }
         }
 
         #region 报警开始
