@@ -291,9 +291,9 @@ namespace LanmeRix.Windows
         {
             if (AreaCombo.SelectedItem != null)
             {
-                // Any selection switches the tree to devices, whichever item was picked.
-                peav.Model.treeType = TREETYPE.Device;
-                objTree.DataSource = DataSourceCache.Devices;
+                // The picked item's value is the tree type; stations and devices each show their own tree.
+                peav.Model.treeType = (TREETYPE)((NameValueDisplay<string, object, string>)AreaCombo.SelectedItem).Value;
+                objTree.DataSource = peav.Model.treeType == TREETYPE.Station ? DataSourceCache.Stations : DataSourceCache.Devices;
             }
         }
 
