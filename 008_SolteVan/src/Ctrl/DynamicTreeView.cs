@@ -414,6 +414,7 @@ namespace SolteVan.Ctrl
         {
             if (this.DataSource != null)
             {
+                this.ExpanderLevel = ExpanderLevel.All;
                 //重新生成树结构
                 this.BindViewData();
 
