@@ -44,8 +44,8 @@ namespace SolteVan.Windows
 
         private void btnConfirm_Click(object sender, RoutedEventArgs e)
         {
-            // Only the rows the panel has realized are scanned, so ticked items scrolled out of
-            // view are not collected.
+            // The tree is not virtualized, so the panel holds a row for every shown node, on
+            // screen or not.
             var panelObj = TelsaFen.Common.VisualDependency.FindVisualChildren<VirtualizingStackPanel>(objTree);
             var list = new List<string>();
             if (panelObj != null)
