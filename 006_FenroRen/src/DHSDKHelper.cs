@@ -57,9 +57,8 @@ namespace FenroRen
             if (login_Device == null)//没有登录过
             {
                 NET_DEVICEINFO_Ex device_Info = new NET_DEVICEINFO_Ex();
-                // Port 37777 is fixed here; info.Port is filled by the caller but never used for
-                // the login.
-                IntPtr device_ID = NETClient.Login(info.IP, 37777, info.UserName, info.Password, EM_LOGIN_SPAC_CAP_TYPE.TCP, IntPtr.Zero, ref device_Info);
+                // The port is the gateway's configured one, as in the other device logins.
+                IntPtr device_ID = NETClient.Login(info.IP, (ushort)info.Port, info.UserName, info.Password, EM_LOGIN_SPAC_CAP_TYPE.TCP, IntPtr.Zero, ref device_Info);
                 // A zero handle means the login failed; nothing is cached, so the next call tries
                 // again.
                 if (IntPtr.Zero == device_ID)//返回0,登入失败
