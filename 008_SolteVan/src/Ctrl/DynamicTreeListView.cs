@@ -340,10 +340,8 @@ namespace SolteVan.Ctrl
             int parentIndex = GetNodeRowIndex(parentModel, startRowIndex);
             int childrenCount = parentModel.Childrens.Count;
             // Guard against inserting the same children twice: if the row after the parent is
-            // deeper, the branch is already open. parentIndex of -1 passes this test when Rows[0]
-            // is not deeper than the parent, so a parent that is not in Rows still gets its
-            // children inserted from index 0.
-            if (parentIndex == this.Rows.Count - 1 || this.Rows[parentIndex + 1].Level <= parentModel.Level)
+            // deeper, the branch is already open. A parent that is not in Rows gets no rows.
+            if (parentIndex >= 0 && (parentIndex == this.Rows.Count - 1 || this.Rows[parentIndex + 1].Level <= parentModel.Level))
             {
                 IEnumerable childData = parentModel.Childrens;
                 int childrenIndex = 0;
