@@ -518,9 +518,9 @@ namespace SolteVan.Ctrl
 
             // Children are inserted only when the next row is not deeper than the parent, meaning
             // the parent's children are not shown yet. This keeps a second expand from duplicating
-            // rows.
-            if (parentRowIndex == this.Nodes.Count - 1 ||//刚好在末行进行装载
-                this.Nodes[parentRowIndex + 1].Level <= parentModel.Level)//确保一级节点的子项先插入在进行子节点展开操作
+            // rows. A parent that has no row gets none.
+            if (parentRowIndex >= 0 && (parentRowIndex == this.Nodes.Count - 1 ||//刚好在末行进行装载
+                this.Nodes[parentRowIndex + 1].Level <= parentModel.Level))//确保一级节点的子项先插入在进行子节点展开操作
             {
                 //展开方式1：先插入1级子节点
                 var childItems = parentModel.Childrens;
