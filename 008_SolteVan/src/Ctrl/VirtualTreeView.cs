@@ -404,7 +404,11 @@ namespace SolteVan.Ctrl
         {
             foreach (VirtualTreeNodeBase item in EnumerableToList(nodes))
             {
-                var node = item.UniqueID == uniqueID ? item : item.NodeChildren == null ? null : GetByUniqueId(item.NodeChildren, uniqueID);
+                if (item.UniqueID == uniqueID)
+                {
+                    return item;
+                }
+                var node = item.NodeChildren == null ? null : GetByUniqueId(item.NodeChildren, uniqueID);
                 if (node != null)
                 {
                     return node;
